@@ -1,0 +1,73 @@
+using System.ComponentModel;
+using VirtualFS;
+
+namespace A
+{
+    /// <summary>
+    /// Asynchronous file access operation
+    /// </summary>
+    public class UUK : ITK
+    {
+        /// <summary>
+        /// Underlying stream
+        /// </summary>
+        private KNK stream;
+
+        /// <summary>
+        /// Read or write access
+        /// </summary>
+        private VTK access;
+
+        /// <summary>
+        /// Constructs a transfer task.
+        /// </summary>
+        /// <param name="I">Underlying stream</param>
+        /// <param name="Z">Read or write access</param>
+        public UUK(KNK I, VTK Z)
+        {
+            stream = I;
+            access = Z;
+        }
+        /// <summary>
+        /// Constructs a transfer task.
+        /// </summary>
+        /// <param name="I">Underlying stream</param>
+        /// <param name="Z">Read or write access</param>
+        /// <param name="AB">User event that is raised when operation completes.</param>
+        /// <param name="BB">User value returned as part of SyncEventArgs({0})</param>
+        public UUK(KNK I, VTK Z, SyncCompletedHandler AB, object BB)
+            : base(AB, BB)
+        {
+            stream = I;
+            access = Z;
+        }
+        protected override void Z(bool I)
+        {
+            base.Z(I);
+
+            // Close the underlying strams
+            stream.Close();
+        }
+        protected override bool I(object I)
+        {
+            switch (access)
+            {
+                case VTK.AB: // read
+                    stream.I();
+                    int err = stream.I;
+                    if (err != 0)
+                    {
+                        qf = new Win32Exception(err);
+                        RC = err;
+                        CB = qf.Message;
+                    }
+                    return err == 0;
+                case VTK.Z: //write
+                    return stream.Z();
+            }
+
+            // Bad operation
+            return stream != null;
+        }
+    }
+}

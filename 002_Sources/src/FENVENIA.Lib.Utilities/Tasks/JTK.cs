@@ -1,0 +1,305 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading;
+
+
+namespace A
+{
+    public class JTK : IGK, HGK // QueueManager
+    {
+        #region Fields
+
+        private object syncRoot = new object();
+
+        private int maxThreadCount;
+        private Queue<GGK> waitingQueue;
+        private List<GGK> runningItems;
+        private int runningCount;
+        private int massTaskDepth;
+        private bool isRunningNext;
+
+        #endregion
+
+
+        #region Constructors
+
+        public JTK(int maxThreadCount)
+        {
+            this.maxThreadCount = maxThreadCount;
+        }
+
+        #endregion
+
+
+        #region Methods
+
+        public void AB()
+        {
+            lock (syncRoot)
+            {
+                if (waitingQueue != null && waitingQueue.Count > 0)
+                {
+                    waitingQueue.Clear();
+                }
+
+                if (runningItems != null)
+                {
+                    foreach (GGK item in runningItems)
+                    {
+                        item.AB();
+                    }
+                }
+            }
+        }
+
+        public void BB()
+        {
+            massTaskDepth++;
+        }
+
+        public bool CB()
+        {
+            massTaskDepth--;
+            if (massTaskDepth == 0)
+            {
+                return EB(false);
+            }
+            return false;
+        }
+
+        public void IB()
+        {
+            lock (syncRoot)
+            {
+                if (runningItems != null)
+                {
+                    foreach (GGK item in runningItems)
+                    {
+                        item.AB();
+                    }
+                }
+            }
+        }
+
+        public bool I(GGK item)
+        {
+            bool result = false;
+
+            if (!item.RB)
+            {
+                lock (syncRoot)
+                {
+                    if (item.PE(this))
+                    {
+                        if (waitingQueue == null)
+                        {
+                            waitingQueue = new Queue<GGK>();
+                        }
+                        waitingQueue.Enqueue(item);
+                        result = true;
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public bool Z(GGK item)
+        {
+            bool result = false;
+
+            lock (syncRoot)
+            {
+                if (waitingQueue != null && waitingQueue.Count > 0)
+                {
+                    GGK[] items = waitingQueue.ToArray();
+
+                    waitingQueue.Clear();
+
+                    foreach (var v in items)
+                    {
+                        if (v != item)
+                        {
+                            waitingQueue.Enqueue(v);
+                        }
+                    }
+
+                    result = items.Length > waitingQueue.Count;
+                }
+            }
+
+            return result;
+        }
+
+        public T IB<T>(Predicate<T> match) where T : class, GGK
+        {
+            lock (syncRoot)
+            {
+                if (runningItems != null)
+                {
+                    foreach (GGK item in runningItems)
+                    {
+                        T value = item as T;
+                        if (match(value))
+                        {
+                            return value;
+                        }
+                    }
+                }
+                if (waitingQueue != null)
+                {
+                    foreach (GGK item2 in waitingQueue)
+                    {
+                        T value = item2 as T;
+                        if (match(value))
+                        {
+                            return value;
+                        }
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        public bool DB(GGK item)
+        {
+            bool result = false;
+
+            if (!item.RB)
+            {
+                lock (syncRoot)
+                {
+                    if (item.PE(this))
+                    {
+                        if (waitingQueue == null)
+                        {
+                            waitingQueue = new Queue<GGK>();
+                        }
+                        if (item != null && waitingQueue.Contains(item) == false)
+                        {
+                            waitingQueue.Enqueue(item);
+                        }
+                    }
+
+                    if (massTaskDepth == 0)
+                    {
+                        result = EB(false);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public bool EB(bool runSync)
+        {
+            if (isRunningNext || massTaskDepth != 0)
+            {
+                return false;
+            }
+
+            bool result = false;
+
+            lock (syncRoot)
+            {
+                isRunningNext = true;
+
+                try
+                {
+                    if (runningItems == null)
+                    {
+                        runningItems = new List<GGK>();
+                    }
+
+                    runSync &= maxThreadCount == 1;
+
+                    while (runningCount < maxThreadCount)
+                    {
+                        GGK item = null;
+
+                        if (waitingQueue != null && waitingQueue.Count > 0)
+                        {
+                            item = waitingQueue.Dequeue();
+                        }
+                        else
+                        {
+                            break;
+                        }
+
+                        if (item != null && item.RB == false)
+                        {
+                            runningItems.Add(item);
+                            Interlocked.Increment(ref runningCount);
+
+                            if (item.QE(this, runSync))
+                            {
+                                if (runSync)
+                                {
+                                    runningItems.Add(item);
+
+                                    result = true;
+                                }
+                            }
+                        }
+                    }
+                }
+                finally
+                {
+                    isRunningNext = false;
+                }
+            }
+
+            return result;
+        }
+
+        void HGK.FB(GGK item)
+        {
+            lock (syncRoot)
+            {
+                if (runningItems != null)
+                {
+                    runningItems.Remove(item);
+                }
+                Interlocked.Decrement(ref runningCount);
+            }
+
+            bool next = EB(false);
+        }
+
+        #endregion
+
+
+        #region Properties
+
+        /// <summary>
+        /// 0보다 크고 100보다 작은 값으로 설정합니다.
+        /// </summary>
+        public int GB
+        {
+            get { return maxThreadCount; }
+            set
+            {
+                if (value <= 0 || value >= 100)
+                {
+                    throw new ArgumentOutOfRangeException("MaxThreadCount는 0보다 크고 100보다 작은 값으로만 설정할 수 있습니다.");
+                }
+
+                if (value != maxThreadCount)
+                {
+                    var v = Interlocked.Exchange(ref maxThreadCount, value);
+
+                    var next = EB(false);
+                }
+            }
+        }
+
+        public int CurrentThreadCount
+        {
+            get { return runningCount; }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    public class LTK : KTK
+    {
+        public LTK() { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZALRELIN.Device
+{
+    public interface IFileSystemInfoDeletion
+    {
+        /// <summary>
+        /// Delete a object anyway.
+        /// </summary>
+        void Delete();
+    }
+}

@@ -1,0 +1,21 @@
+namespace A
+{
+    [TNK]
+    public static class DNK
+    {
+        [TNK]
+        public static void I(IJL source, IJL target)
+        {
+            HNK file = DZK.I(source);
+            if (file != null && !target.LZ)
+            {
+                file.PF(target.SG);
+            }
+            else if (!target.FJ)
+            {
+                XRK.I(source, target, false);
+                ((MJL)source).GF();
+            }
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+
+namespace A
+{
+    public static class PNK
+    {
+        public static int I(byte[] buffer, int offset, int size)
+        {
+            int result;
+            if (size != 1)
+            {
+                if (size != 2)
+                {
+                    if (size != 3)
+                    {
+                        if (size != 4)
+                        {
+                            if (size != 8)
+                            {
+                                throw new InvalidOperationException();
+                            }
+                            result = (int)BitConverter.ToUInt64(buffer, offset);
+                        }
+                        else
+                        {
+                            result = BitConverter.ToInt32(buffer, offset);
+                        }
+                    }
+                    else
+                    {
+                        result = (int)(BitConverter.ToUInt16(buffer, offset + 1) | buffer[offset] << 16);
+                    }
+                }
+                else
+                {
+                    result = (int)BitConverter.ToInt16(buffer, offset);
+                }
+            }
+            else
+            {
+                result = (int)buffer[offset];
+            }
+            return result;
+        }
+
+        public static uint yd(byte[] buffer, int offset, int size)
+        {
+            uint result;
+            if (size != 1)
+            {
+                if (size != 2)
+                {
+                    if (size != 3)
+                    {
+                        if (size != 4)
+                        {
+                            if (size != 8)
+                            {
+                                throw new InvalidOperationException();
+                            }
+                            result = (uint)BitConverter.ToUInt64(buffer, offset);
+                        }
+                        else
+                        {
+                            result = BitConverter.ToUInt32(buffer, offset);
+                        }
+                    }
+                    else
+                    {
+                        result = (uint)(BitConverter.ToUInt16(buffer, offset + 1) | (uint)buffer[offset] << 16);
+                    }
+                }
+                else
+                {
+                    result = (uint)BitConverter.ToUInt16(buffer, offset);
+                }
+            }
+            else
+            {
+                result = (uint)buffer[offset];
+            }
+            return result;
+        }
+
+        public static long ye(byte[] buffer, int offset, int size)
+        {
+            long result;
+            if (size != 1)
+            {
+                if (size != 2)
+                {
+                    if (size != 3)
+                    {
+                        if (size != 4)
+                        {
+                            if (size != 8)
+                            {
+                                throw new InvalidOperationException();
+                            }
+                            result = BitConverter.ToInt64(buffer, offset);
+                        }
+                        else
+                        {
+                            result = (long)BitConverter.ToInt32(buffer, offset);
+                        }
+                    }
+                    else
+                    {
+                        result = (long)((ulong)(BitConverter.ToUInt16(buffer, offset + 1) | buffer[offset] << 16));
+                    }
+                }
+                else
+                {
+                    result = (long)BitConverter.ToInt16(buffer, offset);
+                }
+            }
+            else
+            {
+                result = (long)((int)buffer[offset]);
+            }
+            return result;
+        }
+
+        public static ulong yf(byte[] buffer, int offset, int size)
+        {
+            ulong result;
+            if (size != 1)
+            {
+                if (size != 2)
+                {
+                    if (size != 3)
+                    {
+                        if (size != 4)
+                        {
+                            if (size != 8)
+                            {
+                                throw new InvalidOperationException();
+                            }
+                            result = BitConverter.ToUInt64(buffer, offset);
+                        }
+                        else
+                        {
+                            result = (ulong)BitConverter.ToUInt32(buffer, offset);
+                        }
+                    }
+                    else
+                    {
+                        result = (ulong)(BitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                    }
+                }
+                else
+                {
+                    result = (ulong)BitConverter.ToUInt16(buffer, offset);
+                }
+            }
+            else
+            {
+                result = (ulong)buffer[offset];
+            }
+            return result;
+        }
+    }
+}

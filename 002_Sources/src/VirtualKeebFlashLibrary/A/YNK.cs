@@ -1,0 +1,329 @@
+namespace A;
+
+using System;
+using System.Globalization;
+using System.Runtime.InteropServices.ComTypes;
+
+[Marker]
+public static class DateTimeConverter
+{
+    private const string SortableFormat = "yyyy-MM-ddTHH:mm:ssZ";
+    private static readonly string[] ParseFormats;
+    private static readonly DateTime MacEpoch;
+    private static readonly DateTime UnixEpoch;
+    private static readonly DateTime AppleEpoch;
+    public const long SecondsPerMinute = 60L;
+    public const long SecondsPerHour = 3600L;
+    public const long SecondsPerDay = 86400L;
+
+    static DateTimeConverter()
+    {
+        ParseFormats = [KVK.I(6823), KVK.I(7684)];
+        MacEpoch = new DateTime(1904, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
+        UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
+        AppleEpoch = new DateTime(2001, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
+    }
+
+    public static DateTime Parse(string? value, DateTime defaultValue)
+    {
+        if (!string.IsNullOrEmpty(value))
+        {
+            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt))
+            {
+                var stamp = DateTimeConverter.FromUnixTime(dt);
+                return stamp.ToLocalTime();
+            }
+
+            if (DateTime.TryParseExact(value, ParseFormats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var xd))
+                return xd.ToLocalTime();
+
+            if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var d))
+                return d.ToLocalTime();
+        }
+
+        return defaultValue;
+    }
+
+    public static bool TryParse(string? value, DateTimeStyles styles, out DateTime result)
+    {
+        var success = false;
+
+        result = DateTime.MinValue;
+        if (!string.IsNullOrEmpty(value))
+        {
+            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt))
+            {
+                // If number is given, we consider it unix timestamp or time.
+                result = DateTimeConverter.FromUnixTime(dt);
+                success = true;
+            }
+            else if (DateTime.TryParseExact(value, ParseFormats, CultureInfo.InvariantCulture, styles, out result))
+            {
+                success = true;
+            }
+            else if (DateTime.TryParse(value, CultureInfo.InvariantCulture, styles, out result))
+            {
+                success = true;
+            }
+
+            result = result.ToLocalTime();
+        }
+
+        return success;
+    }
+
+    /// <summary>
+    /// Converts a date time to standard sortable string
+    /// </summary>
+    /// <param name="value">The date time to convert.</param>
+    /// <returns>The sortable string</returns>
+    [Marker]
+    public static string ToSortableString(DateTime value)
+    {
+        var dt = value.ToUniversalTime();
+        return dt.ToString(KVK.I(6823), CultureInfo.InvariantCulture);
+    }
+
+    public static DateTime FromUnixTime(long seconds)
+    {
+        return new DateTime(seconds * 10000000L + 621355968000000000, DateTimeKind.Utc);
+    }
+
+    [Marker]
+    public static long ToUnixTime(DateTime value)
+    {
+        return (value.ToUniversalTime().Ticks - 621355968000000000L) / 10000000;
+    }
+
+    /// <summary>
+    /// Converts from APPLE/UNIX timestamp to local time.
+    /// </summary>
+    public static DateTime FromTimestamp(double value)
+    {
+        return value > 1000000000 ? DateTimeConverter.FromUnixSeconds(value) : DateTimeConverter.FromAppleTimestamp(value);
+    }
+
+    /// <summary>
+    /// Converts from seconds since 01/01/1904 (UTC) to local time.
+    /// </summary>
+    public static DateTime FromMacSeconds(double value)
+    {
+        if (value == 0 || value == long.MinValue) return DateTime.MinValue;
+
+        try
+        {
+            var dt = (DateTime)MacEpoch;
+            var date = dt.AddSeconds(value);
+            return date.ToLocalTime();
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(6864), ex, value), UPK.DB);
+        }
+
+        return DateTime.MinValue;
+    }
+
+    /// <summary>
+    /// Converts from UNIX timestamp in seconds to local time.
+    /// </summary>
+    public static DateTime FromUnixSeconds(double value)
+    {
+        if (value == 0 || value == long.MinValue) return DateTime.MinValue;
+
+        try
+        {
+            var date = ((DateTime)UnixEpoch).AddSeconds(value);
+            return date.ToLocalTime();
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(6969), ex, value), UPK.DB);
+        }
+
+        return DateTime.MinValue;
+    }
+
+    public static DateTime FromUnixMilliseconds(double value)
+    {
+        if (value == 0 || value == long.MinValue) return DateTime.MinValue;
+
+        try
+        {
+            var date = ((DateTime)UnixEpoch).AddMilliseconds(value);
+            return date.ToLocalTime();
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7072), ex, value), UPK.DB);
+        }
+
+        return DateTime.MinValue;
+    }
+
+    /// <summary>
+    /// Converts from a timestamp relative to 01/01/2001 (UTC) to local time.
+    /// </summary>
+    public static DateTime FromAppleTimestamp(double value)
+    {
+        if (value == 0 || value == long.MinValue) return DateTime.MinValue;
+
+        try
+        {
+            if (value >= 315537897600000) value /= 1000000000;
+
+            double maxSeconds = (new TimeSpan((AppleEpoch as DateTime? ?? DateTime.MinValue).Ticks)).TotalSeconds;
+            if (maxSeconds > Math.Abs(value) || value >= 0)
+            {
+                var date = ((DateTime)AppleEpoch).AddSeconds(value);
+                return date.ToLocalTime();
+            }
+
+            return ((DateTime)AppleEpoch).AddMilliseconds(value).ToLocalTime();
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7179), ex.Message, value), UPK.DB);
+        }
+
+        return DateTime.MinValue;
+    }
+
+    public static DateTime FromAppleSeconds(double value)
+    {
+        if (value == 0 || value == long.MinValue) return DateTime.MinValue;
+
+        try
+        {
+            var date = ((DateTime)AppleEpoch).AddSeconds(value);
+            return date.ToLocalTime();
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7179), ex.Message, value), UPK.DB);
+        }
+
+        return DateTime.MinValue;
+    }
+
+    [Marker]
+    public static double ToMacSeconds(DateTime value)
+    {
+        if (value == DateTime.MinValue) return 0;
+
+        try
+        {
+            var dt = value.ToUniversalTime();
+            var result = dt.Subtract((DateTime)MacEpoch);
+            return result.TotalSeconds;
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7282), ex, value), UPK.DB);
+        }
+
+        return 0;
+    }
+
+    [Marker]
+    public static double ToUnixSeconds(DateTime value)
+    {
+        if (value == DateTime.MinValue) return 0;
+
+        try
+        {
+            var dt = value.ToUniversalTime();
+            var result = dt.Subtract((DateTime)UnixEpoch);
+            return result.TotalSeconds;
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7383), ex, value), UPK.DB);
+        }
+
+        return 0;
+    }
+
+    [Marker]
+    public static double ToUnixMilliseconds(DateTime value)
+    {
+        if (value == DateTime.MinValue) return 0;
+
+        try
+        {
+            var dt = value.ToUniversalTime();
+            var result = dt.Subtract((DateTime)UnixEpoch);
+            return result.TotalMilliseconds;
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7482), ex, value), UPK.DB);
+        }
+
+        return 0;
+    }
+
+    [Marker]
+    public static double ToAppleSeconds(DateTime value)
+    {
+        try
+        {
+            if (value == DateTime.MinValue) return 0;
+            var dt = value.ToUniversalTime();
+            return dt.Subtract((DateTime)AppleEpoch).TotalSeconds;
+        }
+        catch (Exception ex)
+        {
+            VPK.I(string.Format(KVK.I(7585), ex.Message, value), UPK.DB);
+        }
+
+        return 0;
+    }
+
+    [Marker]
+    public static long ToAppleSecondsInt64(DateTime value)
+    {
+        return (long)DateTimeConverter.ToAppleSeconds(value);
+    }
+
+    [Marker]
+    public static FILETIME ToFileTime(DateTime value)
+    {
+        var fileTime = default(FILETIME);
+
+        if (value != DateTime.MinValue)
+        {
+            if (value != DateTime.MaxValue)
+            {
+                try
+                {
+                    var i64 = value.ToFileTimeUtc();
+
+                    // We get a Win32 Filetime Native version (== UTC).. high/low..
+                    fileTime.dwHighDateTime = (int)(i64 >> 32);
+                    fileTime.dwLowDateTime = (int)(i64 & 0xFFFFFFFFL);
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        return fileTime;
+    }
+
+    [Marker]
+    public static bool IsValidFileTime(DateTime value)
+    {
+        if (value != DateTime.MinValue)
+        {
+            // UTC to Windows file Time starts from 01/01/1601 as 0 tick count.
+            var ticks = value.Kind != DateTimeKind.Local ? value.Ticks : value.ToUniversalTime().Ticks;
+            ticks -= 504911232000000000;
+
+            return ticks >= 0;
+        }
+
+        return false;
+    }
+}

@@ -1,0 +1,191 @@
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// Implements execturion of a sequence of tasks.
+    /// </summary>
+    public class TUK : ITK, CGK
+    {
+        /// <summary>
+        /// Specifies the the join/filter semantics in a task sequence.
+        /// </summary>
+        public enum SUK : int
+        {
+            /// <summary>
+            /// Requires that all tasks to pass
+            /// </summary>
+            I,
+
+            /// <summary>
+            /// Succeeds only when the deciding task is the designated task
+            /// </summary>
+            Z,
+
+            /// <summary>
+            /// Succeeds only when the deciding task is not the designated task
+            /// </summary>
+            AB
+        }
+
+        private List<AGK> tasks;
+
+        private SUK semantic;
+
+        private AGK designatedTask;
+        private AGK decidingTask;
+        private object decidedResult;
+
+        public TUK(AGK[] I, SUK Z, AGK AB, SyncCompletedHandler BB, object CB)
+            : base(BB, CB)
+        {
+            if (I != null)
+            {
+                tasks = new List<AGK>(I);
+            }
+            else
+            {
+                tasks = new List<AGK>();
+            }
+
+            semantic = Z;
+            designatedTask = AB;
+        }
+
+        protected override void Z(bool I)
+        {
+            foreach (AGK to in tasks)
+            {
+                to.AB();
+            }
+
+            tasks = null;
+
+            base.Z(I);
+        }
+
+        public void VF(AGK I)
+        {
+            tasks.Add(I);
+        }
+
+        protected override bool I(object I)
+        {
+            return BE();
+        }
+
+        public override bool BE(int I)
+        {
+            if (semantic == SUK.I)
+            {
+                bool result = VF(tasks.ToArray(), I);
+
+                if (result)
+                {
+                    foreach (AGK to in tasks)
+                    {
+                        if (!to.ZD)
+                        {
+                            ((KTK)this).WF = false;
+                        }
+                    }
+                    ((KTK)this).YF();
+                }
+            }
+            else
+            {
+                AGK fail = acn(tasks.ToArray(), I);
+
+                if (fail != null)
+                {
+                    decidingTask = fail;
+
+                    bool success = fail.ZD;
+
+                    if (designatedTask != null)
+                    {
+                        if (semantic == SUK.Z)
+                        {
+                            success &= ReferenceEquals(fail, designatedTask);
+                        }
+                        else
+                        {
+                            success &= !ReferenceEquals(fail, designatedTask);
+                        }
+
+                        if (fail != null)
+                        {
+                            LHK res;
+
+                            res = fail.CE(-1);
+
+                            if (!success)
+                            {
+                                if (res != null)
+                                {
+                                    qe = res.ErrorText;
+                                    qd = res.ErrorCode;
+                                    qf = res.Error;
+                                }
+                            }
+                            else
+                            {
+                                if (!res.Cancelled)
+                                    decidedResult = res.Result;
+                            }
+                        }
+                    }
+
+                    XF(success);
+                }
+                else
+                {
+                    if (I == -1)
+                    {
+                        XF(false);
+                    }
+                }
+            }
+
+            return ZD;
+        }
+
+        /// <summary>
+        /// Gets a collection of the enclosed tasks
+        /// </summary>
+        public ICollection<AGK> GE
+        {
+            get
+            {
+                return tasks;
+            }
+        }
+
+        public override object DB
+        {
+            get
+            {
+                if (decidingTask != null)
+                    return decidedResult;
+                else
+                    return base.DB;
+            }
+        }
+
+        public int HE
+        {
+            get
+            {
+                return -1;
+            }
+        }
+
+        public int IE
+        {
+            get
+            {
+                return -1;
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace A
+{
+    [TNK]
+    public static class QUK
+    {
+        /// <summary>
+        /// Gets the result, if any, of the
+        /// task
+        /// </summary>
+        [TNK]
+        public static object I(AGK I, int Z)
+        {
+            LHK result;
+
+            result = I.CE(Z);
+
+            return result.Result;
+        }
+
+        /// <summary>
+        /// Gets the error code, if any, of the task.
+        /// Returns zero if no task exists or the task
+        /// does not have a error code
+        /// </summary>
+        [TNK]
+        public static int acw(AGK I, int Z)
+        {
+            LHK result;
+
+            result = I.CE(Z);
+
+            return result.ErrorCode;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace A
+{
+	/// <include path='Docs/doc[@for="SPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	[TNK]
+	public static class VersionHelper
+	{
+		/// <include path='Docs/doc[@for="SPK.NormalizeVersionNumber(Version)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+   		[TNK]
+		public static Version NormalizeVersionNumber(Version version) {
+			if (version.Major >= 0 && version.Minor >= 0 && version.Revision >= 0 && version.Build >= 0) {
+				return version;
+			}
+			int major = Math.Max(0, version.Major);
+			int minor = Math.Max(0, version.Minor);
+			int revision = Math.Max(0, version.Revision);
+			int build = Math.Max(0, version.Build);
+			return new Version(major, minor, build, revision);
+		}
+		
+		/// <include path='Docs/doc[@for="SPK.ToString(Version, Int32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+   		[TNK]
+		public static string ToString(Version version, int fieldCount) {
+			return NormalizeVersionNumber(version).ToString(fieldCount);
+		}
+	}
+}

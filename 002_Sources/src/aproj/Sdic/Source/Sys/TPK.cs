@@ -1,0 +1,141 @@
+namespace A
+{
+	using System;
+	using System.Diagnostics;
+	using System.IO;
+	
+	/// <include path='Docs/doc[@for="TPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	public class FileTracer
+	{		
+		// Protected Member Variables ///////////////////////////////////////
+		
+		/// <include path='Docs/doc[@for="TPK.jo"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		private UPK level;
+		/// <include path='Docs/doc[@for="TPK.jp"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		private string fileName;
+		/// <include path='Docs/doc[@for="TPK.jq"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		private object syncRoot;
+		
+
+		// Constructor(s) ///////////////////////////////////////////////////
+
+		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/Constructor/*'       file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="I"]/*'   file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="Z"]/*' file='..\CodeDoc\Doc.xml'/>
+		public FileTracer(UPK level, string fileName) {
+			this.level = UPK.GB;
+			this.fileName = string.Empty;
+			syncRoot = new object();
+			if (string.IsNullOrEmpty(fileName)) {
+				this.level = UPK.I;
+			} else {
+				this.level = level;
+				this.FileName = fileName;
+			}
+		}
+
+		// Public Interface /////////////////////////////////////////////////
+		
+		public void TraceMessages(UPK level, string[] messages) {
+			foreach(string message in messages) {
+				this.TraceMessage(level, message);
+			}
+		}
+		
+		/// <include path='Docs/doc[@for="TPK.TraceException(Exception, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <seealso cref="m:TraceException(Exception)"/>
+		public void TraceException(Exception exception, string message) {
+			TraceMessage(UPK.DB, string.Format(KVK.I(9453), message, exception.ToString()));
+		}
+		
+		/// <include path='Docs/doc[@for="TPK.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <seealso cref="m:TraceException(Exception,String)"/>
+		public void TraceException(Exception exception) {
+			TraceMessage(UPK.DB, exception.ToString());
+		}
+		
+		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
+		/// <seealso cref="m:TraceException(Exception)"/>
+		/// <seealso cref="m:TraceException(Exception,String)"/>
+		public void TraceMessage(UPK level, string format, params object[] args) {
+			TraceMessage(level, string.Format(format, args));
+		}
+		
+		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)"]/Method/*'      file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)/param[@name="I"]"]/*'  file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)/param[@name="Z"]"]/*'  file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <seealso cref="m:TraceException(Exception)"/>
+		/// <seealso cref="m:TraceException(Exception,String)"/>
+		public void TraceMessage(UPK level, string message) {
+			if ((this.level & level) == 0) {
+				return;
+			}
+			object lockObject = syncRoot;
+			System.Threading.Monitor.Enter(lockObject);
+			try {
+				try {
+					FileStream stream = new FileStream(fileName, FileMode.Append, FileAccess.Write, FileShare.Read);
+					StreamWriter writer = new StreamWriter(stream);
+					writer.WriteLine(string.Format(KVK.I(9472), DateTime.Now.ToString(), level.ToString(), message));
+					writer.Flush();
+					writer.Close();
+					stream.Close();
+				} catch (Exception ex) {
+					Trace.WriteLine(string.Format(KVK.I(9503), ex.Message));
+				}
+			} finally {
+				System.Threading.Monitor.Exit(lockObject);
+			}
+		}
+
+		private string GetLogFileName(string path) {
+			string name = Path.GetFileNameWithoutExtension(path);
+			string directory = Path.GetDirectoryName(path);
+			string result = Path.Combine(directory, string.Format(KVK.I(9582), name, DateTime.Now.ToString(KVK.I(9605))));
+			try {
+				string folder = Path.GetDirectoryName(path);
+				if (!Directory.Exists(folder)) {
+					Directory.CreateDirectory(folder);
+				}
+				object lockObject = syncRoot;
+				System.Threading.Monitor.Enter(lockObject);
+				try {
+					int index = 0;
+					while (File.Exists(path) && index < 10) {
+						result = Path.Combine(directory, string.Format(KVK.I(9652), name, DateTime.Now.ToString(KVK.I(9605)), index++));
+					}
+					return result;
+				} finally {
+					System.Threading.Monitor.Exit(lockObject);
+				}
+			} catch (Exception ex) {
+				Trace.WriteLine(string.Format(KVK.I(9681), ex.Message));
+			}
+			return result;
+		}
+
+		public UPK TraceLevel {
+			get {
+				return level;
+			}
+			set {
+				level = value;
+			}
+		}
+
+		public string FileName {
+			get {
+				return fileName;
+			}
+			private set {
+				fileName = GetLogFileName(value);
+			}
+		}
+	}
+}
