@@ -94,7 +94,7 @@ namespace A {
         /// <summary>
         /// The uname() function shall store information identifying the current system in the structure pointed to by buf.
         /// </summary>
-        [DllImport("libc.dylib", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         private static extern int uname([MarshalAs(UnmanagedType.LPStr)] StringBuilder buf);
         static SOK() {
             SOK.IsUnicodeCharSet = System.Runtime.InteropServices.Marshal.SystemDefaultCharSize > 1;
@@ -376,7 +376,7 @@ namespace A {
                     }
                 }
                 catch (System.Exception ex) {
-                    A.VPK.WriteLineErr(SysConstd.GETVERSIONEX_FUNCTION_FAIL_ERR, ex);
+                    A.Tracer.TraceError(SysConstd.GETVERSIONEX_FUNCTION_FAIL_ERR, ex);
                 }
                 finally {
                     SOK.FreeLibrary(hKernel32);

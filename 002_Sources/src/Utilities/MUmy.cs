@@ -89,17 +89,17 @@ namespace A
 
         public virtual short IB()
         {
-            return QNK.IB(this.reader.ReadInt16());
+            return ByteOrder.FromBigEndianInt16(this.reader.ReadInt16());
         }
 
         public virtual int JB()
         {
-            return QNK.HB(this.reader.ReadInt32());
+            return ByteOrder.FromBigEndianInt32(this.reader.ReadInt32());
         }
 
         public virtual long KB()
         {
-            return QNK.GB(this.reader.ReadInt64());
+            return ByteOrder.FromBigEndianInt64(this.reader.ReadInt64());
         }
 
         public virtual sbyte LB()
@@ -114,17 +114,17 @@ namespace A
 
         public virtual ushort NB()
         {
-            return QNK.LB(this.reader.ReadUInt16());
+            return ByteOrder.FromBigEndianUInt16(this.reader.ReadUInt16());
         }
 
         public virtual uint OB()
         {
-            return QNK.KB(this.reader.ReadUInt32());
+            return ByteOrder.FromBigEndianUInt32(this.reader.ReadUInt32());
         }
 
         public virtual ulong PB()
         {
-            return QNK.JB(this.reader.ReadUInt64());
+            return ByteOrder.FromBigEndianUInt64(this.reader.ReadUInt64());
         }
 
         public virtual Stream QB

@@ -74,27 +74,27 @@ namespace A
 
         public virtual void CB(float value)
         {
-            this.writer.Write(QNK.EB(value));
+            this.writer.Write(ByteOrder.ToBigEndianSingle(value));
         }
 
         public virtual void CB(double value)
         {
-            this.writer.Write(QNK.FB(value));
+            this.writer.Write(ByteOrder.ToBigEndianDouble(value));
         }
 
         public virtual void CB(short value)
         {
-            this.writer.Write(QNK.I(value));
+            this.writer.Write(ByteOrder.ToBigEndianInt16(value));
         }
 
         public virtual void CB(int value)
         {
-            this.writer.Write(QNK.Z(value));
+            this.writer.Write(ByteOrder.ToBigEndianInt32(value));
         }
 
         public virtual void CB(long value)
         {
-            this.writer.Write(QNK.AB(value));
+            this.writer.Write(ByteOrder.ToBigEndianInt64(value));
         }
 
         public virtual void CB(string value)
@@ -104,17 +104,17 @@ namespace A
 
         public virtual void CB(ushort value)
         {
-            this.writer.Write(QNK.BB(value));
+            this.writer.Write(ByteOrder.ToBigEndianUInt16(value));
         }
 
         public virtual void CB(uint value)
         {
-            this.writer.Write(QNK.CB(value));
+            this.writer.Write(ByteOrder.ToBigEndianUInt32(value));
         }
 
         public virtual void CB(ulong value)
         {
-            this.writer.Write(QNK.DB(value));
+            this.writer.Write(ByteOrder.ToBigEndianUInt64(value));
         }
 
         public virtual void CB(byte[] buffer, int index, int count)

@@ -13,7 +13,7 @@ namespace A
             }
             else
             {
-                result = (short)QNK.JC(BitConverter.ToUInt16(buffer, offset));
+                result = (short)ByteOrder.SwapUInt16(BitConverter.ToUInt16(buffer, offset));
             }
             return result;
         }
@@ -27,7 +27,7 @@ namespace A
             }
             else
             {
-                result = QNK.JC(BitConverter.ToUInt16(buffer, offset));
+                result = ByteOrder.SwapUInt16(BitConverter.ToUInt16(buffer, offset));
             }
             return result;
         }
@@ -41,7 +41,7 @@ namespace A
             }
             else
             {
-                result = (int)QNK.LC(BitConverter.ToUInt32(buffer, offset));
+                result = (int)ByteOrder.SwapUInt32(BitConverter.ToUInt32(buffer, offset));
             }
             return result;
         }
@@ -55,7 +55,7 @@ namespace A
             }
             else
             {
-                result = QNK.LC(BitConverter.ToUInt32(buffer, offset));
+                result = ByteOrder.SwapUInt32(BitConverter.ToUInt32(buffer, offset));
             }
             return result;
         }
@@ -69,7 +69,7 @@ namespace A
             }
             else
             {
-                result = (long)QNK.MC(BitConverter.ToUInt64(buffer, offset));
+                result = (long)ByteOrder.SwapUInt64(BitConverter.ToUInt64(buffer, offset));
             }
             return result;
         }
@@ -83,7 +83,7 @@ namespace A
             }
             else
             {
-                result = QNK.MC(BitConverter.ToUInt64(buffer, offset));
+                result = ByteOrder.SwapUInt64(BitConverter.ToUInt64(buffer, offset));
             }
             return result;
         }
@@ -214,7 +214,7 @@ namespace A
             }
             else
             {
-                result = QNK.NC(BitConverter.ToSingle(buffer, offset));
+                result = ByteOrder.SwapSingle(BitConverter.ToSingle(buffer, offset));
             }
             return result;
         }
@@ -228,7 +228,7 @@ namespace A
             }
             else
             {
-                result = QNK.OC(BitConverter.ToDouble(buffer, offset));
+                result = ByteOrder.SwapDouble(BitConverter.ToDouble(buffer, offset));
             }
             return result;
         }
@@ -247,7 +247,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.GC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapInt16(value));
             }
             return result;
         }
@@ -261,7 +261,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.HC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapInt32(value));
             }
             return result;
         }
@@ -275,7 +275,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.IC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapInt64(value));
             }
             return result;
         }
@@ -289,7 +289,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.JC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapUInt16(value));
             }
             return result;
         }
@@ -303,7 +303,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.LC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapUInt32(value));
             }
             return result;
         }
@@ -317,7 +317,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.MC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapUInt64(value));
             }
             return result;
         }
@@ -331,7 +331,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.NC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapSingle(value));
             }
             return result;
         }
@@ -345,7 +345,7 @@ namespace A
             }
             else
             {
-                result = BitConverter.GetBytes(QNK.OC(value));
+                result = BitConverter.GetBytes(ByteOrder.SwapDouble(value));
             }
             return result;
         }
@@ -374,7 +374,7 @@ namespace A
                     }
                     else
                     {
-                        byte[] array = CYK.I(3);
+                        byte[] array = new byte[3];
                         array[0] = (byte)(value >> 16);
                         array[1] = (byte)(value >> 8);
                         array[2] = (byte)value;
@@ -388,7 +388,7 @@ namespace A
             }
             else
             {
-                byte[] array2 = CYK.I(1);
+                byte[] array2 = new byte[1];
                 array2[0] = (byte)value;
                 result = array2;
             }
@@ -419,7 +419,7 @@ namespace A
                     }
                     else
                     {
-                        byte[] array = CYK.I(3);
+                        byte[] array = new byte[3];
                         array[0] = (byte)(value >> 16);
                         array[1] = (byte)(value >> 8);
                         array[2] = (byte)value;
@@ -433,7 +433,7 @@ namespace A
             }
             else
             {
-                byte[] array2 = CYK.I(1);
+                byte[] array2 = new byte[1];
                 array2[0] = (byte)value;
                 result = array2;
             }

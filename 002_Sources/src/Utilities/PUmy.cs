@@ -28,7 +28,7 @@ namespace A
                     }
                     else
                     {
-                        result = (int)(BitConverter.ToUInt16(buffer, offset + 1) | buffer[offset] << 16);
+                        result = (int)(BitConverter.ToUInt16(buffer, offset) | buffer[offset + 2] << 16);
                     }
                 }
                 else
@@ -67,7 +67,7 @@ namespace A
                     }
                     else
                     {
-                        result = (uint)(BitConverter.ToUInt16(buffer, offset + 1) | (uint)buffer[offset] << 16);
+                        result = (uint)(BitConverter.ToUInt16(buffer, offset) | (uint)buffer[offset + 2] << 16);
                     }
                 }
                 else
@@ -106,7 +106,7 @@ namespace A
                     }
                     else
                     {
-                        result = (long)((ulong)(BitConverter.ToUInt16(buffer, offset + 1) | buffer[offset] << 16));
+                        result = (long)((ulong)(BitConverter.ToUInt16(buffer, offset) | buffer[offset + 2] << 16));
                     }
                 }
                 else
@@ -145,7 +145,7 @@ namespace A
                     }
                     else
                     {
-                        result = (ulong)(BitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                        result = (ulong)(BitConverter.ToUInt16(buffer, offset) + ((uint)buffer[offset + 2] << 16));
                     }
                 }
                 else

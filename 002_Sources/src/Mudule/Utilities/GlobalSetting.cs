@@ -47,6 +47,24 @@ namespace ZALRELIN.Common
         AMD64 = 9,
         Unknown = 0xffff
     }
+    public enum OSArchitecture
+    {
+        ArchUnknown = 0,
+        Arch16Bit = 1,
+        Arch32Bit = 2,
+        Arch64Bit = 3
+    }
+    public enum WinNTType
+    {
+        WorkStation = 1,
+        DomainController = 2,
+        Server = 3
+    }
+    public enum FriendlyOSVersion
+    {
+        Win95, Win98, WinME, NT351, NT40, Win2K, XP, Win2003, Vista, Win2008, Win7, Win2008R2, Win8, Win81, Win10, WinNewer,
+        Unix, Linux, FreeBSD, MaxOSX
+    }
     public struct SYSTEM_INFO
     {
         public short wProcessorArchitecture;

@@ -30,7 +30,7 @@ public static class FileSystemHelper
                 }
                 catch (Exception ex)
                 {
-                    VPK.Z(VVK.I(string.Format(KVK.I(7859), path), ex.Message), UPK.DB);
+                    Tracer.Write(VVK.I(string.Format(KVK.I(7859), path), ex.Message), UPK.Error);
                     Thread.Sleep(3000);
                     continue;
                 }
@@ -59,7 +59,7 @@ public static class FileSystemHelper
         }
         catch (Exception ex)
         {
-            VPK.Z(VVK.I(string.Format(KVK.I(7916), path), ex.Message), UPK.DB);
+            Tracer.Write(VVK.I(string.Format(KVK.I(7916), path), ex.Message), UPK.Error);
         }
 
         return false;

@@ -118,7 +118,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(6864), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(6864), ex, value), UPK.Error);
         }
 
         return DateTime.MinValue;
@@ -138,7 +138,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(6969), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(6969), ex, value), UPK.Error);
         }
 
         return DateTime.MinValue;
@@ -155,7 +155,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7072), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7072), ex, value), UPK.Error);
         }
 
         return DateTime.MinValue;
@@ -183,7 +183,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7179), ex.Message, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), UPK.Error);
         }
 
         return DateTime.MinValue;
@@ -200,7 +200,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7179), ex.Message, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), UPK.Error);
         }
 
         return DateTime.MinValue;
@@ -219,7 +219,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7282), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7282), ex, value), UPK.Error);
         }
 
         return 0;
@@ -238,7 +238,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7383), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7383), ex, value), UPK.Error);
         }
 
         return 0;
@@ -257,7 +257,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7482), ex, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7482), ex, value), UPK.Error);
         }
 
         return 0;
@@ -274,7 +274,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            VPK.I(string.Format(KVK.I(7585), ex.Message, value), UPK.DB);
+            Tracer.TraceMessage(string.Format(KVK.I(7585), ex.Message, value), UPK.Error);
         }
 
         return 0;

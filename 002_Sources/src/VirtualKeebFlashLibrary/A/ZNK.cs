@@ -60,7 +60,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            VPK.Z(KVK.I(7727), ex);
+            Tracer.TraceError(KVK.I(7727), ex);
         }
 
         return false;
@@ -83,7 +83,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            VPK.Z(KVK.I(7766), ex);
+            Tracer.TraceError(KVK.I(7766), ex);
         }
 
         return false;
@@ -104,7 +104,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            VPK.Z(KVK.I(7807), ex);
+            Tracer.TraceError(KVK.I(7807), ex);
             return false;
         }
     }

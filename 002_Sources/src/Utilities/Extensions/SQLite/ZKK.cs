@@ -247,7 +247,7 @@ namespace A {
 				blResult = false;
 				VPK.I(
 					"CreateDB(\"{0}\") Failed. " + ex,
-					UPK.DB );
+					UPK.Error );
 			}
 
 			return blResult;

@@ -107,33 +107,33 @@ namespace A
 	    /// <include path='Docs/doc[@for="KPK.ReadSingle()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual float ReadSingle() {
 			byte[] buffer = reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(float)));
-			return JPK.zf(buffer, 0);
+			return System.BitConverter.ToSingle(buffer, 0);
 	    }
 	    
 	    public virtual double ReadDouble() {
 			byte[] buffer = reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(double)));
-			return JPK.zg(buffer, 0);
+			return System.BitConverter.ToDouble(buffer, 0);
 	    }
 	    
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadInt16()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual short ReadInt16() {
 			short s = reader.ReadInt16();
-			return QNK.OB(s);
+			return ByteOrder.ToLittleEndianInt16(s);
 	    }
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadInt32()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:ReadUInt32"/>
 		public virtual int ReadInt32() {
 			int i = reader.ReadInt32();
-			return QNK.PB(i);
+			return ByteOrder.ToLittleEndianInt32(i);
 	    }
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadInt64()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:ReadUInt64"/>
 		public virtual long ReadInt64() {
 			long l = reader.ReadInt64();
-			return QNK.QB(l);
+			return ByteOrder.ToLittleEndianInt64(l);
 	    }
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadSByte()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -150,19 +150,19 @@ namespace A
 	    /// <include path='Docs/doc[@for="KPK.ReadUInt16()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:ReadInt16"/>
 		public virtual ushort ReadUInt16() {
-			return QNK.RB(reader.ReadUInt16());
+			return ByteOrder.ToLittleEndianUInt16(reader.ReadUInt16());
 	    }
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadUInt32()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:ReadInt32"/>
 		public virtual uint ReadUInt32() {
-			return QNK.SB(reader.ReadUInt32());
+			return ByteOrder.ToLittleEndianUInt32(reader.ReadUInt32());
 	    }
 	    
 	    /// <include path='Docs/doc[@for="KPK.ReadUInt64()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:ReadInt64"/>
 		public virtual ulong ReadUInt64() {
-			return QNK.TB(reader.ReadUInt64());
+			return ByteOrder.ToLittleEndianUInt64(reader.ReadUInt64());
 	    }
 	    
 	    // Public Properties ///////////////////////////////////////////////

@@ -87,27 +87,27 @@ namespace A
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Single)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(float value) {
-	    	writer.Write(QNK.EC(value));
+	    	writer.Write(ByteOrder.FromLittleEndianSingle(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Double)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(double value) {
-	    	writer.Write(QNK.FC(value));
+	    	writer.Write(ByteOrder.FromLittleEndianDouble(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Int16)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(short value) {
-	    	writer.Write(QNK.YB(value));
+	    	writer.Write(ByteOrder.FromLittleEndianInt16(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Int32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(int value) {
-	    	writer.Write(QNK.XB(value));
+	    	writer.Write(ByteOrder.FromLittleEndianInt32(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Int64)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(long value) {
-	    	writer.Write(QNK.WB(value));
+	    	writer.Write(ByteOrder.FromLittleEndianInt64(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -117,17 +117,17 @@ namespace A
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(UInt16)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(ushort value) {
-	    	writer.Write(QNK.CC(value));
+	    	writer.Write(ByteOrder.FromLittleEndianUInt16(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(UInt32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(uint value) {
-	    	writer.Write(QNK.AC(value));
+	    	writer.Write(ByteOrder.FromLittleEndianUInt32(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(UInt64)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public virtual void Write(ulong value) {
-	    	writer.Write(QNK.ZB(value));
+	    	writer.Write(ByteOrder.FromLittleEndianUInt64(value));
 	    }
 	    
 	    /// <include path='Docs/doc[@for="LPK.Write(Byte[], Int32, Int32)"]/Method/*'       file='..\CodeDoc\Doc.xml'/>

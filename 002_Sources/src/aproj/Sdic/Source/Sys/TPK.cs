@@ -23,11 +23,11 @@ namespace A
 		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="I"]/*'   file='..\CodeDoc\Doc.xml'/>
 		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="Z"]/*' file='..\CodeDoc\Doc.xml'/>
 		public FileTracer(UPK level, string fileName) {
-			this.level = UPK.GB;
+			this.level = UPK.All;
 			this.fileName = string.Empty;
 			syncRoot = new object();
 			if (string.IsNullOrEmpty(fileName)) {
-				this.level = UPK.I;
+				this.level = UPK.None;
 			} else {
 				this.level = level;
 				this.FileName = fileName;
@@ -47,7 +47,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public void TraceException(Exception exception, string message) {
-			TraceMessage(UPK.DB, string.Format(KVK.I(9453), message, exception.ToString()));
+			TraceMessage(UPK.Error, string.Format(KVK.I(9453), message, exception.ToString()));
 		}
 		
 		/// <include path='Docs/doc[@for="TPK.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -55,7 +55,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
 		public void TraceException(Exception exception) {
-			TraceMessage(UPK.DB, exception.ToString());
+			TraceMessage(UPK.Error, exception.ToString());
 		}
 		
 		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -107,7 +107,7 @@ namespace A
 				System.Threading.Monitor.Enter(lockObject);
 				try {
 					int index = 0;
-					while (File.Exists(path) && index < 10) {
+					while (File.Exists(result) && index < 10) {
 						result = Path.Combine(directory, string.Format(KVK.I(9652), name, DateTime.Now.ToString(KVK.I(9605)), index++));
 					}
 					return result;

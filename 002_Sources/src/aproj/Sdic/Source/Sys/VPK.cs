@@ -10,7 +10,7 @@ namespace A
 		
 		/// <include path='Docs/doc[@for="VPK.Static()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
 		static Tracer() {
-			traceLevel = UPK.EB;
+			traceLevel = UPK.ErrorTrace;
 		}
 		
 		/// <include path='Docs/doc[@for="VPK.Flush()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -20,7 +20,7 @@ namespace A
 		
 		/// <include path='Docs/doc[@for="VPK.TraceMessage(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static void TraceMessage(string message) {
-			if (IsTraceLevel(UPK.DB)) {
+			if (IsTraceLevel(UPK.Error)) {
 				Trace.WriteLine(message);
 			}
 		}
@@ -47,7 +47,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public static void TraceException(string message, Exception exception) {
-			if ((Tracer.TraceLevel & UPK.DB) == UPK.DB) {
+			if ((Tracer.TraceLevel & UPK.Error) == UPK.Error) {
 				if (!string.IsNullOrEmpty(message)) {
 					Trace.WriteLine(message);
 				}
@@ -55,7 +55,7 @@ namespace A
 					Trace.WriteLine(exception.ToString());
 					exception = exception.InnerException;
 					if (exception != null) {
-						Tracer.TraceMessage(KVK.I(9782), UPK.EB);
+						Tracer.TraceMessage(KVK.I(9782), UPK.ErrorTrace);
 					}
 				}
 				Tracer.Flush();

@@ -1,0 +1,15 @@
+namespace A
+{
+    /// <summary>
+    /// Names and texts of the system detection (SOK) and path (ZOK) helpers.
+    /// </summary>
+    public static class SysConstd
+    {
+        public const string SYSTEM_APPLE = "Darwin";
+        public const string SYSTEM_LINUX = "Linux";
+        public const string SYSTEM_BSD = "FreeBSD";
+        public const string KERNEL32_MODULE = "kernel32.dll";
+        public const string GETVERSIONEX_FUNCTION = "GetVersionExA";
+        public const string GETVERSIONEX_FUNCTION_FAIL_ERR = "Cannot get the OS version from kernel32.dll.";
+    }
+}
