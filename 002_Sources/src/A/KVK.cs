@@ -9,6 +9,8 @@ namespace A
     {
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
+            { 10, "." },
+            { 6342, "Not ready" },
             { 6445, "PATH" },
             { 6454, "LD_LIBRARY_PATH" },
             { 6529, "The service {0} already exists in the service container." },
@@ -34,6 +36,7 @@ namespace A
             { 8007, "\"" },
             { 8010, "/d/c " },
             { 8021, "cmd.exe" },
+            { 9450, "/" },
             { 9453, "{0} - {1}" },
             { 9472, "[{0}] [{1}] {2}" },
             { 9503, "FileTracer failed to write message: {0}" },
@@ -42,6 +45,10 @@ namespace A
             { 9652, "{0}_{1}{2}.log" },
             { 9681, "FileTracer failed to prepare the log file name {0}" },
             { 9782, "Inner exception:" },
+            { 15920, "Cannot import a null node." },
+            { 15973, "Cannot import nodes of type '{0}'." },
+            { 17376, "values" },
+            { 17389, "\\n" },
         };
 
         /// <summary>

@@ -11,5 +11,6 @@ namespace A
         public const string KERNEL32_MODULE = "kernel32.dll";
         public const string GETVERSIONEX_FUNCTION = "GetVersionExA";
         public const string GETVERSIONEX_FUNCTION_FAIL_ERR = "Cannot get the OS version from kernel32.dll.";
+        public const string ASTERISK_SIGN = "*";
     }
 }

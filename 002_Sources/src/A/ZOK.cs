@@ -20,13 +20,13 @@ namespace A {
                 //path1 has more chars than path2
                 if (iDiff == 1) {
                     if (path1[path1.Length - 1] == System.IO.Path.DirectorySeparatorChar) {
-                        return string.Compare(path1, 0, path2, 0, path2.Length) == 0;
+                        return string.Compare(path1, 0, path2, 0, path2.Length, true) == 0;
                     }
                 }
                 // path2 has more chars than path1
                 else if (iDiff == -1) {
                     if (path2[path2.Length - 1] == System.IO.Path.DirectorySeparatorChar) {
-                        return string.Compare(path1, 0, path2, 0, path1.Length) == 0;
+                        return string.Compare(path1, 0, path2, 0, path1.Length, true) == 0;
                     }
                 }
             }
@@ -202,7 +202,7 @@ namespace A {
         /// <returns>True if fileExt is allowed for proceeding operation, False otherwise</returns>
         public static bool IsAllowedExtension(string[] extList, string fileExt) {
             if (extList != null) {
-                fileExt = RPK.JoinWithDot(fileExt).TrimStart('.').ToLower();
+                fileExt = PathHelper.JoinWithDot(fileExt).TrimStart('.').ToLower();
                 return System.Array.Exists(extList, (nestedSubExt) => { return ZOK.CheckExt(nestedSubExt, fileExt); });
             }
             return true;

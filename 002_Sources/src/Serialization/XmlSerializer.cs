@@ -302,7 +302,7 @@ namespace A
 			{
 				object val = null;
 
-				val = DeserializeArrayItems( elem, mi, t, xName );
+				val = t == typeof( byte[] ) ? (object)elem.InnerText : DeserializeArrayItems( elem, mi, t, xName );
 
 				SetMember( mi, obj, val );
 			}
@@ -505,7 +505,7 @@ namespace A
 
 				if ( elem != null )
 				{
-					if ( StringUtils.EqualsCaseless( elem.Name, elementName ) )
+					if ( XmlHelper.EqualsIgnoreCase( elem.Name, elementName ) )
 					{
 						object item = DeserializeValue( elem, itemType );
 						items.Add( item );
@@ -555,7 +555,7 @@ namespace A
 				{
 					if ( eNode.NodeType == XmlNodeType.Element )
 					{
-						if ( StringUtils.EqualsCaseless( xName, eNode.Name ) )
+						if ( XmlHelper.EqualsIgnoreCase( xName, eNode.Name ) )
 						{
 							XmlElement eChild = (XmlElement)eNode;
 							object dataObj = Deserialize( eChild, customType );
@@ -577,7 +577,7 @@ namespace A
 		{
 			Type indexerType = typeof( Object );
 			// Get array from so we can get the content type
-			MemberInfo[] indexerInfo = t.GetMember( "Item", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance );
+			MemberInfo[] indexerInfo = t.GetMember( "Add", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance );
 
 			foreach( MemberInfo me in indexerInfo )
 			{
@@ -881,7 +881,7 @@ namespace A
 			else
 				xName = objectData.GetType().Name;
 
-			XmlElement newChild = XmlUtils.AppendElement( parent, xName );
+			XmlElement newChild = XmlUtils.AddChild( parent, xName );
 
 			Serialize( newChild, objectData );
 
@@ -986,7 +986,7 @@ namespace A
 
 						if (pi.PropertyType.IsEnum)
 						{
-							return Serialize( pi.PropertyType, (int)o );
+							return Serialize( pi.PropertyType, o );
 						}
 						else if (pi.PropertyType.IsGenericType)
 						{
@@ -1016,7 +1016,7 @@ namespace A
 			else
 				xName = t.Name;
 
-			XmlElement newChild = XmlUtils.AppendElement( parent, xName );
+			XmlElement newChild = XmlUtils.AddChild( parent, xName );
 
 			Serialize( newChild, t, objectData, defaultData );
 		}
@@ -1156,7 +1156,7 @@ namespace A
 
 		private bool IsKeyField( MemberInfo mi, object serializedData, object defaultData )
 		{
-			XmlKeyFieldAttribute kAttrib = (XmlKeyFieldAttribute)Attribute.GetCustomAttribute( mi, typeof(XmlKeyFieldAttribute), true );
+			BRK kAttrib = (BRK)Attribute.GetCustomAttribute( mi, typeof(BRK), true );
 			bool key =  kAttrib != null && kAttrib.Key;
 			if ( !key )
 			{

@@ -17,15 +17,15 @@ namespace ZALRELIN.Common
             string output;
             using (var p = new Process())
             {
-                if (OSUtils.IsWindows)
+                if (A.SOK.IsWindowsOS)
                 {
                     p.StartInfo.FileName = "cmd.exe";
                     p.StartInfo.Arguments = " /C " + cmd;
                 }
-                if (OSUtils.IsMacOSX)
+                else
                 {
-                    p.StartInfo.FileName = "/Applications/Utilities/Terminal.app";
-                    p.StartInfo.Arguments = cmd;
+                    p.StartInfo.FileName = "/bin/sh";
+                    p.StartInfo.Arguments = "-c \"" + cmd.Replace("\"", "\\\"") + "\"";
                 }
 
                 p.StartInfo.UseShellExecute = false;//必须禁用操作系统外壳程序
@@ -82,7 +82,7 @@ namespace ZALRELIN.Common
             }
             catch (System.Exception error)
             {
-                Loger.WriteLine("RunOtherProcessTool.Exception:", error);
+                A.Tracer.TraceError("RunOtherProcessTool.Exception:", error);
                 return "";
             }
         }

@@ -53,7 +53,7 @@ namespace ZALRELIN.Common
         {
             if (this.ptr != IntPtr.Zero)
             {
-                return StringUtils.StringFromUTF8(this.ptr);
+                return A.StringUtils.FromUtf8Pointer(this.ptr);
             }
             return null;
         }
@@ -84,7 +84,7 @@ namespace ZALRELIN.Common
 
         public static implicit operator EpochDateTime(DateTime value)
         {
-            return new EpochDateTime(DateTimeUtils.ToEpoch(value));
+            return new EpochDateTime(A.DateTimeConverter.ToUnixTime(value));
         }
 
         public override string ToString()
@@ -101,7 +101,7 @@ namespace ZALRELIN.Common
         {
             if (this.value != -1)
             {
-                return DateTimeUtils.DateTimeFromEpoch(this.value, DateTimeKind.Utc);
+                return A.DateTimeConverter.FromUnixTime(this.value);
             }
             return new DateTime();
         }
@@ -265,7 +265,7 @@ namespace ZALRELIN.Common
             {
                 if ((void*)last != (void*)null)
                 {
-                    return *last;
+                    return last[-1];
                 }
                 return IntPtr.Zero;
             }
@@ -434,7 +434,7 @@ namespace ZALRELIN.Common
             {
                 if ((void*)last != (void*)null)
                 {
-                    return (T)Marshal.PtrToStructure(*last, typeof(T));
+                    return (T)Marshal.PtrToStructure(last[-1], typeof(T));
                 }
                 return default(T);
             }
@@ -599,7 +599,7 @@ namespace ZALRELIN.Common
             {
                 if ((void*)last != (void*)null)
                 {
-                    return *last;
+                    return last[-1];
                 }
                 return 0;
             }
@@ -619,14 +619,14 @@ namespace ZALRELIN.Common
         {
             if (value.value != -1)
             {
-                return DateTimeUtils.DateTimeFrom2001(value.value, DateTimeKind.Local);
+                return A.DateTimeConverter.FromAppleSeconds(value.value);
             }
             return new DateTime();
         }
 
         public static implicit operator Epoch2001DateTime(DateTime value)
         {
-            return new Epoch2001DateTime(DateTimeUtils.ToEpoch2001(value));
+            return new Epoch2001DateTime(A.DateTimeConverter.ToAppleSecondsInt64(value));
         }
 
         public override string ToString()
@@ -634,7 +634,7 @@ namespace ZALRELIN.Common
             DateTime dateTime;
             if (value != -1)
             {
-                dateTime = DateTimeUtils.DateTimeFrom2001(value, DateTimeKind.Utc);
+                dateTime = A.DateTimeConverter.FromAppleSeconds(value).ToUniversalTime();
             }
             else
             {
@@ -802,7 +802,7 @@ namespace ZALRELIN.Common
             {
                 if ((void*)last != (void*)null)
                 {
-                    return *last;
+                    return last[-1];
                 }
                 return new CUTF8String();
             }
@@ -976,7 +976,7 @@ namespace ZALRELIN.Common
             {
                 if ((void*)last != (void*)null)
                 {
-                    return (T)Marshal.PtrToStructure((IntPtr)last, typeof(T));
+                    return (T)Marshal.PtrToStructure((IntPtr)(last - ItemSize), typeof(T));
                 }
                 return default(T);
             }

@@ -13,8 +13,8 @@ namespace A {
    if(!String.IsNullOrEmpty(text)) {
     Char first = text[0];
 
-    if(text.Length >= 3 && first == '0' && (text[1] == 'X' || text[1] == 'x')) Int32.TryParse(text.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out value);
-    else if(first == '$') Int32.TryParse(text.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out value);
+    if(text.Length >= 3 && first == '0' && (text[1] == 'X' || text[1] == 'x')) { if(!Int32.TryParse(text.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out value)) value = defaultValue; }
+    else if(first == '$') { if(!Int32.TryParse(text.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out value)) value = defaultValue; }
     else {
      if(!Int32.TryParse(text, out value)) value = defaultValue;
     }
@@ -26,7 +26,7 @@ namespace A {
   public static String GetAttribute(XmlElement element, String name) {
    XmlAttribute attribute;
    foreach(Object item in element.Attributes) {
-    attribute = CGL.I(item);
+    attribute = (XmlAttribute)item;
     if(XmlHelper.EqualsIgnoreCase(attribute.Name, name)) return attribute.Value;
    }
 
@@ -44,7 +44,7 @@ namespace A {
   public static XmlNode FindChild(XmlNode parent, String name) {
    XmlNode child;
    foreach(Object item in parent.ChildNodes) {
-    child = DCL.I(item);
+    child = (XmlNode)item;
 
     if(XmlHelper.EqualsIgnoreCase(child.Name, name))
 
@@ -57,12 +57,12 @@ namespace A {
   public static XmlElement GetOrCreateChild(XmlNode parent, String name) {
    XmlNode child = XmlHelper.FindChild(parent, name);
    if(child == null) child = CreateChild(parent, name);
-   return CBL.I(child);
+   return child as XmlElement;
   }
 
   public static XmlElement CreateChild(XmlNode parent, String name) {
    XmlElement child;
-   if(AGL.I(parent) != null) child = BGL.I(parent).CreateElement(name);
+   if(parent as XmlDocument != null) child = ((XmlDocument)parent).CreateElement(name);
    else {
     child = parent.OwnerDocument.CreateElement(name);
    }
@@ -74,7 +74,7 @@ namespace A {
   public static String GetChildText(XmlNode parent, String name) {
    XmlNode child;
    foreach(Object item in parent.ChildNodes) {
-    child = DCL.I(item);
+    child = (XmlNode)item;
     if(child.NodeType == XmlNodeType.Element && XmlHelper.EqualsIgnoreCase(child.Name, name))
 
      return child.InnerText;
@@ -116,7 +116,7 @@ namespace A {
   }
 
   public static XmlNode ImportNode(XmlDocument document, XmlNode node, String prefix, String localName, String namespaceUri, Boolean deep) {
-   XmlNode result = EBL.I;
+   XmlNode result = null;
    if(node == null) throw new InvalidOperationException(KVK.I(15920));
    XmlNodeType nodeType = node.NodeType;
    switch(nodeType) {
@@ -144,7 +144,7 @@ namespace A {
 
     return document.CreateComment(node.Value);
    case XmlNodeType.DocumentType:
-    XmlDocumentType documentType = YFL.I(node);
+    XmlDocumentType documentType = (XmlDocumentType)node;
 
     return document.CreateDocumentType(documentType.Name, documentType.PublicId, documentType.SystemId, documentType.InternalSubset);
    case XmlNodeType.DocumentFragment:
@@ -157,7 +157,7 @@ namespace A {
    case XmlNodeType.SignificantWhitespace:
     return document.CreateSignificantWhitespace(node.Value);
    case XmlNodeType.XmlDeclaration:
-    XmlDeclaration declaration = ZFL.I(node);
+    XmlDeclaration declaration = (XmlDeclaration)node;
 
     return document.CreateXmlDeclaration(declaration.Version, declaration.Encoding, declaration.Standalone);
    default:

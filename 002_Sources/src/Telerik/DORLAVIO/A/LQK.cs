@@ -13,7 +13,7 @@ namespace A
 		public LQK(string I)
 		{
 			XmlDocument document = new XmlDocument();
-			document.XmlResolver = FBL.I;
+			document.XmlResolver = null;
 			this.element = document.CreateElement(I);
 			document.AppendChild(this.element);
 		}
@@ -26,7 +26,7 @@ namespace A
 		public static LQK PB(Stream I)
 		{
 			XmlDocument document = new XmlDocument();
-			document.XmlResolver = FBL.I;
+			document.XmlResolver = null;
 			document.Load(I);
 			return new LQK(document.DocumentElement);
 		}
@@ -34,7 +34,7 @@ namespace A
 		public static LQK PB(string I)
 		{
 			XmlDocument document = new XmlDocument();
-			document.XmlResolver = FBL.I;
+			document.XmlResolver = null;
 			document.Load(I);
 			return new LQK(document.DocumentElement);
 		}
@@ -60,7 +60,7 @@ namespace A
 			
 			if (!string.IsNullOrEmpty(I))
 			{
-				result = A.DVK.Z(this.element, I, Z);
+				result = A.XmlUtils.GetChildValue(this.element, I, Z);
 			}
 			else
 			{
@@ -76,7 +76,7 @@ namespace A
 			
 			if (!string.IsNullOrEmpty(I))
 			{
-				result = A.DVK.I(this.element, I, Z);
+				result = A.XmlUtils.GetChildText(this.element, I, Z);
 			}
 			else
 			{
@@ -105,7 +105,7 @@ namespace A
 		{
 			if (!string.IsNullOrEmpty(I))
 			{
-				A.DVK.I(this.element, I, Z);
+				A.XmlUtils.SetChildValue(this.element, I, Z);
 			}
 			else
 			{
@@ -117,7 +117,7 @@ namespace A
 		{
 			if (!string.IsNullOrEmpty(I))
 			{
-				A.DVK.adl(this.element, I, Z);
+				A.XmlUtils.SetChildText(this.element, I, Z);
 			}
 			else
 			{
@@ -129,7 +129,7 @@ namespace A
 		{
 			if (!string.IsNullOrEmpty(I))
 			{
-				A.DVK.I(this.element, I, Z);
+				A.XmlUtils.SetChildValue(this.element, I, Z);
 			}
 			else
 			{
@@ -139,17 +139,17 @@ namespace A
 		
 		public void AB(string I)
 		{
-			A.DVK.adi(this.element, I);
+			A.XmlUtils.RemoveChild(this.element, I);
 		}
 		
 		public void BB(string I)
 		{
-			A.DVK.adi(this.element, I);
+			A.XmlUtils.RemoveChild(this.element, I);
 		}
 		
 		public bool CB(string I)
 		{
-			return (object)A.DVK.adj(this.element, I) != (object)EBL.I;
+			return (object)A.XmlUtils.FindChild(this.element, I) != null;
 		}
 		
 		public bool DB(string I)
@@ -175,14 +175,14 @@ namespace A
 		public VJL HB(string I)
 		{
 			string name = XmlConvert.EncodeName(I);
-			XmlElement xmlElement = A.DBL.I(A.DVK.adj(this.element, name));
+			XmlElement xmlElement = A.XmlUtils.FindChild(this.element, name) as XmlElement;
 			return (xmlElement != null) ? new LQK(xmlElement) : null;
 		}
 		
 		public VJL IB(string I)
 		{
 			string name = XmlConvert.EncodeName(I);
-			XmlElement xmlElement = A.DVK.Z(this.element, name);
+			XmlElement xmlElement = A.XmlUtils.GetOrCreateChild(this.element, name);
 			return new LQK(xmlElement);
 		}
 		
@@ -212,7 +212,7 @@ namespace A
 			List<string> collection = new List<string>();
 			foreach (object obj in this.element.ChildNodes)
 			{
-				XmlElement xmlElement = CBL.I(obj);
+				XmlElement xmlElement = obj as XmlElement;
 				if (xmlElement != null)
 				{
 					string text = XmlConvert.DecodeName(xmlElement.Name);
@@ -262,7 +262,7 @@ namespace A
 			{
 				get
 				{
-					return new LQK(A.DBL.I(this.nodes.Current));
+					return new LQK(this.nodes.Current as XmlElement);
 				}
 			}
 			

@@ -109,9 +109,14 @@ namespace A
 		}
 		
 		
+		/// <summary>Gets an extension that starts with a dot.</summary>
+		public static string JoinWithDot(string extension) {
+			return (extension != null && extension.StartsWith(".")) ? extension : "." + extension;
+		}
+		
 		public static string GetExtensionName(string path) {
 			string extension = GetExtension(path);
-			char[] trimChars = JWK.I(1);
+			char[] trimChars = new char[1];
 			trimChars[0] = '.';
 			return extension.TrimStart(trimChars);
 		}
@@ -224,9 +229,9 @@ namespace A
 		}
 		
 		public static string Combine(params string[] paths) {
-			if (IWK.I(paths) > 0) {
+			if (paths.Length > 0) {
 				string result = paths[0];
-				for (int index = 1; index < IWK.I(paths); index++) {
+				for (int index = 1; index < paths.Length; index++) {
 					result = Combine(result, paths[index]);
 				}
 				return result;
@@ -255,7 +260,7 @@ namespace A
 				char ch = fileName[index];
 				if (ch == separator) {
 					builder.Append(altSeparator);
-				} else if (ZOK.I(ch, invalidChars)) {
+				} else if (ZOK.IsInvalid(ch, invalidChars)) {
 					builder.Append(replacement);
 				} else {
 					builder.Append(ch);
@@ -270,11 +275,11 @@ namespace A
 		}
 		
 		public static char[] GetInvalidPathChars() {
-			return JWK.I(1);
+			return new char[1];
 		}
 		
 		public static char[] GetInvalidFileNameChars() {
-			char[] chars = JWK.I(2);
+			char[] chars = new char[2];
 			chars[1] = '/';
 			return chars;
 		}

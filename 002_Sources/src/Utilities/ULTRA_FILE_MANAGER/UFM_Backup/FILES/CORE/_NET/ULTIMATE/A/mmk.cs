@@ -127,6 +127,8 @@ namespace A
                         this.watcher.EnableRaisingEvents = true;
                     }
                 }
+
+                this.isLoaded = true;
             }
         }
 
@@ -181,7 +183,7 @@ namespace A
 
         public static void Z(string path)
         {
-            if (SOK.BB)
+            if (SOK.IsWindowsOS)
             {
                 if (File.Exists(path))
                 {
@@ -225,7 +227,7 @@ namespace A
         private void SetDefaultPath()
         {
             this.iniPath = Path.ChangeExtension(
-                ZJK.I, ".ini");
+                ZALRELIN.Common.SimpleApplication.ExecutablePath, ".ini");
         }
 
         public string Z(string sectionName, string key, string defaultValue)
@@ -258,8 +260,9 @@ namespace A
 
                 Int32 intResult;
 
-                if ((!Boolean.TryParse(entryValue, out result))
-                    && Int32.TryParse(entryValue, out intResult))
+                if (Boolean.TryParse(entryValue, out Boolean parsed))
+                    result = parsed;
+                else if (Int32.TryParse(entryValue, out intResult))
                 {
                     result = (intResult != 0);
                 }
@@ -276,9 +279,10 @@ namespace A
                 return defaultValue;
             else
             {
-                Int32.TryParse(entryValue,
+                if (Int32.TryParse(entryValue,
                     NumberStyles.Integer,
-                    CultureInfo.InvariantCulture, out defaultValue);
+                    CultureInfo.InvariantCulture, out Int32 value))
+                    defaultValue = value;
 
                 return defaultValue;
             }
@@ -292,9 +296,10 @@ namespace A
                 return defaultValue;
             else
             {
-                UInt64.TryParse(entryValue,
+                if (UInt64.TryParse(entryValue,
                     NumberStyles.Integer,
-                    CultureInfo.InvariantCulture, out defaultValue);
+                    CultureInfo.InvariantCulture, out UInt64 value))
+                    defaultValue = value;
 
                 return defaultValue;
             }
@@ -308,8 +313,10 @@ namespace A
                 return defaultValue;
             else
             {
-                if (!Single.TryParse(entryValue, NumberStyles.Float,
-                    CultureInfo.InvariantCulture, out defaultValue))
+                if (Single.TryParse(entryValue, NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out Single invariant))
+                    defaultValue = invariant;
+                else
                 {
                     Single fvalue;
 
@@ -331,8 +338,10 @@ namespace A
                 return defaultValue;
             else
             {
-                if (!DateTime.TryParse(entryValue, CultureInfo.InvariantCulture,
-                    DateTimeStyles.None, out defaultValue))
+                if (DateTime.TryParse(entryValue, CultureInfo.InvariantCulture,
+                    DateTimeStyles.None, out DateTime invariant))
+                    defaultValue = invariant;
+                else
                 {
                     DateTime dtvalue;
 
