@@ -10,6 +10,11 @@ namespace A
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
             { 10, "." },
+            { 935, "Cannot read column {0} as Int32: {1}." },
+            { 1010, "Cannot read column {0} as Int64: {1}. " },
+            { 1087, "Cannot read column {0} as Boolean: '{1}'." },
+            { 1170, "Cannot read column {0} as String: {1}" },
+            { 1245, "Failed to cast '{0}' into {1}" },
             { 6342, "Not ready" },
             { 6445, "PATH" },
             { 6454, "LD_LIBRARY_PATH" },

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using ZALRELIN.Common;
 using System.IO;
-using SharedLib;
 using System.Drawing.Imaging;
 
 namespace System.Drawing
@@ -118,7 +117,7 @@ namespace System.Drawing
                 }
                 catch (Exception ex)
                 {
-                    Loger.Error(ex);
+                    A.Tracer.TraceException(ex);
                 }
             }
 
@@ -146,7 +145,7 @@ namespace System.Drawing
 
             System.Drawing.Imaging.BitmapData bmpData = image.LockBits(cropRect, System.Drawing.Imaging.ImageLockMode.ReadOnly, image.PixelFormat);
 
-            System.Drawing.Bitmap dest = new System.Drawing.Bitmap(cropRect.Width, cropRect.Height, bmpData.Stride, bmpData.PixelFormat, bmpData.Scan0);
+            System.Drawing.Bitmap dest = new System.Drawing.Bitmap(cropRect.Width, cropRect.Height, bmpData.Stride, bmpData.PixelFormat, bmpData.Scan0).Clone(new Rectangle(0, 0, cropRect.Width, cropRect.Height), bmpData.PixelFormat);
             image.UnlockBits(bmpData);
             return dest;
         }
@@ -195,7 +194,7 @@ namespace System.Drawing
                         uint r = ((pixel >> 16) & 0xFF);
                         uint g = ((pixel >> 8) & 0xFF);
                         uint b = ((pixel >> 0) & 0xFF);
-                        distP[x] = (ushort)(((b << 7) & 0x7C00) | ((g << 2) & 0x3E0) | (r >> 3));
+                        distP[x] = (ushort)(((r << 7) & 0x7C00) | ((g << 2) & 0x3E0) | (b >> 3));
                     }
 
                     srcP = (uint*)(((byte*)srcP) + srcStride);
@@ -252,7 +251,7 @@ namespace System.Drawing
                         uint r = (uint)((pixel >> 7) & 0xf8);
                         uint g = (uint)((pixel >> 2) & 0xf8);
                         uint b = (uint)((pixel << 3) & 0xf8);
-                        distP[x] = (r << 16) | (g << 8) | (b);
+                        distP[x] = 0xFF000000 | (r << 16) | (g << 8) | (b);
                     }
 
                     srcP = (ushort*)(((byte*)srcP) + srcStride);
@@ -300,7 +299,7 @@ namespace System.Drawing
             }
             catch (Exception ex)
             {
-                Loger.Error(ex);
+                A.Tracer.TraceException(ex);
             }
 
             return flipRotate;
@@ -362,7 +361,7 @@ namespace System.Drawing
         {
             Rectangle rect = CalcClipRect(new Rectangle(0, 0, img.Width, img.Height), new Rectangle(0, 0, needSize.Width, needSize.Height));
 
-            using (Bitmap baseMap = new Bitmap(needSize.Width, needSize.Height, PixelFormat.Format16bppRgb555))
+            using (Bitmap baseMap = new Bitmap(needSize.Width, needSize.Height, PixelFormat.Format24bppRgb))
             {
                 using (Graphics g = Graphics.FromImage(baseMap))
                 {

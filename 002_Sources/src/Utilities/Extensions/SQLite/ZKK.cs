@@ -73,7 +73,7 @@ namespace A {
 
 					break;
 				} catch ( SQLiteException ex ) {
-					if ( ex.ResultCode == SQLiteErrorCode.NotADatabase ) {
+					if ( ex.ResultCode == SQLiteErrorCode.NotADb ) {
 						if ( !string.IsNullOrEmpty( password ) ) {
 							_Connection = Db_GetCryptedConn( dbPath, password, pooling, flags );
 						} else {
@@ -211,7 +211,7 @@ namespace A {
 							_Connection.Close();
 						}
 					} catch ( Exception ex ) {
-						VPK.I( ex );
+						Tracer.TraceException( ex );
 					}
 					_Connection.Dispose();
 					_Connection = null;
@@ -245,7 +245,7 @@ namespace A {
 				SQLiteConnection.CreateFile( path );
 			} catch ( Exception ex ) {
 				blResult = false;
-				VPK.I(
+				Tracer.TraceMessage(
 					"CreateDB(\"{0}\") Failed. " + ex,
 					UPK.Error );
 			}
@@ -346,6 +346,7 @@ namespace A {
 		/// <param name="parameters">傳遞參數</param>
 		/// <returns></returns>
 		private YKK GetDataSet(string cmd, params SQLiteParameter[] parameters) {
+			Open();
 			YKK _dataSet;
 			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
@@ -353,12 +354,12 @@ namespace A {
 				_dataSet = new YKK( _Connection, cmd, parameters );
 				_Dictionary2.Add( cmd, _dataSet );
 			}
-			Open();
 			return _dataSet;
 		}
 
 
 		private SQLiteDataAdapter Datasets(string cmd, params SQLiteParameter[] parameters) {
+			Open();
 			YKK _dataSet;
 			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
@@ -366,11 +367,11 @@ namespace A {
 				_dataSet = new YKK( _Connection, cmd, parameters );
 				_Dictionary2.Add( cmd, _dataSet );
 			}
-			Open();
 			return _dataSet.Adapter;
 		}
 
 		private SQLiteCommand Commands(string cmd, params SQLiteParameter[] parameters) {
+			Open();
 			YKK _dataSet;
 			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
@@ -378,7 +379,6 @@ namespace A {
 				_dataSet = new YKK( _Connection, cmd, parameters );
 				_Dictionary2.Add( cmd, _dataSet );
 			}
-			Open();
 			return _dataSet.Command;
 		}
 
@@ -407,8 +407,8 @@ namespace A {
 		public List<T> ReadList<T>( string cmd, params SQLiteParameter[] parameters ) {
 			using ( DataTable _dataTable = ReadTable( cmd, parameters ) ) {
 				if (_dataTable != null) {
-					VKK _caster = new VKK(typeof(T), _dataTable);
-					return _caster.I<T>();
+					TableMapper _caster = new TableMapper(typeof(T), _dataTable);
+					return _caster.ToList<T>();
 				}
 				return null;
 			}
@@ -425,7 +425,7 @@ namespace A {
 			using ( DataTable _dataTable = ReadTable( cmd, parameters ) ) {
 				if (_dataTable != null) {
 					foreach (DataRow _row in _dataTable.Rows) {
-						_retList.Add((T)_row[0]);
+						_retList.Add((T)Convert.ChangeType(_row[0], typeof(T)));
 					}
 				}
 			}
@@ -515,7 +515,7 @@ namespace A {
 				sqlDataAdapter.DeleteCommand = _cb.GetDeleteCommand( true );
 				sqlDataAdapter.UpdateCommand = _cb.GetUpdateCommand( true );
 			} catch ( Exception _e ) {
-				VPK.I( "DataAdapter 25059", _e );
+				Tracer.TraceException( "DataAdapter 25059", _e );
 			}
 			return sqlDataAdapter;
 		}
@@ -541,9 +541,9 @@ namespace A {
 				_kkk._DataTable = new DataTable();
 				_kkk._Adapter.Fill( _kkk._DataTable );
 
-				_kkk._Caster = new VKK(type, _kkk._DataTable);
 				_Dictionary.Add( sql, _kkk );
 			}
+			if ( type != null ) _kkk._Caster = new TableMapper(type, _kkk._DataTable);
 			return _kkk;
 		}
 
@@ -559,7 +559,7 @@ namespace A {
 			try {
 				return adapter.Update( sourceDataTable );
 			} catch ( Exception ex ) {
-				VPK.Z( "Update DB (DataTable) Failed. ", ex );
+				Tracer.TraceError( "Update DB (DataTable) Failed. ", ex );
 				return 0;
 			}
 		}
@@ -576,7 +576,7 @@ namespace A {
 			try {
 				return adapter.Update( rows );
 			} catch ( Exception ex ) {
-				VPK.Z( "Update DB (DataRows) Failed. ", ex );
+				Tracer.TraceError( "Update DB (DataRows) Failed. ", ex );
 				return 0;
 			}
 		}
@@ -599,9 +599,9 @@ namespace A {
 		/// <returns></returns>
 		public int Update<T>(string sql, IList<T> list) {
 			XKK _kkk = GetAdapterCache( sql, typeof( T ) );
-			DataTable dataTable = _kkk._Caster.I<T>(list);
+			DataTable dataTable = _kkk._Caster.ToDataTable<T>(list);
 			try {
-				return Update( sql, dataTable );
+				return _kkk._Adapter.Update( dataTable );
 			} finally {
 				dataTable?.Dispose();
 			}
@@ -641,7 +641,7 @@ namespace A {
 					}
 					_trans.Commit();
 				} catch ( Exception _e ) {
-					VPK.I( _e );
+					Tracer.TraceException( _e );
 					_trans.Rollback();
 					dataSets = -1;
 				} finally {
@@ -787,6 +787,7 @@ namespace A {
 		public bool TableExists( string tableName ) {
 			const string sql = "SELECT COUNT(1) FROM sqlite_master WHERE type=@type AND name=@name;";
 			SQLiteParameter[] _params = {
+				new SQLiteParameter( "@type", "table" ),
 				new SQLiteParameter( "@name", tableName ),
 			};
 			return ExecScalarInt( sql, _params ) > 0;
@@ -887,7 +888,7 @@ namespace A {
 
 			public DataTable _DataTable;
 			public SQLiteDataAdapter _Adapter;
-			public VKK _Caster;
+			public TableMapper _Caster;
 
 			#region IDisposable Members
 
