@@ -2,3 +2,7 @@
 global using TNK = A.MarkerAttribute;
 global using UPK = ZALRELIN.Common.LogLevel;
 global using CpuArchitecture = ZALRELIN.Common.ProcessorArchitecture;
+global using ITK = ZALRELIN.Device.AsyncTask;
+global using AGK = ZALRELIN.Device.IAsyncTask;
+global using GGK = ZALRELIN.Device.ISchedulableAsyncTask;
+global using LHK = ZALRELIN.Device.IAsyncTaskCompletedEventArgs;

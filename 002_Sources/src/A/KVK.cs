@@ -52,6 +52,9 @@ namespace A
             { 9782, "Inner exception:" },
             { 15920, "Cannot import a null node." },
             { 15973, "Cannot import nodes of type '{0}'." },
+            { 16620, "Completion callbacks failed" },
+            { 16675, "Cannot get the task result." },
+            { 17153, "Cannot terminate '{0}' " },
             { 17376, "values" },
             { 17389, "\\n" },
         };

@@ -173,4 +173,78 @@ namespace ZALRELIN.Device
     /// </summary>
     [Serializable]
     public delegate void SyncItemCompletedHandler(object sender, SyncItemCompletedEventArgs e);
+
+    /// <summary>
+    /// The result of a completed sync task
+    /// </summary>
+    public class SyncCompletedEventArgs : AsyncTaskCompletedEventArgs
+    {
+        private object tag;
+
+        public SyncCompletedEventArgs(object task, object userState, object tag, object result,
+            A.FGK status, int errorCode, string errorText, Exception error)
+            : base(task, userState, result, status, errorCode, errorText, error)
+        {
+            this.tag = tag;
+        }
+
+        /// <summary>
+        /// The tag of the task
+        /// </summary>
+        public object Tag
+        {
+            get { return tag; }
+        }
+
+        /// <summary>
+        /// Converts a status to the legacy completed status
+        /// </summary>
+        public static TaskCompletedStatus ToTaskCompletedStatus(A.FGK status)
+        {
+            switch (status)
+            {
+                case A.FGK.Succeeded: return TaskCompletedStatus.Success;
+                case A.FGK.Failed: return TaskCompletedStatus.Failure;
+                case A.FGK.Cancelled: return TaskCompletedStatus.Cancelled;
+                default: return TaskCompletedStatus.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// Converts a legacy completed status to a status
+        /// </summary>
+        public static A.FGK FromTaskCompletedStatus(TaskCompletedStatus status)
+        {
+            switch (status)
+            {
+                case TaskCompletedStatus.Success: return A.FGK.Succeeded;
+                case TaskCompletedStatus.Failure:
+                case TaskCompletedStatus.Timeout: return A.FGK.Failed;
+                case TaskCompletedStatus.Cancelled: return A.FGK.Cancelled;
+                default: return A.FGK.None;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The result of one completed item of a sync task
+    /// </summary>
+    public class SyncItemCompletedEventArgs : SyncCompletedEventArgs
+    {
+        private SyncItemAction action;
+
+        public SyncItemCompletedEventArgs(SyncCompletedEventArgs e, SyncItemAction action)
+            : base(e.Task, e.UserState, e.Tag, e.Result, e.Status, e.ErrorCode, e.ErrorText, e.Error)
+        {
+            this.action = action;
+        }
+
+        /// <summary>
+        /// The action done on the item
+        /// </summary>
+        public SyncItemAction Action
+        {
+            get { return action; }
+        }
+    }
 }

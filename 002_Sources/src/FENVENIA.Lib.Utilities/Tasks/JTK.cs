@@ -2,11 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
+using ZALRELIN.Device;
 
 
 namespace A
 {
-    public class JTK : IGK, HGK // QueueManager
+    public class JTK : IParallelAsyncTaskScheduler, IAsyncTaskScheduler // QueueManager
     {
         #region Fields
 
@@ -47,7 +48,7 @@ namespace A
                 {
                     foreach (GGK item in runningItems)
                     {
-                        item.AB();
+                        item.Cancel();
                     }
                 }
             }
@@ -76,21 +77,21 @@ namespace A
                 {
                     foreach (GGK item in runningItems)
                     {
-                        item.AB();
+                        item.Cancel();
                     }
                 }
             }
         }
 
-        public bool I(GGK item)
+        public bool Add(GGK item)
         {
             bool result = false;
 
-            if (!item.RB)
+            if (!item.IsCancelled)
             {
                 lock (syncRoot)
                 {
-                    if (item.PE(this))
+                    if (item.AddToSchedule(this))
                     {
                         if (waitingQueue == null)
                         {
@@ -105,7 +106,7 @@ namespace A
             return result;
         }
 
-        public bool Z(GGK item)
+        public bool Remove(GGK item)
         {
             bool result = false;
 
@@ -163,15 +164,15 @@ namespace A
             return null;
         }
 
-        public bool DB(GGK item)
+        public bool Run(GGK item)
         {
             bool result = false;
 
-            if (!item.RB)
+            if (!item.IsCancelled)
             {
                 lock (syncRoot)
                 {
-                    if (item.PE(this))
+                    if (item.AddToSchedule(this))
                     {
                         if (waitingQueue == null)
                         {
@@ -228,16 +229,15 @@ namespace A
                             break;
                         }
 
-                        if (item != null && item.RB == false)
+                        if (item != null && item.IsCancelled == false)
                         {
                             runningItems.Add(item);
                             Interlocked.Increment(ref runningCount);
 
-                            if (item.QE(this, runSync))
+                            if (item.StartByScheduler(this, runSync))
                             {
                                 if (runSync)
                                 {
-                                    runningItems.Add(item);
 
                                     result = true;
                                 }
@@ -254,7 +254,7 @@ namespace A
             return result;
         }
 
-        void HGK.FB(GGK item)
+        void IAsyncTaskScheduler.TaskCompleted(GGK item)
         {
             lock (syncRoot)
             {
@@ -276,7 +276,7 @@ namespace A
         /// <summary>
         /// 0보다 크고 100보다 작은 값으로 설정합니다.
         /// </summary>
-        public int GB
+        public int MaxParallelTaskCount
         {
             get { return maxThreadCount; }
             set

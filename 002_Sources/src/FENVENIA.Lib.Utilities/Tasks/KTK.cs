@@ -8,7 +8,7 @@ using ZALRELIN.Device;
 namespace A
 {
     [ComSourceInterfaces(typeof(IAsyncTaskHandlers))]
-    public abstract class KTK : TSK, AGK, IAsyncResult, IAsyncTaskEvents, BGK, IDisposable
+    public abstract class KTK : TSK, AGK, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable
     {
         #region Fields
 
@@ -37,7 +37,7 @@ namespace A
         private IProgressChangedEventHandler asyncProgressChangedHandler;
         private IAsyncTaskStepEventHandler stepChangedHandler;
         private SyncCompletedHandler syncCompletedHandler;
-        private MHK lastStep;
+        private IAsyncTaskStepEventArgs lastStep;
         private int cancelLockCount;
         private bool cancelPending;
 
@@ -64,7 +64,7 @@ namespace A
         {
             this.key = key;
             syncCompletedHandler = callback;
-            ow = userState;
+            this.userState = userState;
         }
         #endregion
 
@@ -78,7 +78,7 @@ namespace A
             {
                 if (!ou)
                 {
-                    AB();
+                    Cancel();
                     cancelled = true;
                 }
             }
@@ -93,7 +93,7 @@ namespace A
         /// <summary>
         /// 구현항목에서 사용되는 필드에 저장된 값을 초기화합니다.
         /// </summary>
-        protected virtual void LF()
+        protected virtual void Reset()
         {
             lock (base.I)
             {
@@ -116,7 +116,7 @@ namespace A
             }
         }
 
-        public virtual void AB()
+        public virtual void Cancel()
         {
             if (IsCompleted)
             {
@@ -135,7 +135,7 @@ namespace A
             cancelled = true;
             status = FGK.Cancelled;
 
-            LC(EventArgs.Empty);
+            OnCanceling(EventArgs.Empty);
 
             SignalCompletion();
 
@@ -162,7 +162,7 @@ namespace A
             {
                 if (cancelNow && cancelPending)
                 {
-                    AB();
+                    Cancel();
                 }
             }
         }
@@ -172,7 +172,7 @@ namespace A
             YF();
         }
 
-        public void YE(int ms)
+        public void Sleep(int ms)
         {
             if (ms <= 500)
             {
@@ -181,7 +181,7 @@ namespace A
             else
             {
                 int i = Environment.TickCount;
-                while (!RB && !IsCompleted && Environment.TickCount - i < ms)
+                while (!IsCancelled && !IsCompleted && Environment.TickCount - i < ms)
                 {
                     bool iii = WaitCompletion(200);
                 }
@@ -216,7 +216,7 @@ namespace A
         /// </summary>
         /// <param name="ms"></param>
         /// <returns></returns>
-        public LHK CE(int ms)
+        public LHK WaitResult(int ms)
         {
             bool i = BE(ms);
 
@@ -226,7 +226,7 @@ namespace A
                 return acp();
             }
 
-            return new AsyncTaskCompletedEventArgs(this, base.VF, DB, FGK.Pending, RC, CB, Error);
+            return new AsyncTaskCompletedEventArgs(this, userState, DB, FGK.Pending, RC, ErrorText, Error);
         }
 
         private bool WaitCompletion(int ms)
@@ -237,9 +237,9 @@ namespace A
             {
                 if (!IsCompleted)
                 {
-                    if (!RB)
+                    if (!IsCancelled)
                     {
-                        tempWaitHandle = base.VF;
+                        tempWaitHandle = AsyncWaitHandle;
                     }
                 }
             }
@@ -249,10 +249,10 @@ namespace A
                 tempWaitHandle.WaitOne(ms, false);
             }
 
-            return ZD;
+            return IsCompletedSuccessfully;
         }
 
-        protected virtual void LC(EventArgs e)
+        protected virtual void OnCanceling(EventArgs e)
         {
             EventHandler j = canceling;
             if (j != null) j(this, e);
@@ -266,35 +266,35 @@ namespace A
 
         public void VF(ProgressChangedEventArgs e)
         {
-            JC(e);
+            OnProgress(e);
         }
 
         /// <summary>
         /// Progress가 변경되었음을 notifies the caller.
         /// </summary>
         /// <param name="percent"></param>
-        public void JC(int percent)
+        public void OnProgress(int percent)
         {
-            JC(percent, ow);
+            OnProgress(percent, userState);
         }
 
-        public void JC(int percent, object userState)
+        public void OnProgress(int percent, object userState)
         {
             if (IsCompleted) return;
 
             percent = Math.Min(percent, 100);
             CancelableProgressChangedEventArgs i = new CancelableProgressChangedEventArgs(percent, userState);
-            JC((ProgressChangedEventArgs)i);
+            OnProgress((ProgressChangedEventArgs)i);
 
             if (i.Cancel)
             {
-                AB();
+                Cancel();
             }
         }
 
-        protected virtual void RF(KHK e)
+        protected virtual void RF(IProgressChangedEventArgs e)
         {
-            progress = e.CB;
+            progress = e.ProgressPercentage;
 
             IProgressChangedEventHandler i = asyncProgressChangedHandler;
 
@@ -304,9 +304,9 @@ namespace A
             }
         }
 
-        protected virtual void JC(ProgressChangedEventArgs e)
+        protected virtual void OnProgress(ProgressChangedEventArgs e)
         {
-            KHK i = e as KHK;
+            IProgressChangedEventArgs i = e as IProgressChangedEventArgs;
             if (i == null)
             {
                 i = new CancelableProgressChangedEventArgs(e.ProgressPercentage, e.UserState);
@@ -335,7 +335,7 @@ namespace A
             }
             catch (Exception exception)
             {
-                VPK.Z(KVK.I(16620), exception);
+                Tracer.TraceError(KVK.I(16620), exception);
             }
         }
 
@@ -354,7 +354,7 @@ namespace A
             if (j != null) j(this, e);
         }
 
-        protected virtual void IC(MHK step)
+        protected virtual void IC(IAsyncTaskStepEventArgs step)
         {
             IAsyncTaskStepEventHandler j = stepChangedHandler;
             if (j != null)
@@ -368,7 +368,7 @@ namespace A
 
             if (step.Cancel == true)
             {
-                AB();
+                Cancel();
             }
         }
 
@@ -382,7 +382,7 @@ namespace A
 
             if (handler != null)
             {
-                if (YD == EGK.Running)
+                if (State == EGK.Running)
                 {
                     handler(this, new CancelableProgressChangedEventArgs(Progress, null));
                 }
@@ -391,11 +391,11 @@ namespace A
 
         public void WF()
         {
-            MHK i = lastStep;
+            IAsyncTaskStepEventArgs i = lastStep;
 
             if (IsCompleted) return;
 
-            if (i != null && YD == EGK.Running)
+            if (i != null && State == EGK.Running)
             {
                 lastStep = null;
 
@@ -407,13 +407,13 @@ namespace A
 
         public void VF(IAsyncTaskStepEventHandler handler)
         {
-            MHK i = lastStep;
+            IAsyncTaskStepEventArgs i = lastStep;
 
             if (IsCompleted) return;
 
             if (handler != null && i != null)
             {
-                if (YD == EGK.Running)
+                if (State == EGK.Running)
                 {
                     handler(this, i);
                 }
@@ -427,17 +427,17 @@ namespace A
 
         public void ZE(bool succeeded)
         {
-            XF(succeeded);
+            DoComplete(succeeded);
         }
 
         public void ZE(bool succeeded, bool unused)
         {
-            XF(succeeded);
+            DoComplete(succeeded);
         }
 
         public void ZE(Exception exception)
         {
-            VF(false, exception);
+            DoComplete(false, exception);
         }
 
         public void ZE(SyncCompletedEventArgs e)
@@ -459,19 +459,19 @@ namespace A
             YF();
         }
 
-        protected void XF(bool succeeded)
+        protected void DoComplete(bool succeeded)
         {
             IsSucceeded = succeeded;
 
             YF();
         }
 
-        protected void VF(bool succeeded, Exception exception)
+        protected void DoComplete(bool succeeded, Exception exception)
         {
             IsSucceeded = succeeded;
             if (exception != null)
             {
-                CB = exception.Message;
+                ErrorText = exception.Message;
                 this.error = exception;
             }
 
@@ -559,12 +559,12 @@ namespace A
             }
             catch (Exception exception)
             {
-                VPK.Z(KVK.I(16675), exception);
+                Tracer.TraceError(KVK.I(16675), exception);
                 errorText = exception.Message;
                 error = exception;
             }
 
-            SyncCompletedEventArgs syncCompletedEventArgs = new SyncCompletedEventArgs(this, base.VF, tag, i, completedStatus, RC, CB, Error);
+            SyncCompletedEventArgs syncCompletedEventArgs = new SyncCompletedEventArgs(this, userState, tag, i, completedStatus, RC, ErrorText, Error);
 
             return syncCompletedEventArgs;
         }
@@ -599,7 +599,7 @@ namespace A
 
             lock (base.I)
             {
-                FE -= callback;
+                Completed -= callback;
                 bool success = completionCallbacks.Remove(callback);
             }
         }
@@ -644,10 +644,10 @@ namespace A
         }
 
         [Obsolete]
-        public IHK SC
+        public TaskCompletedStatus SC
         {
-            get { return SyncCompletedEventArgs.FB(status); }
-            set { status = SyncCompletedEventArgs.EB(value); }
+            get { return SyncCompletedEventArgs.ToTaskCompletedStatus(status); }
+            set { status = SyncCompletedEventArgs.FromTaskCompletedStatus(value); }
         }
 
         public bool IsSucceeded
@@ -669,7 +669,7 @@ namespace A
             }
         }
 
-        public bool ZD
+        public bool IsCompletedSuccessfully
         {
             get { return ou && status == FGK.Succeeded; }
         }
@@ -681,16 +681,16 @@ namespace A
 
         public bool AE
         {
-            get { return RB == false && IsCompleted == false; }
+            get { return IsCancelled == false && IsCompleted == false; }
         }
 
-        public bool RB
+        public bool IsCancelled
         {
             get { return cancelled; }
             protected set { cancelled = value; }
         }
 
-        public bool DE
+        public bool IsFailed
         {
             get { return ou && status == FGK.Failed; }
         }
@@ -712,7 +712,7 @@ namespace A
             set { result = value; }
         }
 
-        public virtual string CB
+        public virtual string ErrorText
         {
             get { return errorText == null ? string.Empty : errorText; }
             set { errorText = value; }
@@ -747,7 +747,7 @@ namespace A
             protected set { key = value; }
         }
 
-        public EGK YD
+        public EGK State
         {
             get { return taskState; }
             protected set { taskState = value; }
@@ -771,7 +771,7 @@ namespace A
 
                 if (value != null)
                 {
-                    if (YD == EGK.Running)
+                    if (State == EGK.Running)
                         value(this, new CancelableProgressChangedEventArgs(Progress, null));
                 }
             }
@@ -809,7 +809,7 @@ namespace A
         /// <summary>
         /// 비동기 작업 진행 status 변경을 알리는 이벤트
         /// </summary>
-        public event ProgressChangedEventHandler EE
+        public event ProgressChangedEventHandler ProgressChanged
         {
             add
             {
@@ -822,7 +822,7 @@ namespace A
             }
         }
 
-        public event SyncCompletedHandler FE
+        public event SyncCompletedHandler Completed
         {
             add
             {

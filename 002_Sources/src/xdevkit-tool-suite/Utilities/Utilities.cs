@@ -28,7 +28,7 @@ namespace ZALRELIN.Utilities
 
     public delegate bool TaskUserStateHandler(ITK sender, object userState);
 
-    public delegate AGK CreateTaskHandler(XGK taskState, YGK loadkind, ZALRELIN.Device.SyncCompletedHandler completed, object userState);
+    public delegate AGK CreateTaskHandler(ZALRELIN.Device.ExpectTaskState taskState, ZALRELIN.Device.SyncLoadKind loadkind, ZALRELIN.Device.SyncCompletedHandler completed, object userState);
 
     public enum TaskState : int
     {

@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Implements concurrenct execution of a set of tasks.
     /// </summary>
-    public class RUK : ITK, CGK
+    public class RUK : ITK, IMultiAsyncTask
     {
         private int completedCount;
 
@@ -80,9 +80,9 @@ namespace A
             tasks.Clear();
         }
 
-        public override void AB()
+        public override void Cancel()
         {
-            base.AB();
+            base.Cancel();
             WF();
         }
 
@@ -100,7 +100,7 @@ namespace A
             {
                 foreach (AGK item in items)
                 {
-                    item.AB();
+                    item.Cancel();
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace A
         /// <summary>
         /// Runs the set of tasks
         /// </summary>
-        protected override bool I(object I)
+        protected override bool OnWork(object I)
         {
             bool x;
             int l;
@@ -124,7 +124,7 @@ namespace A
             queue = new Queue<AGK>(tasks);
 
             // Estimate each run count
-            sharedRunCount = XF;
+            sharedRunCount = ProgressShare;
             fairTimeShare = 0;
             if(queue.Count>0)
             {
@@ -139,13 +139,13 @@ namespace A
                 to = queue.Dequeue();
 
                 // Add monitor for called completion events
-                to.FE += UF;
+                to.Completed += (sender, e) => UF(sender, new SyncItemCompletedEventArgs(e, default(SyncItemAction)));
 
                 ((IAsyncTaskEvents)to).AsyncCompleted += new IAsyncTaskCompletedEventHandler(UF);
 
                 bool flag;
 
-                flag = UE(to, fairTimeShare);
+                flag = ExecuteTask(to, fairTimeShare);
                 if (flag)
                     completedCount++;
 
@@ -158,7 +158,7 @@ namespace A
         /// <summary>
         /// Gets the tasks
         /// </summary>
-        public ICollection<AGK> GE
+        public ICollection<AGK> Tasks
         {
             get
             {
@@ -172,7 +172,7 @@ namespace A
         /// <remarks>
         /// Iterative approximation
         /// </remarks>
-        public int IE
+        public int FailuredCount
         {
             get
             {
@@ -181,7 +181,7 @@ namespace A
                 ir = 0;
                 foreach (AGK item in tasks)
                 {
-                    if (item.DE)
+                    if (item.IsFailed)
                     {
                         ir++;
                     }
@@ -216,7 +216,7 @@ namespace A
         /// <summary>
         /// Gets the number of task currently complete
         /// </summary>
-        public int HE
+        public int SucceededCount
         {
             get
             {

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using ZALRELIN.Device;
 
 namespace A
 {
     /// <summary>
     /// Implements execturion of a sequence of tasks.
     /// </summary>
-    public class TUK : ITK, CGK
+    public class TUK : ITK, IMultiAsyncTask
     {
         /// <summary>
         /// Specifies the the join/filter semantics in a task sequence.
@@ -56,7 +57,7 @@ namespace A
         {
             foreach (AGK to in tasks)
             {
-                to.AB();
+                to.Cancel();
             }
 
             tasks = null;
@@ -69,7 +70,7 @@ namespace A
             tasks.Add(I);
         }
 
-        protected override bool I(object I)
+        protected override bool OnWork(object I)
         {
             return BE();
         }
@@ -78,29 +79,29 @@ namespace A
         {
             if (semantic == SUK.I)
             {
-                bool result = VF(tasks.ToArray(), I);
+                bool result = WaitAll(tasks.ToArray(), I);
 
                 if (result)
                 {
                     foreach (AGK to in tasks)
                     {
-                        if (!to.ZD)
+                        if (!to.IsCompletedSuccessfully)
                         {
-                            ((KTK)this).WF = false;
+                            IsSucceeded = false;
                         }
                     }
-                    ((KTK)this).YF();
+                    YF();
                 }
             }
             else
             {
-                AGK fail = acn(tasks.ToArray(), I);
+                AGK fail = WaitAny(tasks.ToArray(), I);
 
                 if (fail != null)
                 {
                     decidingTask = fail;
 
-                    bool success = fail.ZD;
+                    bool success = fail.IsCompletedSuccessfully;
 
                     if (designatedTask != null)
                     {
@@ -117,15 +118,15 @@ namespace A
                         {
                             LHK res;
 
-                            res = fail.CE(-1);
+                            res = fail.WaitResult(-1);
 
                             if (!success)
                             {
                                 if (res != null)
                                 {
-                                    qe = res.ErrorText;
-                                    qd = res.ErrorCode;
-                                    qf = res.Error;
+                                    errorText = res.ErrorText;
+                                    errorCode = res.ErrorCode;
+                                    error = res.Error;
                                 }
                             }
                             else
@@ -136,24 +137,24 @@ namespace A
                         }
                     }
 
-                    XF(success);
+                    DoComplete(success);
                 }
                 else
                 {
                     if (I == -1)
                     {
-                        XF(false);
+                        DoComplete(false);
                     }
                 }
             }
 
-            return ZD;
+            return IsCompletedSuccessfully;
         }
 
         /// <summary>
         /// Gets a collection of the enclosed tasks
         /// </summary>
-        public ICollection<AGK> GE
+        public ICollection<AGK> Tasks
         {
             get
             {
@@ -172,7 +173,7 @@ namespace A
             }
         }
 
-        public int HE
+        public int SucceededCount
         {
             get
             {
@@ -180,7 +181,7 @@ namespace A
             }
         }
 
-        public int IE
+        public int FailuredCount
         {
             get
             {

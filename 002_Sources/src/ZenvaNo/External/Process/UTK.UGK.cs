@@ -12,7 +12,7 @@ namespace A
         {
             LHK result;
 
-            result = I.CE(Z);
+            result = I.WaitResult(Z);
 
             return result.Result;
         }
@@ -27,7 +27,7 @@ namespace A
         {
             LHK result;
 
-            result = I.CE(Z);
+            result = I.WaitResult(Z);
 
             return result.ErrorCode;
         }

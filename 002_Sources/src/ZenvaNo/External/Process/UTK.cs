@@ -88,7 +88,7 @@ namespace A
         /// <summary>
         /// Gets the exist code of the process
         /// </summary>
-        public int VF
+        public int ExitCode
         {
             get
             {
@@ -102,11 +102,11 @@ namespace A
             base.Z(I);
         }
 
-        public override void AB()
+        public override void Cancel()
         {
             CloseReaders();
-            base.AB();
-            VF(true);
+            base.Cancel();
+            Kill(true);
         }
 
         private bool RedirectOutput()
@@ -129,7 +129,7 @@ namespace A
         /// Kills the process
         /// </summary>
         /// <remarks>Also kills process if a wrapper instance</remarks>
-        public void VF(bool I)
+        public void Kill(bool I)
         {
             Process process;
 
@@ -161,16 +161,16 @@ namespace A
         /// <summary>
         /// Waits until the process raises the exit event
         /// </summary>
-        public bool VF(int I)
+        public bool WaitForExitEvent(int I)
         {
-            YE(500);
+            Sleep(500);
             return true;
         }
 
         /// <summary>
         /// Synchronous wait
         /// </summary>
-        public bool WF(int I)
+        public bool WaitForExit(int I)
         {
             return runningProcess.WaitForExit(I);
         }
@@ -200,22 +200,38 @@ namespace A
             {
                 try
                 {
-                    XF();
+                    CloseErrorReader();
                 }
                 catch (Exception ex)
                 {
-                    VPK.I(ex);
+                    Tracer.TraceException(ex);
                 }
 
                 try
                 {
-                    WF();
+                    CloseOutputReader();
                 }
                 catch (Exception ex)
                 {
-                    VPK.I(ex);
+                    Tracer.TraceException(ex);
                 }
             }
+        }
+
+        /// <summary>
+        /// Closes the reader of the process's error output
+        /// </summary>
+        private void CloseErrorReader()
+        {
+            runningProcess.StandardError.Close();
+        }
+
+        /// <summary>
+        /// Closes the reader of the process's standard output
+        /// </summary>
+        private void CloseOutputReader()
+        {
+            runningProcess.StandardOutput.Close();
         }
 
         /// <summary>
@@ -253,7 +269,7 @@ namespace A
                 outputThread = null;
                 if (!thread.Join(1000))
                 {
-                    WF();
+                    CloseOutputReader();
                 }
             }
 
@@ -263,7 +279,7 @@ namespace A
                 errorThread = null;
                 if (!thread.Join(1000))
                 {
-                    XF();
+                    CloseErrorReader();
                 }
             }
         }
@@ -298,7 +314,7 @@ namespace A
             }
             catch (Exception ex)
             {
-                VPK.I(ex);
+                Tracer.TraceException(ex);
             }
         }
 
@@ -332,14 +348,14 @@ namespace A
             }
             catch (Exception ex)
             {
-                VPK.I(ex);
+                Tracer.TraceException(ex);
             }
         }
 
         /// <summary>
         /// Starts the process and processes events depending on the synchronous method
         /// </summary>
-        protected override bool I(object I)
+        protected override bool OnWork(object I)
         {
             Process process;
 
@@ -374,7 +390,7 @@ namespace A
 
 					do
 					{
-						if (RB)
+						if (IsCancelled)
 							break;
 
 						if (IsCompleted)
@@ -387,7 +403,7 @@ namespace A
                     break;
                 case VTK.Z:
                     // Asynchronous issuance of event
-                    YE(500);
+                    Sleep(500);
                     break;
             }
 
@@ -395,7 +411,7 @@ namespace A
             if (exited)
             {
                 // Normal exit
-                if (!RB && !IsCompleted)
+                if (!IsCancelled && !IsCompleted)
                 {
                     switch (rz)
                     {
@@ -405,41 +421,41 @@ namespace A
                     }
                 }
 
-                exitCode = qd = runningProcess.ExitCode;
+                exitCode = errorCode = runningProcess.ExitCode;
 
-                ((KTK)this).WF = ((KTK)this).WF && exitCode == 0;
-                if (!((KTK)this).WF)
+                IsSucceeded = IsSucceeded && exitCode == 0;
+                if (!IsSucceeded)
                 {
-                    qf = new Win32Exception(qd);
+                    error = new Win32Exception(errorCode);
 
-                    RC = qd;
-                    CB = qf.Message;
+                    RC = errorCode;
+                    ErrorText = error.Message;
                 }
             }
             else
             {
                 // Incomplete exit
-                if (RB)
+                if (IsCancelled)
                 {
                     // Cancelled
-                    ((KTK)this).WF = false;
+                    IsSucceeded = false;
 
-                    VF(true);
+                    Kill(true);
                 }
             }
 
             //  Post processing
             if (redirected)
             {
-                qe = errorBuilder.ToString();
+                errorText = errorBuilder.ToString();
                 output = outputBuilder.ToString();
             }
 
             CloseReaders();
 
-            VF(false);
+            Kill(false);
 
-            return ((KTK)this).WF;
+            return IsSucceeded;
         }
 
         /// <summary>
@@ -453,7 +469,7 @@ namespace A
             // processing.
             if (redirected)
             {
-                qe = errorBuilder.ToString();
+                errorText = errorBuilder.ToString();
                 output = outputBuilder.ToString();
             }
         }
@@ -498,7 +514,7 @@ namespace A
         /// <summary>
         /// Whether a read line handler is attached
         /// </summary>
-        public bool WF
+        public bool HasReadLineHandler
         {
             get
             {

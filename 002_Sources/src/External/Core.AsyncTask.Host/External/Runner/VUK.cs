@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using ZALRELIN.Device;
 
 namespace A
 {
-    public class VUK : HGK
+    public class VUK : IAsyncTaskScheduler
     {
         private Queue<GGK> queue;
         private GGK current;
@@ -17,7 +18,7 @@ namespace A
         {
         }
 
-        #region HGK Members
+        #region IAsyncTaskScheduler Members
 
         public void AB()
         {
@@ -33,7 +34,7 @@ namespace A
 
                 if (current != null)
                 {
-                    current.AB();
+                    current.Cancel();
                 }
             }
         }
@@ -50,13 +51,13 @@ namespace A
             return suspendCount == 0 && EB(false);
         }
 
-        public void IB()
+        public void CancelCurrent()
         {
             lock (sync)
             {
                 if (current != null)
                 {
-                    current.AB();
+                    current.Cancel();
                 }
             }
         }
@@ -66,12 +67,12 @@ namespace A
         /// <summary>
         /// Add required task to queue
         /// </summary>
-        public bool I(GGK I)
+        public bool Add(GGK I)
         {
             bool queued;
 
             queued = false;
-            if (!I.RB)
+            if (!I.IsCancelled)
             {
                 lock (sync)
                 {
@@ -79,7 +80,7 @@ namespace A
                     // to claim it then it is treating
                     // us directly as a thread, so
                     // bail out.
-                    if (I.PE(this))
+                    if (I.AddToSchedule(this))
                     {
                         if (queue == null)
                         {
@@ -98,7 +99,7 @@ namespace A
         /// <summary>
         /// Remove required task from queue
         /// </summary>
-        public bool Z(GGK I)
+        public bool Remove(GGK I)
         {
             bool removed;
             GGK[] items;
@@ -127,7 +128,7 @@ namespace A
             return removed;
         }
 
-        public I IB<I>(Predicate<I> x) where I : class, GGK
+        public I Find<I>(Predicate<I> x) where I : class, GGK
         {
             lock (sync)
             {
@@ -154,11 +155,11 @@ namespace A
             return (I)null;
         }
 
-        public bool DB(GGK I)
+        public bool Run(GGK I)
         {
             bool queued;
 
-            queued = this.I(I);
+            queued = this.Add(I);
             if (queued)
             {
                 if (suspendCount == 0)
@@ -171,7 +172,7 @@ namespace A
         /// <summary>
         /// Post event to try to kick off the processing of the queue, if needed.
         /// </summary>
-        private void IB(bool I)
+        private void Schedule(bool I)
         {
             lock (sync)
             {
@@ -179,7 +180,7 @@ namespace A
                 {
                     scheduled = true;
 
-                    ThreadPool.QueueUserWorkItem(IB, I);
+                    ThreadPool.QueueUserWorkItem(RunQueue, I);
                 }
             }
         }
@@ -187,7 +188,7 @@ namespace A
         /// <summary>
         /// Asynchronous execution of queued tasks
         /// </summary>
-        private void IB(object I)
+        private void RunQueue(object I)
         {
             lock (sync)
             {
@@ -232,14 +233,14 @@ namespace A
 
                     if (to != null)
                     {
-                        if (!to.RB)
+                        if (!to.IsCancelled)
                         {
                             lock (sync)
                             {
                                 current = to;
                             }
 
-                            to.QE(this, true);
+                            to.StartByScheduler(this, true);
 
                             lock (sync)
                             {
@@ -279,11 +280,11 @@ namespace A
             {
                 if (I)
                 {
-                    IB(MXK.I);
+                    RunQueue(null);
                 }
                 else
                 {
-                    IB(I);
+                    Schedule(I);
                 }
             }
 
@@ -296,12 +297,12 @@ namespace A
         /// <remarks>
         /// Queues the execution of the first task.
         /// </remarks>
-        public void FB(GGK I)
+        public void TaskCompleted(GGK I)
         {
-            IB(MXK.I);
+            RunQueue(null);
         }
 
-        public GGK IB
+        public GGK CurrentTask
         {
             get
             {

@@ -21,10 +21,5 @@ namespace ZALRELIN.Device
         /// Number of failed tasks.
         /// </summary>
         int FailuredCount { get; }
-
-        /// <summary>
-        /// Number of tasks that did not succeed.
-        /// </summary>
-        int UnSucceededCount { get; }
     }
 }

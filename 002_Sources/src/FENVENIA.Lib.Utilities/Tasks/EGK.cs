@@ -1,0 +1,13 @@
+namespace A
+{
+    /// <summary>
+    /// The state of a task.
+    /// </summary>
+    public enum EGK
+    {
+        Created,
+        Waiting,
+        Running,
+        Completed
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZALRELIN.Device
+{
+    /// <summary>
+    /// The running work of an asynchronous task (see <see cref="AsyncTaskExecutionHandler"/>).
+    /// </summary>
+    public interface IAsyncTaskExecution
+    {
+    }
+}

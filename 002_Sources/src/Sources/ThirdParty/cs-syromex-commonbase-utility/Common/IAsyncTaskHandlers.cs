@@ -1,0 +1,9 @@
+namespace ZALRELIN.Device
+{
+    /// <summary>
+    /// The COM event source interface of asynchronous tasks.
+    /// </summary>
+    public interface IAsyncTaskHandlers
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZALRELIN.Device
+{
+    /// <summary>
+    /// Progress of one step of an asynchronous task.
+    /// </summary>
+    public interface IAsyncTaskStepProgressChangedEventArgs : IProgressChangedEventArgs
+    {
+    }
+}
