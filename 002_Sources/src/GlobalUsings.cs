@@ -6,3 +6,6 @@ global using ITK = ZALRELIN.Device.AsyncTask;
 global using AGK = ZALRELIN.Device.IAsyncTask;
 global using GGK = ZALRELIN.Device.ISchedulableAsyncTask;
 global using LHK = ZALRELIN.Device.IAsyncTaskCompletedEventArgs;
+global using OGK = ZALRELIN.Tasks.Download.IDownloadFileTask;
+global using QGK = ZALRELIN.Tasks.Download.DownloadFileExistBehavior;
+global using SGK = ZALRELIN.Tasks.Download.DownloadFileTaskEventHandler;

@@ -9,11 +9,12 @@ namespace A {
     using System.Text;
     using System.Threading;
     using ZALRELIN.Device;
+    using ZALRELIN.Tasks.Download;
 
     /// <summary>
     /// D7を使用し、ダウンロード行うクラス
     /// </summary>
-    public class OTK : ITK, OGK, GGK, AGK, IAsyncResult, IAsyncTaskEvents, BGK, IDisposable {
+    public class OTK : ITK, OGK, GGK, AGK, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable {
         private const string ContentDispositionHeader = "Content-Disposition"; 
 
         private const string FileNameKey = "filename="; 
@@ -89,7 +90,7 @@ namespace A {
             m_url = url;
             m_referer = referer;
             m_mode = mode;
-            ow = sender;
+            userState = sender;
             m_startTime = DateTime.Now;
             ApplyResponseUri(new Uri(url), vfile);
             m_userAgent = "Mozilla/5.0 (compatible; Waffle/0.4.65)";
@@ -99,15 +100,15 @@ namespace A {
         /// <summary>
         /// このインスタンスが表す非同期処理を再度開始します。
         /// </summary>
-        public void VF() {
-            LF();
-            IB();
+        public void Restart() {
+            Reset();
+            Start();
         }
 
         /// <summary>
         /// タスクの内容を実行します。
         /// </summary>
-        protected override bool I(object state) {
+        protected override bool OnWork(object state) {
             if (m_startTime == DateTime.MinValue) {
                 m_startTime = DateTime.Now;
             }
@@ -118,13 +119,13 @@ namespace A {
                 m_resumedTime = DateTime.MinValue;
             }
 
-            return base.I(state);
+            return base.OnWork(state);
         }
 
         /// <summary>
         /// タスクを中止します。
         /// </summary>
-        protected override void LC(EventArgs e) {
+        protected override void OnCanceling(EventArgs e) {
             if (m_request != null) {
                 m_request.Abort();
             }
@@ -133,36 +134,36 @@ namespace A {
                 m_response.Close();
             }
 
-            base.LC(e);
+            base.OnCanceling(e);
         }
 
         /// <summary>
         /// このインスタンスの非同期操作を開始します。
         /// </summary>
-        public void IB() {
-            if (YD == EGK.Completed) {
-                LF();
+        public void Start() {
+            if (State == EGK.Completed) {
+                Reset();
             }
 
-            base.IB();
+            base.Start();
         }
 
         /// <summary>
         /// ダウンロードを中止します。
         /// </summary>
-        public void WF() {
-            XF(false);
+        public void Failed() {
+            DoComplete(false);
         }
 
         /// <summary>
         /// 例外を指定して有効なエラーであると通知します。
         /// </summary>
         /// <param name="e"></param>
-        public void VF(Exception e) {
-            base.VF(false, e);
+        public void Failed(Exception e) {
+            base.DoComplete(false, e);
         }
 
-        protected virtual void SF() {
+        protected virtual void OnGotFile() {
         }
 
         /// <summary>
@@ -170,9 +171,9 @@ namespace A {
         /// </summary>
         private void Download(string url) {
             bool exists;
-            exists = m_mode == QGK.HJ && File.Exists(m_localPath);
+            exists = m_mode == QGK.ExistSkip && File.Exists(m_localPath);
             if (exists) {
-                SF();
+                OnGotFile();
             }
 
             if (!string.IsNullOrEmpty(url)) {
@@ -201,7 +202,7 @@ namespace A {
 
                             string path;
                             path = BuildLocalPath();
-                            if (m_mode == QGK.HC || m_mode == QGK.HJ) {
+                            if (m_mode == QGK.TimeSizeMatchSkip || m_mode == QGK.ExistSkip) {
                                 if (!string.IsNullOrEmpty(path) && File.Exists(path)) {
                                     FileInfo info;
                                     info = new FileInfo(path);
@@ -228,7 +229,7 @@ namespace A {
                     } else {
                         if (!File.Exists(m_localPath)) {
                             if (m_downloadedSize < m_fileSize || m_fileSize <= 0) {
-                                WF();
+                                Failed();
                             }
                         }
                     }
@@ -272,7 +273,7 @@ namespace A {
             m_fileName = fileName;
             if (!string.IsNullOrEmpty(m_fileName)) {
                 m_extension = Path.GetExtension(m_fileName).TrimStart(new char[]{'.'});
-                CF = Path.Combine(m_folder, m_fileName);
+                DestFileName = Path.Combine(m_folder, m_fileName);
             }
 
             return fileName;
@@ -280,7 +281,7 @@ namespace A {
 
         protected HttpWebResponse act(string location) {
             WebRequest request;
-            request = WebRequest.Create(m_url);
+            request = WebRequest.Create(location);
             return VF(request as HttpWebRequest);
         }
 
@@ -339,10 +340,10 @@ namespace A {
                 m_request = request;
                 // リクエストを返す
                 response = (TF(request) as HttpWebResponse);
-                if (((KTK)this).WF) {
+                if (IsSucceeded) {
                     if (response.ContentType != null) {
                         if (response.ContentType.Contains("text/html")) {
-                            WF();
+                            Failed();
                             response.Close();
                             return null;
                         }
@@ -356,7 +357,7 @@ namespace A {
                 if (length > 0) {
                     if (m_downloadedSize == 0 || m_fileSize == 0) {
                         // サイズを更新する
-                        DF = length;
+                        TotalLength = length;
                     }
                 }
 
@@ -377,8 +378,8 @@ namespace A {
                     default:
                         // non 200 OK
                         // これは駄目だ
-                        CB = response.StatusDescription;
-                        WF();
+                        ErrorText = response.StatusDescription;
+                        Failed();
                         response.Close();
                         response = null;
                         break;
@@ -388,7 +389,7 @@ namespace A {
                 response = ex.Response as HttpWebResponse;
                 if (response != null) {
                     // サーバーとの通信で問題が発生したら失敗扱いにする
-                    CB = ex.Message;
+                    ErrorText = ex.Message;
                     switch (response.StatusCode) {
                         case HttpStatusCode.Forbidden:
                         case HttpStatusCode.NotFound:
@@ -397,11 +398,11 @@ namespace A {
                             // 403 そのほかエラー
                             m_downloadedSize = 0;
                             m_url = string.Empty;
-                            VF(ex);
+                            Failed(ex);
                             break;
                         default:
                             // Unknown Error
-                            VF(ex);
+                            Failed(ex);
                             break;
                     }
                 }
@@ -409,8 +410,8 @@ namespace A {
                 response = null;
             } catch (Exception ex) {
                 m_request = null;
-                VPK.Z("Waffle-HTTP手順でダウンロードを行うのに失敗しました", ex);
-                VF(ex);
+                Tracer.TraceError("Waffle-HTTP手順でダウンロードを行うのに失敗しました", ex);
+                Failed(ex);
             } finally {
                 m_request = null;
             }
@@ -437,7 +438,7 @@ namespace A {
                 // もしも追記ではなく、途中からだったら、
                 // キャンセル等が出来ないのでここで判定する
                 if (!append && m_fileSize > 0) {
-                    DF = total;
+                    TotalLength = total;
                 } else {
                     total = m_fileSize;
                 }
@@ -461,9 +462,9 @@ namespace A {
                     } catch (IOException ex) {
                         // 異常切断が起きたら（タイムアウト期間が長いだけの場合もある・・・）
                         read = 0;
-                        WF();
-                        if (!RB) {
-                            VPK.Z("[Waffle][Progress]エラーによる中断", ex);
+                        Failed();
+                        if (!IsCancelled) {
+                            Tracer.TraceError("[Waffle][Progress]エラーによる中断", ex);
                         }
                     }
 
@@ -493,20 +494,20 @@ namespace A {
                             args = new CancelableProgressChangedEventArgs(percent, this);
                             do {
                                 // 発生させる
-                                JC(args);
+                                OnProgress(args);
                                 // キャンセル要求が出ていたら、キャンセルを行う
                                 if (args.Cancel) {
-                                    AB();
+                                    Cancel();
                                     break;
                                 }
 
-                                if (RB) {
+                                if (IsCancelled) {
                                     break;
                                 }
 
                                 // 一時停止
                                 if (args.Pause) {
-                                    YE(3);
+                                    Sleep(3);
                                 }
                             } while (args.Pause);
                                      // このままリトライする
@@ -515,16 +516,16 @@ namespace A {
                         }
                     }
 
-                    if (RB) {
+                    if (IsCancelled) {
                         break;
                     }
 
                 } while (read > 0);
-                if (((KTK)this).WF) {
+                if (IsSucceeded) {
                     if (m_fileSize <= 0) {
                         //ファイルの長さを判定
-                        DF = m_downloadedSize;
-                        JC(new CancelableProgressChangedEventArgs(100, this));
+                        TotalLength = m_downloadedSize;
+                        OnProgress(new CancelableProgressChangedEventArgs(100, this));
                     }
                 }
             }
@@ -544,7 +545,7 @@ namespace A {
                     // もしも追記ではなく、途中からだったら、
                     // キャンセル等が出来ないのでここで判定する
                     if (length > 0) {
-                        DF = length;
+                        TotalLength = length;
                     }
                 }
 
@@ -553,7 +554,7 @@ namespace A {
                     // つまり、ファイルの長さが指定されているということ
 
                     if (!HasFreeSpace()) {
-                        WF();
+                        Failed();
                         return;
                     }
                 }
@@ -592,21 +593,21 @@ namespace A {
                 File.SetLastWriteTime(m_tempPath, lastModified);
                 if (AE) {
                     // 自動で正規化できる可能性がある余地があるので対策
-                    if (!File.Exists(path) || BOK.I(path)) {
+                    if (!File.Exists(path) || FileSystemHelper.DeleteFile(path)) {
                         File.Move(m_tempPath, path);
                     }
                 }
             } catch (Exception ex) {
-                if (!RB) {
+                if (!IsCancelled) {
                     if (m_downloadedSize != m_fileSize) {
-                        WF();
+                        Failed();
                     }
 
                     if (ex is DirectoryNotFoundException) {
                         HasFreeSpace();
                     }
 
-                    VPK.Z("[Waffle][Progress]エラーによる中断", ex);
+                    Tracer.TraceError("[Waffle][Progress]エラーによる中断", ex);
                 }
             }
         }
@@ -618,8 +619,8 @@ namespace A {
         /// 上書きであればTrue
         /// </returns>
         private bool CanOverwrite() {
-            BOK.I(m_tempPath);
-            return BOK.I(m_localPath);
+            FileSystemHelper.DeleteFile(m_tempPath);
+            return FileSystemHelper.DeleteFile(m_localPath);
         }
 
         /// <summary>
@@ -660,10 +661,10 @@ namespace A {
                     Trace.WriteLine("[Waffle][Copy]ドライブが検出されない状態でコピーが要求されました。");
                     Trace.WriteLine("[Waffle][Copy]URL:" + m_url);
                     Trace.WriteLine("[Waffle][Copy]ローカルパス:" + file.Directory.FullName);
-                    ((KTK)this).VF = new DriveNotFoundException();
-                    WF();
+                    Error = new DriveNotFoundException();
+                    Failed();
                     // イベントの発生
-                    VF(((KTK)this).VF);
+                    Failed(Error);
                 }
             }
 
@@ -717,7 +718,7 @@ namespace A {
                 path = Path.Combine(folder, Path.ChangeExtension(name, extension));
             }
 
-            if (m_mode == QGK.HT) {
+            if (m_mode == QGK.Rename) {
                 // 上書きされないように重複するファイル名を避ける
                 int number;
                 number = 1;
@@ -729,7 +730,7 @@ namespace A {
                 }
             }
 
-            CF = path;
+            DestFileName = path;
             return m_localPath;
         }
 
@@ -865,7 +866,7 @@ namespace A {
         /// <value>
         /// 取得先のURL
         /// </value>
-        public string AF {
+        public string SourceUrl {
             get {
                 return m_url;
             }
@@ -877,7 +878,7 @@ namespace A {
         /// <value>
         /// 保存先のローカルパス
         /// </value>
-        public string CF {
+        public string DestFileName {
             get {
                 return m_localPath;
             }
@@ -890,7 +891,7 @@ namespace A {
         /// <summary>
         /// ダウンロードファイルサイズを取得します。
         /// </summary>
-        public long DF {
+        public long TotalLength {
             get {
                 return m_fileSize;
             }
@@ -904,7 +905,7 @@ namespace A {
         /// <summary>
         /// ダウンロード済みファイルサイズを取得します。
         /// </summary>
-        public long EF {
+        public long DownloadedLength {
             get {
                 return m_downloadedSize;
             }
@@ -913,7 +914,7 @@ namespace A {
         /// <summary>
         /// 通信速度をバイト/秒で取得します。
         /// </summary>
-        public int FF {
+        public double Speed {
             get {
                 return m_speed;
             }
@@ -931,7 +932,7 @@ namespace A {
         /// <summary>
         /// ダウンロード経過時間を取得します。
         /// </summary>
-        public TimeSpan HF {
+        public TimeSpan ElapsedTime {
             get {
                 return m_elapsed;
             }
@@ -940,7 +941,7 @@ namespace A {
         /// <summary>
         /// ダウンロード完了までの残り時間を取得します。
         /// </summary>
-        public TimeSpan IF {
+        public TimeSpan RemainingTime {
             get {
                 // 少しでも進んだら計算
                 if (m_downloadedSize > 0) {
@@ -974,7 +975,7 @@ namespace A {
         /// <returns>ローカルファイルに一時保存をしている場合、その他、なにもしていない場合False</returns>
         public bool UsesTemporaryFile {
             get {
-                if (m_mode == QGK.HJ || m_mode == QGK.HC) {
+                if (m_mode == QGK.ExistSkip || m_mode == QGK.TimeSizeMatchSkip) {
                     return false;
                 }
 
@@ -986,7 +987,7 @@ namespace A {
     /// <summary>
     /// Waffleを用いたダウンロードをまとめます。
     /// </summary>
-    public class PTK : OTK {
+    public static class PTK {
         /// <summary>
         /// ダウンロードタスクを作成します。
         /// </summary>
@@ -997,7 +998,7 @@ namespace A {
         /// <remarks></remarks>
         public static OGK VF(string folder, string url, QGK mode, object sender) {
             OGK task;
-            task = QTK.ri.I.I(folder, PTK.VF(url), url, string.Empty, mode, sender);
+            task = QTK.ri.Tasks.Add(folder, PTK.VF(url), url, string.Empty, mode, sender);
             return task;
         }
 
@@ -1037,12 +1038,12 @@ namespace A {
     /// <summary>
     /// ダウンロードタスクを操作するための機能を提供し、設定するクラスです。
     /// </summary>
-    public class QTK : PGK {
+    public class QTK : IDownloadServices {
         public static readonly QTK ri = new QTK();
 
         private RTK m_queue; 
 
-        private IGK m_runner; 
+        private IParallelAsyncTaskScheduler m_runner; 
 
         /// <summary>
         /// <see cref="QTK"/>クラスの新しいインスタンスを初期化します。
@@ -1053,18 +1054,18 @@ namespace A {
         }
 
         public void DB(OGK task) {
-            ((HGK)m_runner).I(task);
+            m_runner.Add(task);
             // イベントの発生
-            DB(this, new TGK(task));
+            DB(this, new DownloadFileTaskEventArgs(task));
         }
 
         public void EB(OGK task) {
-            ((HGK)m_runner).Z(task);
+            m_runner.Remove(task);
             // イベントの発生
-            CB(this, new TGK(task));
+            CB(this, new DownloadFileTaskEventArgs(task));
         }
 
-        protected void DB(object sender, UGK e) {
+        protected void DB(object sender, IDownloadFileTaskEventArgs e) {
             SGK handler;
             handler = m_added;
             if (handler != null) {
@@ -1072,7 +1073,7 @@ namespace A {
             }
         }
 
-        protected virtual void CB(object sender, UGK e) {
+        protected virtual void CB(object sender, IDownloadFileTaskEventArgs e) {
             SGK handler;
             handler = m_removed;
             if (handler != null) {
@@ -1085,7 +1086,7 @@ namespace A {
         /// <summary>
         /// タスクが追加されたときに発生します。
         /// </summary>
-        public event SGK AB {
+        public event SGK TaskAdded {
             add {
                 SGK current;
                 current = m_added;
@@ -1111,7 +1112,7 @@ namespace A {
         /// <summary>
         /// タスクが削除されたときに発生します。
         /// </summary>
-        public event SGK BB {
+        public event SGK TaskRemoved {
             add {
                 SGK current;
                 current = m_removed;
@@ -1132,19 +1133,19 @@ namespace A {
             }
         }
 
-        public int Z {
+        public int MaxParallelTaskCount {
             get {
-                return m_runner.GB;
+                return m_runner.MaxParallelTaskCount;
             }
             set {
-                m_runner.GB = value;
+                m_runner.MaxParallelTaskCount = value;
             }
         }
 
         /// <summary>
         /// タスクキューの列を取得します。
         /// </summary>
-        public RGK I {
+        public IDownloadFileTaskCollection Tasks {
             get {
                 return m_queue;
             }
@@ -1153,7 +1154,7 @@ namespace A {
         /// <summary>
         /// タスクを同時に実行するキューを取得します。
         /// </summary>
-        public IGK Runner {
+        public IParallelAsyncTaskScheduler Runner {
             get {
                 return m_runner;
             }
@@ -1163,7 +1164,7 @@ namespace A {
     /// <summary>
     /// <see cref="OTK"/>クラスを保持するリストを表します。
     /// </summary>
-    internal class RTK : STK<OTK, OGK>, RGK {
+    internal class RTK : STK<OTK, OGK>, IDownloadFileTaskCollection {
         private QTK m_owner; 
 
         private const string TaskKey = "Task"; 
@@ -1179,7 +1180,7 @@ namespace A {
             }
         }
 
-        void RGK.Z(OGK task) {
+        void IDownloadFileTaskCollection.Remove(OGK task) {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
@@ -1204,7 +1205,7 @@ namespace A {
 
         public override void OnAdding(OTK item) {
             base.OnAdding(item);
-            item.FE += OnTaskCompleted;
+            item.Completed += OnTaskCompleted;
             // イベントを発生
             m_owner.DB(item);
         }
@@ -1232,7 +1233,7 @@ namespace A {
         /// <param name="referer">参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OGK I(string folder, string vfile, string url, string referer, QGK mode, object sender) {
+        public OGK Add(string folder, string vfile, string url, string referer, QGK mode, object sender) {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
@@ -1242,8 +1243,8 @@ namespace A {
                 if (task == null) {
                     task = new OTK(folder, vfile, url, referer, mode, sender);
                     I(task);
-                } else if (task.YD == EGK.Completed) {
-                    task.VF();
+                } else if (task.State == EGK.Completed) {
+                    task.Restart();
                 }
 
                 return task;
@@ -1265,7 +1266,7 @@ namespace A {
                     if (task != null) {
                         if (string.Equals(task.Folder, folder)) {
                             if (string.Equals(task.VirtualFile, vfile)) {
-                                if (string.Equals(task.AF, url)) {
+                                if (string.Equals(task.SourceUrl, url)) {
                                     return task;
                                 }
                             }
@@ -1288,14 +1289,14 @@ namespace A {
             try {
                 foreach (object item in this) {
                     OTK task = item as OTK;
-                    task.AB();
+                    task.Cancel();
                 }
             } finally {
                 Monitor.Exit(syncRoot);
             }
         }
 
-        void RGK.Clear() {
+        void IDownloadFileTaskCollection.Clear() {
             Clear();
         }
     }
@@ -1443,19 +1444,19 @@ namespace A {
 
         public TTK(bool moveFile, object tag) {
             m_state = moveFile;
-            ((KTK)this).WF = moveFile;
-            ow = tag;
+            IsSucceeded = moveFile;
+            userState = tag;
         }
 
         public TTK(bool moveFile, SyncCompletedHandler result, object tag) : base(result, tag) {
-            ((KTK)this).WF = moveFile;
-            ow = tag;
+            IsSucceeded = moveFile;
+            userState = tag;
         }
 
         public TTK(bool moveFile, SyncItemCompletedHandler result, object tag) {
             m_itemCompleted = result;
-            ((KTK)this).WF = moveFile;
-            ow = tag;
+            IsSucceeded = moveFile;
+            userState = tag;
         }
 
         /// <summary>
@@ -1473,21 +1474,21 @@ namespace A {
         /// <remarks>ファイルを複数指定する場合は、|(パイプ）で区切ってください・・・</remarks>
         public TTK(bool moveFile, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
             m_state = moveFile;
-            ((KTK)this).WF = moveFile;
-            qe = dest;
+            IsSucceeded = moveFile;
+            errorText = dest;
         }
 
         public TTK(FGK source, object state, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
-            qb = source;
+            status = source;
             m_state = state;
-            qe = dest;
+            errorText = dest;
         }
 
         protected override void HB(SyncCompletedEventArgs e) {
             SyncItemCompletedHandler handler;
             handler = m_itemCompleted;
             if (handler != null) {
-                handler(this, new SyncItemCompletedEventArgs(e, default(JHK)));
+                handler(this, new SyncItemCompletedEventArgs(e, default(SyncItemAction)));
             }
 
             base.HB(e);

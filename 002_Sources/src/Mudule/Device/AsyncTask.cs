@@ -96,12 +96,12 @@ namespace ZALRELIN.Device
         }
 
         /// <summary>
-        /// The work of the task; the default runs the task's worker, or succeeds.
+        /// The work of the task; the default runs the task's worker, or keeps the task's status.
         /// </summary>
         /// <returns>If the work succeeded.</returns>
         protected virtual bool OnWork(object state)
         {
-            return worker == null || worker(this, state);
+            return worker == null ? IsSucceeded : worker(this, state);
         }
 
         /// <summary>
@@ -136,18 +136,21 @@ namespace ZALRELIN.Device
         /// </summary>
         public IAsyncTask Start(ExpectTaskState expected)
         {
-            IAsyncTaskScheduler current;
+            IAsyncTaskScheduler current = null;
             lock (I)
             {
                 if (IsCompleted)
                 {
                     Reset();
                 }
-                current = scheduler;
-                if (current == null && State != A.EGK.Waiting && State != A.EGK.Running)
+                if (State != A.EGK.Running && !startedByScheduler)
                 {
-                    State = A.EGK.Waiting;
-                    ThreadPool.QueueUserWorkItem(Execute);
+                    current = scheduler;
+                    if (current == null && State != A.EGK.Waiting)
+                    {
+                        State = A.EGK.Waiting;
+                        ThreadPool.QueueUserWorkItem(Execute);
+                    }
                 }
             }
             if (current != null)

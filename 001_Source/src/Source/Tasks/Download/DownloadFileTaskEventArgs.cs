@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace ZALRELIN.Tasks.Download
@@ -17,5 +18,26 @@ namespace ZALRELIN.Tasks.Download
         /// get the task firing the event
         /// </summary>
         IDownloadFileTask Task { get; }
+    }
+
+    /// <summary>
+    /// Download file task event args
+    /// </summary>
+    public class DownloadFileTaskEventArgs : EventArgs, IDownloadFileTaskEventArgs
+    {
+        private IDownloadFileTask task;
+
+        public DownloadFileTaskEventArgs(IDownloadFileTask task)
+        {
+            this.task = task;
+        }
+
+        /// <summary>
+        /// get the task firing the event
+        /// </summary>
+        public IDownloadFileTask Task
+        {
+            get { return task; }
+        }
     }
 }

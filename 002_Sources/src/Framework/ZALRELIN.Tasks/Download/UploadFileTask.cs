@@ -5,7 +5,6 @@ using ZALRELIN.Common;
 using ZALRELIN.Device;
 using System.Threading;
 using System.IO;
-using SharedLib;
 using System.Diagnostics;
 
 namespace ZALRELIN.Tasks.Download
@@ -58,13 +57,12 @@ namespace ZALRELIN.Tasks.Download
             uploadComplete = false;
             downloadResponse = string.Empty;
 
-            if (startTime == DateTime.MinValue)
-                startTime = DateTime.Now;
+            uploadStartTime = DateTime.Now;
 
             uploadResult = this.HttpUploadFile(uploadUrl, filePath);
 
             if (uploadStartTime != DateTime.MinValue)
-                elapseTime += DateTime.Now - uploadStartTime;
+                { elapseTime += DateTime.Now - uploadStartTime; uploadStartTime = DateTime.MinValue; }
 
             if (string.IsNullOrEmpty(uploadResult) || uploadResult.Contains("errorInfo"))
             {
@@ -106,7 +104,7 @@ namespace ZALRELIN.Tasks.Download
             //---结束边界
             byte[] endBoundary = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
 
-            int filenameLastIndex = path.LastIndexOf("\\");
+            int filenameLastIndex = path.LastIndexOfAny(new[] { '\\', '/' });
             string fileName = path.Substring(filenameLastIndex + 1);
             FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
             long length = fileStream.Length;
@@ -154,14 +152,14 @@ namespace ZALRELIN.Tasks.Download
 
                         var timing = sw.Elapsed;
                         double ms = (timing - lastTiming).TotalMilliseconds;
+                        this.newPercent = this.uploadedLength * 100.0 / totalLength;
                         if (this.newPercent == 100 || ms >= reportProgressInterval) { 
                             uploadSpeed = total / ms;
-                            this.newPercent = this.uploadedLength * 100.0 / totalLength;
 
                             if (uploadSpeed * 1000 / 1024 > 1024)
-                            Loger.WriteLine(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} MB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024 / 1024, 2).ToString()), LogLevel.Info);
+                            A.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} MB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024 / 1024, 2).ToString()), LogLevel.Info);
                             else
-                                Loger.WriteLine(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} KB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024, 2).ToString()), LogLevel.Info);
+                                A.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} KB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024, 2).ToString()), LogLevel.Info);
 
                             OnProgress(new TransferProgressChangedEventArgs((long)this.uploadedLength, (long)this.totalLength, this.uploadSpeed, this.newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
 
@@ -188,6 +186,7 @@ namespace ZALRELIN.Tasks.Download
             catch (WebException webEx)
             {
                 WebResponse response = webEx.Response;
+                if (response == null) throw;
                 Stream stream = response.GetResponseStream();
                 StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
                 cb = streamReader.ReadToEnd();
@@ -294,7 +293,7 @@ namespace ZALRELIN.Tasks.Download
 
         public void Start()
         {
-            if (State == AsyncTaskState.Stopped)
+            if (State == A.EGK.Completed)
                 Reset();
 
             base.Start();
