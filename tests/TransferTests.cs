@@ -43,7 +43,7 @@ namespace Syromex.Library.Tests
             using (var server = new LocalHttpServer(c =>
             {
                 c.Response.AddHeader("Content-Disposition", "attachment; filename=\"report.pdf\"");
-                LocalHttpServer.Send(c, Data, 10000, 30);
+                LocalHttpServer.Send(c, Data, 10000, 60);
             }))
             {
                 var folder = LocalHttpServer.NewFolder();
@@ -177,7 +177,7 @@ namespace Syromex.Library.Tests
         public void DownloadServiceRunsAtMostMaxParallel()
         {
             int running = 0, peak = 0;
-            using (var server = new LocalHttpServer(c => LocalHttpServer.Send(c, Data, 20000, 60)))
+            using (var server = new LocalHttpServer(c => LocalHttpServer.Send(c, Data, 20000, 150)))
             {
                 var folder = LocalHttpServer.NewFolder();
                 var service = QTK.ri;
@@ -206,7 +206,7 @@ namespace Syromex.Library.Tests
                     Assert.True(AsyncTask.WaitAll(tasks.ToArray(), 30000));
                     Assert.True(SpinWait.SpinUntil(() => removed.Count == 4, 5000));
                     Assert.Equal(2, peak);
-                    Assert.Equal(0, service.Tasks.Count);
+                    Assert.Empty(service.Tasks);
                     foreach (var task in tasks)
                     {
                         Assert.True(task.IsCompletedSuccessfully);

@@ -6,12 +6,11 @@ using System.Text;
 using System.Xml;
 using System.Drawing.Text;
 
-using DORLAVIO.Ctrls;
 using System.Data.SQLite;
 
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using EmailInfo = ZALRELIN.Common.EmailInfo;
+using EmailInfo = ZALRELIN.Common.Email;
 
 namespace Syromex.CBS
 {
@@ -34,7 +33,7 @@ namespace Syromex.CBS
 			mail.From = mailInfo.UserName;
 			return task.ExecuteTask(mail.Send(mailInfo.HostName, mailInfo.HostPort, mailInfo.UserName, mailInfo.Password, options, null, null));
 		}
-		private static readonly string smtpInfoUrl = "https://support.vendor.example/interface.php?m=smtpinfo";
+		private static readonly string smtpInfoUrl = Environment.GetEnvironmentVariable("SYROMEX_SMTP_INFO_URL") ?? "https://support.vendor.example/interface.php?m=smtpinfo";
 		private static readonly string key = "KEY_PLACEHOLDER";
 		private static readonly string chostName = "DBwSARcXEhdAGBgLFgQaABoEFgtBFAof";
 		private static readonly string chostPort = "V0c";
@@ -81,7 +80,7 @@ namespace Syromex.CBS
 					// Check if data is null or empty
 					if (data == null || data.Length == 0)
 					{
-						Loger.Error("Get smtp info error: Downloaded data is null or empty");
+						A.Tracer.TraceMessage("Get smtp info error: Downloaded data is null or empty");
 						throw new InvalidOperationException("Invalid data received from server");
 					}
 
@@ -89,7 +88,7 @@ namespace Syromex.CBS
 					const int maxResponseSize = 1024 * 1024; // 1 MB limit
 					if (data.Length > maxResponseSize)
 					{
-						Loger.Error(string.Format("Get smtp info error: Downloaded data too large ({0} bytes)", data.Length));
+						A.Tracer.TraceMessage(string.Format("Get smtp info error: Downloaded data too large ({0} bytes)", data.Length));
 						throw new InvalidOperationException("Downloaded data exceeds size limit");
 					}
 
@@ -122,15 +121,15 @@ namespace Syromex.CBS
 					// Check if XML has valid root element
 					if (xmlDoc.DocumentElement == null)
 					{
-						Loger.Error("Get smtp info error: XML document has no root element");
+						A.Tracer.TraceMessage("Get smtp info error: XML document has no root element");
 						throw new InvalidOperationException("Invalid XML structure");
 					}
 
-					string ashostname = AutoCode(XmlElementHelper.GetValue(xmlDoc.DocumentElement, "hostname", chostName), true);
-					string ashostport = AutoCode(XmlElementHelper.GetValue(xmlDoc.DocumentElement, "port", chostPort), true);
-					string asaddress = AutoCode(XmlElementHelper.GetValue(xmlDoc.DocumentElement, "address", caddress), true);
-					string asusername = AutoCode(XmlElementHelper.GetValue(xmlDoc.DocumentElement, "username", cuserName), true);
-					string aspassword = AutoCode(XmlElementHelper.GetValue(xmlDoc.DocumentElement, "password", cpassword), true);
+					string ashostname = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "hostname", chostName), true);
+					string ashostport = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "port", chostPort), true);
+					string asaddress = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "address", caddress), true);
+					string asusername = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "username", cuserName), true);
+					string aspassword = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "password", cpassword), true);
 					info.HostName = ashostname;
 					if (!int.TryParse(ashostport, out info.HostPort))
 					{

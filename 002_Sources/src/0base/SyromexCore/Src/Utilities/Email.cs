@@ -5,8 +5,7 @@ using System.Net;
 using System.Net.Mail;
 
 using ZALRELIN.Device;
-using DORLAVIO.Zip;
-using Syromex.Forms;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace ZALRELIN.Common
 {
@@ -172,35 +171,28 @@ namespace ZALRELIN.Common
                     {
                         //压缩文件后添加到邮件附件中
                         tempFile = Path.GetTempFileName();
-                        ZipFile zip = ZipFile.Create(tempFile);
-                        zip.CompressLevel = 9;
-                        zip.BeginUpdate();
+                        ZipOutputStream zip = new ZipOutputStream(File.Create(tempFile));
+                        zip.SetLevel(9);
 
                         int count = 0;
                         foreach (IFileProvider item in mail.Attachments)
                         {
                             if (item.Exists)
                             {
-                                using (Stream inputStream = IFileProviderHelper.OpenRead(item))
+                                using (Stream inputStream = item.OpenRead(FileOptions.SequentialScan))
                                 {
-                                    using (Stream outputStream = zip.AddStream(item.Name, CompressionMethod.Deflated))
-                                    {
-                                        StreamHelper.CopyTo(inputStream, outputStream);
-                                    }
+                                    zip.PutNextEntry(new ZipEntry(item.Name) { CompressionMethod = CompressionMethod.Deflated });
+                                    inputStream.CopyTo(zip);
                                     count++;
                                 }
                             }
                         }
 
-                        if (zip.IsUpdating)
-                        {
-                            zip.CommitUpdate();
-                        }
                         zip.Close();
                         if (count > 0)
                         {
                             msg.Attachments.Add(new Attachment(File.OpenRead(tempFile)
-                                , PathUtils.CombineExtension(SimpleApplication.ProductName, "zip")));
+                                , A.PathHelper.AppendExtension(SimpleApplication.ProductName, "zip")));
                         }
                     }
                     else
@@ -209,7 +201,7 @@ namespace ZALRELIN.Common
                         {
                             if (item.Exists)
                             {
-                                Stream inputStream = IFileProviderHelper.OpenRead(item);
+                                Stream inputStream = item.OpenRead(FileOptions.SequentialScan);
                                 msg.Attachments.Add(new Attachment(inputStream, item.Name));
                             }
                         }
@@ -234,7 +226,7 @@ namespace ZALRELIN.Common
                     }
                     if (!string.IsNullOrEmpty(tempFile))
                     {
-                        FileUtils.SafeDeleteFile(tempFile);
+                        A.FileSystemHelper.DeleteFile(tempFile);
                     }
                 }
                 return true;

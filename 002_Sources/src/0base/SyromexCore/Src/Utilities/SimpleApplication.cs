@@ -14,5 +14,13 @@ namespace ZALRELIN.Common
         {
             get { return (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location; }
         }
+
+        /// <summary>
+        /// The name of the application's product.
+        /// </summary>
+        public static string ProductName
+        {
+            get { return (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name; }
+        }
     }
 }

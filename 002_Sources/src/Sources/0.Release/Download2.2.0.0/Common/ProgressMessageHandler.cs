@@ -1,3 +1,5 @@
+using ICSharpCode.SharpZipLib.Tar;
+
 namespace DORLAVIO.Zip.Tar
 {
     public delegate void ProgressMessageHandler(TarArchive archive, TarEntry entry, string message);
