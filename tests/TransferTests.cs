@@ -200,8 +200,8 @@ namespace Syromex.Library.Tests
                     {
                         task.Executing += (s, e) => { lock (added) peak = Math.Max(peak, ++running); };
                         task.Completed += (s, e) => { lock (added) running--; };
-                        task.Start();
                     }
+                    foreach (OTK task in tasks) task.Start();
 
                     Assert.True(AsyncTask.WaitAll(tasks.ToArray(), 30000));
                     Assert.True(SpinWait.SpinUntil(() => removed.Count == 4, 5000));

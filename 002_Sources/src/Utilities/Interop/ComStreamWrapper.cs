@@ -1,12 +1,13 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using ZALRELIN.Utilities;
 
 namespace Syromex.COM
 {
     public static class IcomStreamHelper 
     {
-        public static long GetLength(this ICOMStream This)
+        public static long GetLength(this IComStream This)
         {
            long pos= This.Seek(0, SeekOrigin.Current);
            long length= This.Seek(0, SeekOrigin.End);
@@ -16,20 +17,20 @@ namespace Syromex.COM
     }
     public class ComStreamWrapper:System.IO.Stream
     {
-        protected ICOMStream stream;
+        protected IComStream stream;
         protected  long length;
         readonly bool owned;
         bool hasWriten = false;
         readonly bool canSeek;
         long position;
 
-        public ComStreamWrapper(ICOMStream stream,bool owned,bool canSeek)
+        public ComStreamWrapper(IComStream stream,bool owned,bool canSeek)
         {
             this.stream = stream;
             this.owned = owned;
             this.canSeek = canSeek;
         }
-        public ComStreamWrapper(ICOMStream stream, bool owned) :this (stream,owned, true){}
+        public ComStreamWrapper(IComStream stream, bool owned) :this (stream,owned, true){}
         #region Stream member
         protected override void Dispose(bool disposing)
         {
@@ -41,7 +42,7 @@ namespace Syromex.COM
 
                 if (owned)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(stream);
+                    ComHelper.DisposeComObject(stream);
                     stream = null;
                 }
             }
@@ -90,7 +91,7 @@ namespace Syromex.COM
                     if (!this.CanSeek)
                     {
                         System.Runtime.InteropServices.ComTypes.STATSTG stat;
-                        stream.Stat(out stat, STATFLAG.NONAME);
+                        stream.Stat(out stat, (int)StatFlag.NoName);
                         len = stat.cbSize  ;
                         if (len <= 0)
                         {
@@ -246,7 +247,7 @@ namespace Syromex.COM
 
                 if (owned)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(stream);
+                    ComHelper.DisposeComObject(stream);
                     stream = null;
                 }
             }

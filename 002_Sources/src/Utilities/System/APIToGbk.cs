@@ -1,6 +1,6 @@
 namespace System.IO
 {
-    public class ComStreamAlone : Syromex.COM.DisposableComObject, Syromex.COM.ICOMStream, System.Runtime.InteropServices.ComTypes.IStream
+    public class ComStreamAlone : A.MarshalClass, ZALRELIN.Utilities.IComStream, System.Runtime.InteropServices.ComTypes.IStream
     {
         private System.Runtime.InteropServices.ComTypes.IStream source;
         private readonly Object syncRoot;
@@ -164,7 +164,7 @@ namespace System.IO
             }
         }
 
-        public void Stat(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, Syromex.COM.STATFLAG grfStatFlag)
+        public void Stat(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, ZALRELIN.Utilities.StatFlag grfStatFlag)
         {
             this.source.Stat(out pstatstg, (Int32)grfStatFlag);
         }
@@ -236,11 +236,13 @@ namespace System.IO
             {
                 Byte[] bytes = new Byte[len];
 
+                Syromex.COM.IStreamHelper.Seek(this.source, this.position, SeekOrigin.Begin);
                 Int32 cbRead;
                 this.source.Read(bytes, len, new IntPtr(&cbRead));
                 if (cbRead > 0)
                 {
                     System.Runtime.InteropServices.Marshal.Copy(bytes, 0, buf, cbRead);
+                    this.position += cbRead;
                 }
 
                 return cbRead;
@@ -257,12 +259,12 @@ namespace System.IO
             return Syromex.COM.IStreamHelper.Seek(this.source, dlibMove, dwOrigin);
         }
 
-        public Int64 CopyTo(Syromex.COM.ICOMStream pstm, Int64 cb, ref Int64 pcbRead)
+        public Int64 CopyTo(ZALRELIN.Utilities.IComStream pstm, Int64 cb, ref Int64 pcbRead)
         {
             throw new NotSupportedException();
         }
 
-        public Syromex.COM.ICOMStream Clone()
+        public ZALRELIN.Utilities.IComStream Clone()
         {
             throw new NotSupportedException();
         }

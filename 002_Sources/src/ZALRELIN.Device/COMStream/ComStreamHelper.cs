@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices.ComTypes;
+using A;
 namespace ZALRELIN.Device.COMStream
 {
     public unsafe static class ComStreamHelper
@@ -65,7 +66,7 @@ namespace ZALRELIN.Device.COMStream
             int read;
             if (start == 0)
             {
-                This.Read(buffer, buffer.Length, (IntPtr)(&read));
+                This.Read(buffer, count, (IntPtr)(&read));
                 return read;
             }
             byte[] newBuffer = new byte[count];

@@ -265,7 +265,7 @@ namespace A {
                 try {
 					using (FileStream _fileStream = File.Open(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 						if (_fileStream.Length > "SQLite format 3".Length) {
-                            BinaryReader _binaryReader = new BinaryReader(_fileStream, Encoding.UTF8);
+                            BinaryReader _binaryReader = new BinaryReader(_fileStream, Encoding.ASCII);
 							char[] _charArray = _binaryReader.ReadChars("SQLite format 3".Length);
 							string _value = new string(_charArray);
 							return !string.Equals(_value, "SQLite format 3");

@@ -58,9 +58,9 @@ namespace Syromex.Utilities
             {
                 byte[] buffer = new byte[4];
                 _rng.GetBytes(buffer);
-                int rawValue = BitConverter.ToInt32(buffer, 0) & 0x7FFFFFFF;
+                long rawValue = BitConverter.ToUInt32(buffer, 0);
                 // 映射到指定范围
-                return minValue + (rawValue % (maxValue - minValue));
+                return (int)(minValue + rawValue % ((long)maxValue - minValue));
             }
         }
 

@@ -1,10 +1,11 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using ZALRELIN.Device.COMStream;
 
 namespace A
 {
-    public class RMK : ITK
+    public class AsyncCopyStreamTask : ITK
     {
         protected IStream sourceStream;
 
@@ -16,20 +17,22 @@ namespace A
 
         private long copied;
 
-        public RMK(IStream source, Stream target, int bufferLength)
+        public AsyncCopyStreamTask(IStream source, Stream target, int bufferLength)
             : this(source, target, bufferLength, null, null)
         {
         }
 
-        public RMK(IStream source, Stream target, int bufferLength,
+        public AsyncCopyStreamTask(IStream source, Stream target, int bufferLength,
             ZALRELIN.Device.IAsyncTaskCompletedEventHandler completed, object state)
+            : base(null, state)
         {
+            if (completed != null) AsyncCompleted += completed;
             this.sourceStream = source;
             this.targetStream = target;
             this.bufferSize = bufferLength;
         }
 
-        protected override bool I(object state)
+        protected override bool OnWork(object state)
         {
             bool excuted = false;
 
@@ -37,20 +40,20 @@ namespace A
 
             try
             {
-                if (QMK.AB(this.sourceStream))
+                if (ComStreamHelper.CanSeek(this.sourceStream))
                 {
-                    this.totalLength = QMK.I(this.sourceStream) - QMK.Z(this.sourceStream);
+                    this.totalLength = ComStreamHelper.Length(this.sourceStream) - ComStreamHelper.Position(this.sourceStream);
                 }
                 else
                 {
-                    this.totalLength = QMK.I(this.sourceStream);
+                    this.totalLength = ComStreamHelper.Length(this.sourceStream);
                 }
             }
             catch (Exception ex)
             {
                 excuted = true;
 
-                VPK.Z("Couldn't get actual length, using {0} on test...",
+                Tracer.TraceError("Couldn't get actual length, using {0} on test...",
                     ex);
             }
 
@@ -69,7 +72,7 @@ namespace A
 
                 byte[] data = new byte[bufferSize];
 
-                while (!RB && (actualRead = QMK.I(sourceStream, data, 0, data.Length)) > 0)
+                while (!IsCancelled && (actualRead = ComStreamHelper.Read(sourceStream, data, 0, data.Length)) > 0)
                 {
                     this.targetStream.Write(data, 0, actualRead);
 
@@ -86,7 +89,7 @@ namespace A
 
                     if (newProgress > nowProgress)
                     {
-                        if (!RB) JC(newProgress, this.sourceStream);
+                        if (!IsCancelled) OnProgress(newProgress, this.sourceStream);
 
                         nowProgress = newProgress;
                     }
@@ -99,7 +102,7 @@ namespace A
 
                 if (excuted)
                 {
-                    if (!RB && ((KTK)this).WF)
+                    if (!IsCancelled && IsSucceeded)
                     {
                         this.totalLength = this.copied;
 
@@ -107,7 +110,7 @@ namespace A
                         {
                             nowProgress = 100;
 
-                            JC(nowProgress, this.sourceStream);
+                            OnProgress(nowProgress, this.sourceStream);
                         }
                     }
                 }

@@ -3,18 +3,18 @@ using System.IO;
 
 namespace A
 {
-    public class SMK : RMK
+    public class AsyncCopyStreamToFile : AsyncCopyStreamTask
     {
         private string filePath;
 
-        public SMK(IStream source, string path, int bufferLength,
+        public AsyncCopyStreamToFile(IStream source, string path, int bufferLength,
                  ZALRELIN.Device.IAsyncTaskCompletedEventHandler completed, object state)
             : base(source, null, bufferLength, completed, state)
         {
             this.filePath = path;
         }
 
-        protected override bool I(object state)
+        protected override bool OnWork(object state)
         {
             FileInfo info = new FileInfo(this.filePath);
 
@@ -25,7 +25,7 @@ namespace A
 
             using (Stream innerstream = this.targetStream = info.Create())
             {
-                return base.I(state);
+                return base.OnWork(state);
             }
         }
     }
