@@ -422,14 +422,14 @@ namespace Syromex.Library.Tests
         {
             var calls = new List<long>();
             var watch = Stopwatch.StartNew();
-            var timer = new NTK(150, state => { lock (calls) calls.Add(watch.ElapsedMilliseconds); Assert.Equal("s", state); }, "s");
+            var timer = new NTK(300, state => { lock (calls) calls.Add(watch.ElapsedMilliseconds); Assert.Equal("s", state); }, "s");
             Thread.Sleep(80);
             timer.AB();
             Assert.True(SpinWait.SpinUntil(() => calls.Count > 0, 5000));
             Thread.Sleep(400);
             GC.KeepAlive(timer);
             Assert.Single(calls);
-            Assert.True(calls[0] >= 250);
+            Assert.True(calls[0] >= 550);
 
             var stopped = 0;
             var cancelled = new NTK(50, state => stopped++, null);

@@ -246,20 +246,19 @@ namespace Syromex.Library.Tests
         [Fact]
         public void PostsAFileAsMultipartFormData()
         {
-            var data = LocalHttpServer.RandomBytes(3 * 1024 * 1024, 3);
+            var data = LocalHttpServer.RandomBytes(8 * 1024 * 1024, 3);
             byte[] body = null;
             string contentType = null;
             using (var server = new LocalHttpServer(c =>
             {
                 contentType = c.Request.ContentType;
                 var received = new MemoryStream();
+                // the body is larger than the socket buffers, so waiting here holds the upload past its 200 ms report interval
+                Thread.Sleep(500);
                 var buffer = new byte[65536];
                 int read;
                 while ((read = c.Request.InputStream.Read(buffer, 0, buffer.Length)) > 0)
-                {
                     received.Write(buffer, 0, read);
-                    Thread.Sleep(10);
-                }
                 body = received.ToArray();
                 var answer = Encoding.UTF8.GetBytes("{\"url\":\"stored\"}");
                 c.Response.OutputStream.Write(answer, 0, answer.Length);
@@ -290,10 +289,10 @@ namespace Syromex.Library.Tests
 
                 var boundary = contentType.Substring(contentType.IndexOf("boundary=") + 9);
                 var text = Encoding.GetEncoding(28591).GetString(body);
-                Assert.Contains("filename=\"photo.jpg\"", text);
-                var start = text.IndexOf("\r\n\r\n") + 4;
-                var end = text.IndexOf("\r\n--" + boundary + "--");
-                Assert.Equal(data, body.Skip(start).Take(end - start).ToArray());
+                Assert.Contains("filename=\"photo.jpg\"", text.Substring(0, 500));
+                var start = text.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4;
+                var end = text.IndexOf("\r\n--" + boundary + "--", StringComparison.Ordinal);
+                Assert.True(data.SequenceEqual(body.Skip(start).Take(end - start)));
             }
         }
 
