@@ -55,6 +55,8 @@ namespace Syromex.Library.Tests
                 Assert.Equal(42L, db.ExecScalarInt64("SELECT MAX(Age) FROM people;"));
                 Assert.Equal("Bob", db.ExecScalarStr("SELECT Name FROM people WHERE Age = @a;", new SQLiteParameter("@a", 42)));
                 Assert.Equal("Ann", db.ExecScalarStr("SELECT Name FROM people WHERE Age = @a;", new SQLiteParameter("@a", 31)));
+                Assert.Equal("Bob", db.ExecScalarStr("SELECT Name FROM people WHERE Age = ?;", new SQLiteParameter { Value = 42 }));
+                Assert.Equal("Ann", db.ExecScalarStr("SELECT Name FROM people WHERE Age = ?;", new SQLiteParameter { Value = 31 }));
                 Assert.Equal(string.Empty, db.ExecScalarStr("SELECT Name FROM people WHERE Age = 0;"));
                 db.ExecNonQuery("INSERT INTO people (Name, Age) VALUES ('Cy', 5);");
                 Assert.Equal(3L, db.GetLastRowId());
@@ -319,6 +321,15 @@ namespace Syromex.Library.Tests
                 var input = new MemoryStream(source.GetImageData(ImageFormat.Png));
                 using (var thumb = ImageUtils.AdjustThumbToMemory(input, new Size(16, 16)))
                 using (var image = Image.FromStream(thumb))
+                {
+                    Assert.Equal(ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
+                    Assert.Equal(new Size(16, 16), image.Size);
+                }
+
+                var inPlace = new MemoryStream();
+                inPlace.Write(input.ToArray(), 0, (int)input.Length);
+                ImageUtils.AdjustThumb(inPlace, new Size(16, 16));
+                using (var image = Image.FromStream(inPlace))
                 {
                     Assert.Equal(ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
                     Assert.Equal(new Size(16, 16), image.Size);

@@ -164,6 +164,9 @@ namespace Syromex.Library.Tests
             STATSTG stat;
             first.Stat(out stat, StatFlag.NoName);
             Assert.Equal(10, stat.cbSize);
+            Assert.Equal(7, ((IComStream)first).Seek(7, SeekOrigin.Begin));
+            Assert.Equal(2, first.Read(buffer, 2));
+            Assert.Equal("HI", Encoding.ASCII.GetString(buffer));
 
             var owned = new ComStreamAlone(new MemoryComStream(Text), null, true);
             var source = (MemoryComStream)typeof(ComStreamAlone).GetField("source", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owned);
@@ -195,6 +198,8 @@ namespace Syromex.Library.Tests
             Assert.Equal(data, File.ReadAllBytes(path));
             Assert.Throws<ArgumentOutOfRangeException>(() => com.CopyTo(copy, 0));
             Assert.Throws<ArgumentNullException>(() => com.CopyTo((Stream)null, 10));
+            Assert.Throws<ArgumentOutOfRangeException>(() => com.CopyTo(path, 0));
+            Assert.Throws<ArgumentOutOfRangeException>(() => com.CopyToAsync(copy, 0));
         }
 
         [Fact]

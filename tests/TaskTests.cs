@@ -64,6 +64,8 @@ namespace Syromex.Library.Tests
             task.StepChanged += (s, e) => steps.Add(((Step)e).Name);
             var executing = false;
             task.Executing += (s, e) => executing = true;
+            var states = new List<EGK>();
+            task.StateChanged += (s, e) => states.Add(((KTK)s).State);
 
             Assert.Equal(EGK.Created, task.State);
             Assert.Same(task, task.Start(ExpectTaskState.Running));
@@ -73,6 +75,7 @@ namespace Syromex.Library.Tests
 
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, worker);
             Assert.True(executing);
+            Assert.Equal(new List<EGK> { EGK.Waiting, EGK.Running, EGK.Completed }, states);
             Assert.Equal(new[] { 40, 100 }, progress);
             Assert.Equal(new[] { "read", "write" }, steps);
             Assert.Equal(FGK.Succeeded, completed.Status);
@@ -171,6 +174,14 @@ namespace Syromex.Library.Tests
             var result = parent.WaitResult(5000);
             Assert.Equal(FGK.Failed, result.Status);
             Assert.Equal("no smtp", result.ErrorText);
+
+            var endless = new WorkTask(t => { while (!t.IsCancelled) Thread.Sleep(5); return false; });
+            var holder = AsyncTask.NewTask<IAsyncTask, int>("holder", (task, child, unused) => task.ExecuteTask(child), endless, 0, null, null);
+            holder.Start();
+            Assert.True(SpinWait.SpinUntil(() => endless.State == EGK.Running, 5000));
+            holder.Cancel();
+            Assert.True(SpinWait.SpinUntil(() => holder.IsCompleted, 5000));
+            Assert.True(endless.IsCancelled);
         }
     }
 
@@ -223,8 +234,11 @@ namespace Syromex.Library.Tests
             int[] running = { 0 }, peak = { 0 };
             var queue = new JTK(1);
             var tasks = Enumerable.Range(0, 3).Select(i => Sleeper(log, i, running, peak)).ToList();
+            var download = new OTK(LocalHttpServer.NewFolder(), "never.bin", "http://localhost/never.bin", string.Empty, ZALRELIN.Tasks.Download.DownloadFileExistBehavior.Replace, null);
+            Assert.True(queue.Add(download));
             foreach (var task in tasks) Assert.True(queue.Add(task));
             Assert.True(queue.Remove(tasks[1]));
+            download.Failed();
             Assert.False(queue.Remove(tasks[1]));
             Assert.True(queue.EB(true));
             Assert.Equal(new[] { 0, 2 }, log);

@@ -303,16 +303,22 @@ namespace Syromex.Library.Tests
             File.WriteAllText(path, "hello");
             using (var server = new LocalHttpServer(c =>
             {
-                c.Response.StatusCode = 404;
-                var answer = Encoding.UTF8.GetBytes("{\"errorInfo\":\"no such place\"}");
+                var missing = c.Request.Url.AbsolutePath == "/missing";
+                c.Response.StatusCode = missing ? 404 : 200;
+                var answer = Encoding.UTF8.GetBytes(missing ? "{\"errorInfo\":\"no such place\"}" : "{}");
+                c.Response.ContentLength64 = answer.Length;
                 c.Response.OutputStream.Write(answer, 0, answer.Length);
             }))
             {
-                var task = new UploadFileTask(path, server.Url + "missing", string.Empty, null);
-                task.Start();
-                var result = task.WaitResult(20000);
-                Assert.Equal(FGK.Failed, result.Status);
-                Assert.Contains("no such place", result.ErrorText);
+                // more uploads to one server than it keeps connections for: each must give its connection back
+                foreach (var name in new[] { "upload", "upload", "missing", "missing", "upload" })
+                {
+                    var task = new UploadFileTask(path, server.Url + name, string.Empty, null);
+                    task.Start();
+                    var result = task.WaitResult(10000);
+                    Assert.Equal(name == "missing" ? FGK.Failed : FGK.Succeeded, result.Status);
+                    if (name == "missing") Assert.Contains("no such place", result.ErrorText);
+                }
             }
 
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);

@@ -330,6 +330,9 @@ namespace Syromex.Library.Tests
         public void RunHelperRunsACommandAndReturnsItsOutput()
         {
             Assert.Equal("one\ntwo quo  ted\n", RunHelper.RunCmd("echo one; echo two \"quo  ted\" &&"));
+            var large = System.Threading.Tasks.Task.Run(() => RunHelper.RunCmd("seq 1 30000"));
+            Assert.True(large.Wait(10000));
+            Assert.EndsWith("\n29999\n30000\n", large.Result);
             Assert.Equal("hello\n", RunHelper.RunOtherProcessTool("/bin/echo", "hello"));
             Assert.Equal(string.Empty, RunHelper.RunOtherProcessTool("/no/such/tool", ""));
         }

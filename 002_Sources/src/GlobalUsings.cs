@@ -1,4 +1,4 @@
-// Obfuscated type names that callers use for readable types (see SCOPE.md, "How names join").
+// Obfuscated type names that callers use for readable types (see README.md, "Layout").
 global using TNK = A.MarkerAttribute;
 global using UPK = ZALRELIN.Common.LogLevel;
 global using CpuArchitecture = ZALRELIN.Common.ProcessorArchitecture;

@@ -34,9 +34,8 @@ namespace ZALRELIN.Common
                 p.StartInfo.RedirectStandardError = true;//重定向标准错误输出
                 p.StartInfo.CreateNoWindow = true;//不显示程序窗口
                 p.Start();
-                p.WaitForExit();
-
                 output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
                 p.Close();
                 return output;
             }

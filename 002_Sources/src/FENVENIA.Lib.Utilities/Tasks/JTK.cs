@@ -242,6 +242,11 @@ namespace A
                                     result = true;
                                 }
                             }
+                            else
+                            {
+                                runningItems.Remove(item);
+                                Interlocked.Decrement(ref runningCount);
+                            }
                         }
                     }
                 }

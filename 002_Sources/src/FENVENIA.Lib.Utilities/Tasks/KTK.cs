@@ -750,7 +750,14 @@ namespace A
         public EGK State
         {
             get { return taskState; }
-            protected set { taskState = value; }
+            protected set
+            {
+                if (taskState != value)
+                {
+                    taskState = value;
+                    QF(EventArgs.Empty);
+                }
+            }
         }
 
         #endregion

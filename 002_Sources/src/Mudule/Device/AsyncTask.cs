@@ -224,7 +224,7 @@ namespace ZALRELIN.Device
                 AsyncTask child = task as AsyncTask;
                 if (child != null && child.State == A.EGK.Created)
                 {
-                    child.Execute(null);
+                    child.Start();
                 }
                 while (!done.WaitOne(100))
                 {

@@ -256,7 +256,8 @@ namespace System.IO
 
         public Int64 Seek(Int64 dlibMove, System.IO.SeekOrigin dwOrigin)
         {
-            return Syromex.COM.IStreamHelper.Seek(this.source, dlibMove, dwOrigin);
+            Seek(dlibMove, (Int32)dwOrigin, IntPtr.Zero);
+            return this.position;
         }
 
         public Int64 CopyTo(ZALRELIN.Utilities.IComStream pstm, Int64 cb, ref Int64 pcbRead)

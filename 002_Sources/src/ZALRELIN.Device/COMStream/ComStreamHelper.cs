@@ -93,7 +93,7 @@ namespace ZALRELIN.Device.COMStream
         {
             using (Stream destination = File.Create(destinationPath))
             {
-                CopyTo(This, destination);
+                CopyTo(This, destination, bufferSize);
             }
         }
         /// <summary>
@@ -196,7 +196,7 @@ namespace ZALRELIN.Device.COMStream
         /// <returns>异步任务</returns>
         public static AsyncTask CopyToAsync(this IStream This, Stream destination, int bufferSize)
         {
-            return CopyToAsync(This, destination, DefaultBufferSize, null, null);
+            return CopyToAsync(This, destination, bufferSize, null, null);
         }
         /// <summary>
         /// 如果复制流则保证成功复制文件流，如果复制到文件则保证写入正确的数据

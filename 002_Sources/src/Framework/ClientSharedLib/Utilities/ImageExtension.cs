@@ -352,6 +352,8 @@ namespace System.Drawing
 
                 img = GetThumbImg(img, resolution);
 
+                stream.Position = 0;
+                stream.SetLength(0);
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 stream.Position = 0;
             }

@@ -182,6 +182,7 @@ namespace ZALRELIN.Tasks.Download
                 Stream stream = response.GetResponseStream();
                 StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
                 cb = streamReader.ReadToEnd();
+                response.Close();
             }
             catch (WebException webEx)
             {
@@ -190,6 +191,7 @@ namespace ZALRELIN.Tasks.Download
                 Stream stream = response.GetResponseStream();
                 StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
                 cb = streamReader.ReadToEnd();
+                response.Close();
             }
            
             return cb;

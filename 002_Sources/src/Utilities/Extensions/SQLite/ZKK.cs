@@ -962,6 +962,7 @@ namespace A {
 					/// </summary>
 					/// <param name="parameters">SQLiteParameter[]</param>
 					public void AddParams( params SQLiteParameter[] parameters ) {
+						Command.Parameters.Clear();
 						if (parameters != null) {
 							Command.Parameters.AddRange( parameters );
 						}
