@@ -101,6 +101,12 @@ namespace Syromex.Library.Tests
                 Assert.False(db.ExecNonQuery(new[] { "DELETE FROM people;", "SELECT * FROM nowhere;" }));
                 Assert.Equal(2, db.ExecScalarInt("SELECT COUNT(*) FROM people;"));
                 Assert.Equal(43, db.ExecScalarInt("SELECT Age FROM people WHERE Name = 'Bob';"));
+
+                Assert.ThrowsAny<SQLiteException>(() => db.ExecNonQueryEx(new[] { "DELETE FROM people;", "SELECT * FROM nowhere;" }, null));
+                Assert.Equal(2, db.ExecScalarInt("SELECT COUNT(*) FROM people;"));
+                using (var transaction = db.ExecNonQueryEx(new[] { "DELETE FROM people WHERE Name = 'Dee';" }, null))
+                    transaction.Commit();
+                Assert.Equal(1, db.ExecScalarInt("SELECT COUNT(*) FROM people;"));
             }
         }
 
@@ -255,27 +261,45 @@ namespace Syromex.Library.Tests
                 Assert.Equal(Color.Red.ToArgb(), padded.GetPixel(6, 5).ToArgb());
                 Assert.Equal(RotateFlipType.RotateNoneFlipNone, source.GetOrientation());
 
-                // A JPEG whose EXIF orientation says "rotated 90 degrees clockwise" (6).
-                var jpeg = source.GetImageData(ImageFormat.Jpeg);
-                byte[] exif = { 0xFF, 0xE1, 0x00, 0x22, 0x45, 0x78, 0x69, 0x66, 0, 0, 0x49, 0x49, 0x2A, 0, 8, 0, 0, 0,
-                    1, 0, 0x12, 0x01, 3, 0, 1, 0, 0, 0, 6, 0, 0, 0, 0, 0, 0, 0 };
-                int at = 4 + jpeg[4] * 256 + jpeg[5];
-                var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
-                using (var file = File.Create(path))
-                {
-                    file.Write(jpeg, 0, at);
-                    file.Write(exif, 0, exif.Length);
-                    file.Write(jpeg, at, jpeg.Length - at);
-                }
-                using (var photo = Image.FromFile(path))
+                using (var photo = Image.FromFile(TurnedJpeg(source)))
                 {
                     Assert.Equal(RotateFlipType.Rotate90FlipNone, photo.GetOrientation());
                     var turned = photo.StretchImage(new Size(20, 20), StretchSizeMode.Stretch, false);
                     Assert.True(turned.GetPixel(10, 3).R > 200 && turned.GetPixel(10, 3).B < 60);
                     Assert.True(turned.GetPixel(10, 16).B > 200 && turned.GetPixel(10, 16).R < 60);
                 }
-                File.Delete(path);
             }
+
+            // A wide photo turned upright fits a square as a tall picture, padded or not.
+            using (var wide = HalvesBitmap(40, 20))
+            using (var photo = Image.FromFile(TurnedJpeg(wide)))
+            {
+                var turned = photo.StretchImage(new Size(20, 20), StretchSizeMode.Zoom, false);
+                Assert.Equal(new Size(10, 20), turned.Size);
+                Assert.True(turned.GetPixel(5, 2).R > 200 && turned.GetPixel(5, 2).B < 60);
+                Assert.True(turned.GetPixel(5, 17).B > 200 && turned.GetPixel(5, 17).R < 60);
+                var padded = photo.StretchImage(new Size(20, 20), StretchSizeMode.Zoom, true);
+                Assert.Equal(0, padded.GetPixel(2, 10).A);
+                Assert.True(padded.GetPixel(10, 2).R > 200 && padded.GetPixel(10, 2).B < 60);
+                Assert.True(padded.GetPixel(10, 17).B > 200 && padded.GetPixel(10, 17).R < 60);
+            }
+        }
+
+        /// <summary>Writes the bitmap as a JPEG whose EXIF orientation says "rotated 90 degrees clockwise" (6).</summary>
+        private static string TurnedJpeg(Bitmap source)
+        {
+            var jpeg = source.GetImageData(ImageFormat.Jpeg);
+            byte[] exif = { 0xFF, 0xE1, 0x00, 0x22, 0x45, 0x78, 0x69, 0x66, 0, 0, 0x49, 0x49, 0x2A, 0, 8, 0, 0, 0,
+                1, 0, 0x12, 0x01, 3, 0, 1, 0, 0, 0, 6, 0, 0, 0, 0, 0, 0, 0 };
+            int at = 4 + jpeg[4] * 256 + jpeg[5];
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
+            using (var file = File.Create(path))
+            {
+                file.Write(jpeg, 0, at);
+                file.Write(exif, 0, exif.Length);
+                file.Write(jpeg, at, jpeg.Length - at);
+            }
+            return path;
         }
 
         [Fact]

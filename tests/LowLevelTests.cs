@@ -106,6 +106,8 @@ namespace Syromex.Library.Tests
             Assert.True(DateTimeConverter.TryParse("1589711400", System.Globalization.DateTimeStyles.AssumeUniversal, out var parsed));
             Assert.Equal(expected, parsed.ToUniversalTime());
             Assert.False(DateTimeConverter.TryParse("31/31/31x", System.Globalization.DateTimeStyles.AssumeUniversal, out _));
+            Assert.False(DateTimeConverter.TryParse("1589711400000", System.Globalization.DateTimeStyles.AssumeUniversal, out _));
+            Assert.Equal(fallback, DateTimeConverter.Parse("1589711400000", fallback));
         }
 
         [Fact]
@@ -140,6 +142,8 @@ namespace Syromex.Library.Tests
             Assert.True(CommandLine.HasParameter(args, 1, "quiet", out var quiet));
             Assert.Equal(string.Empty, quiet);
             Assert.False(CommandLine.HasParameter(args, 1, "missing", out _));
+            Assert.True(CommandLine.HasParameter(new[] { "prog", "-verbose", "-out", "result.txt" }, 1, "verbose", out var verbose));
+            Assert.Equal(string.Empty, verbose);
         }
     }
 
@@ -356,6 +360,7 @@ namespace Syromex.Library.Tests
             Assert.InRange(item.ElapsedTime.TotalSeconds, 24.9, 27);
             item.Stop();
             Assert.Equal(TimeSpan.Zero, item.RemainingTime);
+            Assert.Equal(100.0, item.Percent);
 
             var bySpeed = new CountDownTimeEstimatingItem(1000, 100, TimeSpan.FromSeconds(2));
             Assert.Equal(TimeSpan.FromSeconds(12), bySpeed.RemainingTime);

@@ -239,7 +239,7 @@ namespace Syromex.Library.Tests
                 var native = marshaler.MarshalManagedToNative(text);
                 Assert.Equal(Encoding.UTF32.GetByteCount(text), NativeLength(native));
                 Assert.Equal(text, marshaler.MarshalNativeToManaged(native));
-                Marshal.FreeCoTaskMem(native);
+                marshaler.CleanUpNativeData(native);
             }
             var builder = new StringBuilder("keep");
             var pointer = marshaler.MarshalManagedToNative(builder);

@@ -258,6 +258,10 @@ namespace Syromex.Library.Tests
             foreach (var task in tasks) Assert.True(queue.Add(task));
             Assert.True(queue.Remove(tasks[2]));
             Assert.Same(tasks[4], queue.Find<WorkTask>(t => t == tasks[4]));
+            var other = new TTK(true, "other");
+            Assert.True(queue.Add(other));
+            Assert.Null(queue.Find<WorkTask>(t => t.IsCompleted));
+            Assert.True(queue.Remove(other));
             queue.CB();
             Assert.True(AsyncTask.WaitAll(new IAsyncTask[] { tasks[0], tasks[1], tasks[3], tasks[4] }, 10000));
             Assert.Equal(new[] { 0, 1, 3, 4 }, log);
@@ -355,6 +359,10 @@ namespace Syromex.Library.Tests
             Assert.True(SpinWait.SpinUntil(() => race.IsCompleted, 5000));
             Assert.True(race.IsCompletedSuccessfully);
             Assert.Equal(1, race.DB);
+            var firstOnly = new TUK(new IAsyncTask[] { later, first }, TUK.SUK.Z, null, null, null);
+            firstOnly.Start();
+            Assert.True(SpinWait.SpinUntil(() => firstOnly.IsCompleted, 5000));
+            Assert.Equal(1, firstOnly.DB);
             Assert.False(later.IsCompleted);
             gate.Set();
 

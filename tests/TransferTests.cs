@@ -319,6 +319,13 @@ namespace Syromex.Library.Tests
                     Assert.Equal(name == "missing" ? FGK.Failed : FGK.Succeeded, result.Status);
                     if (name == "missing") Assert.Contains("no such place", result.ErrorText);
                 }
+
+                var again = new UploadFileTask(path, server.Url + "upload", string.Empty, null);
+                again.Start();
+                Assert.Equal(FGK.Succeeded, again.WaitResult(10000).Status);
+                again.Restart();
+                Assert.Equal(FGK.Succeeded, again.WaitResult(10000).Status);
+                Assert.Equal(5, again.UploadedLength);
             }
 
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -104,6 +105,22 @@ namespace Syromex.Library.Tests
         [XmlAttribute("version")] public string Version { get; set; }
         [XmlIgnore] public string Hidden { get; set; }
         public Entry Main { get; set; }
+        public List<Entry> Others { get; set; } = new List<Entry>();
+        [XmlElement] public Entry[] Extras { get; set; }
+        public int? Limit { get; set; }
+        public int[] Scores { get; set; }
+        public List<int> Counts { get; set; } = new List<int>();
+        public Tone Pitch { get; set; }
+
+        public enum Tone
+        {
+            [XmlEnum("lo")] Low,
+            [XmlEnum("hi")] High
+        }
+    }
+
+    public class SubEntry : Entry
+    {
     }
 
     public class XmlSerializerTests
@@ -121,8 +138,10 @@ namespace Syromex.Library.Tests
             var sample = new Sample
             {
                 Name = "demo", Count = 5, Ratio = 0.25, Shade = Shade.Dark, Data = new byte[] { 1, 2, 250 },
-                Version = "2", Hidden = "secret", Main = new Entry { Id = 9, Label = "main" },
-                Entries = { new Entry { Id = 1, Label = "one" }, new Entry { Id = 2, Label = "two" } }
+                Version = "2", Hidden = "secret", Main = new SubEntry { Id = 9, Label = "main" },
+                Entries = { new Entry { Id = 1, Label = "one" }, new Entry { Id = 2, Label = "two" } },
+                Others = { new Entry { Id = 3, Label = "three" } }, Extras = new[] { new Entry { Id = 4 }, new Entry { Id = 5 } },
+                Limit = 12, Pitch = Sample.Tone.High, Scores = new[] { 7, 8 }, Counts = { 3 }
             };
             var root = NewRoot();
             var serializer = new A.XmlSerializer();
@@ -142,6 +161,12 @@ namespace Syromex.Library.Tests
             Assert.Equal("main", back.Main.Label);
             Assert.Equal(new[] { "one", "two" }, back.Entries.ConvertAll(e => e.Label));
             Assert.Equal(2, back.Entries[1].Id);
+            Assert.Equal("three", back.Others[0].Label);
+            Assert.Equal(new[] { 4, 5 }, Array.ConvertAll(back.Extras, e => e.Id));
+            Assert.Equal(12, back.Limit);
+            Assert.Equal(Sample.Tone.High, back.Pitch);
+            Assert.Equal(new[] { 7, 8 }, back.Scores);
+            Assert.Equal(new List<int> { 3 }, back.Counts);
         }
 
         [Fact]
@@ -218,12 +243,14 @@ namespace Syromex.Library.Tests
         public void LqkLoadsChangesSavesAndLoadsAgain()
         {
             var path = Path.Combine(TempFolder(), "settings.xml");
-            File.WriteAllText(path, "<settings mode='fast'><Count>4</Count><Name>old</Name></settings>");
+            File.WriteAllText(path, "<settings mode='fast'><!-- kept --><Count>4</Count><Name>old</Name></settings>");
 
             var node = LQK.PB(path);
             Assert.Equal("settings", node.KB);
+            Assert.Equal(new[] { "Count", "Name" }, node.OB.Select(c => ((LQK)c).KB));
             Assert.Equal(4, node.I("count", 0));
             Assert.Equal(9, node.I("missing", 9));
+            Assert.Equal(3, node.I("Name", 3));
             Assert.Equal("old", node.I("Name", "x"));
             Assert.True(node.DB("mode"));
             Assert.Equal("fast", node.EB("mode"));
@@ -235,6 +262,10 @@ namespace Syromex.Library.Tests
             node.GB("none");
             var child = (LQK)node.IB("Child");
             child.Z("Leaf", "value");
+            var text = (LQK)node.IB("Text");
+            text.Z(string.Empty, "plain");
+            Assert.Equal("plain", text.I(string.Empty, "x"));
+            node.AB("Text");
             node.AB("Flag");
             node.zr(path);
 
@@ -277,6 +308,26 @@ namespace Syromex.Library.Tests
                 Assert.Equal(new[] { "Name", "Count", "Bad" }, ini.xn("Main"));
             }
         }
+
+        [Fact]
+        public void MmkReadsRepeatedKeysAndSectionsThroughARelativePath()
+        {
+            var name = Guid.NewGuid().ToString("N") + ".ini";
+            File.WriteAllText(name, "[Main]\nName=a\nName=b\nCopy=b\n[Other]\nOn=1\n[Main]\nSize=1\n");
+            try
+            {
+                using (var ini = new MMK(name))
+                {
+                    Assert.Equal("b", ini.Z("Main", "Name", "x"));
+                    Assert.Equal("1", ini.Z("Main", "Size", "x"));
+                    Assert.Equal("Copy", ini.AB("Main")["b"]);
+                }
+            }
+            finally
+            {
+                File.Delete(name);
+            }
+        }
     }
 
     public class OperatingSystemTests
@@ -290,6 +341,7 @@ namespace Syromex.Library.Tests
             Assert.Equal(FriendlyOSVersion.Linux, SOK.SysVersion);
             Assert.Equal(OSArchitecture.Arch64Bit, SOK.ProcessArch);
             Assert.True(SOK.Is64BitProcess());
+            Assert.Equal(RuntimeInformation.OSArchitecture == Architecture.X64 ? 1 : 0, SOK.GetProcessArchitecture());
         }
 
         [Fact]
@@ -300,6 +352,9 @@ namespace Syromex.Library.Tests
             Assert.Equal("/a/b/c", ZOK.Combine("/a", "b", "c"));
             Assert.Equal("b/c", ZOK.RemoveParent("/a", "/a/b/c"));
             Assert.Equal("/x", ZOK.RemoveParent("/a", "/x"));
+            Assert.Equal("/ab/c", ZOK.RemoveParent("/a", "/ab/c"));
+            Assert.Equal("/ab", ZOK.RemoveParent("/a", "/ab"));
+            Assert.Equal("b", ZOK.RemoveParent("/a/", "/a/b"));
             Assert.True(ZOK.HasInvalidChars("a/b"));
             Assert.Equal("a_b", ZOK.CorrectName("a/b", '_'));
             Assert.True(ZOK.IsAllowedExtension(new[] { "txt", "log" }, ".LOG"));
@@ -333,6 +388,12 @@ namespace Syromex.Library.Tests
             var large = System.Threading.Tasks.Task.Run(() => RunHelper.RunCmd("seq 1 30000"));
             Assert.True(large.Wait(10000));
             Assert.EndsWith("\n29999\n30000\n", large.Result);
+            var noisy = System.Threading.Tasks.Task.Run(() => RunHelper.RunCmd("seq 1 30000 >&2; echo done"));
+            Assert.True(noisy.Wait(10000));
+            Assert.StartsWith("done\n1\n", noisy.Result);
+            var tool = System.Threading.Tasks.Task.Run(() => RunHelper.RunOtherProcessTool("/bin/sh", "-c \"seq 1 30000 >&2; echo done\""));
+            Assert.True(tool.Wait(10000));
+            Assert.Equal("done\n", tool.Result);
             Assert.Equal("hello\n", RunHelper.RunOtherProcessTool("/bin/echo", "hello"));
             Assert.Equal(string.Empty, RunHelper.RunOtherProcessTool("/no/such/tool", ""));
         }
@@ -364,6 +425,7 @@ namespace Syromex.Library.Tests
             ServicePointManager.SecurityProtocol = before;
             Assert.True((now & SecurityProtocolType.Tls11) != 0);
             Assert.True((now & SecurityProtocolType.Tls12) != 0);
+            Assert.True((now & SecurityProtocolType.Ssl3) == 0);
         }
 
         [Fact]

@@ -60,16 +60,17 @@ namespace A
         {
             if (!string.IsNullOrEmpty(basePath) && !string.IsNullOrEmpty(path) && path.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
             {
-                if (path.Length <= basePath.Length + 1)
+                if (path.Length <= basePath.Length)
                 {
                     return string.Empty;
                 }
                 char c = path[basePath.Length];
-                if (c == '/')
+                if (c == '/' || c == '\\')
                 {
                     return path.Substring(basePath.Length + 1).Replace('\\', '/');
                 }
-                return path.Substring(basePath.Length).Replace('\\', '/');
+                if (basePath.EndsWith("/") || basePath.EndsWith("\\"))
+                    return path.Substring(basePath.Length).Replace('\\', '/');
             }
             return path;
         }

@@ -52,7 +52,7 @@ namespace A {
         /// <summary>
         ///  Specifies the Windows NT product type (workstation or server)
         /// </summary>
-        public static readonly WinNTType NTProductType;
+        public static WinNTType NTProductType { get; private set; }
         /// <summary>
         ///  Retrieves information about the current system
         /// </summary>
@@ -128,6 +128,7 @@ namespace A {
                     SOK.SysVersion = FriendlyOSVersion.Unix;
                 }
                 SOK.IsWin64ProcessType = false;
+                SOK.OSArch = RuntimeInformation.OSArchitecture == Architecture.X64 ? CpuArchitecture.AMD64 : RuntimeInformation.OSArchitecture == Architecture.X86 ? CpuArchitecture.X86 : CpuArchitecture.Unknown;
                 int i = System.IntPtr.Size;
                 switch (i) {
                     case 2:
@@ -153,6 +154,9 @@ namespace A {
                 }
             }
             else {
+                SYSTEM_INFO systemInfo = new SYSTEM_INFO();
+                SOK.GetNativeSystemInfo(ref systemInfo);
+                SOK.OSArch = (CpuArchitecture)systemInfo.wProcessorArchitecture;
                 SOK.EnsureUniversalOperatingSystem(ref SOK.SysVersion);
                 SOK.IsVistaOrNewer = SOK.SysVersion >= FriendlyOSVersion.Vista;
                 SOK.IsWinSevenOrNewer = SOK.SysVersion >= FriendlyOSVersion.Win7;
@@ -368,8 +372,9 @@ namespace A {
                     if (getVerEx != null) {
                         SOK.OSVERSIONINFOEX osVersionInfo = new SOK.OSVERSIONINFOEX();
                         osVersionInfo.dwOSVersionInfoSize = (System.UInt32)System.Runtime.InteropServices.Marshal.SizeOf(osVersionInfo);
-                        System.Int32 ret = getVerEx(out osVersionInfo);
+                        System.Int32 ret = getVerEx(ref osVersionInfo);
                         if (ret != 0) {
+                            SOK.NTProductType = (WinNTType)osVersionInfo.wProductType;
                             OS = new System.OperatingSystem((System.PlatformID)osVersionInfo.dwPlatformId, new System.Version((System.Int32)osVersionInfo.dwMajorVersion, (System.Int32)osVersionInfo.dwMinorVersion, (System.Int32)osVersionInfo.dwBuildNumber, (System.Int32)osVersionInfo.wReserved));
                             return true;
                         }
@@ -442,7 +447,7 @@ namespace A {
         ///  Delegate used to call "GetVersionEx" through a function pointer obtained from kernel32.dll
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate System.Int32 GetVersionExDel(out SOK.OSVERSIONINFOEX osInfo);
+        private delegate System.Int32 GetVersionExDel(ref SOK.OSVERSIONINFOEX osInfo);
         #endregion
     }
 }

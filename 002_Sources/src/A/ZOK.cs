@@ -100,11 +100,11 @@ namespace A {
         public static string RemoveParent(string path1, string path2) {
             if (string.IsNullOrEmpty(path1) == false) {
                 if ((string.IsNullOrEmpty(path2) == false) && path2.StartsWith(path1, System.StringComparison.OrdinalIgnoreCase)) {
-                    if ((path2.Length > (path1.Length + 1))) {
+                    if ((path2.Length > path1.Length)) {
                         char DirSep = path2[path1.Length];
                         if ((DirSep == System.IO.Path.DirectorySeparatorChar) || (DirSep == System.IO.Path.AltDirectorySeparatorChar))
                             return path2.Substring(path1.Length + 1).Replace(System.IO.Path.AltDirectorySeparatorChar, System.IO.Path.DirectorySeparatorChar);
-                        else
+                        else if ((path1[path1.Length - 1] == System.IO.Path.DirectorySeparatorChar) || (path1[path1.Length - 1] == System.IO.Path.AltDirectorySeparatorChar))
                             return path2.Substring(path1.Length).Replace(System.IO.Path.AltDirectorySeparatorChar, System.IO.Path.DirectorySeparatorChar);
                     }
                     else {

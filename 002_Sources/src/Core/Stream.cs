@@ -72,6 +72,7 @@ namespace IOU
             {
                 VLK.I(_stream, _seekOffset, SeekOrigin.Begin);
                 _stream.CopyTo(pstm, cb, pcbRead, pcbWritten);
+                _seekOffset = VLK.I(_stream, 0, SeekOrigin.Current);
             }
         }
 

@@ -218,6 +218,10 @@ namespace A
 					{
 						val = Convert.ChangeType( val, fi.FieldType );
 					}
+					else if (Nullable.GetUnderlyingType( fi.FieldType ) != null && val != null)
+					{
+						val = Convert.ChangeType( val, Nullable.GetUnderlyingType( fi.FieldType ) );
+					}
 
 					fi.SetValue( obj, val );
 
@@ -254,6 +258,10 @@ namespace A
 						else if (!pi.PropertyType.IsGenericType)
 						{
 							val = Convert.ChangeType( val, pi.PropertyType );
+						}
+						else if (Nullable.GetUnderlyingType( pi.PropertyType ) != null && val != null)
+						{
+							val = Convert.ChangeType( val, Nullable.GetUnderlyingType( pi.PropertyType ) );
 						}
 
 						pi.SetValue( obj, val, null );
@@ -378,7 +386,7 @@ namespace A
 		{
 			object val = null;
 
-			if ( t.IsNested )
+			if ( t.IsNested && !t.IsEnum )
 				val = Deserialize( elem, t );
 			else if ( t.IsEnum )
 				val = Deserialize( t, elem.InnerText );
@@ -395,7 +403,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Reads a single array item from its XML element
+		/// Reads a single array or collection item from its XML element
 		/// </summary>
 		/// <param name="elem"><see cref="XmlElement"/> holding the item</param>
 		/// <param name="t"><see cref="Type"/> of the item</param>
@@ -407,7 +415,7 @@ namespace A
 			if ( t.IsEnum )
 				val = Deserialize( t, elem.InnerText );
 			else if ( !t.IsNested && t.IsValueType )
-				val = elem.InnerText;
+				val = Convert.ChangeType( elem.InnerText, t );
 			else if ( t.IsPrimitive || t == typeof( string ) )
 				val = elem.InnerText;
 			else
@@ -531,6 +539,10 @@ namespace A
 
 			XmlArrayItemAttribute iAttrib = (XmlArrayItemAttribute)Attribute.GetCustomAttribute( mi, typeof( XmlArrayItemAttribute ), true );
 
+			// Without the attribute the items are named as SerializeCollection names them
+			if ( iAttrib == null )
+				iAttrib = new XmlArrayItemAttribute();
+
 			if ( iAttrib != null )
 			{
 				string xName = iAttrib.ElementName;
@@ -558,7 +570,7 @@ namespace A
 						if ( XmlHelper.EqualsIgnoreCase( xName, eNode.Name ) )
 						{
 							XmlElement eChild = (XmlElement)eNode;
-							object dataObj = Deserialize( eChild, customType );
+							object dataObj = DeserializeValue( eChild, customType );
                             			list.Add( dataObj );
 						}
 					}
@@ -640,7 +652,7 @@ namespace A
 				if ( dataType.IsArray && eAttrib != null )
 				{
 					if ( string.IsNullOrEmpty( eAttrib.ElementName ) )
-						SerializeArray( rootNode, mi, dataType, serializedData );
+						SerializeArray( rootNode, mi, (Array)serializedData, xName );
 					else
 						SerializeArray( rootNode, mi, (Array)serializedData, xName );
 				}
@@ -756,7 +768,7 @@ namespace A
 				XmlElement newChild = rootNode.OwnerDocument.CreateElement( customName );
 				XmlNode retChild = rootNode.AppendChild( newChild );
 
-				Serialize( newChild, o );
+				SerializeArray( newChild, mi, dataType, o );
 			}
 		}
 
@@ -969,7 +981,7 @@ namespace A
 						return Convert.ToBase64String( (System.Byte[])o );
 					}
 
-					return Convert.ChangeType( o, fi.FieldType );
+					return fi.FieldType.IsInstanceOfType( o ) ? o : Convert.ChangeType( o, fi.FieldType );
 				} catch( Exception ex )
 				{
 					Trace.WriteLine( ex.Message );
@@ -997,7 +1009,7 @@ namespace A
 							return Convert.ToBase64String( (System.Byte[])o );
 						}
 						
-						return Convert.ChangeType( o, pi.PropertyType );
+						return pi.PropertyType.IsInstanceOfType( o ) ? o : Convert.ChangeType( o, pi.PropertyType );
 					} catch( Exception ex )
 					{
 						Trace.WriteLine( ex.Message );

@@ -50,7 +50,7 @@ namespace ZALRELIN.Common
             try
             {
                 String jsonStr = String.Format("{{\"data\":{0}}}", JsonConvert.ToString(allData));
-                String response = HttpHelper.Instance.Post(postCreateQRUrl, Encoding.ASCII.GetBytes(jsonStr));
+                String response = HttpHelper.Instance.Post(postCreateQRUrl, Encoding.UTF8.GetBytes(jsonStr));
                 if (response.Length > 0)
                 {
                     JObject jsonReturn = JObject.Parse(response);

@@ -34,7 +34,8 @@ namespace ZALRELIN.Common
                 p.StartInfo.RedirectStandardError = true;//重定向标准错误输出
                 p.StartInfo.CreateNoWindow = true;//不显示程序窗口
                 p.Start();
-                output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                var error = p.StandardError.ReadToEndAsync();//同时读取错误输出，避免其管道写满后进程阻塞
+                output = p.StandardOutput.ReadToEnd() + error.Result;
                 p.WaitForExit();
                 p.Close();
                 return output;
@@ -73,6 +74,7 @@ namespace ZALRELIN.Common
                     p.StartInfo.UseShellExecute = false;          // 是非使用操作系统shell启动
                     p.StartInfo.StandardOutputEncoding = encoding; // 标准输出编码格式
                     p.Start();
+                    p.BeginErrorReadLine();                        // 读走标准错误流，避免其管道写满后进程阻塞
                     string output = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
                     p.Close();

@@ -10,7 +10,7 @@ namespace ZALRELIN.Common
         /// </summary>
         public static void DefaultSetProtocolType()
         {
-            try { ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls; } catch (Exception) { }
+            try { ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls; } catch (Exception) { }
             // 表示支持TSL 1.1
             try { ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls11; } catch (Exception) { }
             // 表示支持TSL 1.2

@@ -405,6 +405,7 @@ namespace A {
                             Failed(ex);
                             break;
                     }
+                    response.Close();
                 }
 
                 response = null;

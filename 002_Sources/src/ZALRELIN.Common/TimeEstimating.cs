@@ -54,6 +54,10 @@ namespace ZALRELIN.Common
         {
             get
             {
+                if (stopTime != default(DateTime))
+                {
+                    return 100.0;
+                }
                 if (startTime != default(DateTime) && remainingTime.Ticks > 0L)
                 {
                     TimeSpan elapsedTime = DateTime.Now - startTime;

@@ -35,7 +35,7 @@ namespace A
 			foreach (FieldInfo fieldInfo in fieldArr)
 			{
 				object[] attributeArr = fieldInfo.GetCustomAttributes(typeof(XmlArrayAttribute), true);
-				if (attributeArr == null)
+				if (attributeArr.Length > 0)
 				{
 					csMemberInfo = fieldInfo;
 					break;
@@ -45,7 +45,7 @@ namespace A
 			foreach(PropertyInfo propertyInfo in propertyArr)
 			{
 				object[] attributeArr = propertyInfo.GetCustomAttributes(typeof(XmlArrayAttribute), true);
-				if (attributeArr == null)
+				if (attributeArr.Length > 0)
 				{
 					csMemberInfo = propertyInfo;
 					break;
@@ -234,6 +234,7 @@ namespace A
 			// ***
 			if (fieldType.IsEnum)
 			{
+				dnValue = I(fieldType, dnValue);
 				if (dnValue is string)
 					dnValue = Enum.Parse( fieldType, (string)dnValue, true );
 				else

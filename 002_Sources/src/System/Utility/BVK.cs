@@ -260,7 +260,7 @@ namespace A
 			FileStream fileStream = File.OpenRead(path);
 			byte[] data = new byte[checked((int)fileStream.Length)];
 			fileStream.Read(data, 0, data.Length);
-			KMN entry = new KMN(path.Replace(basePath, string.Empty));
+			KMN entry = new KMN(path.Substring(basePath.Length));
 			entry.I = DateTime.Now;
 			entry.BB = fileStream.Length;
 			fileStream.Close();
@@ -294,7 +294,7 @@ namespace A
 				byte[] buffer = new byte[2048];
 				while ((entry = zip.Z()) != null)
 				{
-					if (entryName.Equals(entry.I, StringComparison.InvariantCultureIgnoreCase) && entry.HB)
+					if (entryName.Equals(entry.I, StringComparison.InvariantCultureIgnoreCase) && entry.HB && ZipUtility.IsInside(targetDirectory, entry.I))
 					{
 						string directory = Path.Combine(targetDirectory, RPK.AB(entry.I));
 						string fileName = RPK.I(entry.I);
@@ -376,7 +376,7 @@ namespace A
 			{
 				return false;
 			}
-			bool result = false;
+			bool result = true;
 			using (LNN archive = new LNN(input))
 			{
 				archive.BB = password;
@@ -386,6 +386,11 @@ namespace A
 					while (enumerator.MoveNext())
 					{
 						KMN entry = enumerator.Current as KMN;
+						if (!ZipUtility.IsInside(targetDirectory, entry.I))
+						{
+							result = false;
+							continue;
+						}
 						if (entry.GB)
 						{
 							DirectoryInfo directoryInfo = new DirectoryInfo(Path.Combine(targetDirectory, entry.I));
@@ -434,11 +439,11 @@ namespace A
 									}
 									if (length > 0L)
 									{
-										result = (written == length);
+										result &= (written == length);
 									}
 									else
 									{
-										result = (written > 0L);
+										result &= (written > 0L);
 									}
 								}
 							}
@@ -501,6 +506,12 @@ namespace A
 				return archive.AB((long)index);
 			}
 			throw new FileNotFoundException(string.Empty, entryName);
+		}
+
+		private static bool IsInside(string targetDirectory, string entryName)
+		{
+			string root = Path.GetFullPath(targetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			return Path.GetFullPath(Path.Combine(targetDirectory, entryName)).StartsWith(root, StringComparison.OrdinalIgnoreCase);
 		}
 
 		private static bool ContainsName(string name, string[] names)

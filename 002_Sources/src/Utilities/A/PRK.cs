@@ -256,6 +256,8 @@ namespace A {
 
 		 this.ThrowIfDisposed();
 
+		 if(this.position >= 0 && this.position + count > this.length) this.SetLength(this.position + count); // grow to hold the data
+
 		 if(this.position < 0 || this.position >= this.length) return;
 
 		 Int32 bytes = count;
@@ -302,6 +304,7 @@ namespace A {
 
   public Int32 Write(IntPtr source, Int32 count) {
 
+   if(this.position >= 0 && this.position + count > this.length) this.SetLength(this.position + count); // grow to hold the data
    if(this.position < 0 || this.position > this.length) return -1;
    if(this.position == this.length) return 0;
 
@@ -334,10 +337,19 @@ namespace A {
 
   public override void SetLength(Int64 value) {
    this.ThrowIfDisposed();
+   Byte[] kept = new Byte[Math.Min(this.length, value)]; // the contents that stay within the new length
+   Int64 current = this.position;
+   this.position = 0;
+   if(kept.Length > 0) this.Read(kept, 0, kept.Length);
+   this.position = current;
    this.length = value;
    if(this.position > this.length) this.position = this.length;
    this.CloseMapping();
    this.Create();
+   current = this.position;
+   this.position = 0;
+   if(kept.Length > 0) this.Write(kept, 0, kept.Length);
+   this.position = current;
   }
 
   public override Int64 Position {
@@ -371,8 +383,8 @@ namespace A {
     Int64 end = offset + count;
     if(end > this.length) end = this.length;
     Int64 start = (offset - this.viewOffset) / MappedMemoryStream.granularity * MappedMemoryStream.granularity;
-    Int64 size = (UInt32)((end - this.viewOffset + MappedMemoryStream.granularity - 1) / MappedMemoryStream.granularity * MappedMemoryStream.granularity);
-    if(start + size > this.length) size = (UInt32)(this.length - start);
+    Int64 size = (UInt32)((end - this.viewOffset - start + MappedMemoryStream.granularity - 1) / MappedMemoryStream.granularity * MappedMemoryStream.granularity);
+    if(start + size > this.viewSize) size = (UInt32)(this.viewSize - start);
     MappedMemoryStream.Advice advice = read ? MappedMemoryStream.Advice.WillNeed : MappedMemoryStream.Advice.DontNeed;
     Int32 result = MappedMemoryStream.I(EGL.I(this.viewAddress.ToInt64() + start), EGL.I(size), advice);
    }

@@ -80,8 +80,8 @@ namespace System.Runtime.InteropServices
                 if (values.ContainsKey(pNativeData))
                 {
                     values.Remove(pNativeData);
-                    Marshal.FreeCoTaskMem(pNativeData);
                 }
+                Marshal.FreeCoTaskMem(pNativeData);
             }
         }
 

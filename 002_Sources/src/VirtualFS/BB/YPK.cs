@@ -51,7 +51,7 @@ namespace DORLAVIO.Utilities {
 				return syncTask;
 			}
 
-			syncTask = TryAddCallback(fileSystem, handler, userState);
+			syncTask = force == SyncForce.Force ? null : TryAddCallback(fileSystem, handler, userState);
 
 			if (syncTask == null) {
 				// If the file system is not synchronized, a new synchronization is needed.
@@ -205,7 +205,7 @@ namespace DORLAVIO.Utilities {
 
 					foreach (WPK cb in list) {
 						if ((cb != null) && (cb.Handler != null)) {
-							cb.Handler(sender, e);
+							cb.Handler(sender, new SyncCompletedEventArgs(e.Task, cb.UserState, e.Tag, e.Result, e.Status, e.ErrorCode, e.ErrorText, e.Error));
 						}
 					}
 				}

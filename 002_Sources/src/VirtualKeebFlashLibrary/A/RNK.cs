@@ -100,6 +100,11 @@ public static class CommandLine
                         if (!string.IsNullOrEmpty(value)) return true;
                     }
                 }
+                else if (found)
+                {
+                    // Another parameter follows the found one, so the found parameter has no value.
+                    break;
+                }
             }
             else if (found)
             {

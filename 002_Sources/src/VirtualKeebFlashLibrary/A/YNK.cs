@@ -28,7 +28,7 @@ public static class DateTimeConverter
     {
         if (!string.IsNullOrEmpty(value))
         {
-            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt))
+            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt) && IsUnixTime(dt))
             {
                 var stamp = DateTimeConverter.FromUnixTime(dt);
                 return stamp.ToLocalTime();
@@ -51,7 +51,7 @@ public static class DateTimeConverter
         result = DateTime.MinValue;
         if (!string.IsNullOrEmpty(value))
         {
-            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt))
+            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dt) && IsUnixTime(dt))
             {
                 // If number is given, we consider it unix timestamp or time.
                 result = DateTimeConverter.FromUnixTime(dt);
@@ -87,6 +87,15 @@ public static class DateTimeConverter
     public static DateTime FromUnixTime(long seconds)
     {
         return new DateTime(seconds * 10000000L + 621355968000000000, DateTimeKind.Utc);
+    }
+
+    /// <summary>
+    /// Tells whether a number of Unix seconds lies within the range of <see cref="DateTime"/>.
+    /// </summary>
+    private static bool IsUnixTime(long seconds)
+    {
+        return seconds >= (DateTime.MinValue.Ticks - UnixEpoch.Ticks) / TimeSpan.TicksPerSecond
+            && seconds <= (DateTime.MaxValue.Ticks - UnixEpoch.Ticks) / TimeSpan.TicksPerSecond;
     }
 
     [Marker]

@@ -582,7 +582,7 @@ namespace A
 			{
 				get
 				{
-					return this.GetInt("Version", this.buildId);
+					return this.buildId;
 				}
 
 				set

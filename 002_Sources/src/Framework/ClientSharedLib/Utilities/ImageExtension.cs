@@ -10,7 +10,10 @@ namespace System.Drawing
     {
         public static System.Drawing.Bitmap StretchImage(this System.Drawing.Image image, System.Drawing.Size newSize, StretchSizeMode mode, bool padding)
         {
-            System.Drawing.Rectangle rect = ImageRectangleFromSizeMode(mode, new System.Drawing.Rectangle(0, 0, newSize.Width, newSize.Height), image.Size);
+            var imgOrientation = image.GetOrientation();
+            // a photo turned by a quarter is shown with its width and height swapped
+            bool quarterTurn = imgOrientation == RotateFlipType.Rotate90FlipNone || imgOrientation == RotateFlipType.Rotate270FlipNone;
+            System.Drawing.Rectangle rect = ImageRectangleFromSizeMode(mode, new System.Drawing.Rectangle(0, 0, newSize.Width, newSize.Height), quarterTurn ? new System.Drawing.Size(image.Height, image.Width) : image.Size);
 
             System.Drawing.Bitmap bitmap;
 
@@ -31,24 +34,29 @@ namespace System.Drawing
                 g.Clear(Color.Transparent);
                 g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
 
-                var imgOrientation = image.GetOrientation();
                 switch (imgOrientation)
                 {
                     case RotateFlipType.Rotate90FlipNone:
-                        g.TranslateTransform(rect.Width / 2, rect.Height / 2);
+                        g.TranslateTransform(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
                         g.RotateTransform(90);
-                        g.TranslateTransform(-rect.Width / 2, -rect.Height / 2);
+                        g.TranslateTransform(-rect.X - rect.Width / 2, -rect.Y - rect.Height / 2);
                         break;
                     case RotateFlipType.Rotate180FlipNone:
-                        g.TranslateTransform(rect.Width / 2, rect.Height / 2);
+                        g.TranslateTransform(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
                         g.RotateTransform(180);
-                        g.TranslateTransform(-rect.Width / 2, -rect.Height / 2);
+                        g.TranslateTransform(-rect.X - rect.Width / 2, -rect.Y - rect.Height / 2);
                         break;
                     case RotateFlipType.Rotate270FlipNone:
-                        g.TranslateTransform(rect.Width / 2, rect.Height / 2);
+                        g.TranslateTransform(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
                         g.RotateTransform(270);
-                        g.TranslateTransform(-rect.Width / 2, -rect.Height / 2);
+                        g.TranslateTransform(-rect.X - rect.Width / 2, -rect.Y - rect.Height / 2);
                         break;
+                }
+
+                if (quarterTurn)
+                {
+                    // drawn unturned into the swapped rectangle around the same centre
+                    rect = new System.Drawing.Rectangle(rect.X + (rect.Width - rect.Height) / 2, rect.Y + (rect.Height - rect.Width) / 2, rect.Height, rect.Width);
                 }
 
                 g.DrawImage(image, rect);
@@ -109,7 +117,8 @@ namespace System.Drawing
 
         public static System.Drawing.Image ImageFromData(byte[] data)
         {
-            using (MemoryStream memStream = new MemoryStream(data))
+            // The image reads this stream for its whole lifetime, so it stays open.
+            MemoryStream memStream = new MemoryStream(data);
             {
                 try
                 {

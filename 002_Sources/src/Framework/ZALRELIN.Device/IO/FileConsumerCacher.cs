@@ -51,10 +51,13 @@ namespace ZALRELIN.Device
             var tempDir = Path.Combine(Path.GetTempPath(), "VirtualFileCaches",
                 Common.GuidHelper.ToUUIDString(Guid.NewGuid()));
             var dirInfo = new MutableDirectoryInfo(tempDir);
+            dirInfo.Create();
+            this.tempDirInfo = dirInfo;
             
             var fn = UnixPath.GetFileName(fileName);
             if (string.IsNullOrEmpty(fn))
                 fn = Common.GuidHelper.ToUUIDString(Guid.NewGuid());
+            fn = Path.Combine(tempDir, fn);
 
             this.tempFileInfo = new MutableFileInfo(fn);
             return fn;

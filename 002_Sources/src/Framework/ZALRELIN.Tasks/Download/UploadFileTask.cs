@@ -138,6 +138,7 @@ namespace ZALRELIN.Tasks.Download
             using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 this.totalLength = fs.Length;
+                this.uploadedLength = 0;
                 //---写入开始分界线、头、正文
                 using (Stream postStream = request.GetRequestStream())
                 {

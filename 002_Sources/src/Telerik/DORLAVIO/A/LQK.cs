@@ -64,7 +64,7 @@ namespace A
 			}
 			else
 			{
-				result = this.element.Value;
+				result = this.element.InnerText;
 			}
 			
 			return result;
@@ -80,7 +80,7 @@ namespace A
 			}
 			else
 			{
-				result = this.element.Value;
+				result = this.element.InnerText;
 			}
 			
 			return result;
@@ -94,7 +94,7 @@ namespace A
 				string text = this.I(I, Z.ToString());
 				result = (!string.IsNullOrEmpty(text) ? Convert.ToInt32(text, CultureInfo.InvariantCulture) : Z);
 			}
-			catch (InvalidCastException)
+			catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
 			{
 				result = Z;
 			}
@@ -109,7 +109,7 @@ namespace A
 			}
 			else
 			{
-				this.element.Value = Convert.ToString(Z, CultureInfo.InvariantCulture);
+				this.element.InnerText = Convert.ToString(Z, CultureInfo.InvariantCulture);
 			}
 		}
 		
@@ -121,7 +121,7 @@ namespace A
 			}
 			else
 			{
-				this.element.Value = Convert.ToString(Z, CultureInfo.InvariantCulture);
+				this.element.InnerText = Convert.ToString(Z, CultureInfo.InvariantCulture);
 			}
 		}
 		
@@ -133,7 +133,7 @@ namespace A
 			}
 			else
 			{
-				this.element.Value = Convert.ToString(Z, CultureInfo.InvariantCulture);
+				this.element.InnerText = Convert.ToString(Z, CultureInfo.InvariantCulture);
 			}
 		}
 		
@@ -255,7 +255,14 @@ namespace A
 			
 			public bool MoveNext()
 			{
-				return this.nodes.MoveNext();
+				while (this.nodes.MoveNext())
+				{
+					if (this.nodes.Current is XmlElement)
+					{
+						return true;
+					}
+				}
+				return false;
 			}
 			
 			public VJL Current

@@ -383,8 +383,10 @@ namespace A
             if (count > 0)
             {
                 byte[] datas = CYK.I(count);
+                System.Runtime.InteropServices.Marshal.Copy(buffer, datas, 0, count);
                 baseStream.Seek(position, SeekOrigin.Begin);
                 baseStream.Write(datas, 0, count);
+                cache.Seek(position, SeekOrigin.Begin);
                 cache.Z(buffer, count);
                 position += result;
             }

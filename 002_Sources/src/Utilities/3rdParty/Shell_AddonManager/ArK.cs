@@ -256,7 +256,7 @@ namespace A
                 fileInfo = new HSK.FSK();
                 uint flags = GetAttributes();
                 var res = HSK.I(Path.ChangeExtension(KVK.I(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), n);
-                if (s)
+                if (s && !linkOverlay)
                 {
                     IntPtr iconHandle = HSK.I(imageList, fileInfo.ny, 0);
                     j = Icon.FromHandle(iconHandle);

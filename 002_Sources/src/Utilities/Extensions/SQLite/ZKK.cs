@@ -846,14 +846,20 @@ namespace A {
 			lock ( this ) {
 				Open();
 				SQLiteTransaction _trans = _Connection.BeginTransaction();
-				for ( int i = 0; i < sqlExecArray.Length; i++ ) {
-					SQLiteCommand _cmd;
-					if ( paramsArray == null ) {
-						_cmd = Commands( sqlExecArray[ i ], null );
-					} else {
-						_cmd = Commands( sqlExecArray[ i ], paramsArray[ i ] );
+				try {
+					for ( int i = 0; i < sqlExecArray.Length; i++ ) {
+						SQLiteCommand _cmd;
+						if ( paramsArray == null ) {
+							_cmd = Commands( sqlExecArray[ i ], null );
+						} else {
+							_cmd = Commands( sqlExecArray[ i ], paramsArray[ i ] );
+						}
+						_cmd.ExecuteNonQuery();
 					}
-					_cmd.ExecuteNonQuery();
+				} catch {
+					_trans.Rollback();
+					_trans.Dispose();
+					throw;
 				}
 				return _trans;
 			}

@@ -294,7 +294,7 @@ namespace A
 					return double.NaN;
 				}
 
-				return double.Parse(value, NumberStyles.Number, NumberFormatInfo.InvariantInfo);
+				return double.Parse(value, NumberStyles.Number | NumberStyles.AllowExponent, NumberFormatInfo.InvariantInfo);
 			}
 
 			return 0;

@@ -113,27 +113,27 @@ namespace A
                         {
                             success &= !ReferenceEquals(fail, designatedTask);
                         }
+                    }
 
-                        if (fail != null)
+                    if (fail != null)
+                    {
+                        LHK res;
+
+                        res = fail.WaitResult(-1);
+
+                        if (!success)
                         {
-                            LHK res;
-
-                            res = fail.WaitResult(-1);
-
-                            if (!success)
+                            if (res != null)
                             {
-                                if (res != null)
-                                {
-                                    errorText = res.ErrorText;
-                                    errorCode = res.ErrorCode;
-                                    error = res.Error;
-                                }
+                                errorText = res.ErrorText;
+                                errorCode = res.ErrorCode;
+                                error = res.Error;
                             }
-                            else
-                            {
-                                if (!res.Cancelled)
-                                    decidedResult = res.Result;
-                            }
+                        }
+                        else
+                        {
+                            if (!res.Cancelled)
+                                decidedResult = res.Result;
                         }
                     }
 

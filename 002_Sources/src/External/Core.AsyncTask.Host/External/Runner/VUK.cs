@@ -146,7 +146,7 @@ namespace A
                     foreach (GGK to in queue)
                     {
                         result = to as I;
-                        if (x(result))
+                        if (result != null && x(result))
                             return result;
                     }
                 }

@@ -135,9 +135,29 @@ namespace Syromex.COM
 
         public static void InitializeServerSecurity(bool allowCallsFromMedium)
         {
+            //
+            // 本地调用权限只给交互用户和 SYSTEM；完整性标签决定中完整性调用者能否进入
+            //
+            System.Security.AccessControl.RawSecurityDescriptor descriptor = new System.Security.AccessControl.RawSecurityDescriptor(
+                "O:BAG:BAD:(A;;0x3;;;IU)(A;;0x3;;;SY)S:(ML;;NX;;;" + (allowCallsFromMedium ? "ME" : "HI") + ")");
+            byte[] relative = new byte[descriptor.BinaryLength];
+            descriptor.GetBinaryForm(relative, 0);
+            //
+            // CoInitializeSecurity 需要绝对格式的安全描述符；它在进程的整个生存期内有效，所以不释放
+            //
+            int sdSize = 0, daclSize = 0, saclSize = 0, ownerSize = 0, groupSize = 0;
+            ComNative.MakeAbsoluteSD(relative, System.IntPtr.Zero, ref sdSize, System.IntPtr.Zero, ref daclSize,
+                System.IntPtr.Zero, ref saclSize, System.IntPtr.Zero, ref ownerSize, System.IntPtr.Zero, ref groupSize);
+            System.IntPtr absolute = System.Runtime.InteropServices.Marshal.AllocHGlobal(sdSize + daclSize + saclSize + ownerSize + groupSize);
+            System.IntPtr dacl = absolute + sdSize, sacl = dacl + daclSize, owner = sacl + saclSize, group = owner + ownerSize;
+            if (!ComNative.MakeAbsoluteSD(relative, absolute, ref sdSize, dacl, ref daclSize,
+                sacl, ref saclSize, owner, ref ownerSize, group, ref groupSize))
+            {
+                throw new System.ComponentModel.Win32Exception();
+            }
             ComNative.CoInitializeSecurity(
-                System.IntPtr.Zero, -1, System.IntPtr.Zero, System.IntPtr.Zero,
-                RpcAuthnLevel.None, RpcImpLevel.Impersonate, System.IntPtr.Zero,
+                absolute, -1, System.IntPtr.Zero, System.IntPtr.Zero,
+                RpcAuthnLevel.PktPrivacy, RpcImpLevel.Impersonate, System.IntPtr.Zero,
                 EOAC.None, System.IntPtr.Zero);
         }
     }

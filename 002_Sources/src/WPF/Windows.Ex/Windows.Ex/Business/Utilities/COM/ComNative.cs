@@ -64,6 +64,20 @@ namespace Syromex.COM
            EOAC dwCapabilities,
            IntPtr pReserved3);
 
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool MakeAbsoluteSD(
+           byte[] pSelfRelativeSecurityDescriptor,
+           IntPtr pAbsoluteSecurityDescriptor,
+           ref Int32 lpdwAbsoluteSecurityDescriptorSize,
+           IntPtr pDacl,
+           ref Int32 lpdwDaclSize,
+           IntPtr pSacl,
+           ref Int32 lpdwSaclSize,
+           IntPtr pOwner,
+           ref Int32 lpdwOwnerSize,
+           IntPtr pPrimaryGroup,
+           ref Int32 lpdwPrimaryGroupSize);
+
         [DllImport("ole32.dll", EntryPoint = "CoLockObjectExternal")]
         private static extern int CoLockObjectExternalNative(
            [MarshalAs(UnmanagedType.Interface)] Object unk,

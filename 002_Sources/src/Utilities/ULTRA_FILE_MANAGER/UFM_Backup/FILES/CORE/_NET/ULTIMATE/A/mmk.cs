@@ -87,9 +87,12 @@ namespace A
                                         sectionName = line.Substring(1);
                                     }
 
-                                    dictSection = new Dictionary<string, string>();
+                                    if (!this.sections.TryGetValue(sectionName, out dictSection))
+                                    {
+                                        dictSection = new Dictionary<string, string>();
 
-                                    this.sections.Add(sectionName, dictSection);
+                                        this.sections.Add(sectionName, dictSection);
+                                    }
                                 }
                                 else if (dictSection != null)
                                 {
@@ -106,7 +109,7 @@ namespace A
                                         else
                                             value = String.Empty;
 
-                                        dictSection.Add(key, value);
+                                        dictSection[key] = value;
                                     }
                                 }
                             }
@@ -118,7 +121,7 @@ namespace A
                     if (this.watchFile && this.watcher == null)
                     {
                         this.watcher = new System.IO.FileSystemWatcher(
-                            Path.GetDirectoryName(this.iniPath),
+                            Path.GetDirectoryName(Path.GetFullPath(this.iniPath)),
                             Path.GetFileName(this.iniPath));
 
                         this.watcher.Changed +=
@@ -381,7 +384,8 @@ namespace A
             {
                 foreach (KeyValuePair<String, String> entry in section)
                 {
-                    reversedSection.Add(entry.Value, entry.Key);
+                    if (entry.Value != null)
+                        reversedSection[entry.Value] = entry.Key;
                 }
             }
 
