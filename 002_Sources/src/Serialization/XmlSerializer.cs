@@ -651,10 +651,7 @@ namespace A
 			
 				if ( dataType.IsArray && eAttrib != null )
 				{
-					if ( string.IsNullOrEmpty( eAttrib.ElementName ) )
-						SerializeArray( rootNode, mi, (Array)serializedData, xName );
-					else
-						SerializeArray( rootNode, mi, (Array)serializedData, xName );
+					SerializeArray( rootNode, mi, (Array)serializedData, xName );
 				}
 				else
 				{
