@@ -48,7 +48,7 @@ namespace A {
         /// <summary>
         ///  Specifies the processor architecture of current operating system
         /// </summary>
-        public static readonly CpuArchitecture OSArch;
+        public static readonly ProcessorArchitecture OSArch;
         /// <summary>
         ///  Specifies the Windows NT product type (workstation or server)
         /// </summary>
@@ -128,7 +128,7 @@ namespace A {
                     SOK.SysVersion = FriendlyOSVersion.Unix;
                 }
                 SOK.IsWin64ProcessType = false;
-                SOK.OSArch = RuntimeInformation.OSArchitecture == Architecture.X64 ? CpuArchitecture.AMD64 : RuntimeInformation.OSArchitecture == Architecture.X86 ? CpuArchitecture.X86 : CpuArchitecture.Unknown;
+                SOK.OSArch = RuntimeInformation.OSArchitecture == Architecture.X64 ? ProcessorArchitecture.AMD64 : RuntimeInformation.OSArchitecture == Architecture.X86 ? ProcessorArchitecture.X86 : ProcessorArchitecture.Unknown;
                 int i = System.IntPtr.Size;
                 switch (i) {
                     case 2:
@@ -156,7 +156,7 @@ namespace A {
             else {
                 SYSTEM_INFO systemInfo = new SYSTEM_INFO();
                 SOK.GetNativeSystemInfo(ref systemInfo);
-                SOK.OSArch = (CpuArchitecture)systemInfo.wProcessorArchitecture;
+                SOK.OSArch = (ProcessorArchitecture)systemInfo.wProcessorArchitecture;
                 SOK.EnsureUniversalOperatingSystem(ref SOK.SysVersion);
                 SOK.IsVistaOrNewer = SOK.SysVersion >= FriendlyOSVersion.Vista;
                 SOK.IsWinSevenOrNewer = SOK.SysVersion >= FriendlyOSVersion.Win7;
@@ -341,11 +341,11 @@ namespace A {
         public static int GetProcessArchitecture() {
             int result = -1;
             switch (SOK.OSArch) {
-                case CpuArchitecture.AMD64: {
+                case ProcessorArchitecture.AMD64: {
                     result = 1;
                     break;
                 }
-                case CpuArchitecture.IA64: {
+                case ProcessorArchitecture.IA64: {
                     result = 2;
                     break;
                 }

@@ -3,32 +3,27 @@ using System.Runtime.InteropServices;
 
 namespace IOU
 {
-    [TNK]
     public static class GenericUtil
     {
-		[TNK]
-        public static string NameOf(UIL part ) 
+        public static string NameOf(this UIL part ) 
         {
             TIL info = KYK.I(part);
             return info != null ? info.BE : String.Empty; 
         }
 
-		[TNK]
-        public static string MimeTypeOf(UIL part) 
+        public static string MimeTypeOf(this UIL part) 
         {
             TIL info = KYK.I(part);
             return info != null ? info.SG : String.Empty; 
         }
 
-		[TNK]
-        public static string CopyrightOf(UIL part) 
+        public static string CopyrightOf(this UIL part) 
         {
             TIL info = KYK.I(part);
             return info != null ? info.MB : String.Empty; 
         }
 
-		[TNK]
-        public static UIL AsStoreWrapper(UIL part) 
+        public static UIL AsStoreWrapper(this UIL part) 
         {
             UIL safe = part;
             if (part != null)

@@ -1,4 +1,5 @@
 using System;
+using ZALRELIN.Device;
 namespace A {
 internal sealed class AsCollection {
 internal static System.Collections.ICollection From (object value) {
@@ -26,7 +27,7 @@ return value as System.Xml.XmlDocument;
 }
 }
 internal sealed class AgkArrayLength {
-internal static nuint Of (AGK[] array) {
+internal static nuint Of (IAsyncTask[] array) {
 return (nuint)array.Length;
 }
 }
@@ -226,8 +227,8 @@ return (System.IntPtr)value;
 }
 }
 internal sealed class AsItk {
-internal static ITK From (object value) {
-return value as ITK;
+internal static AsyncTask From (object value) {
+return value as AsyncTask;
 }
 }
 internal sealed class AsDisposable {
@@ -281,7 +282,7 @@ return (nuint)array.Length;
 }
 }
 internal sealed class GgkArrayLength {
-internal static nuint Of (GGK[] array) {
+internal static nuint Of (ISchedulableAsyncTask[] array) {
 return (nuint)array.Length;
 }
 }
@@ -451,8 +452,8 @@ return (ZALRELIN.Device.IProgressChangedEventHandler)value;
 }
 }
 internal sealed class ToItk {
-internal static ITK From (object value) {
-return (ITK)value;
+internal static AsyncTask From (object value) {
+return (AsyncTask)value;
 }
 }
 internal sealed class StringArrayLength {

@@ -1,10 +1,8 @@
 namespace A
 {
-    [TNK]
     public static class CNK
     {
-        [TNK]
-        public static long I(PJL item)
+        public static long I(this PJL item)
         {
             KJL file = VYK.I(item);
             if (file == null)

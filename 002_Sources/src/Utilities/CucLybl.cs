@@ -1,10 +1,8 @@
 namespace A
 {
-    [TNK]
     public static class DNK
     {
-        [TNK]
-        public static void I(IJL source, IJL target)
+        public static void I(this IJL source, IJL target)
         {
             HNK file = DZK.I(source);
             if (file != null && !target.LZ)

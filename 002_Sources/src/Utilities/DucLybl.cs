@@ -1,10 +1,8 @@
 namespace A
 {
-    [TNK]
     public static class ENK
     {
-        [TNK]
-        public static bool I(BJL flags, NJL kind)
+        public static bool I(this BJL flags, NJL kind)
         {
             BJL bjl;
             switch (kind)

@@ -14,7 +14,7 @@ namespace A {
     /// <summary>
     /// D7を使用し、ダウンロード行うクラス
     /// </summary>
-    public class OTK : ITK, OGK, GGK, AGK, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable {
+    public class OTK : AsyncTask, IDownloadFileTask, ISchedulableAsyncTask, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable {
         private const string ContentDispositionHeader = "Content-Disposition"; 
 
         private const string FileNameKey = "filename="; 
@@ -46,7 +46,7 @@ namespace A {
 
         private long m_downloadedSize; 
 
-        private QGK m_mode; 
+        private DownloadFileExistBehavior m_mode; 
 
         private DateTime m_startTime; 
 
@@ -72,7 +72,7 @@ namespace A {
         /// <param name="referer">ブラウザなどの参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OTK(string path, string url, string referer, QGK mode, object sender) : this(Path.GetDirectoryName(path), Path.GetFileName(path), url, referer, mode, sender) {
+        public OTK(string path, string url, string referer, DownloadFileExistBehavior mode, object sender) : this(Path.GetDirectoryName(path), Path.GetFileName(path), url, referer, mode, sender) {
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace A {
         /// <param name="referer">ブラウザなどの参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OTK(string folder, string vfile, string url, string referer, QGK mode, object sender) {
+        public OTK(string folder, string vfile, string url, string referer, DownloadFileExistBehavior mode, object sender) {
             m_folder = folder;
             m_virtualFile = vfile;
             m_url = url;
@@ -171,7 +171,7 @@ namespace A {
         /// </summary>
         private void Download(string url) {
             bool exists;
-            exists = m_mode == QGK.ExistSkip && File.Exists(m_localPath);
+            exists = m_mode == DownloadFileExistBehavior.ExistSkip && File.Exists(m_localPath);
             if (exists) {
                 OnGotFile();
             }
@@ -202,7 +202,7 @@ namespace A {
 
                             string path;
                             path = BuildLocalPath();
-                            if (m_mode == QGK.TimeSizeMatchSkip || m_mode == QGK.ExistSkip) {
+                            if (m_mode == DownloadFileExistBehavior.TimeSizeMatchSkip || m_mode == DownloadFileExistBehavior.ExistSkip) {
                                 if (!string.IsNullOrEmpty(path) && File.Exists(path)) {
                                     FileInfo info;
                                     info = new FileInfo(path);
@@ -719,7 +719,7 @@ namespace A {
                 path = Path.Combine(folder, Path.ChangeExtension(name, extension));
             }
 
-            if (m_mode == QGK.Rename) {
+            if (m_mode == DownloadFileExistBehavior.Rename) {
                 // 上書きされないように重複するファイル名を避ける
                 int number;
                 number = 1;
@@ -976,7 +976,7 @@ namespace A {
         /// <returns>ローカルファイルに一時保存をしている場合、その他、なにもしていない場合False</returns>
         public bool UsesTemporaryFile {
             get {
-                if (m_mode == QGK.ExistSkip || m_mode == QGK.TimeSizeMatchSkip) {
+                if (m_mode == DownloadFileExistBehavior.ExistSkip || m_mode == DownloadFileExistBehavior.TimeSizeMatchSkip) {
                     return false;
                 }
 
@@ -997,8 +997,8 @@ namespace A {
         /// <param name="mode">ファイルが重複したときの処理</param>
         /// <param name="sender">このタスクを行う場所</param>
         /// <remarks></remarks>
-        public static OGK VF(string folder, string url, QGK mode, object sender) {
-            OGK task;
+        public static IDownloadFileTask VF(string folder, string url, DownloadFileExistBehavior mode, object sender) {
+            IDownloadFileTask task;
             task = QTK.ri.Tasks.Add(folder, PTK.VF(url), url, string.Empty, mode, sender);
             return task;
         }
@@ -1054,20 +1054,20 @@ namespace A {
             m_queue = new RTK(this);
         }
 
-        public void DB(OGK task) {
+        public void DB(IDownloadFileTask task) {
             m_runner.Add(task);
             // イベントの発生
             DB(this, new DownloadFileTaskEventArgs(task));
         }
 
-        public void EB(OGK task) {
+        public void EB(IDownloadFileTask task) {
             m_runner.Remove(task);
             // イベントの発生
             CB(this, new DownloadFileTaskEventArgs(task));
         }
 
         protected void DB(object sender, IDownloadFileTaskEventArgs e) {
-            SGK handler;
+            DownloadFileTaskEventHandler handler;
             handler = m_added;
             if (handler != null) {
                 handler(sender, e);
@@ -1075,61 +1075,61 @@ namespace A {
         }
 
         protected virtual void CB(object sender, IDownloadFileTaskEventArgs e) {
-            SGK handler;
+            DownloadFileTaskEventHandler handler;
             handler = m_removed;
             if (handler != null) {
                 handler(sender, e);
             }
         }
 
-        private SGK m_added; 
+        private DownloadFileTaskEventHandler m_added; 
 
         /// <summary>
         /// タスクが追加されたときに発生します。
         /// </summary>
-        public event SGK TaskAdded {
+        public event DownloadFileTaskEventHandler TaskAdded {
             add {
-                SGK current;
+                DownloadFileTaskEventHandler current;
                 current = m_added;
-                SGK previous;
+                DownloadFileTaskEventHandler previous;
                 do {
                     previous = current;
-                    current = Interlocked.CompareExchange(ref m_added, (SGK)Delegate.Combine(previous, value), current);
+                    current = Interlocked.CompareExchange(ref m_added, (DownloadFileTaskEventHandler)Delegate.Combine(previous, value), current);
                 } while (current != previous);
             }
             remove {
-                SGK current;
+                DownloadFileTaskEventHandler current;
                 current = m_added;
-                SGK previous;
+                DownloadFileTaskEventHandler previous;
                 do {
                     previous = current;
-                    current = Interlocked.CompareExchange(ref m_added, (SGK)Delegate.Remove(previous, value), current);
+                    current = Interlocked.CompareExchange(ref m_added, (DownloadFileTaskEventHandler)Delegate.Remove(previous, value), current);
                 } while (current != previous);
             }
         }
 
-        private SGK m_removed; 
+        private DownloadFileTaskEventHandler m_removed; 
 
         /// <summary>
         /// タスクが削除されたときに発生します。
         /// </summary>
-        public event SGK TaskRemoved {
+        public event DownloadFileTaskEventHandler TaskRemoved {
             add {
-                SGK current;
+                DownloadFileTaskEventHandler current;
                 current = m_removed;
-                SGK previous;
+                DownloadFileTaskEventHandler previous;
                 do {
                     previous = current;
-                    current = Interlocked.CompareExchange(ref m_removed, (SGK)Delegate.Combine(previous, value), current);
+                    current = Interlocked.CompareExchange(ref m_removed, (DownloadFileTaskEventHandler)Delegate.Combine(previous, value), current);
                 } while (current != previous);
             }
             remove {
-                SGK current;
+                DownloadFileTaskEventHandler current;
                 current = m_removed;
-                SGK previous;
+                DownloadFileTaskEventHandler previous;
                 do {
                     previous = current;
-                    current = Interlocked.CompareExchange(ref m_removed, (SGK)Delegate.Remove(previous, value), current);
+                    current = Interlocked.CompareExchange(ref m_removed, (DownloadFileTaskEventHandler)Delegate.Remove(previous, value), current);
                 } while (current != previous);
             }
         }
@@ -1165,7 +1165,7 @@ namespace A {
     /// <summary>
     /// <see cref="OTK"/>クラスを保持するリストを表します。
     /// </summary>
-    internal class RTK : STK<OTK, OGK>, IDownloadFileTaskCollection {
+    internal class RTK : STK<OTK, IDownloadFileTask>, IDownloadFileTaskCollection {
         private QTK m_owner; 
 
         private const string TaskKey = "Task"; 
@@ -1175,13 +1175,13 @@ namespace A {
         }
 
         [IndexerName("AB")]
-        public OGK this[int index] {
+        public IDownloadFileTask this[int index] {
             get {
                 return rp[index];
             }
         }
 
-        void IDownloadFileTaskCollection.Remove(OGK task) {
+        void IDownloadFileTaskCollection.Remove(IDownloadFileTask task) {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
@@ -1234,7 +1234,7 @@ namespace A {
         /// <param name="referer">参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OGK Add(string folder, string vfile, string url, string referer, QGK mode, object sender) {
+        public IDownloadFileTask Add(string folder, string vfile, string url, string referer, DownloadFileExistBehavior mode, object sender) {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
@@ -1438,7 +1438,7 @@ namespace A {
     /// <summary>
     /// ファイルの移動またはコピーを行うタスクを表します。
     /// </summary>
-    public class TTK : ITK {
+    public class TTK : AsyncTask {
         private object m_state; 
 
         private SyncItemCompletedHandler m_itemCompleted; 

@@ -14,8 +14,8 @@ namespace A
         private object syncRoot = new object();
 
         private int maxThreadCount;
-        private Queue<GGK> waitingQueue;
-        private List<GGK> runningItems;
+        private Queue<ISchedulableAsyncTask> waitingQueue;
+        private List<ISchedulableAsyncTask> runningItems;
         private int runningCount;
         private int massTaskDepth;
         private bool isRunningNext;
@@ -46,7 +46,7 @@ namespace A
 
                 if (runningItems != null)
                 {
-                    foreach (GGK item in runningItems)
+                    foreach (ISchedulableAsyncTask item in runningItems)
                     {
                         item.Cancel();
                     }
@@ -75,7 +75,7 @@ namespace A
             {
                 if (runningItems != null)
                 {
-                    foreach (GGK item in runningItems)
+                    foreach (ISchedulableAsyncTask item in runningItems)
                     {
                         item.Cancel();
                     }
@@ -83,7 +83,7 @@ namespace A
             }
         }
 
-        public bool Add(GGK item)
+        public bool Add(ISchedulableAsyncTask item)
         {
             bool result = false;
 
@@ -95,7 +95,7 @@ namespace A
                     {
                         if (waitingQueue == null)
                         {
-                            waitingQueue = new Queue<GGK>();
+                            waitingQueue = new Queue<ISchedulableAsyncTask>();
                         }
                         waitingQueue.Enqueue(item);
                         result = true;
@@ -106,7 +106,7 @@ namespace A
             return result;
         }
 
-        public bool Remove(GGK item)
+        public bool Remove(ISchedulableAsyncTask item)
         {
             bool result = false;
 
@@ -114,7 +114,7 @@ namespace A
             {
                 if (waitingQueue != null && waitingQueue.Count > 0)
                 {
-                    GGK[] items = waitingQueue.ToArray();
+                    ISchedulableAsyncTask[] items = waitingQueue.ToArray();
 
                     waitingQueue.Clear();
 
@@ -133,13 +133,13 @@ namespace A
             return result;
         }
 
-        public T IB<T>(Predicate<T> match) where T : class, GGK
+        public T IB<T>(Predicate<T> match) where T : class, ISchedulableAsyncTask
         {
             lock (syncRoot)
             {
                 if (runningItems != null)
                 {
-                    foreach (GGK item in runningItems)
+                    foreach (ISchedulableAsyncTask item in runningItems)
                     {
                         T value = item as T;
                         if (match(value))
@@ -150,7 +150,7 @@ namespace A
                 }
                 if (waitingQueue != null)
                 {
-                    foreach (GGK item2 in waitingQueue)
+                    foreach (ISchedulableAsyncTask item2 in waitingQueue)
                     {
                         T value = item2 as T;
                         if (match(value))
@@ -164,7 +164,7 @@ namespace A
             return null;
         }
 
-        public bool Run(GGK item)
+        public bool Run(ISchedulableAsyncTask item)
         {
             bool result = false;
 
@@ -176,7 +176,7 @@ namespace A
                     {
                         if (waitingQueue == null)
                         {
-                            waitingQueue = new Queue<GGK>();
+                            waitingQueue = new Queue<ISchedulableAsyncTask>();
                         }
                         if (item != null && waitingQueue.Contains(item) == false)
                         {
@@ -211,14 +211,14 @@ namespace A
                 {
                     if (runningItems == null)
                     {
-                        runningItems = new List<GGK>();
+                        runningItems = new List<ISchedulableAsyncTask>();
                     }
 
                     runSync &= maxThreadCount == 1;
 
                     while (runningCount < maxThreadCount)
                     {
-                        GGK item = null;
+                        ISchedulableAsyncTask item = null;
 
                         if (waitingQueue != null && waitingQueue.Count > 0)
                         {
@@ -259,7 +259,7 @@ namespace A
             return result;
         }
 
-        void IAsyncTaskScheduler.TaskCompleted(GGK item)
+        void IAsyncTaskScheduler.TaskCompleted(ISchedulableAsyncTask item)
         {
             lock (syncRoot)
             {

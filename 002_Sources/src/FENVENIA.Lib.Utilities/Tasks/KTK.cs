@@ -8,7 +8,7 @@ using ZALRELIN.Device;
 namespace A
 {
     [ComSourceInterfaces(typeof(IAsyncTaskHandlers))]
-    public abstract class KTK : TSK, AGK, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable
+    public abstract class KTK : TSK, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable
     {
         #region Fields
 
@@ -216,7 +216,7 @@ namespace A
         /// </summary>
         /// <param name="ms"></param>
         /// <returns></returns>
-        public LHK WaitResult(int ms)
+        public IAsyncTaskCompletedEventArgs WaitResult(int ms)
         {
             bool i = BE(ms);
 
@@ -321,7 +321,7 @@ namespace A
         /// 비동기 작업 완료를 알립니다.
         /// </summary>
         /// <param name="e"></param>
-        protected virtual void OF(LHK e)
+        protected virtual void OF(IAsyncTaskCompletedEventArgs e)
         {
             try
             {
@@ -447,7 +447,7 @@ namespace A
             GC(e);
         }
 
-        public void ZE(LHK e)
+        public void ZE(IAsyncTaskCompletedEventArgs e)
         {
             if (ou) return;
 

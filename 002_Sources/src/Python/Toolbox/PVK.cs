@@ -1,12 +1,9 @@
 namespace A {
-[TNK]
 public static class XmlUtils {
-[TNK]
-public static string GetChildText (System.Xml.XmlElement element, string name) {
+public static string GetChildText (this System.Xml.XmlElement element, string name) {
 return XmlUtils.GetChildText (element, name, string.Empty);
 }
-[TNK]
-public static string GetChildText (System.Xml.XmlElement element, string name, string defaultValue) {
+public static string GetChildText (this System.Xml.XmlElement element, string name, string defaultValue) {
 foreach (System.Xml.XmlNode node in element.ChildNodes) {
 if (node.NodeType == System.Xml.XmlNodeType.Element) {
 if (string.Equals (node.Name, name, System.StringComparison.CurrentCultureIgnoreCase)) {
@@ -16,8 +13,7 @@ return node.InnerText;
 }
 return defaultValue;
 }
-[TNK]
-public static object GetChildValue (System.Xml.XmlElement element, string name, object defaultValue) {
+public static object GetChildValue (this System.Xml.XmlElement element, string name, object defaultValue) {
 foreach (System.Xml.XmlNode node in element.ChildNodes) {
 if (node.NodeType == System.Xml.XmlNodeType.Element) {
 if (string.Equals (node.Name, name, System.StringComparison.CurrentCultureIgnoreCase)) {
@@ -27,19 +23,16 @@ return node.InnerText;
 }
 return defaultValue;
 }
-[TNK]
-public static void SetChildValue (System.Xml.XmlElement element, string name, int value) {
+public static void SetChildValue (this System.Xml.XmlElement element, string name, int value) {
 XmlUtils.SetChildText (element, name, value.ToString ((System.IFormatProvider)System.Globalization.CultureInfo.CurrentCulture));
 }
-[TNK]
-public static void SetChildText (System.Xml.XmlElement element, string name, string value) {
+public static void SetChildText (this System.Xml.XmlElement element, string name, string value) {
 System.Xml.XmlNode node = XmlUtils.GetOrCreateChild (element, name);
 if (node != null) {
 node.InnerText = value;
 }
 }
-[TNK]
-public static void SetChildValue (System.Xml.XmlElement element, string name, object value) {
+public static void SetChildValue (this System.Xml.XmlElement element, string name, object value) {
 System.Xml.XmlNode node = XmlUtils.GetOrCreateChild (element, name);
 if (node != null) {
 if (value != null) {
@@ -50,15 +43,13 @@ node.InnerText = string.Empty;
 }
 }
 }
-[TNK]
-public static void RemoveChild (System.Xml.XmlElement element, string name) {
+public static void RemoveChild (this System.Xml.XmlElement element, string name) {
 System.Xml.XmlNode node = XmlUtils.FindChild (element, name);
 if (node != null) {
 element.RemoveChild (node);
 }
 }
-[TNK]
-public static System.Xml.XmlNode FindChild (System.Xml.XmlElement element, string name) {
+public static System.Xml.XmlNode FindChild (this System.Xml.XmlElement element, string name) {
 foreach (System.Xml.XmlNode node in element.ChildNodes) {
 if (string.Equals (node.Name, name, System.StringComparison.CurrentCultureIgnoreCase)) {
 return node;
@@ -66,8 +57,7 @@ return node;
 }
 return null;
 }
-[TNK]
-public static System.Xml.XmlElement GetOrCreateChild (System.Xml.XmlElement element, string name) {
+public static System.Xml.XmlElement GetOrCreateChild (this System.Xml.XmlElement element, string name) {
 System.Xml.XmlNode node = XmlUtils.FindChild (element, name);
 if (node == null) {
 node = element.OwnerDocument.CreateElement (name);
@@ -75,8 +65,7 @@ element.AppendChild (node);
 }
 return node as System.Xml.XmlElement;
 }
-[TNK]
-public static System.Xml.XmlElement AddChild (System.Xml.XmlElement element, string name) {
+public static System.Xml.XmlElement AddChild (this System.Xml.XmlElement element, string name) {
 System.Xml.XmlElement child = element.OwnerDocument.CreateElement (name);
 element.AppendChild ((System.Xml.XmlNode)child);
 return child;

@@ -1,22 +1,18 @@
 namespace A {
-[TNK]
 public static class StringUtils {
-[TNK]
-public static string ToUpper (string text) {
+public static string ToUpper (this string text) {
 if (text != null) {
 return text.ToUpper ();
 }
 return text;
 }
-[TNK]
-public static string ToLower (string text) {
+public static string ToLower (this string text) {
 if (text != null) {
 return text.ToLower ();
 }
 return text;
 }
-[TNK]
-public static bool IsBlank (string text) {
+public static bool IsBlank (this string text) {
 if (text != null) {
 int index = 0;
 while (index < text.Length) {
@@ -129,19 +125,16 @@ equal &= string.Equals (left, right);
 }
 return equal;
 }
-[TNK]
-public static string ExpandNewLines (string text) {
+public static string ExpandNewLines (this string text) {
 return StringUtils.ReplaceWithNewLine (text, KVK.I (17389));
 }
-[TNK]
-public static string ReplaceWithNewLine (string text, string marker) {
+public static string ReplaceWithNewLine (this string text, string marker) {
 if (!string.IsNullOrEmpty (text)) {
 return text.Replace (marker, System.Environment.NewLine);
 }
 return text;
 }
-[TNK]
-public static string TakeVisibleChars (string text, int maxCount) {
+public static string TakeVisibleChars (this string text, int maxCount) {
 if (text != null) {
 System.Text.StringBuilder builder = new System.Text.StringBuilder (text.Length);
 int index = 0;
@@ -179,8 +172,7 @@ break;
 }
 return isEastAsian;
 }
-[TNK]
-public static bool ContainsEastAsianChars (string text) {
+public static bool ContainsEastAsianChars (this string text) {
 if (text != null) {
 int index = 0;
 while (index < text.Length) {
@@ -193,8 +185,7 @@ index++;
 }
 return false;
 }
-[TNK]
-public static bool ContainsIdeographs (string text) {
+public static bool ContainsIdeographs (this string text) {
 if (text != null) {
 int index = 0;
 while (index < text.Length) {
@@ -207,8 +198,7 @@ index++;
 }
 return false;
 }
-[TNK]
-public static bool ContainsAsianSymbols (string text) {
+public static bool ContainsAsianSymbols (this string text) {
 if (text != null) {
 int index = 0;
 while (index < text.Length) {
@@ -221,8 +211,7 @@ index++;
 }
 return false;
 }
-[TNK]
-public static bool ContainsHangul (string text) {
+public static bool ContainsHangul (this string text) {
 if (text != null) {
 int index = 0;
 while (index < text.Length) {
@@ -235,8 +224,7 @@ index++;
 }
 return false;
 }
-[TNK]
-public static void ToArray (string text, out char[] result) {
+public static void ToArray (this string text, out char[] result) {
 if (text != null) {
 result = text.ToCharArray ();
 }
@@ -244,8 +232,7 @@ else {
 result = null;
 }
 }
-[TNK]
-public static void ToArray (string text, out int[] result) {
+public static void ToArray (this string text, out int[] result) {
 if (text != null) {
 result = new int[text.Length];
 for (int index = 0; index < text.Length; index++) {
@@ -256,12 +243,10 @@ else {
 result = null;
 }
 }
-[TNK]
-public static void ToArray (string text, out string result) {
+public static void ToArray (this string text, out string result) {
 result = text;
 }
-[TNK]
-public static byte[] ToBytes (string text) {
+public static byte[] ToBytes (this string text) {
 return MOK.Z (text);
 }
 public static string XmlEscape (string text) {

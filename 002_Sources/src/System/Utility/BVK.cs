@@ -21,7 +21,7 @@ namespace A
 			}
 		}
 
-		private class ExtractTask : ITK
+		private class ExtractTask : AsyncTask
 		{
 			private UJL source;
 
@@ -522,12 +522,12 @@ namespace A
 			}.Matches));
 		}
 
-		public static ITK CreateExtractTask(string zipPath, string targetDirectory, string password)
+		public static AsyncTask CreateExtractTask(string zipPath, string targetDirectory, string password)
 		{
 			return ZipUtility.CreateExtractTask(new OSK(zipPath), new FNK(targetDirectory), password);
 		}
 
-		public static ITK CreateExtractTask(UJL source, EJL target, string password)
+		public static AsyncTask CreateExtractTask(UJL source, EJL target, string password)
 		{
 			ZipUtility.ExtractTask result = new ZipUtility.ExtractTask(source, target, password, null, MXK.I);
 			return result;

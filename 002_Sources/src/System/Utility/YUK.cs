@@ -19,13 +19,13 @@ namespace A
 
 		private object batchLock = new object();
 
-		private ICollection<AGK> currentItems;
+		private ICollection<IAsyncTask> currentItems;
 
-		private ITK deferredTask;
+		private AsyncTask deferredTask;
 
 		private Timer delayTimer;
 
-		private ITK runningTask;
+		private AsyncTask runningTask;
 
 		private bool flushScheduled;
 
@@ -122,7 +122,7 @@ namespace A
 
 		public void Abort()
 		{
-			ITK task = this.runningTask;
+			AsyncTask task = this.runningTask;
 			if (task != null)
 			{
 				task.AB();
@@ -140,15 +140,15 @@ namespace A
 			}
 		}
 
-		public AGK Resume(SyncCompletedHandler completed, object state)
+		public IAsyncTask Resume(SyncCompletedHandler completed, object state)
 		{
 			return this.Resume(-1, completed, state);
 		}
 
-		public AGK Resume(int size, SyncCompletedHandler completed, object state)
+		public IAsyncTask Resume(int size, SyncCompletedHandler completed, object state)
 		{
 			object obj = this.queueLock;
-			AGK result;
+			IAsyncTask result;
 			lock (obj)
 			{
 				this.batchSize = size;
@@ -158,17 +158,17 @@ namespace A
 			return result;
 		}
 
-		private AGK StartProcessing(SyncCompletedHandler completed, object state, int delay)
+		private IAsyncTask StartProcessing(SyncCompletedHandler completed, object state, int delay)
 		{
 			object obj = this.queueLock;
-			AGK result;
+			IAsyncTask result;
 			lock (obj)
 			{
 				if (this.pendingItems.Count > 0)
 				{
 					if (this.runningTask == null || this.runningTask.ZF)
 					{
-						ITK task = new ITK(KVK.I(17200), new USK(this.ProcessBatches), null, completed, state);
+						AsyncTask task = new AsyncTask(KVK.I(17200), new USK(this.ProcessBatches), null, completed, state);
 						this.runningTask = task;
 					}
 					Timer timer = this.delayTimer;
@@ -235,14 +235,14 @@ namespace A
 			IIL.I(state).IB();
 		}
 
-		public AGK Flush(SyncCompletedHandler completed, object state)
+		public IAsyncTask Flush(SyncCompletedHandler completed, object state)
 		{
 			return this.FlushCore(completed, state, 0);
 		}
 
-		private AGK FlushCore(SyncCompletedHandler completed, object state, int delay)
+		private IAsyncTask FlushCore(SyncCompletedHandler completed, object state, int delay)
 		{
-			AGK result;
+			IAsyncTask result;
 			if (this.suspendLevel == 0)
 			{
 				result = this.StartProcessing(completed, state, delay);
@@ -251,7 +251,7 @@ namespace A
 			{
 				if (this.deferredTask == null || this.deferredTask.IsCompleted)
 				{
-					this.deferredTask = new ITK(completed, state);
+					this.deferredTask = new AsyncTask(completed, state);
 					this.deferredTask.XF = false;
 				}
 				result = this.deferredTask;
@@ -259,10 +259,10 @@ namespace A
 			return result;
 		}
 
-		public AGK GetRunningTask(SyncCompletedHandler completed, object state)
+		public IAsyncTask GetRunningTask(SyncCompletedHandler completed, object state)
 		{
 			object obj = this.queueLock;
-			AGK result;
+			IAsyncTask result;
 			lock (obj)
 			{
 				if (this.runningTask != null)
@@ -275,7 +275,7 @@ namespace A
 			return result;
 		}
 
-		private bool ProcessBatches(ITK task, object state)
+		private bool ProcessBatches(AsyncTask task, object state)
 		{
 			bool success = true;
 			SyncTaskQueue.Batch batch = null;
@@ -296,11 +296,11 @@ namespace A
 					while (queue != null && queue.Count > 0)
 					{
 						bool batchResult = false;
-						ICollection<AGK> processed = null;
+						ICollection<IAsyncTask> processed = null;
 						object obj2 = this.batchLock;
 						lock (obj2)
 						{
-							List<AGK> items = new List<AGK>();
+							List<IAsyncTask> items = new List<IAsyncTask>();
 							if (limit > 0)
 							{
 								int count = Math.Min(limit, queue.Count);
@@ -327,9 +327,9 @@ namespace A
 						success &= batchResult;
 						if (processed != null)
 						{
-							foreach (AGK item in processed)
+							foreach (IAsyncTask item in processed)
 							{
-								ITK itemTask = IIL.I(item);
+								AsyncTask itemTask = IIL.I(item);
 								success &= itemTask.VF(batchResult, task.RB, task.RC, task.CB, ((KTK)task).VF);
 							}
 						}
@@ -359,7 +359,7 @@ namespace A
 			return success;
 		}
 
-		private int CountItems(AGK item)
+		private int CountItems(IAsyncTask item)
 		{
 			int count = 0;
 			NGK node = GIL.I(item);
@@ -373,7 +373,7 @@ namespace A
 			CGK group = DIL.I(item);
 			if (group != null)
 			{
-				foreach (AGK child in group.GE)
+				foreach (IAsyncTask child in group.GE)
 				{
 					count += this.CountItems(child);
 				}
@@ -381,7 +381,7 @@ namespace A
 			return count;
 		}
 
-		private bool OnProcessBatch(ITK task, object state)
+		private bool OnProcessBatch(AsyncTask task, object state)
 		{
 			bool result = true;
 			USK handler = this.processBatchHandler;
@@ -392,7 +392,7 @@ namespace A
 			return result;
 		}
 
-		private bool OnBatchFinished(ITK task, object state)
+		private bool OnBatchFinished(AsyncTask task, object state)
 		{
 			bool result = true;
 			USK handler = this.batchFinishedHandler;
@@ -403,7 +403,7 @@ namespace A
 			return result;
 		}
 
-		public void Enqueue(ITK task)
+		public void Enqueue(AsyncTask task)
 		{
 			if (task != null)
 			{
@@ -417,7 +417,7 @@ namespace A
 			}
 		}
 
-		public void EnqueueAndFlush(ITK task)
+		public void EnqueueAndFlush(AsyncTask task)
 		{
 			if (task != null)
 			{
@@ -470,7 +470,7 @@ namespace A
 		{
 			if (this.runningTask == null || !this.runningTask.ZF)
 			{
-				ITK task = EIL.I(sender);
+				AsyncTask task = EIL.I(sender);
 				if (task != null)
 				{
 					this.Remove(task);
@@ -478,7 +478,7 @@ namespace A
 			}
 		}
 
-		public bool Remove(ITK task)
+		public bool Remove(AsyncTask task)
 		{
 			bool result = false;
 			object obj = this.queueLock;
@@ -562,7 +562,7 @@ namespace A
 				object obj = this.batchLock;
 				lock (obj)
 				{
-					ICollection<AGK> collection = this.currentItems;
+					ICollection<IAsyncTask> collection = this.currentItems;
 					if (collection != null)
 					{
 						int count = collection.Count;
@@ -573,7 +573,7 @@ namespace A
 			}
 		}
 
-		public ICollection<AGK> ProcessingItems
+		public ICollection<IAsyncTask> ProcessingItems
 		{
 			get
 			{
@@ -581,13 +581,13 @@ namespace A
 			}
 		}
 
-		public ICollection<T> GetProcessingItems<T>() where T : class, AGK
+		public ICollection<T> GetProcessingItems<T>() where T : class, IAsyncTask
 		{
 			List<T> list = new List<T>();
-			ICollection<AGK> collection = this.currentItems;
+			ICollection<IAsyncTask> collection = this.currentItems;
 			if (collection != null)
 			{
-				foreach (AGK current in collection)
+				foreach (IAsyncTask current in collection)
 				{
 					this.CollectItems<T>(current, list);
 				}
@@ -595,7 +595,7 @@ namespace A
 			return list;
 		}
 
-		private void CollectItems<T>(AGK item, List<T> result) where T : class
+		private void CollectItems<T>(IAsyncTask item, List<T> result) where T : class
 		{
 			T match = item as T;
 			if (match != null)
@@ -605,7 +605,7 @@ namespace A
 			CGK group = DIL.I(item);
 			if (group != null)
 			{
-				foreach (AGK child in group.GE)
+				foreach (IAsyncTask child in group.GE)
 				{
 					this.CollectItems<T>(child, result);
 				}
@@ -616,9 +616,9 @@ namespace A
 		{
 			public int Level;
 
-			public ITK QueuedTask;
+			public AsyncTask QueuedTask;
 
-			public PendingItem(int level, ITK task)
+			public PendingItem(int level, AsyncTask task)
 			{
 				this.Level = level;
 				this.QueuedTask = task;
@@ -629,11 +629,11 @@ namespace A
 		{
 			public Queue<SyncTaskQueue.PendingItem> Items;
 
-			public ITK DeferredTask;
+			public AsyncTask DeferredTask;
 
 			public int Size;
 
-			public Batch(Queue<SyncTaskQueue.PendingItem> items, ITK deferredTask, int size)
+			public Batch(Queue<SyncTaskQueue.PendingItem> items, AsyncTask deferredTask, int size)
 			{
 				this.Items = items;
 				this.DeferredTask = deferredTask;

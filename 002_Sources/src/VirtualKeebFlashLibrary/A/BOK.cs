@@ -3,6 +3,7 @@ namespace A;
 using System;
 using System.IO;
 using System.Diagnostics;
+using ZALRELIN.Common;
 using System.Threading;
 
 public static class FileSystemHelper
@@ -30,7 +31,7 @@ public static class FileSystemHelper
                 }
                 catch (Exception ex)
                 {
-                    Tracer.Write(VVK.I(string.Format(KVK.I(7859), path), ex.Message), UPK.Error);
+                    Tracer.Write(VVK.I(string.Format(KVK.I(7859), path), ex.Message), LogLevel.Error);
                     Thread.Sleep(3000);
                     continue;
                 }
@@ -59,7 +60,7 @@ public static class FileSystemHelper
         }
         catch (Exception ex)
         {
-            Tracer.Write(VVK.I(string.Format(KVK.I(7916), path), ex.Message), UPK.Error);
+            Tracer.Write(VVK.I(string.Format(KVK.I(7916), path), ex.Message), LogLevel.Error);
         }
 
         return false;

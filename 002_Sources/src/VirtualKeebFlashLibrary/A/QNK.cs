@@ -2,125 +2,86 @@ namespace A;
 
 using System;
 
-[Marker]
 public static class ByteOrder
 {
-    [Marker]
-    public static short ToBigEndianInt16(short value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt16(value) : value;
+    public static short ToBigEndianInt16(this short value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt16(value) : value;
 
-    [Marker]
-    public static int ToBigEndianInt32(int value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt32(value) : value;
+    public static int ToBigEndianInt32(this int value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt32(value) : value;
 
-    [Marker]
-    public static long ToBigEndianInt64(long value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt64(value) : value;
+    public static long ToBigEndianInt64(this long value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt64(value) : value;
 
-    [Marker]
-    public static ushort ToBigEndianUInt16(ushort value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt16(value) : value;
+    public static ushort ToBigEndianUInt16(this ushort value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt16(value) : value;
 
-    [Marker]
-    public static uint ToBigEndianUInt32(uint value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt32(value) : value;
+    public static uint ToBigEndianUInt32(this uint value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt32(value) : value;
 
-    [Marker]
-    public static ulong ToBigEndianUInt64(ulong value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt64(value) : value;
+    public static ulong ToBigEndianUInt64(this ulong value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt64(value) : value;
 
-    [Marker]
-    public static float ToBigEndianSingle(float value) => BitConverter.IsLittleEndian ? ByteOrder.SwapSingle(value) : value;
+    public static float ToBigEndianSingle(this float value) => BitConverter.IsLittleEndian ? ByteOrder.SwapSingle(value) : value;
 
-    [Marker]
-    public static double ToBigEndianDouble(double value) => BitConverter.IsLittleEndian ? ByteOrder.SwapDouble(value) : value;
+    public static double ToBigEndianDouble(this double value) => BitConverter.IsLittleEndian ? ByteOrder.SwapDouble(value) : value;
 
-    [Marker]
-    public static long FromBigEndianInt64(long value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt64(value) : value;
+    public static long FromBigEndianInt64(this long value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt64(value) : value;
 
-    [Marker]
-    public static int FromBigEndianInt32(int value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt32(value) : value;
+    public static int FromBigEndianInt32(this int value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt32(value) : value;
 
-    [Marker]
-    public static short FromBigEndianInt16(short value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt16(value) : value;
+    public static short FromBigEndianInt16(this short value) => BitConverter.IsLittleEndian ? ByteOrder.SwapInt16(value) : value;
 
-    [Marker]
-    public static ulong FromBigEndianUInt64(ulong value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt64(value) : value;
+    public static ulong FromBigEndianUInt64(this ulong value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt64(value) : value;
 
-    [Marker]
-    public static uint FromBigEndianUInt32(uint value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt32(value) : value;
+    public static uint FromBigEndianUInt32(this uint value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt32(value) : value;
 
-    [Marker]
-    public static ushort FromBigEndianUInt16(ushort value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt16(value) : value;
+    public static ushort FromBigEndianUInt16(this ushort value) => BitConverter.IsLittleEndian ? ByteOrder.SwapUInt16(value) : value;
 
-    [Marker]
-    public static float FromBigEndianSingle(float value) => BitConverter.IsLittleEndian ? ByteOrder.SwapSingle(value) : value;
+    public static float FromBigEndianSingle(this float value) => BitConverter.IsLittleEndian ? ByteOrder.SwapSingle(value) : value;
 
-    [Marker]
-    public static double FromBigEndianDouble(double value) => BitConverter.IsLittleEndian ? ByteOrder.SwapDouble(value) : value;
+    public static double FromBigEndianDouble(this double value) => BitConverter.IsLittleEndian ? ByteOrder.SwapDouble(value) : value;
 
-    [Marker]
-    public static short ToLittleEndianInt16(short value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt16(value);
+    public static short ToLittleEndianInt16(this short value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt16(value);
 
-    [Marker]
-    public static int ToLittleEndianInt32(int value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt32(value);
+    public static int ToLittleEndianInt32(this int value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt32(value);
 
-    [Marker]
-    public static long ToLittleEndianInt64(long value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt64(value);
+    public static long ToLittleEndianInt64(this long value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt64(value);
 
-    [Marker]
-    public static ushort ToLittleEndianUInt16(ushort value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt16(value);
+    public static ushort ToLittleEndianUInt16(this ushort value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt16(value);
 
-    [Marker]
-    public static uint ToLittleEndianUInt32(uint value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt32(value);
+    public static uint ToLittleEndianUInt32(this uint value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt32(value);
 
-    [Marker]
-    public static ulong ToLittleEndianUInt64(ulong value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt64(value);
+    public static ulong ToLittleEndianUInt64(this ulong value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt64(value);
 
-    [Marker]
-    public static float ToLittleEndianSingle(float value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapSingle(value);
+    public static float ToLittleEndianSingle(this float value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapSingle(value);
 
-    [Marker]
-    public static double ToLittleEndianDouble(double value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapDouble(value);
+    public static double ToLittleEndianDouble(this double value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapDouble(value);
 
-    [Marker]
-    public static long FromLittleEndianInt64(long value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt64(value);
+    public static long FromLittleEndianInt64(this long value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt64(value);
 
-    [Marker]
-    public static int FromLittleEndianInt32(int value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt32(value);
+    public static int FromLittleEndianInt32(this int value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt32(value);
 
-    [Marker]
-    public static short FromLittleEndianInt16(short value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt16(value);
+    public static short FromLittleEndianInt16(this short value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapInt16(value);
 
-    [Marker]
-    public static ulong FromLittleEndianUInt64(ulong value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt64(value);
+    public static ulong FromLittleEndianUInt64(this ulong value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt64(value);
 
-    [Marker]
-    public static uint FromLittleEndianUInt32(uint value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt32(value);
+    public static uint FromLittleEndianUInt32(this uint value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt32(value);
 
-    [Marker]
-    public static ushort FromLittleEndianUInt16(ushort value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt16(value);
+    public static ushort FromLittleEndianUInt16(this ushort value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapUInt16(value);
 
-    [Marker]
-    public static float FromLittleEndianSingle(float value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapSingle(value);
+    public static float FromLittleEndianSingle(this float value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapSingle(value);
 
-    [Marker]
-    public static double FromLittleEndianDouble(double value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapDouble(value);
+    public static double FromLittleEndianDouble(this double value) => BitConverter.IsLittleEndian ? value : ByteOrder.SwapDouble(value);
 
-    [Marker]
-    public static short SwapInt16(short value) => (short)ByteOrder.SwapUInt16((ushort)value);
+    public static short SwapInt16(this short value) => (short)ByteOrder.SwapUInt16((ushort)value);
 
-    [Marker]
-    public static int SwapInt32(int value) => (int)ByteOrder.SwapUInt32((uint)value);
+    public static int SwapInt32(this int value) => (int)ByteOrder.SwapUInt32((uint)value);
 
-    [Marker]
-    public static long SwapInt64(long value) => (long)ByteOrder.SwapUInt64((ulong)value);
+    public static long SwapInt64(this long value) => (long)ByteOrder.SwapUInt64((ulong)value);
 
-    [Marker]
-    public static ushort SwapUInt16(ushort value) => (ushort)((((value & 0x00FF) << 8) | ((value & 0xFF00) >> 8)));
+    public static ushort SwapUInt16(this ushort value) => (ushort)((((value & 0x00FF) << 8) | ((value & 0xFF00) >> 8)));
 
-    [Marker]
-    public static uint SwapUInt32(uint value) => ((value & 0x000000FF) << 24
+    public static uint SwapUInt32(this uint value) => ((value & 0x000000FF) << 24
     | (value & 0x0000FF00) << 8
     | (value & 0x00FF0000) >> 8
     | (value & 0xFF000000) >> 24);
 
-    [Marker]
-    public static ulong SwapUInt64(ulong value) => ((value & 0x00000000000000FF) << 56
+    public static ulong SwapUInt64(this ulong value) => ((value & 0x00000000000000FF) << 56
     | (value & 0x000000000000FF00) << 40
     | (value & 0x0000000000FF0000) << 24
     | (value & 0x00000000FF000000) << 8
@@ -129,16 +90,14 @@ public static class ByteOrder
     | (value & 0x00FF000000000000) >> 40
     | (value & 0xFF00000000000000) >> 56);
 
-    [Marker]
-    public static float SwapSingle(float value)
+    public static float SwapSingle(this float value)
     {
         var bytes = BitConverter.GetBytes(value);
         ByteOrder.ReverseBytes(ref bytes);
         return BitConverter.ToSingle(bytes, 0);
     }
 
-    [Marker]
-    public static double SwapDouble(double value)
+    public static double SwapDouble(this double value)
     {
         var bytes = BitConverter.GetBytes(value);
         ByteOrder.ReverseBytes(ref bytes);
@@ -156,8 +115,7 @@ public static class ByteOrder
         }
     }
 
-    [Marker]
-    public static int PopCountInt32(int value)
+    public static int PopCountInt32(this int value)
     {
         value = (value & 0x55555555) + ((value >> 1) & 0x55555555);
         value = (value & 0x33333333) + ((value >> 2) & 0x33333333);
@@ -167,8 +125,7 @@ public static class ByteOrder
         return value;
     }
 
-    [Marker]
-    public static int PopCountInt32Fast(int value)
+    public static int PopCountInt32Fast(this int value)
     {
         value -= (value >> 1) & 0x55555555;
         value = (value & 0x33333333) + ((value >> 2) & 0x33333333);
@@ -178,8 +135,7 @@ public static class ByteOrder
         return (value & 0x0000003F);
     }
 
-    [Marker]
-    public static uint PopCountUInt32(uint value)
+    public static uint PopCountUInt32(this uint value)
     {
         value = (value & 0x55555555) + ((value >> 1) & 0x55555555);
         value = (value & 0x33333333) + ((value >> 2) & 0x33333333);
@@ -189,8 +145,7 @@ public static class ByteOrder
         return value;
     }
 
-    [Marker]
-    public static uint PopCountUInt32Fast(uint value)
+    public static uint PopCountUInt32Fast(this uint value)
     {
         value -= (value >> 1) & 0x55555555;
         value = (value & 0x33333333) + ((value >> 2) & 0x33333333);

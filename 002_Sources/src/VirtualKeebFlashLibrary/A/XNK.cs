@@ -3,14 +3,12 @@ namespace A;
 using System;
 using System.Runtime.InteropServices;
 
-[Marker]
 public static class SafeHandleHelper
 {
     /// <summary>
     /// Safely indicates whether the SafeHandle is not Null or invalid.
     /// </summary>
-    [Marker]
-    public static bool IsValid(SafeHandle? handle)
+    public static bool IsValid(this SafeHandle? handle)
     {
         return handle is { IsInvalid: false, IsClosed: false };
     }
@@ -18,8 +16,7 @@ public static class SafeHandleHelper
     /// <summary>
     /// Safely closes a SafeHandle if it's not null.
     /// </summary>
-    [Marker]
-    public static void SafeClose(SafeHandle? handle)
+    public static void SafeClose(this SafeHandle? handle)
     {
         handle?.Close();
     }
@@ -27,8 +24,7 @@ public static class SafeHandleHelper
     /// <summary>
     /// Safely retrieves a SafeHandle's memory address.
     /// </summary>
-    [Marker]
-    public static nint GetHandle(SafeHandle? handle, nint defaultValue)
+    public static nint GetHandle(this SafeHandle? handle, nint defaultValue)
     {
         return handle?.DangerousGetHandle() ?? defaultValue;
     }

@@ -3,8 +3,8 @@ namespace A;
 using System;
 using System.Globalization;
 using System.Runtime.InteropServices.ComTypes;
+using ZALRELIN.Common;
 
-[Marker]
 public static class DateTimeConverter
 {
     private const string SortableFormat = "yyyy-MM-ddTHH:mm:ssZ";
@@ -77,8 +77,7 @@ public static class DateTimeConverter
     /// </summary>
     /// <param name="value">The date time to convert.</param>
     /// <returns>The sortable string</returns>
-    [Marker]
-    public static string ToSortableString(DateTime value)
+    public static string ToSortableString(this DateTime value)
     {
         var dt = value.ToUniversalTime();
         return dt.ToString(KVK.I(6823), CultureInfo.InvariantCulture);
@@ -98,8 +97,7 @@ public static class DateTimeConverter
             && seconds <= (DateTime.MaxValue.Ticks - UnixEpoch.Ticks) / TimeSpan.TicksPerSecond;
     }
 
-    [Marker]
-    public static long ToUnixTime(DateTime value)
+    public static long ToUnixTime(this DateTime value)
     {
         return (value.ToUniversalTime().Ticks - 621355968000000000L) / 10000000;
     }
@@ -127,7 +125,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(6864), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(6864), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -147,7 +145,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(6969), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(6969), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -164,7 +162,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7072), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7072), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -192,7 +190,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -209,14 +207,13 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
     }
 
-    [Marker]
-    public static double ToMacSeconds(DateTime value)
+    public static double ToMacSeconds(this DateTime value)
     {
         if (value == DateTime.MinValue) return 0;
 
@@ -228,14 +225,13 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7282), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7282), ex, value), LogLevel.Error);
         }
 
         return 0;
     }
 
-    [Marker]
-    public static double ToUnixSeconds(DateTime value)
+    public static double ToUnixSeconds(this DateTime value)
     {
         if (value == DateTime.MinValue) return 0;
 
@@ -247,14 +243,13 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7383), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7383), ex, value), LogLevel.Error);
         }
 
         return 0;
     }
 
-    [Marker]
-    public static double ToUnixMilliseconds(DateTime value)
+    public static double ToUnixMilliseconds(this DateTime value)
     {
         if (value == DateTime.MinValue) return 0;
 
@@ -266,14 +261,13 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7482), ex, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7482), ex, value), LogLevel.Error);
         }
 
         return 0;
     }
 
-    [Marker]
-    public static double ToAppleSeconds(DateTime value)
+    public static double ToAppleSeconds(this DateTime value)
     {
         try
         {
@@ -283,20 +277,18 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7585), ex.Message, value), UPK.Error);
+            Tracer.TraceMessage(string.Format(KVK.I(7585), ex.Message, value), LogLevel.Error);
         }
 
         return 0;
     }
 
-    [Marker]
-    public static long ToAppleSecondsInt64(DateTime value)
+    public static long ToAppleSecondsInt64(this DateTime value)
     {
         return (long)DateTimeConverter.ToAppleSeconds(value);
     }
 
-    [Marker]
-    public static FILETIME ToFileTime(DateTime value)
+    public static FILETIME ToFileTime(this DateTime value)
     {
         var fileTime = default(FILETIME);
 
@@ -321,8 +313,7 @@ public static class DateTimeConverter
         return fileTime;
     }
 
-    [Marker]
-    public static bool IsValidFileTime(DateTime value)
+    public static bool IsValidFileTime(this DateTime value)
     {
         if (value != DateTime.MinValue)
         {

@@ -797,9 +797,9 @@ namespace A
             /// Gets or sets the output level.
 			/// </summary>
 			/// <value>The output level.</value>
-			public UPK OutputLevel
+			public LogLevel OutputLevel
 			{
-				get { return (UPK)this.GetInt("OutputLevel", 17); }
+				get { return (LogLevel)this.GetInt("OutputLevel", 17); }
 				set
 				{
 					VPK.I = value;

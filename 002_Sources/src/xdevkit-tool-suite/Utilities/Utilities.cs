@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
+using ZALRELIN.Device;
 
 namespace ZALRELIN.Utilities
 {
@@ -15,20 +16,20 @@ namespace ZALRELIN.Utilities
     public delegate TResult Function<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8, out TResult>(T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8);
     public delegate TResult Function<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8, in T9, out TResult>(T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8, T9 arg9);
 
-    public delegate bool TaskPredicate(ITK task);
-    public delegate bool TaskPredicate<in T1>(ITK task, T1 arg1);
-    public delegate bool TaskPredicate<in T1, in T2>(ITK task, T1 arg1, T2 arg2);
-    public delegate bool TaskPredicate<in T1, in T2, in T3>(ITK task, T1 arg1, T2 arg2, T3 arg3);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8);
-    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8, in T9>(ITK task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8, T9 arg9);
+    public delegate bool TaskPredicate(AsyncTask task);
+    public delegate bool TaskPredicate<in T1>(AsyncTask task, T1 arg1);
+    public delegate bool TaskPredicate<in T1, in T2>(AsyncTask task, T1 arg1, T2 arg2);
+    public delegate bool TaskPredicate<in T1, in T2, in T3>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8);
+    public delegate bool TaskPredicate<in T1, in T2, in T3, in T4, in T5, in T6, in T7, in T8, in T9>(AsyncTask task, T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6, T7 arg7, T8 arg8, T9 arg9);
 
-    public delegate bool TaskUserStateHandler(ITK sender, object userState);
+    public delegate bool TaskUserStateHandler(AsyncTask sender, object userState);
 
-    public delegate AGK CreateTaskHandler(ZALRELIN.Device.ExpectTaskState taskState, ZALRELIN.Device.SyncLoadKind loadkind, ZALRELIN.Device.SyncCompletedHandler completed, object userState);
+    public delegate IAsyncTask CreateTaskHandler(ZALRELIN.Device.ExpectTaskState taskState, ZALRELIN.Device.SyncLoadKind loadkind, ZALRELIN.Device.SyncCompletedHandler completed, object userState);
 
     public enum TaskState : int
     {

@@ -5,7 +5,6 @@ using ZALRELIN.Device;
 namespace A
 {
     /// <summary>Методы-расширения для интерфейса YIL.</summary>
-    [TNK]
     public static class VRK
     {
         /// <summary>Размер страницы файла.</summary>
@@ -13,8 +12,7 @@ namespace A
 
         /// <summary>Закрывает устройство, если оно открыто.</summary>
         /// <param name="device">Устройство.</param>
-        [TNK]
-        public static void I(YIL device)
+        public static void I(this YIL device)
         {
             IDisposable disposable = EWK.I(device);
             if (disposable != null)
@@ -25,8 +23,7 @@ namespace A
 
         /// <summary>Деинициализирует устройство, если обеспечивается.</summary>
         /// <param name="device">Устройство.</param>
-        [TNK]
-        public static void Z(YIL device)
+        public static void Z(this YIL device)
         {
             VRK.I(device);
         }
@@ -34,8 +31,7 @@ namespace A
         /// <summary>Открывает поток, представляющий устройство для доступа с произвольным доступом.</summary>
         /// <param name="device">Устройство.</param>
         /// <returns>Открытый поток.</returns>
-        [TNK]
-        public static Stream abr(YIL device)
+        public static Stream abr(this YIL device)
         {
             return device.EB(ZIL.AB, FileOptions.RandomAccess);
         }
@@ -43,8 +39,7 @@ namespace A
         /// <summary>Открывает поток, представляющий устройство для доступа с последовательным доступом.</summary>
         /// <param name="device">Устройство.</param>
         /// <returns>Открытый поток.</returns>
-        [TNK]
-        public static Stream abt(YIL device)
+        public static Stream abt(this YIL device)
         {
             return device.EB(ZIL.AB, FileOptions.None);
         }
@@ -52,8 +47,7 @@ namespace A
         /// <summary>Открывает поток, представляющий устройство для чтения и записи.</summary>
         /// <param name="device">Устройство.</param>
         /// <returns>Открытый поток.</returns>
-        [TNK]
-        public static Stream AB(YIL device)
+        public static Stream AB(this YIL device)
         {
             return device.FF(FileOptions.None);
         }
@@ -61,8 +55,7 @@ namespace A
         /// <summary>Получает полный путь.</summary>
         /// <param name="device">Устройство.</param>
         /// <returns>Полный путь.</returns>
-        [TNK]
-        public static string abs(YIL device)
+        public static string abs(this YIL device)
         {
             LJL path = device as LJL;
             if (path != null)
@@ -75,8 +68,7 @@ namespace A
         /// <summary>Если данное устройство является файлом, то возвращает его расширение.</summary>
         /// <param name="device">Устройство.</param>
         /// <returns>Расширение файла или пустую строку.</returns>
-        [TNK]
-        public static string abu(YIL device)
+        public static string abu(this YIL device)
         {
             PJL entry = TYK.I(device);
             if (entry != null)

@@ -5,7 +5,6 @@ using ZALRELIN.Device;
 namespace A
 {
     /// <summary>Методы-расширения для HJL.</summary>
-    [TNK]
     public static class WRK
     {
         /// <summary>Возвращает поток для доступа к файлу.</summary>
@@ -13,8 +12,7 @@ namespace A
         /// <param name="access">Способ доступа.</param>
         /// <param name="options">Дополнительная опция.</param>
         /// <returns>Поток для доступа к файлу.</returns>
-        [TNK]
-        public static Stream I(HJL file, ZIL access, FileOptions options)
+        public static Stream I(this HJL file, ZIL access, FileOptions options)
         {
             return LGL.I(file).EB(access, options);
         }
@@ -22,8 +20,7 @@ namespace A
         /// <summary>Приведение к могущественному типу.</summary>
         /// <param name="file">Файл.</param>
         /// <returns>Могущественный тип.</returns>
-        [TNK]
-        public static UJL I(HJL file)
+        public static UJL I(this HJL file)
         {
             return file;
         }
@@ -31,8 +28,7 @@ namespace A
         /// <summary>Возвращает открытое устройство, соответствующее файлу.</summary>
         /// <param name="file">Исходный файл.</param>
         /// <returns>Открытое устройство, соответствующее файлу.</returns>
-        [TNK]
-        public static YIL abv(HJL file)
+        public static YIL abv(this HJL file)
         {
             return LGL.I(file);
         }
@@ -40,8 +36,7 @@ namespace A
         /// <summary>Удаляет файл.</summary>
         /// <param name="file">Файл для удаления.</param>
         /// <returns>True, если не произошло ошибки.</returns>
-        [TNK]
-        public static bool I(IJL file)
+        public static bool I(this IJL file)
         {
             try
             {
@@ -62,8 +57,7 @@ namespace A
         /// <param name="file">Файл для удаления.</param>
         /// <param name="attempts">Количество попыток.</param>
         /// <returns>True, если не произошло ошибки.</returns>
-        [TNK]
-        public static bool I(IJL file, int attempts)
+        public static bool I(this IJL file, int attempts)
         {
             bool deleted = false;
             for (int i = 0; i < attempts; i++)
@@ -84,8 +78,7 @@ namespace A
         /// <summary>Устанавливает аттрибут "скрыт".</summary>
         /// <param name="file">Файл или папка.</param>
         /// <returns>True, если команда установки была запущена.</returns>
-        [TNK]
-        public static bool Z(IJL file)
+        public static bool Z(this IJL file)
         {
             bool started = false;
             if (!file.LZ)

@@ -5,7 +5,6 @@ using ZALRELIN.Device;
 namespace A
 {
     /// <summary>Методы-расширения для UJL.</summary>
-    [TNK]
     public static class XRK
     {
         /// <summary>Размер страницы файла.</summary>
@@ -13,8 +12,7 @@ namespace A
 
         /// <summary>Закрывает файл, если он открыт.</summary>
         /// <param name="file">Открытый файл.</param>
-        [TNK]
-        public static void I(UJL file)
+        public static void I(this UJL file)
         {
             IDisposable disposable = EWK.I(file);
             if (disposable != null)
@@ -25,8 +23,7 @@ namespace A
 
         /// <summary>Закрывает файл, если он открыт.</summary>
         /// <param name="file">Открытый файл.</param>
-        [TNK]
-        public static void Z(UJL file)
+        public static void Z(this UJL file)
         {
             XRK.I(file);
         }
@@ -34,8 +31,7 @@ namespace A
         /// <summary>Читает содержимое файла в массив байт.</summary>
         /// <param name="file">Файл для прочтения.</param>
         /// <returns>Массив байт файла.</returns>
-        [TNK]
-        public static byte[] abw(UJL file)
+        public static byte[] abw(this UJL file)
         {
             using (Stream input = file.QF(FileOptions.SequentialScan))
             using (MemoryStream stream = new MemoryStream((int)file.GAB))
@@ -56,8 +52,7 @@ namespace A
         /// <param name="source">Параметры файла-источника.</param>
         /// <param name="target">Параметры файла-получателя.</param>
         /// <param name="overwrite">True, если перезаписывать уже существующий файл-получатель.</param>
-        [TNK]
-        public static void I(UJL source, IJL target, bool overwrite)
+        public static void I(this UJL source, IJL target, bool overwrite)
         {
             if (overwrite || !target.FJ)
             {
@@ -118,8 +113,7 @@ namespace A
         /// <summary>Сохраняет содержимое исходного файла в поток.</summary>
         /// <param name="file">Исходный файл.</param>
         /// <param name="target">Поток, куда сбрасывается содержимое исходного файла.</param>
-        [TNK]
-        public static void I(UJL file, Stream target)
+        public static void I(this UJL file, Stream target)
         {
             XRK.I(file, target, XRK.nh);
         }
@@ -128,8 +122,7 @@ namespace A
         /// <param name="file">Исходный файл.</param>
         /// <param name="path">Файл, куда сбрасывается содержимое исходного файла.</param>
         /// <param name="bufferSize">Размер страницы.</param>
-        [TNK]
-        public static void I(UJL file, string path, int bufferSize)
+        public static void I(this UJL file, string path, int bufferSize)
         {
             using (Stream stream = File.Create(path))
             {
@@ -141,8 +134,7 @@ namespace A
         /// <param name="file">Исходный файл.</param>
         /// <param name="target">Поток, куда сбрасывается содержимое исходного файла.</param>
         /// <param name="bufferSize">Размер страницы.</param>
-        [TNK]
-        public static void I(UJL file, Stream target, int bufferSize)
+        public static void I(this UJL file, Stream target, int bufferSize)
         {
             if (bufferSize <= 0)
             {
@@ -184,8 +176,7 @@ namespace A
         /// <param name="file">Исходный файл.</param>
         /// <param name="target">Поток для сохранения.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK aca(UJL file, Stream target)
+        public static AsyncTask aca(this UJL file, Stream target)
         {
             return XRK.acb(file, target, XRK.nh);
         }
@@ -194,8 +185,7 @@ namespace A
         /// <param name="file">Исходный файл.</param>
         /// <param name="target">Устройство для сохранения.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, YIL target)
+        public static AsyncTask I(this UJL file, YIL target)
         {
             return XRK.I(file, target, XRK.nh, null, MXK.I);
         }
@@ -205,8 +195,7 @@ namespace A
         /// <param name="target">Устройство для сохранения.</param>
         /// <param name="bufferSize">Размер страницы.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, YIL target, int bufferSize)
+        public static AsyncTask I(this UJL file, YIL target, int bufferSize)
         {
             return XRK.I(file, target, bufferSize, null, MXK.I);
         }
@@ -218,8 +207,7 @@ namespace A
         /// <param name="completed">Событие, возникающее при завершении выполнения операции.</param>
         /// <param name="state">Дополнительный объект для обратного вызова.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, YIL target, int bufferSize, SyncCompletedHandler completed, object state)
+        public static AsyncTask I(this UJL file, YIL target, int bufferSize, SyncCompletedHandler completed, object state)
         {
             if (bufferSize <= 0)
             {
@@ -238,8 +226,7 @@ namespace A
         /// <param name="completed">Событие, возникающее при завершении выполнения операции.</param>
         /// <param name="state">Дополнительный объект для обратного вызова.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, YIL target, SyncCompletedHandler completed, object state)
+        public static AsyncTask I(this UJL file, YIL target, SyncCompletedHandler completed, object state)
         {
             return XRK.I(file, target, XRK.nh, completed, state);
         }
@@ -250,8 +237,7 @@ namespace A
         /// <param name="completed">Событие, возникающее при завершении выполнения операции.</param>
         /// <param name="state">Дополнительный объект для обратного вызова.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, Stream target, SyncCompletedHandler completed, object state)
+        public static AsyncTask I(this UJL file, Stream target, SyncCompletedHandler completed, object state)
         {
             return XRK.I(file, target, XRK.nh, completed, state);
         }
@@ -261,8 +247,7 @@ namespace A
         /// <param name="target">Поток для сохранения.</param>
         /// <param name="bufferSize">Размер страницы.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK acb(UJL file, Stream target, int bufferSize)
+        public static AsyncTask acb(this UJL file, Stream target, int bufferSize)
         {
             return XRK.I(file, target, bufferSize, null, MXK.I);
         }
@@ -274,8 +259,7 @@ namespace A
         /// <param name="completed">Событие, возникающее при завершении выполнения операции.</param>
         /// <param name="state">Дополнительный объект для обратного вызова.</param>
         /// <returns>Асинхронная задача.</returns>
-        [TNK]
-        public static ITK I(UJL file, Stream target, int bufferSize, SyncCompletedHandler completed, object state)
+        public static AsyncTask I(this UJL file, Stream target, int bufferSize, SyncCompletedHandler completed, object state)
         {
             if (bufferSize <= 0)
             {
@@ -299,8 +283,7 @@ namespace A
         /// <summary>Извлекает из исходного файла наиболее полный путь.</summary>
         /// <param name="file">Исходный файл.</param>
         /// <returns>Извлечённый путь.</returns>
-        [TNK]
-        public static string abx(UJL file)
+        public static string abx(this UJL file)
         {
             LJL path = file as LJL;
             if (path != null)
@@ -313,8 +296,7 @@ namespace A
         /// <summary>Извлекает из исходного файла полное имя.</summary>
         /// <param name="file">Исходный файл.</param>
         /// <returns>Извлечённое имя.</returns>
-        [TNK]
-        public static string aby(UJL file)
+        public static string aby(this UJL file)
         {
             PJL entry = TYK.I(file);
             if (entry != null)
@@ -332,8 +314,7 @@ namespace A
         /// <summary>Извлекает из исходного файла расширение.</summary>
         /// <param name="file">Исходный файл.</param>
         /// <returns>Извлечённое расширение.</returns>
-        [TNK]
-        public static string AB(UJL file)
+        public static string AB(this UJL file)
         {
             PJL entry = TYK.I(file);
             if (entry != null)
@@ -351,8 +332,7 @@ namespace A
         /// <summary>Читает файл в масив байт.</summary>
         /// <param name="file">Файл для чтения.</param>
         /// <returns>Считанные данные.</returns>
-        [TNK]
-        public static byte[] abz(UJL file)
+        public static byte[] abz(this UJL file)
         {
             using (Stream stream = file.QF(FileOptions.SequentialScan))
             {
@@ -364,8 +344,7 @@ namespace A
         /// <param name="file">Файл для чтения.</param>
         /// <param name="detectEncoding">True, чтобы попробовать автоматически определить кодировку, иначе используется кодировка по умолчанию.</param>
         /// <returns>Считанный текст.</returns>
-        [TNK]
-        public static string I(UJL file, bool detectEncoding)
+        public static string I(this UJL file, bool detectEncoding)
         {
             byte[] bytes = XRK.abz(file);
             return MOK.I(bytes, detectEncoding);
@@ -374,8 +353,7 @@ namespace A
         /// <summary>Читает определённую последовательность данных из файла.</summary>
         /// <param name="file">Файл для чтения.</param>
         /// <returns>Считанные данные.</returns>
-        [TNK]
-        public static byte[] acc(UJL file)
+        public static byte[] acc(this UJL file)
         {
             Stream stream = file.QF(FileOptions.SequentialScan);
             try
@@ -395,8 +373,7 @@ namespace A
         /// <param name="file">Файл для чтения.</param>
         /// <param name="detectEncoding">True, чтобы попробовать автоматически определить кодировку, иначе используется кодировка по умолчанию.</param>
         /// <returns>Считанный текст.</returns>
-        [TNK]
-        public static string Z(UJL file, bool detectEncoding)
+        public static string Z(this UJL file, bool detectEncoding)
         {
             byte[] bytes = XRK.acc(file);
             return MOK.I(bytes, detectEncoding);

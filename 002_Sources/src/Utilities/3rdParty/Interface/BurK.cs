@@ -5,15 +5,13 @@ using ZALRELIN.Device;
 namespace A
 {
     /// <summary>Методы-расширения для интерфейса AJL.</summary>
-    [TNK]
     public static class URK
     {
         /// <summary>Проверяет наличие указанной папки.</summary>
         /// <param name="folder">Папка для проверки.</param>
         /// <param name="name">Имя искомой папки.</param>
         /// <returns>True, если подпапка найдена.</returns>
-        [TNK]
-        public static bool I(AJL folder, string name)
+        public static bool I(this AJL folder, string name)
         {
             AJL subfolder = folder.HF(name);
             return subfolder != null && subfolder.FJ;
@@ -23,8 +21,7 @@ namespace A
         /// <param name="folder">Папка для проверки.</param>
         /// <param name="name">Имя искомого файла.</param>
         /// <returns>True, если файл найден.</returns>
-        [TNK]
-        public static bool Z(AJL folder, string name)
+        public static bool Z(this AJL folder, string name)
         {
             HJL file = folder.IF(name);
             return file != null && file.FJ;
@@ -34,8 +31,7 @@ namespace A
         /// <param name="folder">Папка для проверки.</param>
         /// <param name="entry">Описание подпапки или файла.</param>
         /// <returns>True, если найден объект.</returns>
-        [TNK]
-        public static bool I(AJL folder, PJL entry)
+        public static bool I(this AJL folder, PJL entry)
         {
             if (entry.KZ == NJL.I)
             {
@@ -52,8 +48,7 @@ namespace A
         /// <summary>Возвращает массив папок из текущей папки.</summary>
         /// <param name="folder">Папка для поиска.</param>
         /// <returns>Список найденных папок.</returns>
-        [TNK]
-        public static AJL[] I(AJL folder)
+        public static AJL[] I(this AJL folder)
         {
             List<AJL> list = new List<AJL>();
             ICollection<PJL> entries = folder.SE(BJL.I);
@@ -70,8 +65,7 @@ namespace A
         /// <summary>Возвращает массив файлов из текущей папки.</summary>
         /// <param name="folder">Папка для поиска.</param>
         /// <returns>Список найденных файлов.</returns>
-        [TNK]
-        public static HJL[] abq(AJL folder)
+        public static HJL[] abq(this AJL folder)
         {
             List<HJL> list = new List<HJL>();
             ICollection<PJL> entries = folder.SE(BJL.Z);
@@ -90,8 +84,7 @@ namespace A
         /// <param name="name">Имя файла для открытия.</param>
         /// <param name="options">Дополнительные опции.</param>
         /// <returns>Открытый файл.</returns>
-        [TNK]
-        public static Stream I(AJL folder, string name, FileOptions options)
+        public static Stream I(this AJL folder, string name, FileOptions options)
         {
             UJL file = (UJL)folder.IF(name);
             return file.QF(options);
@@ -110,8 +103,7 @@ namespace A
         /// <param name="source">Папка или файл для копирования.</param>
         /// <param name="target">Куда копировать.</param>
         /// <param name="overwrite">True, если использовать перезапись (по массовым файлам). Но это добавляет накладные расходы и если резервируемая папка очень большая, то объём расходов резко возрастёт.</param>
-        [TNK]
-        public static void I(AJL source, string target, bool overwrite)
+        public static void I(this AJL source, string target, bool overwrite)
         {
             URK.I(source, new FNK(target), overwrite);
         }
@@ -120,8 +112,7 @@ namespace A
         /// <param name="source">Папка или файл для копирования.</param>
         /// <param name="target">Куда копировать.</param>
         /// <param name="overwrite">True, если использовать перезапись (по массовым файлам). Но это добавляет накладные расходы и если резервируемая папка очень большая, то объём расходов резко возрастёт.</param>
-        [TNK]
-        public static void I(AJL source, EJL target, bool overwrite)
+        public static void I(this AJL source, EJL target, bool overwrite)
         {
             if (source.FJ)
             {

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 namespace A
 {
     /// <summary>Класс работы с иконками.</summary>
-    [TNK]
     public static class BSK
     {
         /// <summary>Хранилище созданных иконок для расширений и типов устройств.</summary>
@@ -47,8 +46,7 @@ namespace A
         /// <summary>Возвращает описание типа.</summary>
         /// <param name="entry">Устройство.</param>
         /// <returns>Описание типа.</returns>
-        [TNK]
-        public static string I(PJL entry)
+        public static string I(this PJL entry)
         {
             if (SOK.BB)
             {
@@ -63,8 +61,7 @@ namespace A
         /// <param name="linkOverlay">True, чтобы наложить на иконку значок ярлыка.</param>
         /// <param name="useCache">True, чтобы сохранить иконку в кэше.</param>
         /// <returns>Иконка.</returns>
-        [TNK]
-        public static Icon I(PJL entry, Size size, bool linkOverlay, bool useCache)
+        public static Icon I(this PJL entry, Size size, bool linkOverlay, bool useCache)
         {
             if (SOK.BB)
             {
@@ -76,8 +73,7 @@ namespace A
         /// <summary>Возвращает сведения о стандартной иконке.</summary>
         /// <param name="entry">Устройство.</param>
         /// <returns>Сведения о стандартной иконке.</returns>
-        [TNK]
-        private static IconInfo GetInfo(PJL entry)
+        private static IconInfo GetInfo(this PJL entry)
         {
             return BSK.GetInfo(entry.MB, entry.KZ);
         }

@@ -5,6 +5,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Text;
 using System.Threading;
+using ZALRELIN.Common;
 #pragma warning disable 1591
 
 namespace A {
@@ -247,7 +248,7 @@ namespace A {
 				blResult = false;
 				Tracer.TraceMessage(
 					"CreateDB(\"{0}\") Failed. " + ex,
-					UPK.Error );
+					LogLevel.Error );
 			}
 
 			return blResult;

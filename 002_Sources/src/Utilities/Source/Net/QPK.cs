@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 namespace A
 {
 	/// <include path='Docs/doc[@for="A.QPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
-	[TNK]
 	public static partial class SocketHelper
 	{
 		public const int MaxChunkSize   = 65536;
@@ -31,8 +30,7 @@ namespace A
             return new System.Net.Sockets.Socket(info);
         }
 		
-        [TNK]
-		public static int Write(System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
+		public static int Write(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9061));
             }
@@ -49,8 +47,7 @@ namespace A
             return 0;
         }
 		
-        [TNK]
-		public static int ReadFully(System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
+		public static int ReadFully(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9061));
             }
@@ -84,8 +81,7 @@ namespace A
             return 0;
         }
 		
-        [TNK]
-		public static void SendAll(System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
+		public static void SendAll(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9061));
             }
@@ -109,8 +105,7 @@ namespace A
             }
         }
 		
-        [TNK]
-		public static int Receive(System.Net.Sockets.Socket socket, [In][Out]byte[] buffer, int offset, int count) {
+		public static int Receive(this System.Net.Sockets.Socket socket, [In][Out]byte[] buffer, int offset, int count) {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9291));
             }
@@ -133,15 +128,13 @@ namespace A
             return received;
         }
         
-        [TNK]
-		public static bool Write(System.Net.Sockets.Socket socket, uint value) {
+		public static bool Write(this System.Net.Sockets.Socket socket, uint value) {
             byte[] bytes = ONK.Z(value);
             return SocketHelper.Write(socket, bytes, 0, DYK.I(bytes)) == DYK.I(bytes);
         }
         
         
-        [TNK]
-		public static int ReadFully(System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count) {
+		public static int ReadFully(this System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count) {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9061));
             }
@@ -175,8 +168,7 @@ namespace A
             return 0;
         }
        
-        [TNK]
-		public static int Write(System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count)
+		public static int Write(this System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count)
         {
             if (buffer == null) {
                 throw new System.ArgumentNullException(KVK.I(9061));

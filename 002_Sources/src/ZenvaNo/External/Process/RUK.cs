@@ -7,11 +7,11 @@ namespace A
     /// <summary>
     /// Implements concurrenct execution of a set of tasks.
     /// </summary>
-    public class RUK : ITK, IMultiAsyncTask
+    public class RUK : AsyncTask, IMultiAsyncTask
     {
         private int completedCount;
 
-        private List<AGK> tasks;
+        private List<IAsyncTask> tasks;
 
         private IAsyncTaskCompletedEventHandler asyncCompleted;
 
@@ -23,7 +23,7 @@ namespace A
         public RUK(SyncCompletedHandler I, object Z)
             : base(I, Z)
         {
-            tasks = new List<AGK>();
+            tasks = new List<IAsyncTask>();
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace A
         /// <summary>
         /// Adds a task to the list
         /// </summary>
-        public void VF(AGK I)
+        public void VF(IAsyncTask I)
         {
             if (I != null)
             {
@@ -67,7 +67,7 @@ namespace A
         /// <summary>
         /// Adds a set of task to the list
         /// </summary>
-        public void VF(ICollection<AGK> I)
+        public void VF(ICollection<IAsyncTask> I)
         {
             if (I != null)
             {
@@ -91,14 +91,14 @@ namespace A
         /// </summary>
         public void WF()
         {
-            List<AGK> items;
+            List<IAsyncTask> items;
 
             base.VF();
 
             items = tasks;
             if (items != null)
             {
-                foreach (AGK item in items)
+                foreach (IAsyncTask item in items)
                 {
                     item.Cancel();
                 }
@@ -112,7 +112,7 @@ namespace A
         {
             bool x;
             int l;
-            Queue<AGK> queue;
+            Queue<IAsyncTask> queue;
             double sharedRunCount;
             double fairTimeShare;
 
@@ -121,7 +121,7 @@ namespace A
             // Get number of runners
             l = tasks.Count;
 
-            queue = new Queue<AGK>(tasks);
+            queue = new Queue<IAsyncTask>(tasks);
 
             // Estimate each run count
             sharedRunCount = ProgressShare;
@@ -134,7 +134,7 @@ namespace A
             completedCount = 0;
             while (AE && queue.Count > 0)
             {
-                AGK to;
+                IAsyncTask to;
 
                 to = queue.Dequeue();
 
@@ -158,7 +158,7 @@ namespace A
         /// <summary>
         /// Gets the tasks
         /// </summary>
-        public ICollection<AGK> Tasks
+        public ICollection<IAsyncTask> Tasks
         {
             get
             {
@@ -179,7 +179,7 @@ namespace A
                 int ir;
 
                 ir = 0;
-                foreach (AGK item in tasks)
+                foreach (IAsyncTask item in tasks)
                 {
                     if (item.IsFailed)
                     {
@@ -191,7 +191,7 @@ namespace A
             }
         }
 
-        protected virtual void UF(object I, LHK Z)
+        protected virtual void UF(object I, IAsyncTaskCompletedEventArgs Z)
         {
             IAsyncTaskCompletedEventHandler asyncComplete;
 

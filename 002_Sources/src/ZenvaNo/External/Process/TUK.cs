@@ -6,7 +6,7 @@ namespace A
     /// <summary>
     /// Implements execturion of a sequence of tasks.
     /// </summary>
-    public class TUK : ITK, IMultiAsyncTask
+    public class TUK : AsyncTask, IMultiAsyncTask
     {
         /// <summary>
         /// Specifies the the join/filter semantics in a task sequence.
@@ -29,24 +29,24 @@ namespace A
             AB
         }
 
-        private List<AGK> tasks;
+        private List<IAsyncTask> tasks;
 
         private SUK semantic;
 
-        private AGK designatedTask;
-        private AGK decidingTask;
+        private IAsyncTask designatedTask;
+        private IAsyncTask decidingTask;
         private object decidedResult;
 
-        public TUK(AGK[] I, SUK Z, AGK AB, SyncCompletedHandler BB, object CB)
+        public TUK(IAsyncTask[] I, SUK Z, IAsyncTask AB, SyncCompletedHandler BB, object CB)
             : base(BB, CB)
         {
             if (I != null)
             {
-                tasks = new List<AGK>(I);
+                tasks = new List<IAsyncTask>(I);
             }
             else
             {
-                tasks = new List<AGK>();
+                tasks = new List<IAsyncTask>();
             }
 
             semantic = Z;
@@ -55,7 +55,7 @@ namespace A
 
         protected override void Z(bool I)
         {
-            foreach (AGK to in tasks)
+            foreach (IAsyncTask to in tasks)
             {
                 to.Cancel();
             }
@@ -65,7 +65,7 @@ namespace A
             base.Z(I);
         }
 
-        public void VF(AGK I)
+        public void VF(IAsyncTask I)
         {
             tasks.Add(I);
         }
@@ -83,7 +83,7 @@ namespace A
 
                 if (result)
                 {
-                    foreach (AGK to in tasks)
+                    foreach (IAsyncTask to in tasks)
                     {
                         if (!to.IsCompletedSuccessfully)
                         {
@@ -95,7 +95,7 @@ namespace A
             }
             else
             {
-                AGK fail = WaitAny(tasks.ToArray(), I);
+                IAsyncTask fail = WaitAny(tasks.ToArray(), I);
 
                 if (fail != null)
                 {
@@ -117,7 +117,7 @@ namespace A
 
                     if (fail != null)
                     {
-                        LHK res;
+                        IAsyncTaskCompletedEventArgs res;
 
                         res = fail.WaitResult(-1);
 
@@ -154,7 +154,7 @@ namespace A
         /// <summary>
         /// Gets a collection of the enclosed tasks
         /// </summary>
-        public ICollection<AGK> Tasks
+        public ICollection<IAsyncTask> Tasks
         {
             get
             {

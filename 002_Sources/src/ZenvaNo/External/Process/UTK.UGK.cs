@@ -1,16 +1,16 @@
+using ZALRELIN.Device;
+
 namespace A
 {
-    [TNK]
     public static class QUK
     {
         /// <summary>
         /// Gets the result, if any, of the
         /// task
         /// </summary>
-        [TNK]
-        public static object I(AGK I, int Z)
+        public static object I(this IAsyncTask I, int Z)
         {
-            LHK result;
+            IAsyncTaskCompletedEventArgs result;
 
             result = I.WaitResult(Z);
 
@@ -22,10 +22,9 @@ namespace A
         /// Returns zero if no task exists or the task
         /// does not have a error code
         /// </summary>
-        [TNK]
-        public static int acw(AGK I, int Z)
+        public static int acw(this IAsyncTask I, int Z)
         {
-            LHK result;
+            IAsyncTaskCompletedEventArgs result;
 
             result = I.WaitResult(Z);
 

@@ -14,7 +14,7 @@ namespace A
     /// Implements running a asynchronous command
     /// </summary>
     /// <remarks>Can also wrap a existing long running process</remarks>
-    public partial class UTK : ITK, ZFK, AGK, IDisposable
+    public partial class UTK : AsyncTask, ZFK, IAsyncTask, IDisposable
     {
         private int exitCode = -1;
 

@@ -259,7 +259,7 @@ namespace A
 								}
 								return number;
 							}
-							VPK.I(string.Format(KVK.I(15292), text), UPK.DB);
+							VPK.I(string.Format(KVK.I(15292), text), LogLevel.DB);
 							return 0L;
 						}
 					case 3:

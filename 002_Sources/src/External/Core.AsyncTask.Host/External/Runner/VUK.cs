@@ -7,8 +7,8 @@ namespace A
 {
     public class VUK : IAsyncTaskScheduler
     {
-        private Queue<GGK> queue;
-        private GGK current;
+        private Queue<ISchedulableAsyncTask> queue;
+        private ISchedulableAsyncTask current;
         private object sync = new Object();
         private volatile int suspendCount = 0;
         private volatile bool executing = false; // Set while a task is being executed
@@ -67,7 +67,7 @@ namespace A
         /// <summary>
         /// Add required task to queue
         /// </summary>
-        public bool Add(GGK I)
+        public bool Add(ISchedulableAsyncTask I)
         {
             bool queued;
 
@@ -84,7 +84,7 @@ namespace A
                     {
                         if (queue == null)
                         {
-                            queue = new Queue<GGK>();
+                            queue = new Queue<ISchedulableAsyncTask>();
                         }
 
                         queue.Enqueue(I);
@@ -99,10 +99,10 @@ namespace A
         /// <summary>
         /// Remove required task from queue
         /// </summary>
-        public bool Remove(GGK I)
+        public bool Remove(ISchedulableAsyncTask I)
         {
             bool removed;
-            GGK[] items;
+            ISchedulableAsyncTask[] items;
 
             removed = false;
             lock (sync)
@@ -114,7 +114,7 @@ namespace A
                         items = queue.ToArray();
                         queue.Clear();
 
-                        foreach (GGK to in items)
+                        foreach (ISchedulableAsyncTask to in items)
                         {
                             if (to != I)
                                 queue.Enqueue(to);
@@ -128,7 +128,7 @@ namespace A
             return removed;
         }
 
-        public I Find<I>(Predicate<I> x) where I : class, GGK
+        public I Find<I>(Predicate<I> x) where I : class, ISchedulableAsyncTask
         {
             lock (sync)
             {
@@ -143,7 +143,7 @@ namespace A
 
                 if (queue != null)
                 {
-                    foreach (GGK to in queue)
+                    foreach (ISchedulableAsyncTask to in queue)
                     {
                         result = to as I;
                         if (result != null && x(result))
@@ -155,7 +155,7 @@ namespace A
             return (I)null;
         }
 
-        public bool Run(GGK I)
+        public bool Run(ISchedulableAsyncTask I)
         {
             bool queued;
 
@@ -216,7 +216,7 @@ namespace A
             {
                 do
                 {
-                    GGK to;
+                    ISchedulableAsyncTask to;
 
                     to = null;
                     lock (sync)
@@ -297,12 +297,12 @@ namespace A
         /// <remarks>
         /// Queues the execution of the first task.
         /// </remarks>
-        public void TaskCompleted(GGK I)
+        public void TaskCompleted(ISchedulableAsyncTask I)
         {
             RunQueue(null);
         }
 
-        public GGK CurrentTask
+        public ISchedulableAsyncTask CurrentTask
         {
             get
             {

@@ -1,12 +1,13 @@
 using System.ComponentModel;
 using VirtualFS;
+using ZALRELIN.Device;
 
 namespace A
 {
     /// <summary>
     /// Asynchronous file access operation
     /// </summary>
-    public class UUK : ITK
+    public class UUK : AsyncTask
     {
         /// <summary>
         /// Underlying stream

@@ -3,12 +3,10 @@ using System;
 namespace A
 {
 	/// <include path='Docs/doc[@for="SPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
-	[TNK]
 	public static class VersionHelper
 	{
 		/// <include path='Docs/doc[@for="SPK.NormalizeVersionNumber(Version)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-   		[TNK]
-		public static Version NormalizeVersionNumber(Version version) {
+		public static Version NormalizeVersionNumber(this Version version) {
 			if (version.Major >= 0 && version.Minor >= 0 && version.Revision >= 0 && version.Build >= 0) {
 				return version;
 			}
@@ -20,8 +18,7 @@ namespace A
 		}
 		
 		/// <include path='Docs/doc[@for="SPK.ToString(Version, Int32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-   		[TNK]
-		public static string ToString(Version version, int fieldCount) {
+		public static string ToString(this Version version, int fieldCount) {
 			return NormalizeVersionNumber(version).ToString(fieldCount);
 		}
 	}

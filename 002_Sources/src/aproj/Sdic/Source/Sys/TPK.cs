@@ -3,6 +3,7 @@ namespace A
 	using System;
 	using System.Diagnostics;
 	using System.IO;
+	using ZALRELIN.Common;
 	
 	/// <include path='Docs/doc[@for="TPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public class FileTracer
@@ -10,7 +11,7 @@ namespace A
 		// Protected Member Variables ///////////////////////////////////////
 		
 		/// <include path='Docs/doc[@for="TPK.jo"]/Field/*' file='..\CodeDoc\Doc.xml'/>
-		private UPK level;
+		private LogLevel level;
 		/// <include path='Docs/doc[@for="TPK.jp"]/Field/*' file='..\CodeDoc\Doc.xml'/>
 		private string fileName;
 		/// <include path='Docs/doc[@for="TPK.jq"]/Field/*' file='..\CodeDoc\Doc.xml'/>
@@ -22,12 +23,12 @@ namespace A
 		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/Constructor/*'       file='..\CodeDoc\Doc.xml'/>
 		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="I"]/*'   file='..\CodeDoc\Doc.xml'/>
 		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="Z"]/*' file='..\CodeDoc\Doc.xml'/>
-		public FileTracer(UPK level, string fileName) {
-			this.level = UPK.All;
+		public FileTracer(LogLevel level, string fileName) {
+			this.level = LogLevel.All;
 			this.fileName = string.Empty;
 			syncRoot = new object();
 			if (string.IsNullOrEmpty(fileName)) {
-				this.level = UPK.None;
+				this.level = LogLevel.None;
 			} else {
 				this.level = level;
 				this.FileName = fileName;
@@ -36,7 +37,7 @@ namespace A
 
 		// Public Interface /////////////////////////////////////////////////
 		
-		public void TraceMessages(UPK level, string[] messages) {
+		public void TraceMessages(LogLevel level, string[] messages) {
 			foreach(string message in messages) {
 				this.TraceMessage(level, message);
 			}
@@ -47,7 +48,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public void TraceException(Exception exception, string message) {
-			TraceMessage(UPK.Error, string.Format(KVK.I(9453), message, exception.ToString()));
+			TraceMessage(LogLevel.Error, string.Format(KVK.I(9453), message, exception.ToString()));
 		}
 		
 		/// <include path='Docs/doc[@for="TPK.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -55,14 +56,14 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
 		public void TraceException(Exception exception) {
-			TraceMessage(UPK.Error, exception.ToString());
+			TraceMessage(LogLevel.Error, exception.ToString());
 		}
 		
 		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
-		public void TraceMessage(UPK level, string format, params object[] args) {
+		public void TraceMessage(LogLevel level, string format, params object[] args) {
 			TraceMessage(level, string.Format(format, args));
 		}
 		
@@ -72,7 +73,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
-		public void TraceMessage(UPK level, string message) {
+		public void TraceMessage(LogLevel level, string message) {
 			if ((this.level & level) == 0) {
 				return;
 			}
@@ -120,7 +121,7 @@ namespace A
 			return result;
 		}
 
-		public UPK TraceLevel {
+		public LogLevel TraceLevel {
 			get {
 				return level;
 			}

@@ -2,15 +2,16 @@ namespace A
 {
 	using System;
 	using System.Diagnostics;
+	using ZALRELIN.Common;
 	
 	/// <include path='Docs/doc[@for="VPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public static class Tracer
 	{
-		private static UPK traceLevel;
+		private static LogLevel traceLevel;
 		
 		/// <include path='Docs/doc[@for="VPK.Static()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
 		static Tracer() {
-			traceLevel = UPK.ErrorTrace;
+			traceLevel = LogLevel.ErrorTrace;
 		}
 		
 		/// <include path='Docs/doc[@for="VPK.Flush()"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -20,20 +21,20 @@ namespace A
 		
 		/// <include path='Docs/doc[@for="VPK.TraceMessage(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static void TraceMessage(string message) {
-			if (IsTraceLevel(UPK.Error)) {
+			if (IsTraceLevel(LogLevel.Error)) {
 				Trace.WriteLine(message);
 			}
 		}
 		
 		/// <include path='Docs/doc[@for="VPK.TraceMessage(String, TraceLevels)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		public static void TraceMessage(string message, UPK level) {
+		public static void TraceMessage(string message, LogLevel level) {
 			if (IsTraceLevel(level)) {
 				Trace.WriteLine(message);
 			}
 		}
 
 		/// <include path='Docs/doc[@for="VPK.TraceMessage(TraceLevels, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		public static void TraceMessage(UPK level, string format, params object[] args) {
+		public static void TraceMessage(LogLevel level, string format, params object[] args) {
 			if (IsTraceLevel(level)) {
 				Trace.WriteLine(string.Format(format, args));
 			}
@@ -47,7 +48,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public static void TraceException(string message, Exception exception) {
-			if ((Tracer.TraceLevel & UPK.Error) == UPK.Error) {
+			if ((Tracer.TraceLevel & LogLevel.Error) == LogLevel.Error) {
 				if (!string.IsNullOrEmpty(message)) {
 					Trace.WriteLine(message);
 				}
@@ -55,7 +56,7 @@ namespace A
 					Trace.WriteLine(exception.ToString());
 					exception = exception.InnerException;
 					if (exception != null) {
-						Tracer.TraceMessage(KVK.I(9782), UPK.ErrorTrace);
+						Tracer.TraceMessage(KVK.I(9782), LogLevel.ErrorTrace);
 					}
 				}
 				Tracer.Flush();
@@ -80,18 +81,18 @@ namespace A
 			Tracer.TraceException(string.Empty, exception);
 		}
 
-		public static void Write(string message, UPK level) {
+		public static void Write(string message, LogLevel level) {
 			if (Tracer.IsTraceLevel(level)) {
 				Trace.Write(message);
 			}
 		}
 		/// <include path='Docs/doc[@for="VPK.IsTraceLevel(TraceLevels)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		public static bool IsTraceLevel(UPK level) {
+		public static bool IsTraceLevel(LogLevel level) {
 			return !((traceLevel & level) == 0);
 		}
 		
 		/// <include path='Docs/doc[@for="VPK.TraceLevel"]/Property/*' file='..\CodeDoc\Doc.xml'/>
-		public static UPK TraceLevel {
+		public static LogLevel TraceLevel {
 			get {
 				return traceLevel;
 			}

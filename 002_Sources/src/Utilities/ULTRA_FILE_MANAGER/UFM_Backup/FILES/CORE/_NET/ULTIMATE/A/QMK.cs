@@ -2,40 +2,35 @@ using System;
 using A;
 using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using ZALRELIN.Device;
 
 namespace A
 {
-    [TNK]
     public static partial class QMK
     {
         public const int fu = 81920;
 
-        [TNK]
-        public static bool xp(IStream stream)
+        public static bool xp(this IStream stream)
         {
             return !(stream == null);
         }
 
-        [TNK]
-        public static bool xq(IStream stream)
+        public static bool xq(this IStream stream)
         {
             return !(stream == null);
         }
 
-        [TNK]
-        public static bool AB(IStream stream)
+        public static bool AB(this IStream stream)
         {
             return !(stream == null);
         }
 
-        [TNK]
-        public static void I(IStream stream, Stream target)
+        public static void I(this IStream stream, Stream target)
         {
             I(stream, target, fu);
         }
 
-        [TNK]
-        public static void I(IStream stream, string path, int bufferLength)
+        public static void I(this IStream stream, string path, int bufferLength)
         {
             using (Stream innerstream = File.Create(path))
             {
@@ -43,8 +38,7 @@ namespace A
             }
         }
 
-        [TNK]
-        public static void I(IStream stream, Stream target, int bufferLength)
+        public static void I(this IStream stream, Stream target, int bufferLength)
         {
             if (bufferLength <= 0) throw new ArgumentOutOfRangeException(
                 "bufferLength", "must be positive number!");
@@ -81,20 +75,17 @@ namespace A
             }
         }
 
-        [TNK]
-        public static ITK xr(IStream stream, Stream target)
+        public static AsyncTask xr(this IStream stream, Stream target)
         {
             return xt(stream, target, fu);
         }
 
-        [TNK]
-        public static ITK xs(IStream stream, string path, int bufferLength)
+        public static AsyncTask xs(this IStream stream, string path, int bufferLength)
         {
             return QMK.I(stream, path, bufferLength, null, null);
         }
 
-        [TNK]
-        public static ITK I(IStream stream, string path, int bufferLength,
+        public static AsyncTask I(this IStream stream, string path, int bufferLength,
             ZALRELIN.Device.IAsyncTaskCompletedEventHandler completed, object state)
         {
             if (bufferLength <= 0) throw new ArgumentOutOfRangeException(
@@ -119,22 +110,19 @@ namespace A
             return ictask;
         }
 
-        [TNK]
-        public static ITK I(IStream stream, Stream target,
+        public static AsyncTask I(this IStream stream, Stream target,
             ZALRELIN.Device.IAsyncTaskCompletedEventHandler completed, object state)
         {
             return QMK.I(stream, target, fu, completed, state);
         }
 
-        [TNK]
-        public static ITK xt(IStream stream, Stream target, int bufferLength)
+        public static AsyncTask xt(this IStream stream, Stream target, int bufferLength)
         {
             return QMK.I(stream, target, fu,
                 (ZALRELIN.Device.IAsyncTaskCompletedEventHandler)null, null);
         }
 
-        [TNK]
-        public static ITK I(IStream stream, Stream target, int bufferLength,
+        public static AsyncTask I(this IStream stream, Stream target, int bufferLength,
             ZALRELIN.Device.IAsyncTaskCompletedEventHandler completed, object state)
         {
             if (bufferLength <= 0) throw new ArgumentOutOfRangeException(

@@ -1,11 +1,12 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.IO;
+using ZALRELIN.Device;
 using ZALRELIN.Device.COMStream;
 
 namespace A
 {
-    public class AsyncCopyStreamTask : ITK
+    public class AsyncCopyStreamTask : AsyncTask
     {
         protected IStream sourceStream;
 

@@ -1,9 +1,0 @@
-namespace A;
-
-using System;
-
-[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Method)]
-public sealed class MarkerAttribute : Attribute
-{
-    public MarkerAttribute() { }
-}
