@@ -85,9 +85,9 @@ namespace A
             }
             if (extension.Length == 0 || extension[0] != '.')
             {
-                path = VVK.I(path, KVK.I(10));
+                path = path + KVK.I(10);
             }
-            return VVK.I(path, extension);
+            return path + extension;
         }
 
         public bool IB(string path)

@@ -454,7 +454,7 @@ namespace A
             Status = e.Status;
             error = e.Error;
             errorCode = e.ErrorCode;
-            errorText = VVK.I(errorText, e.ErrorText);
+            errorText = errorText + e.ErrorText;
 
             YF();
         }

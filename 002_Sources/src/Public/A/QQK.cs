@@ -542,7 +542,7 @@ namespace A
 			byte[] array = CYK.I(count * this.referenceSize);
 			byte[] array2 = CYK.I(count * this.referenceSize);
 			this.output.Position = position + (long)DYK.I(array) + (long)DYK.I(array2);
-			KeyValuePair<string, object>[] array3 = NOK.I<KeyValuePair<string, object>>(tqk);
+			KeyValuePair<string, object>[] array3 = new List<KeyValuePair<string, object>>(tqk).ToArray();
 			if (this.sortKeys)
 			{
 				Array.Sort<KeyValuePair<string, object>>(array3, new TQK.SQK());

@@ -28,7 +28,7 @@ public static string Join (string separator, params object[] values) {
 if (values == null) {
 throw new System.ArgumentNullException (KVK.I (17376));
 }
-if ((int)OVK.I (values) == 0 || values[0] == null) {
+if (values.Length == 0 || values[0] == null) {
 return string.Empty;
 }
 if (separator == null) {
@@ -39,7 +39,7 @@ string item = values[0].ToString ();
 if (item != null) {
 builder.Append (item);
 }
-for (int index = 1; index < (int)OVK.I (values); index++) {
+for (int index = 1; index < values.Length; index++) {
 builder.Append (separator);
 if (values[index] != null) {
 item = values[index].ToString ();
@@ -86,7 +86,7 @@ result = builder.ToString ();
 return result;
 }
 public static unsafe string FromUtf8Pointer (System.IntPtr pointer) {
-if (XVK.I (pointer, System.IntPtr.Zero)) {
+if (pointer != System.IntPtr.Zero) {
 byte* start = (byte*)pointer.ToPointer ();
 byte* end = start;
 while (*end != 0) {
@@ -247,7 +247,7 @@ public static void ToArray (this string text, out string result) {
 result = text;
 }
 public static byte[] ToBytes (this string text) {
-return MOK.Z (text);
+return System.Text.Encoding.UTF8.GetBytes(text);
 }
 public static string XmlEscape (string text) {
 string escaped;

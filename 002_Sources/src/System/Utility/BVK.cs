@@ -142,7 +142,7 @@ namespace A
 		{
 			if (!File.Exists(sourcePath))
 			{
-				throw new FileNotFoundException(VZK.I(KVK.I(17213), sourcePath, KVK.I(17252)));
+				throw new FileNotFoundException(KVK.I(17213) + sourcePath + KVK.I(17252));
 			}
 			FileStream input = new FileStream(sourcePath, FileMode.Open, FileAccess.Read);
 			FileStream output = File.Create(zipPath);
@@ -191,7 +191,7 @@ namespace A
 		{
 			if (!Directory.Exists(directory))
 			{
-				throw new DirectoryNotFoundException(VZK.I(KVK.I(17327), directory, KVK.I(17252)));
+				throw new DirectoryNotFoundException(KVK.I(17327) + directory + KVK.I(17252));
 			}
 			string directoryName = Path.GetDirectoryName(zipPath);
 			if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))

@@ -64,7 +64,7 @@ namespace A {
 	  this.access = access;
 	  this.length = length;
 
-	  if(XVK.I(fileHandle, InvalidHandleValue) || length > 0) this.Create();
+	  if(fileHandle != InvalidHandleValue || length > 0) this.Create();
 	 }
 
 	 public static Int32 SystemGranularity {
@@ -149,7 +149,7 @@ namespace A {
 
   if(SOK.BB) {
 
-		  if(XVK.I(file, InvalidHandleValue) || (UInt64)size < available / 2) {
+		  if(file != InvalidHandleValue || (UInt64)size < available / 2) {
 		   handle = MappedMemoryStream.I(file, attributes, (Int32)protection | (Int32)options, (UInt32)(size >> 32), (UInt32)(size & 0xFFFFFFFF), mapName);
 		  }
 		 } else {
@@ -199,7 +199,7 @@ namespace A {
 
   void CloseMapping() {
    UnmapView();
-		 if(XVK.I(mappingHandle, InvalidHandleValue) && XVK.I(mappingHandle, IntPtr.Zero)) {
+		 if(mappingHandle != InvalidHandleValue && mappingHandle != IntPtr.Zero) {
 		   CloseMappingHandle(mappingHandle);
 		   mappingHandle = InvalidHandleValue;
 		 }
@@ -391,7 +391,7 @@ namespace A {
   }
 
 		void UnmapView() {
-		 if(XVK.I(this.viewAddress, IntPtr.Zero)) {
+		 if(this.viewAddress != IntPtr.Zero) {
 		  bool result = Unmap(this.viewAddress, this.viewSize);
 		   this.viewAddress = IntPtr.Zero;
 
@@ -401,7 +401,7 @@ namespace A {
 		}
 
 		void FlushView() {
-		  if(XVK.I(this.viewAddress, IntPtr.Zero)) FlushRange(this.viewAddress, this.viewSize);
+		  if(this.viewAddress != IntPtr.Zero) FlushRange(this.viewAddress, this.viewSize);
 		}
 
 		static IntPtr MapView(IntPtr handle, SRK access, Int64 offset, Int64 size) {

@@ -24,7 +24,7 @@ public class RestorableFile : IDisposable
         targetFile = targetPath;
         backupFile = backupPath;
         if (string.IsNullOrEmpty(backupPath))
-            backupFile = VVK.I(targetPath, KVK.I(7850));
+            backupFile = targetPath + KVK.I(7850);
     }
 
     ~RestorableFile()

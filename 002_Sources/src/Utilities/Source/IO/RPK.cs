@@ -165,9 +165,9 @@ namespace A
 				return result;
 			}
 			if (extension.Length == 0 || extension[0] != '.') {
-				result = VVK.I(result, KVK.I(10));
+				result = result + KVK.I(10);
 			}
-			return VVK.I(result, extension);
+			return result + extension;
 		}
 		
 		public static string AppendExtension(string path, string extension) {
@@ -178,9 +178,9 @@ namespace A
 				return path;
 			}
 			if (extension.Length == 0 || extension[0] != '.') {
-				path = VVK.I(path, KVK.I(10));
+				path = path + KVK.I(10);
 			}
-			return VVK.I(path, extension);
+			return path + extension;
 		}
 	    
 	    /// <include path='Docs/doc[@for="RPK.HasExtension(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -211,13 +211,13 @@ namespace A
 					path2 = GetUnixPath(path2);
 					if (path1[path1.Length - 1] == '/') {
 						if (path2[0] == '/') {
-							return VVK.I(path1.Substring(0, path1.Length - 1), path2);
+							return path1.Substring(0, path1.Length - 1) + path2;
 						}
 					}
 					if (path1[path1.Length - 1] != '/' && path2[0] != '/') {
-						return VZK.I(path1, KVK.I(9450), path2);
+						return path1 + KVK.I(9450) + path2;
 					}
-					return VVK.I(path1, path2);
+					return path1 + path2;
 				}
 				return path1;
 			}

@@ -236,7 +236,7 @@ namespace A
                 context = newContext;
                 while (context.Position < format.Length) {
 					object item;
-					if (itemIndex < OVK.I(items)) {
+					if (itemIndex < items.Length) {
 						item = items[itemIndex];
 					} else if (context.RepeatCount == 0) {
 						item = null;

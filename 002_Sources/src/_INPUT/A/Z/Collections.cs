@@ -173,7 +173,7 @@ namespace A
 		}
 		public void WriteTo(XmlElement parent)
 		{
-			KeyValuePair<string, object>[] entries = NOK.I<KeyValuePair<string, object>>(this);
+			KeyValuePair<string, object>[] entries = new List<KeyValuePair<string, object>>(this).ToArray();
 			Array.Sort<KeyValuePair<string, object>>(entries, new KeyComparer());
 			foreach (KeyValuePair<string, object> entry in entries)
 			{

@@ -478,7 +478,7 @@ namespace A
 				}
 			default:
 				{
-					string message = VVK.I(KVK.I(15459), type.Name);
+					string message = KVK.I(15459) + type.Name;
 					Trace.WriteLine(message);
 					throw new NotSupportedException(message);
 				}

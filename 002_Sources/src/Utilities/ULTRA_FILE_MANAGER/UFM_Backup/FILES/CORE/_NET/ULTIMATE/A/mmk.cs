@@ -401,7 +401,7 @@ namespace A
             bool dummy = this.sections.TryGetValue(sectionName, out section);
 
             if (section != null)
-                return NOK.I<string>(section.Keys);
+                return new List<string>(section.Keys).ToArray();
             else
                 return new string[0];
         }
@@ -415,7 +415,7 @@ namespace A
             bool dummy = this.sections.TryGetValue(sectionName, out section);
 
             if (section != null)
-                return NOK.I<string>(section.Values);
+                return new List<string>(section.Values).ToArray();
             else
                 return new string[0];
         }
