@@ -91,7 +91,7 @@ namespace Syromex.Library.Tests
                 var task = NewMail(new BytesFile("picture.png", Picture))
                     .Send("127.0.0.1", smtp.Port, "user", "secret", SendMailOptions.Default, (s, e) => completed = e, "state");
                 var result = task.WaitResult(20000);
-                Assert.True(result.Status == FGK.Succeeded, result.ErrorText + result.Error);
+                Assert.True(result.Status == AsyncTaskStatus.Succeeded, result.ErrorText + result.Error);
 
                 var message = smtp.NextMessage();
                 Assert.Equal("Weekly report", (string)message["subject"]);
@@ -117,7 +117,7 @@ namespace Syromex.Library.Tests
             {
                 var task = NewMail(new HttpFileProvider(http.Url + "images/picture.png"))
                     .Send("127.0.0.1", smtp.Port, "user", "secret", SendMailOptions.ZipAttachment, null, null);
-                Assert.Equal(FGK.Succeeded, task.WaitResult(20000).Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, task.WaitResult(20000).Status);
 
                 var attachment = smtp.NextMessage()["attachments"].Single();
                 Assert.Equal(SimpleApplication.ProductName + ".zip", (string)attachment["name"]);
@@ -142,7 +142,7 @@ namespace Syromex.Library.Tests
             probe.Stop();
             var task = new Email("a@example.test", "b@example.test", "s", "b").Send("127.0.0.1", port, "u", "p", SendMailOptions.Default, null, null);
             var result = task.WaitResult(20000);
-            Assert.Equal(FGK.Failed, result.Status);
+            Assert.Equal(AsyncTaskStatus.Failed, result.Status);
             Assert.False(string.IsNullOrEmpty(result.ErrorText));
         }
 
@@ -175,7 +175,7 @@ namespace Syromex.Library.Tests
 
                 var mail = new Email(null, "customer@example.test", "Help", "It does not start.");
                 var task = CbsSupportHelper.SendMail(mail, SendMailOptions.Default, null, null);
-                Assert.Equal(FGK.Succeeded, task.WaitResult(20000).Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, task.WaitResult(20000).Status);
                 var message = smtp.NextMessage();
                 Assert.Equal("support@example.test", (string)message["from"]);
                 Assert.Equal("customer@example.test", (string)message["to"]);

@@ -212,18 +212,18 @@ namespace Syromex.Library.Tests
             var progress = new List<int>();
             task.ProgressChanged += (s, e) => progress.Add(e.ProgressPercentage);
             task.Start();
-            Assert.True(task.BE(10000));
+            Assert.True(task.Wait(10000));
             Assert.Equal(data, target.ToArray());
             Assert.Equal(100, progress.Last());
             Assert.True(progress.Count > 10);
             Assert.Equal(300000, ((AsyncCopyStreamTask)task).DF);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => completed != null, 2000));
-            Assert.Equal(FGK.Succeeded, completed.Status);
+            Assert.Equal(AsyncTaskStatus.Succeeded, completed.Status);
 
             var path = Path.Combine(LocalHttpServer.NewFolder(), "sub", "file.bin");
             var toFile = new MemoryComStream(data).CopyToAsync(path, 50000);
             toFile.Start();
-            Assert.True(toFile.BE(10000));
+            Assert.True(toFile.Wait(10000));
             Assert.Equal(data, File.ReadAllBytes(path));
         }
     }

@@ -13,7 +13,7 @@ using ZALRELIN.Tasks.Download;
 namespace Syromex.Library.Tests
 {
     /// <summary>A download task that records when it finds the file already there.</summary>
-    internal sealed class RecordingDownload : OTK
+    internal sealed class RecordingDownload : DownloadFileTask
     {
         public int GotFile;
 
@@ -47,13 +47,13 @@ namespace Syromex.Library.Tests
             }))
             {
                 var folder = LocalHttpServer.NewFolder();
-                var task = new OTK(folder, "ignored.bin", server.Url + "get?id=7", string.Empty, DownloadFileExistBehavior.Replace, "me");
+                var task = new DownloadFileTask(folder, "ignored.bin", server.Url + "get?id=7", string.Empty, DownloadFileExistBehavior.Replace, "me");
                 var progress = new List<int>();
                 task.ProgressChanged += (s, e) => { lock (progress) progress.Add(e.ProgressPercentage); };
                 task.Start();
                 var result = task.WaitResult(20000);
 
-                Assert.Equal(FGK.Succeeded, result.Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, result.Status);
                 Assert.Equal(Path.Combine(folder, "report.pdf"), task.DestFileName);
                 Assert.Equal(Data, File.ReadAllBytes(task.DestFileName));
                 Assert.False(File.Exists(task.DestFileName + ".wafdl"));
@@ -81,9 +81,9 @@ namespace Syromex.Library.Tests
                 var old = LocalHttpServer.RandomBytes(100000, 2);
                 File.WriteAllBytes(existing, old);
 
-                var rename = new OTK(folder, string.Empty, server.Url + "files/data.bin", string.Empty, DownloadFileExistBehavior.Rename, null);
+                var rename = new DownloadFileTask(folder, string.Empty, server.Url + "files/data.bin", string.Empty, DownloadFileExistBehavior.Rename, null);
                 rename.Start();
-                Assert.True(rename.BE(20000));
+                Assert.True(rename.Wait(20000));
                 Assert.Equal(Path.Combine(folder, "data(1).bin"), rename.DestFileName);
                 Assert.Equal(Data, File.ReadAllBytes(rename.DestFileName));
                 Assert.Equal(old, File.ReadAllBytes(existing));
@@ -92,16 +92,16 @@ namespace Syromex.Library.Tests
                 {
                     var skip = new RecordingDownload(folder, server.Url + "files/data.bin", mode);
                     skip.Start();
-                    Assert.True(skip.BE(20000));
+                    Assert.True(skip.Wait(20000));
                     Assert.Equal(existing, skip.DestFileName);
                     Assert.Equal(0, skip.DownloadedLength);
                     Assert.Equal(old, File.ReadAllBytes(existing));
                     Assert.Equal(mode == DownloadFileExistBehavior.ExistSkip ? 1 : 0, skip.GotFile);
                 }
 
-                var replace = new OTK(folder, string.Empty, server.Url + "files/data.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
+                var replace = new DownloadFileTask(folder, string.Empty, server.Url + "files/data.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
                 replace.Start();
-                Assert.True(replace.BE(20000));
+                Assert.True(replace.Wait(20000));
                 Assert.Equal(Data, File.ReadAllBytes(existing));
             }
         }
@@ -112,7 +112,7 @@ namespace Syromex.Library.Tests
             using (var server = new LocalHttpServer(c => LocalHttpServer.Send(c, Data, 5000, 40)))
             {
                 var folder = LocalHttpServer.NewFolder();
-                var task = new OTK(folder, string.Empty, server.Url + "big.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
+                var task = new DownloadFileTask(folder, string.Empty, server.Url + "big.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
                 var stopped = false;
                 task.ProgressChanged += (s, e) =>
                 {
@@ -124,14 +124,14 @@ namespace Syromex.Library.Tests
                 };
                 task.Start();
                 Assert.True(SpinWait.SpinUntil(() => task.IsCompleted, 20000));
-                Assert.Equal(FGK.Cancelled, task.Status);
+                Assert.Equal(AsyncTaskStatus.Cancelled, task.Status);
                 var partial = task.DownloadedLength;
                 Assert.InRange(partial, 1, Data.Length - 1);
                 Assert.Equal(partial, new FileInfo(task.DestFileName + ".wafdl").Length);
                 Assert.False(File.Exists(task.DestFileName));
 
                 task.Restart();
-                Assert.True(task.BE(20000));
+                Assert.True(task.Wait(20000));
                 Assert.Equal(Data, File.ReadAllBytes(task.DestFileName));
                 Assert.Equal("GET /big.bin bytes=" + partial + "-" + Data.Length, server.Requests.Last());
             }
@@ -158,16 +158,16 @@ namespace Syromex.Library.Tests
             }))
             {
                 var folder = LocalHttpServer.NewFolder();
-                var task = new OTK(folder, string.Empty, server.Url + "old", string.Empty, DownloadFileExistBehavior.Replace, null);
+                var task = new DownloadFileTask(folder, string.Empty, server.Url + "old", string.Empty, DownloadFileExistBehavior.Replace, null);
                 task.Start();
-                Assert.True(task.BE(20000));
+                Assert.True(task.Wait(20000));
                 Assert.Equal(Path.Combine(folder, "moved.bin"), task.DestFileName);
                 Assert.Equal(Data, File.ReadAllBytes(task.DestFileName));
 
-                var missing = new OTK(folder, string.Empty, server.Url + "none.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
+                var missing = new DownloadFileTask(folder, string.Empty, server.Url + "none.bin", string.Empty, DownloadFileExistBehavior.Replace, null);
                 missing.Start();
                 var result = missing.WaitResult(20000);
-                Assert.Equal(FGK.Failed, result.Status);
+                Assert.Equal(AsyncTaskStatus.Failed, result.Status);
                 Assert.Contains("404", result.ErrorText);
                 Assert.False(File.Exists(Path.Combine(folder, "none.bin")));
             }
@@ -180,7 +180,7 @@ namespace Syromex.Library.Tests
             using (var server = new LocalHttpServer(c => LocalHttpServer.Send(c, Data, 20000, 150)))
             {
                 var folder = LocalHttpServer.NewFolder();
-                var service = QTK.ri;
+                var service = DownloadServices.Instance;
                 service.MaxParallelTaskCount = 2;
                 var added = new List<IDownloadFileTask>();
                 var removed = new List<IDownloadFileTask>();
@@ -191,17 +191,17 @@ namespace Syromex.Library.Tests
                 try
                 {
                     var tasks = Enumerable.Range(0, 4)
-                        .Select(i => PTK.VF(folder, server.Url + "file" + i + ".bin", DownloadFileExistBehavior.Replace, null)).ToList();
+                        .Select(i => DownloadHelper.AddDownload(folder, server.Url + "file" + i + ".bin", DownloadFileExistBehavior.Replace, null)).ToList();
                     Assert.Equal(4, service.Tasks.Count);
                     Assert.Same(tasks[1], service.Tasks[1]);
-                    Assert.Same(tasks[2], PTK.VF(folder, server.Url + "file2.bin", DownloadFileExistBehavior.Replace, null));
+                    Assert.Same(tasks[2], DownloadHelper.AddDownload(folder, server.Url + "file2.bin", DownloadFileExistBehavior.Replace, null));
                     Assert.Equal(tasks, added);
-                    foreach (OTK task in tasks)
+                    foreach (DownloadFileTask task in tasks)
                     {
                         task.Executing += (s, e) => { lock (added) peak = Math.Max(peak, ++running); };
                         task.Completed += (s, e) => { lock (added) running--; };
                     }
-                    foreach (OTK task in tasks) task.Start();
+                    foreach (DownloadFileTask task in tasks) task.Start();
 
                     Assert.True(AsyncTask.WaitAll(tasks.ToArray(), 30000));
                     Assert.True(SpinWait.SpinUntil(() => removed.Count == 4, 5000));
@@ -225,17 +225,17 @@ namespace Syromex.Library.Tests
         [Fact]
         public void ResultTaskCompletesWithWhatItWasGiven()
         {
-            var failed = new TTK(false, "could not copy", null, "tag");
+            var failed = new ResultTask(false, "could not copy", null, "tag");
             failed.Start();
             var result = failed.WaitResult(5000);
-            Assert.Equal(FGK.Failed, result.Status);
+            Assert.Equal(AsyncTaskStatus.Failed, result.Status);
             Assert.Equal("could not copy", result.ErrorText);
             Assert.Equal(false, result.Result);
 
             SyncItemCompletedEventArgs item = null;
-            var succeeded = new TTK(true, (SyncItemCompletedHandler)((s, e) => item = e), "tag");
+            var succeeded = new ResultTask(true, (SyncItemCompletedHandler)((s, e) => item = e), "tag");
             succeeded.Start();
-            Assert.Equal(FGK.Succeeded, succeeded.WaitResult(5000).Status);
+            Assert.Equal(AsyncTaskStatus.Succeeded, succeeded.WaitResult(5000).Status);
             Assert.True(SpinWait.SpinUntil(() => item != null, 2000));
             Assert.Equal("tag", item.UserState);
         }
@@ -279,7 +279,7 @@ namespace Syromex.Library.Tests
                 task.Start();
                 var result = task.WaitResult(60000);
 
-                Assert.Equal(FGK.Succeeded, result.Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, result.Status);
                 Assert.Equal("{\"url\":\"stored\"}", task.UploadResult);
                 Assert.Equal(100, percents.Last());
                 Assert.Contains(remaining, r => r > TimeSpan.Zero);
@@ -316,15 +316,15 @@ namespace Syromex.Library.Tests
                     var task = new UploadFileTask(path, server.Url + name, string.Empty, null);
                     task.Start();
                     var result = task.WaitResult(10000);
-                    Assert.Equal(name == "missing" ? FGK.Failed : FGK.Succeeded, result.Status);
+                    Assert.Equal(name == "missing" ? AsyncTaskStatus.Failed : AsyncTaskStatus.Succeeded, result.Status);
                     if (name == "missing") Assert.Contains("no such place", result.ErrorText);
                 }
 
                 var again = new UploadFileTask(path, server.Url + "upload", string.Empty, null);
                 again.Start();
-                Assert.Equal(FGK.Succeeded, again.WaitResult(10000).Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, again.WaitResult(10000).Status);
                 again.Restart();
-                Assert.Equal(FGK.Succeeded, again.WaitResult(10000).Status);
+                Assert.Equal(AsyncTaskStatus.Succeeded, again.WaitResult(10000).Status);
                 Assert.Equal(5, again.UploadedLength);
             }
 
@@ -335,7 +335,7 @@ namespace Syromex.Library.Tests
             var closed = new UploadFileTask(path, "http://127.0.0.1:" + port + "/upload", string.Empty, null);
             closed.Start();
             var closedResult = closed.WaitResult(20000);
-            Assert.Equal(FGK.Failed, closedResult.Status);
+            Assert.Equal(AsyncTaskStatus.Failed, closedResult.Status);
             Assert.False(string.IsNullOrEmpty(closedResult.ErrorText));
         }
     }

@@ -182,7 +182,7 @@ namespace ZALRELIN.Device
         private object tag;
 
         public SyncCompletedEventArgs(object task, object userState, object tag, object result,
-            A.FGK status, int errorCode, string errorText, Exception error)
+            A.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
             : base(task, userState, result, status, errorCode, errorText, error)
         {
             this.tag = tag;
@@ -199,13 +199,13 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a status to the legacy completed status
         /// </summary>
-        public static TaskCompletedStatus ToTaskCompletedStatus(A.FGK status)
+        public static TaskCompletedStatus ToTaskCompletedStatus(A.AsyncTaskStatus status)
         {
             switch (status)
             {
-                case A.FGK.Succeeded: return TaskCompletedStatus.Success;
-                case A.FGK.Failed: return TaskCompletedStatus.Failure;
-                case A.FGK.Cancelled: return TaskCompletedStatus.Cancelled;
+                case A.AsyncTaskStatus.Succeeded: return TaskCompletedStatus.Success;
+                case A.AsyncTaskStatus.Failed: return TaskCompletedStatus.Failure;
+                case A.AsyncTaskStatus.Cancelled: return TaskCompletedStatus.Cancelled;
                 default: return TaskCompletedStatus.Unknown;
             }
         }
@@ -213,15 +213,15 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a legacy completed status to a status
         /// </summary>
-        public static A.FGK FromTaskCompletedStatus(TaskCompletedStatus status)
+        public static A.AsyncTaskStatus FromTaskCompletedStatus(TaskCompletedStatus status)
         {
             switch (status)
             {
-                case TaskCompletedStatus.Success: return A.FGK.Succeeded;
+                case TaskCompletedStatus.Success: return A.AsyncTaskStatus.Succeeded;
                 case TaskCompletedStatus.Failure:
-                case TaskCompletedStatus.Timeout: return A.FGK.Failed;
-                case TaskCompletedStatus.Cancelled: return A.FGK.Cancelled;
-                default: return A.FGK.None;
+                case TaskCompletedStatus.Timeout: return A.AsyncTaskStatus.Failed;
+                case TaskCompletedStatus.Cancelled: return A.AsyncTaskStatus.Cancelled;
+                default: return A.AsyncTaskStatus.None;
             }
         }
     }

@@ -28,7 +28,7 @@ namespace ZALRELIN.Device
     /// <summary>
     /// An asynchronous task: its work (OnWork) runs on the thread pool, or through the scheduler that holds it.
     /// </summary>
-    public class AsyncTask : A.KTK, ISchedulableAsyncTask
+    public class AsyncTask : A.AsyncTaskBase, ISchedulableAsyncTask
     {
         private IAsyncTaskScheduler scheduler;
         private bool startedByScheduler;
@@ -137,18 +137,18 @@ namespace ZALRELIN.Device
         public IAsyncTask Start(ExpectTaskState expected)
         {
             IAsyncTaskScheduler current = null;
-            lock (I)
+            lock (syncRoot)
             {
                 if (IsCompleted)
                 {
                     Reset();
                 }
-                if (State != A.EGK.Running && !startedByScheduler)
+                if (State != A.AsyncTaskRunState.Running && !startedByScheduler)
                 {
                     current = scheduler;
-                    if (current == null && State != A.EGK.Waiting)
+                    if (current == null && State != A.AsyncTaskRunState.Waiting)
                     {
-                        State = A.EGK.Waiting;
+                        State = A.AsyncTaskRunState.Waiting;
                         ThreadPool.QueueUserWorkItem(Execute);
                     }
                 }
@@ -159,11 +159,11 @@ namespace ZALRELIN.Device
             }
             if (expected == ExpectTaskState.Running)
             {
-                lock (I)
+                lock (syncRoot)
                 {
-                    while (State == A.EGK.Waiting && !IsCompleted)
+                    while (State == A.AsyncTaskRunState.Waiting && !IsCompleted)
                     {
-                        Monitor.Wait(I);
+                        Monitor.Wait(syncRoot);
                     }
                 }
             }
@@ -172,9 +172,9 @@ namespace ZALRELIN.Device
 
         public bool AddToSchedule(IAsyncTaskScheduler scheduler)
         {
-            lock (I)
+            lock (syncRoot)
             {
-                if ((this.scheduler != null && this.scheduler != scheduler) || State == A.EGK.Running)
+                if ((this.scheduler != null && this.scheduler != scheduler) || State == A.AsyncTaskRunState.Running)
                 {
                     return false;
                 }
@@ -183,7 +183,7 @@ namespace ZALRELIN.Device
                     Reset();
                 }
                 this.scheduler = scheduler;
-                State = A.EGK.Waiting;
+                State = A.AsyncTaskRunState.Waiting;
                 return true;
             }
         }
@@ -222,7 +222,7 @@ namespace ZALRELIN.Device
                 task.ProgressChanged += progressed;
                 task.Completed += completed;
                 AsyncTask child = task as AsyncTask;
-                if (child != null && child.State == A.EGK.Created)
+                if (child != null && child.State == A.AsyncTaskRunState.Created)
                 {
                     child.Start();
                 }
@@ -240,7 +240,7 @@ namespace ZALRELIN.Device
             {
                 OnProgress((int)Math.Ceiling(start + share));
             }
-            if (result.Status != A.FGK.Succeeded)
+            if (result.Status != A.AsyncTaskStatus.Succeeded)
             {
                 errorCode = result.ErrorCode;
                 errorText = result.ErrorText;
@@ -260,15 +260,15 @@ namespace ZALRELIN.Device
 
         private void Execute(object unused)
         {
-            lock (I)
+            lock (syncRoot)
             {
-                if (IsCompleted || State == A.EGK.Running)
+                if (IsCompleted || State == A.AsyncTaskRunState.Running)
                 {
                     return;
                 }
-                State = A.EGK.Running;
+                State = A.AsyncTaskRunState.Running;
                 startTime = DateTime.Now;
-                Monitor.PulseAll(I);
+                Monitor.PulseAll(syncRoot);
             }
             EventHandler handler = executing;
             if (handler != null)
@@ -294,19 +294,19 @@ namespace ZALRELIN.Device
             }
         }
 
-        protected override void GC(SyncCompletedEventArgs e)
+        protected override void Finish(SyncCompletedEventArgs e)
         {
             bool completing = !IsCompleted;
             if (completing)
             {
-                State = A.EGK.Completed;
+                State = A.AsyncTaskRunState.Completed;
             }
-            base.GC(e);
+            base.Finish(e);
             if (completing)
             {
-                lock (I)
+                lock (syncRoot)
                 {
-                    Monitor.PulseAll(I);
+                    Monitor.PulseAll(syncRoot);
                 }
                 if (startedByScheduler)
                 {
@@ -325,12 +325,12 @@ namespace ZALRELIN.Device
         private object task;
         private object userState;
         private object result;
-        private A.FGK status;
+        private A.AsyncTaskStatus status;
         private int errorCode;
         private string errorText;
         private Exception error;
 
-        public AsyncTaskCompletedEventArgs(object task, object userState, object result, A.FGK status, int errorCode, string errorText, Exception error)
+        public AsyncTaskCompletedEventArgs(object task, object userState, object result, A.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
         {
             this.task = task;
             this.userState = userState;
@@ -356,14 +356,14 @@ namespace ZALRELIN.Device
             get { return result; }
         }
 
-        public A.FGK Status
+        public A.AsyncTaskStatus Status
         {
             get { return status; }
         }
 
         public bool Cancelled
         {
-            get { return status == A.FGK.Cancelled; }
+            get { return status == A.AsyncTaskStatus.Cancelled; }
         }
 
         public int ErrorCode

@@ -29,7 +29,7 @@ namespace A
 
 		private bool flushScheduled;
 
-		private NTK flushDelay;
+		private PostponableTimer flushDelay;
 
 		private USK processBatchHandler;
 
@@ -166,7 +166,7 @@ namespace A
 			{
 				if (this.pendingItems.Count > 0)
 				{
-					if (this.runningTask == null || this.runningTask.ZF)
+					if (this.runningTask == null || this.runningTask.NotifyCompletedCallbacks)
 					{
 						AsyncTask task = new AsyncTask(KVK.I(17200), new USK(this.ProcessBatches), null, completed, state);
 						this.runningTask = task;
@@ -195,7 +195,7 @@ namespace A
 						this.deferredTask.Dispose();
 						this.deferredTask = null;
 					}
-					TTK finished = new TTK(true, string.Empty, completed, state);
+					ResultTask finished = new ResultTask(true, string.Empty, completed, state);
 					finished.IB();
 					result = finished;
 				}
@@ -330,7 +330,7 @@ namespace A
 							foreach (IAsyncTask item in processed)
 							{
 								AsyncTask itemTask = IIL.I(item);
-								success &= itemTask.VF(batchResult, task.RB, task.RC, task.CB, ((KTK)task).VF);
+								success &= itemTask.RemoveCompletedCallback(batchResult, task.RB, task.ErrorCode, task.CB, ((AsyncTaskBase)task).RemoveCompletedCallback);
 							}
 						}
 					}
@@ -429,20 +429,20 @@ namespace A
 					{
 						if (!this.flushScheduled)
 						{
-							((KTK)task).VF -= new EventHandler(this.OnTaskStateChanged);
-							((KTK)task).VF += new EventHandler(this.OnTaskStateChanged);
+							((AsyncTaskBase)task).VF -= new EventHandler(this.OnTaskStateChanged);
+							((AsyncTaskBase)task).VF += new EventHandler(this.OnTaskStateChanged);
 							this.flushScheduled = true;
 							current.Post(new SendOrPostCallback(this.FlushPending), MXK.I);
 						}
 					}
 					else if (this.flushDelay != null)
 					{
-						this.flushDelay.AB();
+						this.flushDelay.Postpone();
 					}
 					else
 					{
 						this.flushScheduled = true;
-						this.flushDelay = new NTK(500, new WaitCallback(this.FlushPending), MXK.I);
+						this.flushDelay = new PostponableTimer(500, new WaitCallback(this.FlushPending), MXK.I);
 					}
 				}
 			}
@@ -468,7 +468,7 @@ namespace A
 
 		private void OnTaskCanceling(object sender, EventArgs e)
 		{
-			if (this.runningTask == null || !this.runningTask.ZF)
+			if (this.runningTask == null || !this.runningTask.NotifyCompletedCallbacks)
 			{
 				AsyncTask task = EIL.I(sender);
 				if (task != null)

@@ -296,7 +296,7 @@ namespace ZALRELIN.Tasks.Download
 
         public void Start()
         {
-            if (State == A.EGK.Completed)
+            if (State == A.AsyncTaskRunState.Completed)
                 Reset();
 
             base.Start();

@@ -17,14 +17,14 @@ namespace A
         /// <summary>
         /// Read or write access
         /// </summary>
-        private VTK access;
+        private ProcessWaitMode access;
 
         /// <summary>
         /// Constructs a transfer task.
         /// </summary>
         /// <param name="I">Underlying stream</param>
         /// <param name="Z">Read or write access</param>
-        public UUK(KNK I, VTK Z)
+        public UUK(KNK I, ProcessWaitMode Z)
         {
             stream = I;
             access = Z;
@@ -36,15 +36,15 @@ namespace A
         /// <param name="Z">Read or write access</param>
         /// <param name="AB">User event that is raised when operation completes.</param>
         /// <param name="BB">User value returned as part of SyncEventArgs({0})</param>
-        public UUK(KNK I, VTK Z, SyncCompletedHandler AB, object BB)
+        public UUK(KNK I, ProcessWaitMode Z, SyncCompletedHandler AB, object BB)
             : base(AB, BB)
         {
             stream = I;
             access = Z;
         }
-        protected override void Z(bool I)
+        protected override void Dispose(bool I)
         {
-            base.Z(I);
+            base.Dispose(I);
 
             // Close the underlying strams
             stream.Close();
@@ -53,17 +53,17 @@ namespace A
         {
             switch (access)
             {
-                case VTK.AB: // read
+                case ProcessWaitMode.WaitForExit: // read
                     stream.I();
                     int err = stream.I;
                     if (err != 0)
                     {
                         qf = new Win32Exception(err);
-                        RC = err;
+                        ErrorCode = err;
                         CB = qf.Message;
                     }
                     return err == 0;
-                case VTK.Z: //write
+                case ProcessWaitMode.NoWait: //write
                     return stream.Z();
             }
 

@@ -10,7 +10,7 @@ namespace ZALRELIN.Device
         /// <summary>
         /// The completed status.
         /// </summary>
-        A.FGK Status { get; }
+        A.AsyncTaskStatus Status { get; }
 
         /// <summary>
         /// Whether the task was cancelled.

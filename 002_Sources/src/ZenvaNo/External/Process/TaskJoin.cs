@@ -6,120 +6,120 @@ namespace A
     /// <summary>
     /// Implements execturion of a sequence of tasks.
     /// </summary>
-    public class TUK : AsyncTask, IMultiAsyncTask
+    public class TaskJoin : AsyncTask, IMultiAsyncTask
     {
         /// <summary>
         /// Specifies the the join/filter semantics in a task sequence.
         /// </summary>
-        public enum SUK : int
+        public enum JoinSemantic : int
         {
             /// <summary>
             /// Requires that all tasks to pass
             /// </summary>
-            I,
+            All,
 
             /// <summary>
             /// Succeeds only when the deciding task is the designated task
             /// </summary>
-            Z,
+            Designated,
 
             /// <summary>
             /// Succeeds only when the deciding task is not the designated task
             /// </summary>
-            AB
+            NotDesignated
         }
 
         private List<IAsyncTask> tasks;
 
-        private SUK semantic;
+        private JoinSemantic semantic;
 
         private IAsyncTask designatedTask;
         private IAsyncTask decidingTask;
         private object decidedResult;
 
-        public TUK(IAsyncTask[] I, SUK Z, IAsyncTask AB, SyncCompletedHandler BB, object CB)
-            : base(BB, CB)
+        public TaskJoin(IAsyncTask[] tasks, JoinSemantic semantic, IAsyncTask designatedTask, SyncCompletedHandler completed, object userState)
+            : base(completed, userState)
         {
-            if (I != null)
+            if (tasks != null)
             {
-                tasks = new List<IAsyncTask>(I);
+                this.tasks = new List<IAsyncTask>(tasks);
             }
             else
             {
-                tasks = new List<IAsyncTask>();
+                this.tasks = new List<IAsyncTask>();
             }
 
-            semantic = Z;
-            designatedTask = AB;
+            this.semantic = semantic;
+            this.designatedTask = designatedTask;
         }
 
-        protected override void Z(bool I)
+        protected override void Dispose(bool disposing)
         {
-            foreach (IAsyncTask to in tasks)
+            foreach (IAsyncTask task in tasks)
             {
-                to.Cancel();
+                task.Cancel();
             }
 
             tasks = null;
 
-            base.Z(I);
+            base.Dispose(disposing);
         }
 
-        public void VF(IAsyncTask I)
+        public void Add(IAsyncTask task)
         {
-            tasks.Add(I);
+            tasks.Add(task);
         }
 
-        protected override bool OnWork(object I)
+        protected override bool OnWork(object state)
         {
-            return BE();
+            return Wait();
         }
 
-        public override bool BE(int I)
+        public override bool Wait(int ms)
         {
-            if (semantic == SUK.I)
+            if (semantic == JoinSemantic.All)
             {
-                bool result = WaitAll(tasks.ToArray(), I);
+                bool result = WaitAll(tasks.ToArray(), ms);
 
                 if (result)
                 {
-                    foreach (IAsyncTask to in tasks)
+                    foreach (IAsyncTask task in tasks)
                     {
-                        if (!to.IsCompletedSuccessfully)
+                        if (!task.IsCompletedSuccessfully)
                         {
                             IsSucceeded = false;
                         }
                     }
-                    YF();
+                    Finish();
                 }
             }
             else
             {
-                IAsyncTask fail = WaitAny(tasks.ToArray(), I);
+                IAsyncTask first = WaitAny(tasks.ToArray(), ms);
 
-                if (fail != null)
+                if (first != null)
                 {
-                    decidingTask = fail;
+                    decidingTask = first;
 
-                    bool success = fail.IsCompletedSuccessfully;
+                    bool success = first.IsCompletedSuccessfully;
 
                     if (designatedTask != null)
                     {
-                        if (semantic == SUK.Z)
+                        if (semantic == JoinSemantic.Designated)
                         {
-                            success &= ReferenceEquals(fail, designatedTask);
+                            success &= ReferenceEquals(first, designatedTask);
                         }
                         else
                         {
-                            success &= !ReferenceEquals(fail, designatedTask);
+                            success &= !ReferenceEquals(first, designatedTask);
                         }
                     }
 
-                    if (fail != null)
+                    if (first != null)
                     {
                         IAsyncTaskCompletedEventArgs res;
 
-                        res = fail.WaitResult(-1);
+                        res = first.WaitResult(-1);
 
                         if (!success)
                         {
@@ -141,7 +141,7 @@ namespace A
                 }
                 else
                 {
-                    if (I == -1)
+                    if (ms == -1)
                     {
                         DoComplete(false);
                     }
@@ -162,14 +162,14 @@ namespace A
             }
         }
 
-        public override object DB
+        public override object Result
         {
             get
             {
                 if (decidingTask != null)
                     return decidedResult;
                 else
-                    return base.DB;
+                    return base.Result;
             }
         }
 

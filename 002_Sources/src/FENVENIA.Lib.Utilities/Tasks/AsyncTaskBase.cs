@@ -8,7 +8,7 @@ using ZALRELIN.Device;
 namespace A
 {
     [ComSourceInterfaces(typeof(IAsyncTaskHandlers))]
-    public abstract class KTK : TSK, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable
+    public abstract class AsyncTaskBase : AsyncResultBase, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable
     {
         #region Fields
 
@@ -21,12 +21,12 @@ namespace A
         /// <summary>
         /// 비동기 작업의 상태를 나타냅니다.
         /// </summary>
-        private volatile EGK taskState;
+        private volatile AsyncTaskRunState taskState;
         #endregion
 
         #region Event Handler Definition
 
-        internal FGK status = FGK.Succeeded;
+        internal AsyncTaskStatus status = AsyncTaskStatus.Succeeded;
         internal int progress;
         internal int errorCode;
         internal string errorText;
@@ -53,13 +53,13 @@ namespace A
 
         #region Constructors
 
-        public KTK() { }
+        public AsyncTaskBase() { }
 
-        public KTK(SyncCompletedHandler callback, object userState)
+        public AsyncTaskBase(SyncCompletedHandler callback, object userState)
             : this(string.Empty, callback, userState)
         { }
 
-        public KTK(string key, SyncCompletedHandler callback, object userState)
+        public AsyncTaskBase(string key, SyncCompletedHandler callback, object userState)
             : base()
         {
             this.key = key;
@@ -70,20 +70,20 @@ namespace A
 
         #region Virtual Methods
 
-        protected override void Z(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             lastStep = null;
 
             if (disposing)
             {
-                if (!ou)
+                if (!completed)
                 {
                     Cancel();
                     cancelled = true;
                 }
             }
 
-            base.Z(disposing);
+            base.Dispose(disposing);
         }
         #endregion
 
@@ -95,23 +95,23 @@ namespace A
         /// </summary>
         protected virtual void Reset()
         {
-            lock (base.I)
+            lock (base.syncRoot)
             {
                 lastStep = null;
 
-                ou = false;
+                completed = false;
                 cancelled = false;
 
-                status = FGK.Succeeded;
+                status = AsyncTaskStatus.Succeeded;
                 progress = 0;
                 errorCode = 0;
                 errorText = string.Empty;
                 error = null;
 
-                ManualResetEvent waitHandle = ot;
+                ManualResetEvent waitHandle = completedEvent;
                 if (waitHandle != null)
                 {
-                    bool i = waitHandle.Reset();
+                    waitHandle.Reset();
                 }
             }
         }
@@ -133,15 +133,15 @@ namespace A
             }
 
             cancelled = true;
-            status = FGK.Cancelled;
+            status = AsyncTaskStatus.Cancelled;
 
             OnCanceling(EventArgs.Empty);
 
             SignalCompletion();
 
-            if (taskState == EGK.Created || taskState == EGK.Waiting)
+            if (taskState == AsyncTaskRunState.Created || taskState == AsyncTaskRunState.Waiting)
             {
-                bool i = ThreadPool.QueueUserWorkItem(new WaitCallback(RunCancel));
+                ThreadPool.QueueUserWorkItem(new WaitCallback(RunCancel));
             }
         }
 
@@ -150,12 +150,12 @@ namespace A
             get { return cancelLockCount > 0; }
         }
 
-        public void VF()
+        public void LockCancel()
         {
             cancelLockCount++;
         }
 
-        public void WF(bool cancelNow)
+        public void UnlockCancel(bool cancelNow)
         {
             cancelLockCount--;
             if (cancelLockCount == 0)
@@ -169,21 +169,21 @@ namespace A
 
         private void RunCancel(object state)
         {
-            YF();
+            Finish();
         }
 
         public void Sleep(int ms)
         {
             if (ms <= 500)
             {
-                bool ii = WaitCompletion(ms);
+                WaitCompletion(ms);
             }
             else
             {
-                int i = Environment.TickCount;
-                while (!IsCancelled && !IsCompleted && Environment.TickCount - i < ms)
+                int start = Environment.TickCount;
+                while (!IsCancelled && !IsCompleted && Environment.TickCount - start < ms)
                 {
-                    bool iii = WaitCompletion(200);
+                    WaitCompletion(200);
                 }
             }
         }
@@ -192,9 +192,9 @@ namespace A
         /// 비동기 처리 완료를 대기합니다.
         /// </summary>
         /// <returns></returns>
-        public bool BE()
+        public bool Wait()
         {
-            return BE(-1); // -1은 WaitHandle이 신호를 무한 대기한다는 의미
+            return Wait(-1); // -1은 WaitHandle이 신호를 무한 대기한다는 의미
         }
 
         /// <summary>
@@ -203,9 +203,9 @@ namespace A
         /// </summary>
         /// <param name="ms"></param>
         /// <returns></returns>
-        public virtual bool BE(int ms)
+        public virtual bool Wait(int ms)
         {
-            PF(EventArgs.Empty);
+            OnWaiting(EventArgs.Empty);
 
             return WaitCompletion(ms);
         }
@@ -218,22 +218,22 @@ namespace A
         /// <returns></returns>
         public IAsyncTaskCompletedEventArgs WaitResult(int ms)
         {
-            bool i = BE(ms);
+            Wait(ms);
 
             // Completed 된 경우 대기시간이 초과했더라도 실행 상태를 반환해서는 안된다.
             if (IsCompleted)
             {
-                return acp();
+                return CreateCompletedArgs();
             }
 
-            return new AsyncTaskCompletedEventArgs(this, userState, DB, FGK.Pending, RC, ErrorText, Error);
+            return new AsyncTaskCompletedEventArgs(this, userState, Result, AsyncTaskStatus.Pending, ErrorCode, ErrorText, Error);
         }
 
         private bool WaitCompletion(int ms)
         {
             WaitHandle tempWaitHandle = null;
 
-            lock (base.I)
+            lock (base.syncRoot)
             {
                 if (!IsCompleted)
                 {
@@ -254,17 +254,17 @@ namespace A
 
         protected virtual void OnCanceling(EventArgs e)
         {
-            EventHandler j = canceling;
-            if (j != null) j(this, e);
+            EventHandler handler = canceling;
+            if (handler != null) handler(this, e);
         }
 
-        protected virtual void QF(EventArgs e)
+        protected virtual void OnStateChanged(EventArgs e)
         {
-            EventHandler j = stateChanged;
-            if (j != null) j(this, e);
+            EventHandler handler = stateChanged;
+            if (handler != null) handler(this, e);
         }
 
-        public void VF(ProgressChangedEventArgs e)
+        public void ReportProgress(ProgressChangedEventArgs e)
         {
             OnProgress(e);
         }
@@ -283,55 +283,55 @@ namespace A
             if (IsCompleted) return;
 
             percent = Math.Min(percent, 100);
-            CancelableProgressChangedEventArgs i = new CancelableProgressChangedEventArgs(percent, userState);
-            OnProgress((ProgressChangedEventArgs)i);
+            CancelableProgressChangedEventArgs args = new CancelableProgressChangedEventArgs(percent, userState);
+            OnProgress(args);
 
-            if (i.Cancel)
+            if (args.Cancel)
             {
                 Cancel();
             }
         }
 
-        protected virtual void RF(IProgressChangedEventArgs e)
+        protected virtual void OnAsyncProgressChanged(IProgressChangedEventArgs e)
         {
             progress = e.ProgressPercentage;
 
-            IProgressChangedEventHandler i = asyncProgressChangedHandler;
+            IProgressChangedEventHandler handler = asyncProgressChangedHandler;
 
-            if (i != null)
+            if (handler != null)
             {
-                i(this, e);
+                handler(this, e);
             }
         }
 
         protected virtual void OnProgress(ProgressChangedEventArgs e)
         {
-            IProgressChangedEventArgs i = e as IProgressChangedEventArgs;
-            if (i == null)
+            IProgressChangedEventArgs args = e as IProgressChangedEventArgs;
+            if (args == null)
             {
-                i = new CancelableProgressChangedEventArgs(e.ProgressPercentage, e.UserState);
+                args = new CancelableProgressChangedEventArgs(e.ProgressPercentage, e.UserState);
             }
-            RF(i);
+            OnAsyncProgressChanged(args);
 
-            var j = progressChangedHandler;
-            if (j != null) j(this, e);
+            var handler = progressChangedHandler;
+            if (handler != null) handler(this, e);
         }
 
         /// <summary>
         /// 비동기 작업 완료를 알립니다.
         /// </summary>
         /// <param name="e"></param>
-        protected virtual void OF(IAsyncTaskCompletedEventArgs e)
+        protected virtual void OnAsyncCompleted(IAsyncTaskCompletedEventArgs e)
         {
             try
             {
-                IAsyncTaskCompletedEventHandler i = asyncCompletedHandler;
-                if (i != null)
+                IAsyncTaskCompletedEventHandler handler = asyncCompletedHandler;
+                if (handler != null)
                 {
-                    i(this, e);
+                    handler(this, e);
                 }
 
-                ZF();
+                NotifyCompletedCallbacks();
             }
             catch (Exception exception)
             {
@@ -339,29 +339,29 @@ namespace A
             }
         }
 
-        protected virtual void HB(SyncCompletedEventArgs e)
+        protected virtual void OnCompleted(SyncCompletedEventArgs e)
         {
-            OF(e);
+            OnAsyncCompleted(e);
 
-            var j = syncCompletedHandler;
+            var handler = syncCompletedHandler;
 
-            if (j != null) j(this, e);
+            if (handler != null) handler(this, e);
         }
 
-        protected virtual void PF(EventArgs e)
+        protected virtual void OnWaiting(EventArgs e)
         {
-            EventHandler j = waiting;
-            if (j != null) j(this, e);
+            EventHandler handler = waiting;
+            if (handler != null) handler(this, e);
         }
 
-        protected virtual void IC(IAsyncTaskStepEventArgs step)
+        protected virtual void OnStepChanged(IAsyncTaskStepEventArgs step)
         {
-            IAsyncTaskStepEventHandler j = stepChangedHandler;
-            if (j != null)
+            IAsyncTaskStepEventHandler handler = stepChangedHandler;
+            if (handler != null)
             {
                 if (object.ReferenceEquals(step, lastStep) == false)
                 {
-                    j(this, step);
+                    handler(this, step);
                     lastStep = step;
                 }
             }
@@ -372,7 +372,7 @@ namespace A
             }
         }
 
-        protected virtual void MF(Delegate handler)
+        protected virtual void OnHandlerAdded(Delegate handler)
         {
         }
 
@@ -382,88 +382,88 @@ namespace A
 
             if (handler != null)
             {
-                if (State == EGK.Running)
+                if (State == AsyncTaskRunState.Running)
                 {
                     handler(this, new CancelableProgressChangedEventArgs(Progress, null));
                 }
             }
         }
 
-        public void WF()
+        public void RaiseLastStep()
         {
-            IAsyncTaskStepEventArgs i = lastStep;
+            IAsyncTaskStepEventArgs step = lastStep;
 
             if (IsCompleted) return;
 
-            if (i != null && State == EGK.Running)
+            if (step != null && State == AsyncTaskRunState.Running)
             {
                 lastStep = null;
 
-                IC(i);
+                OnStepChanged(step);
 
-                lastStep = i;
+                lastStep = step;
             }
         }
 
-        public void VF(IAsyncTaskStepEventHandler handler)
+        public void NotifyStep(IAsyncTaskStepEventHandler handler)
         {
-            IAsyncTaskStepEventArgs i = lastStep;
+            IAsyncTaskStepEventArgs step = lastStep;
 
             if (IsCompleted) return;
 
-            if (handler != null && i != null)
+            if (handler != null && step != null)
             {
-                if (State == EGK.Running)
+                if (State == AsyncTaskRunState.Running)
                 {
-                    handler(this, i);
+                    handler(this, step);
                 }
             }
         }
 
-        public void ZE()
+        public void Complete()
         {
-            ZE(IsSucceeded);
+            Complete(IsSucceeded);
         }
 
-        public void ZE(bool succeeded)
-        {
-            DoComplete(succeeded);
-        }
-
-        public void ZE(bool succeeded, bool unused)
+        public void Complete(bool succeeded)
         {
             DoComplete(succeeded);
         }
 
-        public void ZE(Exception exception)
+        public void Complete(bool succeeded, bool unused)
+        {
+            DoComplete(succeeded);
+        }
+
+        public void Complete(Exception exception)
         {
             DoComplete(false, exception);
         }
 
-        public void ZE(SyncCompletedEventArgs e)
+        public void Complete(SyncCompletedEventArgs e)
         {
-            if (ou) return;
+            if (completed) return;
 
-            GC(e);
+            Finish(e);
         }
 
-        public void ZE(IAsyncTaskCompletedEventArgs e)
+        public void Complete(IAsyncTaskCompletedEventArgs e)
         {
-            if (ou) return;
+            if (completed) return;
 
             Status = e.Status;
             error = e.Error;
             errorCode = e.ErrorCode;
             errorText = errorText + e.ErrorText;
 
-            YF();
+            Finish();
         }
 
         protected void DoComplete(bool succeeded)
         {
             IsSucceeded = succeeded;
 
-            YF();
+            Finish();
         }
 
         protected void DoComplete(bool succeeded, Exception exception)
@@ -475,24 +475,24 @@ namespace A
                 this.error = exception;
             }
 
-            YF();
+            Finish();
         }
 
         /// <summary>
         /// 비동기 작업이 완료되었음을 알립니다.
         /// </summary>
         /// <param name="e"></param>
-        protected virtual void GC(SyncCompletedEventArgs e)
+        protected virtual void Finish(SyncCompletedEventArgs e)
         {
-            bool i;
+            bool wasCompleted;
 
-            lock (base.I)
+            lock (base.syncRoot)
             {
-                i = IsCompleted;
-                ou = true;
+                wasCompleted = IsCompleted;
+                completed = true;
             }
 
-            if (!i)
+            if (!wasCompleted)
             {
                 status = e.Status;
                 this.error = e.Error;
@@ -503,7 +503,7 @@ namespace A
                 {
                     cancelled = e.Cancelled;
                 }
-                HB(e);
+                OnCompleted(e);
             }
 
             SignalCompletion();
@@ -511,51 +511,51 @@ namespace A
 
         private void SignalCompletion()
         {
-            lock (base.I)
+            lock (base.syncRoot)
             {
-                if (ot != null)
+                if (completedEvent != null)
                 {
-                    bool i = ot.Set();
+                    completedEvent.Set();
                 }
             }
         }
 
-        protected void GC()
+        protected void FinishWithStatus()
         {
-            YF();
+            Finish();
         }
 
-        protected void YF()
+        protected void Finish()
         {
-            SyncCompletedEventArgs i = VF(status);
+            SyncCompletedEventArgs args = CreateCompletedArgs(status);
 
-            GC(i);
+            Finish(args);
         }
 
-        public SyncCompletedEventArgs acp()
+        public SyncCompletedEventArgs CreateCompletedArgs()
         {
-            return VF(Status);
+            return CreateCompletedArgs(Status);
         }
 
-        public SyncCompletedEventArgs VF(bool succeeded)
+        public SyncCompletedEventArgs CreateCompletedArgs(bool succeeded)
         {
-            FGK i = !cancelled ? (!succeeded ? Status : FGK.Succeeded) : FGK.Cancelled;
+            AsyncTaskStatus completedStatus = !cancelled ? (!succeeded ? Status : AsyncTaskStatus.Succeeded) : AsyncTaskStatus.Cancelled;
 
-            return VF(i);
+            return CreateCompletedArgs(completedStatus);
         }
 
-        public SyncCompletedEventArgs VF(FGK completedStatus)
+        public SyncCompletedEventArgs CreateCompletedArgs(AsyncTaskStatus completedStatus)
         {
             if (cancelled)
             {
-                completedStatus = FGK.Cancelled;
+                completedStatus = AsyncTaskStatus.Cancelled;
             }
 
-            object i = null;
+            object resultValue = null;
 
             try
             {
-                i = DB;
+                resultValue = Result;
             }
             catch (Exception exception)
             {
@@ -564,16 +564,16 @@ namespace A
                 error = exception;
             }
 
-            SyncCompletedEventArgs syncCompletedEventArgs = new SyncCompletedEventArgs(this, userState, tag, i, completedStatus, RC, ErrorText, Error);
+            SyncCompletedEventArgs syncCompletedEventArgs = new SyncCompletedEventArgs(this, userState, tag, resultValue, completedStatus, ErrorCode, ErrorText, Error);
 
             return syncCompletedEventArgs;
         }
 
-        public void VF(SyncCompletedHandler callback, object userState)
+        public void AddCompletedCallback(SyncCompletedHandler callback, object userState)
         {
             if (callback == null) return;
 
-            lock (base.I)
+            lock (base.syncRoot)
             {
                 if (completionCallbacks.ContainsKey(callback) == false)
                 {
@@ -581,37 +581,37 @@ namespace A
                 }
             }
 
-            if (ou)
+            if (completed)
             {
                 callback.BeginInvoke(this,
-                    new SyncCompletedEventArgs(this, userState, Tag, DB, Status, errorCode, errorText, error), null, null);
+                    new SyncCompletedEventArgs(this, userState, Tag, Result, Status, errorCode, errorText, error), null, null);
             }
 
-            MF(callback);
+            OnHandlerAdded(callback);
         }
 
-        public void VF(SyncCompletedHandler callback)
+        public void RemoveCompletedCallback(SyncCompletedHandler callback)
         {
             if (callback == null)
             {
                 return;
             }
 
-            lock (base.I)
+            lock (base.syncRoot)
             {
                 Completed -= callback;
-                bool success = completionCallbacks.Remove(callback);
+                completionCallbacks.Remove(callback);
             }
         }
 
         /// <summary>
         /// 실행 결과 통지
         /// </summary>
-        public void ZF()
+        public void NotifyCompletedCallbacks()
         {
             Dictionary<SyncCompletedHandler, object> temp;
 
-            lock (base.I)
+            lock (base.syncRoot)
             {
                 temp = new Dictionary<SyncCompletedHandler, object>(completionCallbacks);
             }
@@ -620,7 +620,7 @@ namespace A
             {
                 if (handler.Key != null)
                 {
-                    handler.Key(this, new SyncCompletedEventArgs(this, handler.Value, Tag, DB, Status, errorCode, errorText, error));
+                    handler.Key(this, new SyncCompletedEventArgs(this, handler.Value, Tag, Result, Status, errorCode, errorText, error));
                 }
             }
         }
@@ -629,14 +629,14 @@ namespace A
 
         #region Properties
 
-        public FGK Status
+        public AsyncTaskStatus Status
         {
             get { return status; }
             protected set
             {
                 status = value;
 
-                if (value == FGK.Cancelled)
+                if (value == AsyncTaskStatus.Cancelled)
                 {
                     cancelled = true;
                 }
@@ -644,7 +644,7 @@ namespace A
         }
 
         [Obsolete]
-        public TaskCompletedStatus SC
+        public TaskCompletedStatus CompletedStatus
         {
             get { return SyncCompletedEventArgs.ToTaskCompletedStatus(status); }
             set { status = SyncCompletedEventArgs.FromTaskCompletedStatus(value); }
@@ -652,18 +652,18 @@ namespace A
 
         public bool IsSucceeded
         {
-            get { return status == FGK.Succeeded; }
+            get { return status == AsyncTaskStatus.Succeeded; }
             protected set
             {
                 if (value == true)
                 {
-                    status = FGK.Succeeded;
+                    status = AsyncTaskStatus.Succeeded;
                 }
                 else
                 {
-                    if (status == FGK.Succeeded || status == FGK.None)
+                    if (status == AsyncTaskStatus.Succeeded || status == AsyncTaskStatus.None)
                     {
-                        status = FGK.Failed;
+                        status = AsyncTaskStatus.Failed;
                     }
                 }
             }
@@ -671,7 +671,7 @@ namespace A
 
         public bool IsCompletedSuccessfully
         {
-            get { return ou && status == FGK.Succeeded; }
+            get { return completed && status == AsyncTaskStatus.Succeeded; }
         }
 
         public int Progress
@@ -679,7 +679,7 @@ namespace A
             get { return progress; }
         }
 
-        public bool AE
+        public bool IsAlive
         {
             get { return IsCancelled == false && IsCompleted == false; }
         }
@@ -692,7 +692,7 @@ namespace A
 
         public bool IsFailed
         {
-            get { return ou && status == FGK.Failed; }
+            get { return completed && status == AsyncTaskStatus.Failed; }
         }
 
         protected internal object Tag
@@ -706,7 +706,7 @@ namespace A
             get { return result; }
         }
 
-        public virtual object DB
+        public virtual object Result
         {
             get { return result; }
             set { result = value; }
@@ -718,7 +718,7 @@ namespace A
             set { errorText = value; }
         }
 
-        public int RC
+        public int ErrorCode
         {
             get { return errorCode; }
             set { errorCode = value; }
@@ -741,13 +741,13 @@ namespace A
             }
         }
 
-        public string XD
+        public string Key
         {
             get { return key; }
             protected set { key = value; }
         }
 
-        public EGK State
+        public AsyncTaskRunState State
         {
             get { return taskState; }
             protected set
@@ -755,7 +755,7 @@ namespace A
                 if (taskState != value)
                 {
                     taskState = value;
-                    QF(EventArgs.Empty);
+                    OnStateChanged(EventArgs.Empty);
                 }
             }
         }
@@ -778,7 +778,7 @@ namespace A
 
                 if (value != null)
                 {
-                    if (State == EGK.Running)
+                    if (State == AsyncTaskRunState.Running)
                         value(this, new CancelableProgressChangedEventArgs(Progress, null));
                 }
             }
@@ -795,17 +795,17 @@ namespace A
         {
             add
             {
-                lock (base.I)
+                lock (base.syncRoot)
                 {
                     asyncCompletedHandler = (IAsyncTaskCompletedEventHandler)Delegate.Combine(asyncCompletedHandler, value);
 
-                    if (ou == true)
+                    if (completed == true)
                     {
-                        if (value != null) value.BeginInvoke(this, acp(), null, null);
+                        if (value != null) value.BeginInvoke(this, CreateCompletedArgs(), null, null);
                     }
                 }
 
-                MF(value);
+                OnHandlerAdded(value);
             }
             remove
             {
@@ -833,15 +833,15 @@ namespace A
         {
             add
             {
-                lock (base.I)
+                lock (base.syncRoot)
                 {
                     syncCompletedHandler = (SyncCompletedHandler)Delegate.Combine(syncCompletedHandler, value);
 
-                    if (ou == true && value != null)
-                        value.BeginInvoke(this, acp(), null, null);
+                    if (completed == true && value != null)
+                        value.BeginInvoke(this, CreateCompletedArgs(), null, null);
                 }
 
-                MF(value);
+                OnHandlerAdded(value);
             }
             remove
             {
@@ -938,7 +938,7 @@ namespace A
             add
             {
                 stepChangedHandler = (IAsyncTaskStepEventHandler)Delegate.Combine(stepChangedHandler, value);
-                VF(value);
+                NotifyStep(value);
             }
             remove
             {

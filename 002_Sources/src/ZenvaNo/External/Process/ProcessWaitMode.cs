@@ -1,17 +1,17 @@
 namespace A
 {
     /// <summary>
-    /// How a process task (UTK) follows its process.
+    /// How a process task (<see cref="ProcessTask"/>) follows its process.
     /// </summary>
-    public enum VTK
+    public enum ProcessWaitMode
     {
         /// <summary>
         /// Returns while the process runs.
         /// </summary>
-        Z = 1,
+        NoWait = 1,
         /// <summary>
         /// Waits for the process to exit.
         /// </summary>
-        AB = 2
+        WaitForExit = 2
     }
 }

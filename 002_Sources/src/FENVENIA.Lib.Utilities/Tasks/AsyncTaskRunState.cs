@@ -3,7 +3,7 @@ namespace A
     /// <summary>
     /// The state of a task.
     /// </summary>
-    public enum EGK
+    public enum AsyncTaskRunState
     {
         Created,
         Waiting,

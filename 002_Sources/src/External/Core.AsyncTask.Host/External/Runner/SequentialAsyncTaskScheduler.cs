@@ -5,7 +5,7 @@ using ZALRELIN.Device;
 
 namespace A
 {
-    public class VUK : IAsyncTaskScheduler
+    public class SequentialAsyncTaskScheduler : IAsyncTaskScheduler
     {
         private Queue<ISchedulableAsyncTask> queue;
         private ISchedulableAsyncTask current;
@@ -14,13 +14,13 @@ namespace A
         private volatile bool executing = false; // Set while a task is being executed
         private volatile bool scheduled = false; // Set while an execution is queued
 
-        public VUK()
+        public SequentialAsyncTaskScheduler()
         {
         }
 
         #region IAsyncTaskScheduler Members
 
-        public void AB()
+        public void CancelAll()
         {
             lock (sync)
             {
@@ -39,16 +39,16 @@ namespace A
             }
         }
 
-        public void BB()
+        public void Suspend()
         {
             suspendCount++;
         }
 
-        public bool CB()
+        public bool Resume()
         {
             suspendCount--;
 
-            return suspendCount == 0 && EB(false);
+            return suspendCount == 0 && RunNext(false);
         }
 
         public void CancelCurrent()
@@ -67,12 +67,12 @@ namespace A
         /// <summary>
         /// Add required task to queue
         /// </summary>
-        public bool Add(ISchedulableAsyncTask I)
+        public bool Add(ISchedulableAsyncTask task)
         {
             bool queued;
 
             queued = false;
-            if (!I.IsCancelled)
+            if (!task.IsCancelled)
             {
                 lock (sync)
                 {
@@ -80,14 +80,14 @@ namespace A
                     // to claim it then it is treating
                     // us directly as a thread, so
                     // bail out.
-                    if (I.AddToSchedule(this))
+                    if (task.AddToSchedule(this))
                     {
                         if (queue == null)
                         {
                             queue = new Queue<ISchedulableAsyncTask>();
                         }
 
-                        queue.Enqueue(I);
+                        queue.Enqueue(task);
                         queued = true;
                     }
                 }
@@ -99,7 +99,7 @@ namespace A
         /// <summary>
         /// Remove required task from queue
         /// </summary>
-        public bool Remove(ISchedulableAsyncTask I)
+        public bool Remove(ISchedulableAsyncTask task)
         {
             bool removed;
             ISchedulableAsyncTask[] items;
@@ -114,10 +114,10 @@ namespace A
                         items = queue.ToArray();
                         queue.Clear();
 
-                        foreach (ISchedulableAsyncTask to in items)
+                        foreach (ISchedulableAsyncTask item in items)
                         {
-                            if (to != I)
-                                queue.Enqueue(to);
+                            if (item != task)
+                                queue.Enqueue(item);
                         }
 
                         removed = items.Length > queue.Count;
@@ -128,42 +128,42 @@ namespace A
             return removed;
         }
 
-        public I Find<I>(Predicate<I> x) where I : class, ISchedulableAsyncTask
+        public T Find<T>(Predicate<T> match) where T : class, ISchedulableAsyncTask
         {
             lock (sync)
             {
-                I result;
+                T result;
 
-                result = current as I;
+                result = current as T;
                 if (result != null)
                 {
-                    if (x(result))
+                    if (match(result))
                         return result;
                 }
 
                 if (queue != null)
                 {
-                    foreach (ISchedulableAsyncTask to in queue)
+                    foreach (ISchedulableAsyncTask item in queue)
                     {
-                        result = to as I;
-                        if (result != null && x(result))
+                        result = item as T;
+                        if (result != null && match(result))
                             return result;
                     }
                 }
             }
 
-            return (I)null;
+            return null;
         }
 
-        public bool Run(ISchedulableAsyncTask I)
+        public bool Run(ISchedulableAsyncTask task)
         {
             bool queued;
 
-            queued = this.Add(I);
+            queued = this.Add(task);
             if (queued)
             {
                 if (suspendCount == 0)
-                    EB(false);
+                    RunNext(false);
             }
 
             return queued;
@@ -172,7 +172,7 @@ namespace A
         /// <summary>
         /// Post event to try to kick off the processing of the queue, if needed.
         /// </summary>
-        private void Schedule(bool I)
+        private void Schedule(bool runSync)
         {
             lock (sync)
             {
@@ -180,7 +180,7 @@ namespace A
                 {
                     scheduled = true;
 
-                    ThreadPool.QueueUserWorkItem(RunQueue, I);
+                    ThreadPool.QueueUserWorkItem(RunQueue, runSync);
                 }
             }
         }
@@ -188,7 +188,7 @@ namespace A
         /// <summary>
         /// Asynchronous execution of queued tasks
         /// </summary>
-        private void RunQueue(object I)
+        private void RunQueue(object state)
         {
             lock (sync)
             {
@@ -216,14 +216,14 @@ namespace A
             {
                 do
                 {
-                    ISchedulableAsyncTask to;
+                    ISchedulableAsyncTask item;
 
-                    to = null;
+                    item = null;
                     lock (sync)
                     {
                         if (queue != null && queue.Count > 0)
                         {
-                            to = queue.Dequeue();
+                            item = queue.Dequeue();
                         }
                         else
                         {
@@ -231,16 +231,16 @@ namespace A
                         }
                     }
 
-                    if (to != null)
+                    if (item != null)
                     {
-                        if (!to.IsCancelled)
+                        if (!item.IsCancelled)
                         {
                             lock (sync)
                             {
-                                current = to;
+                                current = item;
                             }
 
-                            to.StartByScheduler(this, true);
+                            item.StartByScheduler(this, true);
 
                             lock (sync)
                             {
@@ -267,7 +267,7 @@ namespace A
         /// <remarks>
         /// Queues the execution of the first task.
         /// </remarks>
-        public bool EB(bool I)
+        public bool RunNext(bool runSync)
         {
             bool queued;
 
@@ -278,13 +278,13 @@ namespace A
 
             if (queued)
             {
-                if (I)
+                if (runSync)
                 {
                     RunQueue(null);
                 }
                 else
                 {
-                    Schedule(I);
+                    Schedule(runSync);
                 }
             }
 
@@ -297,7 +297,7 @@ namespace A
         /// <remarks>
         /// Queues the execution of the first task.
         /// </remarks>
-        public void TaskCompleted(ISchedulableAsyncTask I)
+        public void TaskCompleted(ISchedulableAsyncTask task)
         {
             RunQueue(null);
         }

@@ -3,7 +3,7 @@ namespace A
     /// <summary>
     /// The completed status of a task.
     /// </summary>
-    public enum FGK
+    public enum AsyncTaskStatus
     {
         None,
         Succeeded,

@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace A
 {
-    public class NTK
+    public class PostponableTimer
     {
         #region Fields
         private Timer timer;
@@ -16,7 +16,7 @@ namespace A
 
         #region Constructor
 
-        public NTK(int ms, WaitCallback callback, object userState)
+        public PostponableTimer(int ms, WaitCallback callback, object userState)
         {
             if (ms <= 0)
             {
@@ -54,13 +54,13 @@ namespace A
         /// 비동기 작업을 정지합니다.
         /// 중지 후 재개 기능을 제공하지 않습니다.
         /// </summary>
-        public void Z()
+        public void Stop()
         {
             skipNext = true;
             DisposeTimer();
         }
 
-        public void AB()
+        public void Postpone()
         {
             skipNext = true;
         }
@@ -72,7 +72,7 @@ namespace A
         {
             if (!skipNext)
             {
-                Z();
+                Stop();
                 InvokeCallback();
             }
 

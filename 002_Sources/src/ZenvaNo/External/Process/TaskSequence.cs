@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Implements concurrenct execution of a set of tasks.
     /// </summary>
-    public class RUK : AsyncTask, IMultiAsyncTask
+    public class TaskSequence : AsyncTask, IMultiAsyncTask
     {
         private int completedCount;
 
@@ -20,8 +20,8 @@ namespace A
         /// <summary>
         /// Constructs a default instance
         /// </summary>
-        public RUK(SyncCompletedHandler I, object Z)
-            : base(I, Z)
+        public TaskSequence(SyncCompletedHandler completed, object userState)
+            : base(completed, userState)
         {
             tasks = new List<IAsyncTask>();
         }
@@ -29,53 +29,53 @@ namespace A
         /// <summary>
         /// Constructs a configured instance
         /// </summary>
-        public RUK(SyncCompletedHandler I, IAsyncTaskCompletedEventHandler Z, object AB)
-            : this(I, AB)
+        public TaskSequence(SyncCompletedHandler completed, IAsyncTaskCompletedEventHandler asyncCompleted, object userState)
+            : this(completed, userState)
         {
-            asyncCompleted = Z;
+            this.asyncCompleted = asyncCompleted;
         }
 
         /// <summary>
         /// Constructs a configured instance
         /// </summary>
-        public RUK(SyncCompletedHandler I, SyncItemCompletedHandler Z, object AB)
-            : this(I, AB)
+        public TaskSequence(SyncCompletedHandler completed, SyncItemCompletedHandler itemCompleted, object userState)
+            : this(completed, userState)
         {
-            itemCompleted = Z;
+            this.itemCompleted = itemCompleted;
         }
 
         /// <summary>
         /// Constructs a configured instance
         /// </summary>
-        public RUK(SyncCompletedHandler I, SyncCompletedHandler Z, SyncItemCompletedHandler AB, object BB)
-            : this((SyncCompletedHandler)Delegate.Combine(I, Z), BB)
+        public TaskSequence(SyncCompletedHandler completed, SyncCompletedHandler otherCompleted, SyncItemCompletedHandler itemCompleted, object userState)
+            : this((SyncCompletedHandler)Delegate.Combine(completed, otherCompleted), userState)
         {
-            itemCompleted = AB;
+            this.itemCompleted = itemCompleted;
         }
 
         /// <summary>
         /// Adds a task to the list
         /// </summary>
-        public void VF(IAsyncTask I)
+        public void Add(IAsyncTask task)
         {
-            if (I != null)
+            if (task != null)
             {
-                tasks.Add(I);
+                tasks.Add(task);
             }
         }
 
         /// <summary>
         /// Adds a set of task to the list
         /// </summary>
-        public void VF(ICollection<IAsyncTask> I)
+        public void Add(ICollection<IAsyncTask> tasks)
         {
-            if (I != null)
+            if (tasks != null)
             {
-                tasks.AddRange(I);
+                this.tasks.AddRange(tasks);
             }
         }
 
-        public void VF()
+        public void Clear()
         {
             tasks.Clear();
         }
@@ -83,17 +83,17 @@ namespace A
         public override void Cancel()
         {
             base.Cancel();
-            WF();
+            CancelTasks();
         }
 
         /// <summary>
         /// Cancels all the tasks
         /// </summary>
-        public void WF()
+        public void CancelTasks()
         {
             List<IAsyncTask> items;
 
-            base.VF();
+            base.LockCancel();
 
             items = tasks;
             if (items != null)
@@ -108,18 +108,18 @@ namespace A
         /// <summary>
         /// Runs the set of tasks
         /// </summary>
-        protected override bool OnWork(object I)
+        protected override bool OnWork(object state)
         {
-            bool x;
-            int l;
+            bool result;
+            int count;
             Queue<IAsyncTask> queue;
             double sharedRunCount;
             double fairTimeShare;
 
-            x = true;
+            result = true;
 
             // Get number of runners
-            l = tasks.Count;
+            count = tasks.Count;
 
             queue = new Queue<IAsyncTask>(tasks);
 
@@ -132,27 +132,27 @@ namespace A
             }
 
             completedCount = 0;
-            while (AE && queue.Count > 0)
+            while (IsAlive && queue.Count > 0)
             {
-                IAsyncTask to;
+                IAsyncTask task;
 
-                to = queue.Dequeue();
+                task = queue.Dequeue();
 
                 // Add monitor for called completion events
-                to.Completed += (sender, e) => UF(sender, new SyncItemCompletedEventArgs(e, default(SyncItemAction)));
+                task.Completed += (sender, e) => OnItemCompleted(sender, new SyncItemCompletedEventArgs(e, default(SyncItemAction)));
 
-                ((IAsyncTaskEvents)to).AsyncCompleted += new IAsyncTaskCompletedEventHandler(UF);
+                ((IAsyncTaskEvents)task).AsyncCompleted += new IAsyncTaskCompletedEventHandler(OnItemAsyncCompleted);
 
                 bool flag;
 
-                flag = ExecuteTask(to, fairTimeShare);
+                flag = ExecuteTask(task, fairTimeShare);
                 if (flag)
                     completedCount++;
 
-                x &= flag;
+                result &= flag;
             }
 
-            return x;
+            return result;
         }
 
         /// <summary>
@@ -176,40 +176,40 @@ namespace A
         {
             get
             {
-                int ir;
+                int count;
 
-                ir = 0;
+                count = 0;
                 foreach (IAsyncTask item in tasks)
                 {
                     if (item.IsFailed)
                     {
-                        ir++;
+                        count++;
                     }
                 }
 
-                return ir;
+                return count;
             }
         }
 
-        protected virtual void UF(object I, IAsyncTaskCompletedEventArgs Z)
+        protected virtual void OnItemAsyncCompleted(object sender, IAsyncTaskCompletedEventArgs e)
         {
             IAsyncTaskCompletedEventHandler asyncComplete;
 
             asyncComplete = asyncCompleted;
             if (asyncComplete != null)
             {
-                asyncComplete(I, Z);
+                asyncComplete(sender, e);
             }
         }
 
-        protected virtual void UF(object I, SyncItemCompletedEventArgs Z)
+        protected virtual void OnItemCompleted(object sender, SyncItemCompletedEventArgs e)
         {
             SyncItemCompletedHandler syncItem;
 
             syncItem = itemCompleted;
             if (syncItem != null)
             {
-                syncItem(I, Z);
+                syncItem(sender, e);
             }
         }
 

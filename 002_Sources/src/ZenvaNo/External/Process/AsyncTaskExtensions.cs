@@ -2,17 +2,17 @@ using ZALRELIN.Device;
 
 namespace A
 {
-    public static class QUK
+    public static class AsyncTaskExtensions
     {
         /// <summary>
         /// Gets the result, if any, of the
         /// task
         /// </summary>
-        public static object I(this IAsyncTask I, int Z)
+        public static object GetResult(this IAsyncTask task, int ms)
         {
             IAsyncTaskCompletedEventArgs result;
 
-            result = I.WaitResult(Z);
+            result = task.WaitResult(ms);
 
             return result.Result;
         }
@@ -22,11 +22,11 @@ namespace A
         /// Returns zero if no task exists or the task
         /// does not have a error code
         /// </summary>
-        public static int acw(this IAsyncTask I, int Z)
+        public static int GetErrorCode(this IAsyncTask task, int ms)
         {
             IAsyncTaskCompletedEventArgs result;
 
-            result = I.WaitResult(Z);
+            result = task.WaitResult(ms);
 
             return result.ErrorCode;
         }

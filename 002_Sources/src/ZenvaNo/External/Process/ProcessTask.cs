@@ -14,11 +14,11 @@ namespace A
     /// Implements running a asynchronous command
     /// </summary>
     /// <remarks>Can also wrap a existing long running process</remarks>
-    public partial class UTK : AsyncTask, ZFK, IAsyncTask, IDisposable
+    public partial class ProcessTask : AsyncTask, IProcessTask, IAsyncTask, IDisposable
     {
         private int exitCode = -1;
 
-        protected ProcessStartInfo rr;
+        protected ProcessStartInfo startInfo;
 
         private Process runningProcess;
         private string output;
@@ -34,14 +34,14 @@ namespace A
         private StringBuilder errorBuilder;
         private StringBuilder outputBuilder;
 
-        protected VTK rz;
+        protected ProcessWaitMode waitMode;
 
         private AsyncTaskReadLineEventHandler readLineHandler;
 
         /// <summary>
         /// event raised for progress lines
         /// </summary>
-        public event AsyncTaskReadLineEventHandler WD
+        public event AsyncTaskReadLineEventHandler ReadLine
         {
             add
             {
@@ -57,19 +57,19 @@ namespace A
         /// <summary>
         /// Constructs a task that runs the process and waits for it to exit
         /// </summary>
-        public UTK(ProcessStartInfo I, SyncCompletedHandler Z, object AB)
-            : this(I, VTK.AB, Z, AB)
+        public ProcessTask(ProcessStartInfo startInfo, SyncCompletedHandler completed, object userState)
+            : this(startInfo, ProcessWaitMode.WaitForExit, completed, userState)
         {
         }
 
         /// <summary>
         /// Constructs a task that runs the process
         /// </summary>
-        public UTK(ProcessStartInfo I, VTK Z, SyncCompletedHandler AB, object BB)
-            : base(AB, BB)
+        public ProcessTask(ProcessStartInfo startInfo, ProcessWaitMode waitMode, SyncCompletedHandler completed, object userState)
+            : base(completed, userState)
         {
-            rr = I;
-            rz = Z;
+            this.startInfo = startInfo;
+            this.waitMode = waitMode;
         }
 
         /// <summary>
@@ -77,12 +77,12 @@ namespace A
         ///Not very useful as the instance is only capable of providing the name of the process and killing it, if it still exists.             
         ///It is not capable of obtaining process statistics.
         /// </summary>
-        public UTK(Process I, VTK Z, SyncCompletedHandler AB, object BB)
-            : base(AB, BB)
+        public ProcessTask(Process process, ProcessWaitMode waitMode, SyncCompletedHandler completed, object userState)
+            : base(completed, userState)
         {
-            rr = I.StartInfo;
-            runningProcess = I;
-            rz = Z;
+            startInfo = process.StartInfo;
+            runningProcess = process;
+            this.waitMode = waitMode;
         }
 
         /// <summary>
@@ -96,10 +96,10 @@ namespace A
             }
         }
 
-        protected override void Z(bool I)
+        protected override void Dispose(bool disposing)
         {
             CloseReaders();
-            base.Z(I);
+            base.Dispose(disposing);
         }
 
         public override void Cancel()
@@ -111,32 +111,32 @@ namespace A
 
         private bool RedirectOutput()
         {
-            bool x;
+            bool redirect;
 
-            x = false;
-            if (string.IsNullOrEmpty(rr.Verb))
+            redirect = false;
+            if (string.IsNullOrEmpty(startInfo.Verb))
             {
-                rr.UseShellExecute = false;
-                rr.RedirectStandardOutput = true;
-                rr.RedirectStandardError = true;
-                x = true;
+                startInfo.UseShellExecute = false;
+                startInfo.RedirectStandardOutput = true;
+                startInfo.RedirectStandardError = true;
+                redirect = true;
             }
 
-            return x;
+            return redirect;
         }
 
         /// <summary>
         /// Kills the process
         /// </summary>
         /// <remarks>Also kills process if a wrapper instance</remarks>
-        public void Kill(bool I)
+        public void Kill(bool kill)
         {
             Process process;
 
             process = runningProcess;
             if (process != null)
             {
-                if (I)
+                if (kill)
                 {
                     if (!exited)
                     {
@@ -161,7 +161,7 @@ namespace A
         /// <summary>
         /// Waits until the process raises the exit event
         /// </summary>
-        public bool WaitForExitEvent(int I)
+        public bool WaitForExitEvent(int ms)
         {
             Sleep(500);
             return true;
@@ -170,23 +170,23 @@ namespace A
         /// <summary>
         /// Synchronous wait
         /// </summary>
-        public bool WaitForExit(int I)
+        public bool WaitForExit(int ms)
         {
-            return runningProcess.WaitForExit(I);
+            return runningProcess.WaitForExit(ms);
         }
 
         /// <summary>
         /// Starts the process
         /// </summary>
-        protected virtual Process IB(ProcessStartInfo I)
+        protected virtual Process StartProcess(ProcessStartInfo startInfo)
         {
-            return Process.Start(I);
+            return Process.Start(startInfo);
         }
 
         /// <summary>
         /// Event to allow started progress to be manipulate, for example keyboard input
         /// </summary>
-        protected virtual void VC()
+        protected virtual void OnProcessStarted()
         {
         }
 
@@ -294,7 +294,7 @@ namespace A
 
                 streamReader = runningProcess.StandardOutput;
 
-                while (AE)
+                while (IsAlive)
                 {
                     if (streamReader.BaseStream.CanRead && (line = streamReader.ReadLine()) != null)
                     {
@@ -328,7 +328,7 @@ namespace A
 
                 streamReader = runningProcess.StandardError;
 
-                while (AE)
+                while (IsAlive)
                 {
                     if (streamReader.BaseStream.CanRead && (line = streamReader.ReadLine()) != null)
                     {
@@ -355,7 +355,7 @@ namespace A
         /// <summary>
         /// Starts the process and processes events depending on the synchronous method
         /// </summary>
-        protected override bool OnWork(object I)
+        protected override bool OnWork(object state)
         {
             Process process;
 
@@ -366,9 +366,9 @@ namespace A
                 outputBuilder = new StringBuilder();
 
                 redirected = RedirectOutput();
-                processName = Path.GetFileName(rr.FileName);
+                processName = Path.GetFileName(startInfo.FileName);
 
-                process = IB(rr);
+                process = StartProcess(startInfo);
                 runningProcess = process;
 
                 if (redirected)
@@ -377,12 +377,12 @@ namespace A
                     StartErrorReader();
                 }
 
-                VC();
+                OnProcessStarted();
             }
 
-            switch (rz)
+            switch (waitMode)
             {
-                case VTK.AB:
+                case ProcessWaitMode.WaitForExit:
                     runningProcess.EnableRaisingEvents = true;
 
                     // Blocking wait for exit event
@@ -401,7 +401,7 @@ namespace A
 					while(!flag);
 
                     break;
-                case VTK.Z:
+                case ProcessWaitMode.NoWait:
                     // Asynchronous issuance of event
                     Sleep(500);
                     break;
@@ -413,9 +413,9 @@ namespace A
                 // Normal exit
                 if (!IsCancelled && !IsCompleted)
                 {
-                    switch (rz)
+                    switch (waitMode)
                     {
-                        case VTK.AB:
+                        case ProcessWaitMode.WaitForExit:
                             JoinReaders();
                             break;
                     }
@@ -428,7 +428,7 @@ namespace A
                 {
                     error = new Win32Exception(errorCode);
 
-                    RC = errorCode;
+                    ErrorCode = errorCode;
                     ErrorText = error.Message;
                 }
             }
@@ -461,9 +461,9 @@ namespace A
         /// <summary>
         /// Protected event raiser of sync complete event, allowing change from subclasses.
         /// </summary>
-        protected override void HB(SyncCompletedEventArgs I)
+        protected override void OnCompleted(SyncCompletedEventArgs e)
         {
-            base.HB(I);
+            base.OnCompleted(e);
 
             // Need to run here as we are not
             // processing.
@@ -474,36 +474,36 @@ namespace A
             }
         }
 
-        private void RaiseReadLine(string I)
+        private void RaiseReadLine(string line)
         {
             AsyncTaskReadLineEventArgs eventArgs;
 
-            if (!string.IsNullOrEmpty(I))
+            if (!string.IsNullOrEmpty(line))
             {
-                eventArgs = new AsyncTaskReadLineEventArgs(this, null, false, AsyncState, I);
+                eventArgs = new AsyncTaskReadLineEventArgs(this, null, false, AsyncState, line);
 
-                EB(eventArgs);
+                OnReadLine(eventArgs);
             }
         }
 
         /// <summary>
         /// Fires the read line event
         /// </summary>
-        protected virtual void EB(AsyncTaskReadLineEventArgs I)
+        protected virtual void OnReadLine(AsyncTaskReadLineEventArgs e)
         {
             AsyncTaskReadLineEventHandler readLine;
 
             readLine = this.readLineHandler;
             if (readLine != null)
             {
-                readLine(this, I);
+                readLine(this, e);
             }
         }
 
         /// <summary>
         /// Standard output of the process
         /// </summary>
-        public override object DB
+        public override object Result
         {
             get
             {

@@ -4,24 +4,24 @@ using System.Threading;
 namespace A
 {
     /// <summary>
-    /// The base of tasks (see <see cref="KTK"/>): a lock, the completed flag, the user state and the wait handle.
+    /// The base of tasks (see <see cref="AsyncTaskBase"/>): a lock, the completed flag, the user state and the wait handle.
     /// </summary>
-    public abstract class TSK : IAsyncResult, IDisposable
+    public abstract class AsyncResultBase : IAsyncResult, IDisposable
     {
         /// <summary>
         /// The lock of the task's state.
         /// </summary>
-        internal readonly object I = new object();
+        internal readonly object syncRoot = new object();
 
         /// <summary>
         /// Set when the task completes (created on first use).
         /// </summary>
-        internal ManualResetEvent ot;
+        internal ManualResetEvent completedEvent;
 
         /// <summary>
         /// Whether the task has completed.
         /// </summary>
-        internal volatile bool ou;
+        internal volatile bool completed;
 
         /// <summary>
         /// The user state given to the task.
@@ -37,13 +37,13 @@ namespace A
         {
             get
             {
-                lock (I)
+                lock (syncRoot)
                 {
-                    if (ot == null)
+                    if (completedEvent == null)
                     {
-                        ot = new ManualResetEvent(ou);
+                        completedEvent = new ManualResetEvent(completed);
                     }
-                    return ot;
+                    return completedEvent;
                 }
             }
         }
@@ -55,23 +55,23 @@ namespace A
 
         public bool IsCompleted
         {
-            get { return ou; }
+            get { return completed; }
         }
 
         public void Dispose()
         {
-            Z(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
         /// <summary>
         /// Releases the task's resources.
         /// </summary>
-        protected virtual void Z(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
-            if (disposing && ot != null)
+            if (disposing && completedEvent != null)
             {
-                ot.Close();
+                completedEvent.Close();
             }
         }
     }

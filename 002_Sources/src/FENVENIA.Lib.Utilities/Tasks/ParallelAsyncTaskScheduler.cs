@@ -7,7 +7,7 @@ using ZALRELIN.Device;
 
 namespace A
 {
-    public class JTK : IParallelAsyncTaskScheduler, IAsyncTaskScheduler // QueueManager
+    public class ParallelAsyncTaskScheduler : IParallelAsyncTaskScheduler, IAsyncTaskScheduler // QueueManager
     {
         #region Fields
 
@@ -25,7 +25,7 @@ namespace A
 
         #region Constructors
 
-        public JTK(int maxThreadCount)
+        public ParallelAsyncTaskScheduler(int maxThreadCount)
         {
             this.maxThreadCount = maxThreadCount;
         }
@@ -35,7 +35,7 @@ namespace A
 
         #region Methods
 
-        public void AB()
+        public void CancelAll()
         {
             lock (syncRoot)
             {
@@ -54,22 +54,22 @@ namespace A
             }
         }
 
-        public void BB()
+        public void Suspend()
         {
             massTaskDepth++;
         }
 
-        public bool CB()
+        public bool Resume()
         {
             massTaskDepth--;
             if (massTaskDepth == 0)
             {
-                return EB(false);
+                return RunNext(false);
             }
             return false;
         }
 
-        public void IB()
+        public void CancelRunning()
         {
             lock (syncRoot)
             {
@@ -118,11 +118,11 @@ namespace A
 
                     waitingQueue.Clear();
 
-                    foreach (var v in items)
+                    foreach (var queued in items)
                     {
-                        if (v != item)
+                        if (queued != item)
                         {
-                            waitingQueue.Enqueue(v);
+                            waitingQueue.Enqueue(queued);
                         }
                     }
 
@@ -133,7 +133,7 @@ namespace A
             return result;
         }
 
-        public T IB<T>(Predicate<T> match) where T : class, ISchedulableAsyncTask
+        public T Find<T>(Predicate<T> match) where T : class, ISchedulableAsyncTask
         {
             lock (syncRoot)
             {
@@ -186,7 +186,7 @@ namespace A
 
                     if (massTaskDepth == 0)
                     {
-                        result = EB(false);
+                        result = RunNext(false);
                     }
                 }
             }
@@ -194,7 +194,7 @@ namespace A
             return result;
         }
 
-        public bool EB(bool runSync)
+        public bool RunNext(bool runSync)
         {
             if (isRunningNext || massTaskDepth != 0)
             {
@@ -270,7 +270,7 @@ namespace A
                 Interlocked.Decrement(ref runningCount);
             }
 
-            bool next = EB(false);
+            RunNext(false);
         }
 
         #endregion
@@ -293,9 +293,9 @@ namespace A
 
                 if (value != maxThreadCount)
                 {
-                    var v = Interlocked.Exchange(ref maxThreadCount, value);
+                    Interlocked.Exchange(ref maxThreadCount, value);
 
-                    var next = EB(false);
+                    RunNext(false);
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace A {
     /// <summary>
     /// D7を使用し、ダウンロード行うクラス
     /// </summary>
-    public class OTK : AsyncTask, IDownloadFileTask, ISchedulableAsyncTask, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable {
+    public class DownloadFileTask : AsyncTask, IDownloadFileTask, ISchedulableAsyncTask, IAsyncTask, IAsyncResult, IAsyncTaskEvents, ISyncTaskEvents, IDisposable {
         private const string ContentDispositionHeader = "Content-Disposition"; 
 
         private const string FileNameKey = "filename="; 
@@ -65,18 +65,18 @@ namespace A {
         private WebResponse m_response; 
 
         /// <summary>
-        /// <see cref="OTK"/>クラスの新しいインスタンスを初期化します。
+        /// <see cref="DownloadFileTask"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
         /// <param name="path">ダウンロード先のパス(ファイルも含む)</param>
         /// <param name="url">ダウンロードを行う先のURL</param>
         /// <param name="referer">ブラウザなどの参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OTK(string path, string url, string referer, DownloadFileExistBehavior mode, object sender) : this(Path.GetDirectoryName(path), Path.GetFileName(path), url, referer, mode, sender) {
+        public DownloadFileTask(string path, string url, string referer, DownloadFileExistBehavior mode, object sender) : this(Path.GetDirectoryName(path), Path.GetFileName(path), url, referer, mode, sender) {
         }
 
         /// <summary>
-        /// <see cref="OTK"/>クラスの新しいインスタンスを初期化します。
+        /// <see cref="DownloadFileTask"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
         /// <param name="folder">ダウンロード先のフォルダ</param>
         /// <param name="vfile">ダウンロード後のファイルの名前</param>
@@ -84,7 +84,7 @@ namespace A {
         /// <param name="referer">ブラウザなどの参照先</param>
         /// <param name="mode">保存モード</param>
         /// <param name="sender">イベント送信先</param>
-        public OTK(string folder, string vfile, string url, string referer, DownloadFileExistBehavior mode, object sender) {
+        public DownloadFileTask(string folder, string vfile, string url, string referer, DownloadFileExistBehavior mode, object sender) {
             m_folder = folder;
             m_virtualFile = vfile;
             m_url = url;
@@ -141,7 +141,7 @@ namespace A {
         /// このインスタンスの非同期操作を開始します。
         /// </summary>
         public void Start() {
-            if (State == EGK.Completed) {
+            if (State == AsyncTaskRunState.Completed) {
                 Reset();
             }
 
@@ -182,7 +182,7 @@ namespace A {
                 if (request as HttpWebRequest != null) {
                     // HTTPで使う場合
                     HttpWebResponse response;
-                    response = VF(request as HttpWebRequest);
+                    response = GetHttpResponse(request as HttpWebRequest);
                     if (response != null) {
                         m_response = response;
                         try {
@@ -236,7 +236,7 @@ namespace A {
 
                 } else {
                     WebResponse response;
-                    response = TF(request);
+                    response = GetResponse(request);
                     try {
                         string path = BuildLocalPath();
                         if (EnsureDirectory(path)) {
@@ -279,10 +279,10 @@ namespace A {
             return fileName;
         }
 
-        protected HttpWebResponse act(string location) {
+        protected HttpWebResponse GetRedirectedResponse(string location) {
             WebRequest request;
             request = WebRequest.Create(location);
-            return VF(request as HttpWebRequest);
+            return GetHttpResponse(request as HttpWebRequest);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace A {
         /// </summary>
         /// <param name="request">リクエスト</param>
         /// <returns>リクエストのレスポンス</returns>
-        protected HttpWebResponse VF(HttpWebRequest request) {
+        protected HttpWebResponse GetHttpResponse(HttpWebRequest request) {
             HttpWebResponse response;
             response = null;
             // ファイルのサイズが同じだった場合
@@ -339,7 +339,7 @@ namespace A {
 
                 m_request = request;
                 // リクエストを返す
-                response = (TF(request) as HttpWebResponse);
+                response = (GetResponse(request) as HttpWebResponse);
                 if (IsSucceeded) {
                     if (response.ContentType != null) {
                         if (response.ContentType.Contains("text/html")) {
@@ -374,7 +374,7 @@ namespace A {
                         string location;
                         location = response.GetResponseHeader("Location");
                         response.Close();
-                        return act(location);
+                        return GetRedirectedResponse(location);
                     default:
                         // non 200 OK
                         // これは駄目だ
@@ -420,7 +420,7 @@ namespace A {
             return response;
         }
 
-        protected virtual WebResponse TF(WebRequest request) {
+        protected virtual WebResponse GetResponse(WebRequest request) {
             WebResponse response;
             response = request.GetResponse();
             return response;
@@ -592,7 +592,7 @@ namespace A {
 
                 File.SetCreationTime(m_tempPath, lastModified);
                 File.SetLastWriteTime(m_tempPath, lastModified);
-                if (AE) {
+                if (IsAlive) {
                     // 自動で正規化できる可能性がある余地があるので対策
                     if (!File.Exists(path) || FileSystemHelper.DeleteFile(path)) {
                         File.Move(m_tempPath, path);
@@ -924,7 +924,7 @@ namespace A {
         /// <summary>
         /// ダウンロード開始時刻を取得します。
         /// </summary>
-        public DateTime GF {
+        public DateTime StartTime {
             get {
                 return m_startTime;
             }
@@ -988,7 +988,7 @@ namespace A {
     /// <summary>
     /// Waffleを用いたダウンロードをまとめます。
     /// </summary>
-    public static class PTK {
+    public static class DownloadHelper {
         /// <summary>
         /// ダウンロードタスクを作成します。
         /// </summary>
@@ -997,9 +997,9 @@ namespace A {
         /// <param name="mode">ファイルが重複したときの処理</param>
         /// <param name="sender">このタスクを行う場所</param>
         /// <remarks></remarks>
-        public static IDownloadFileTask VF(string folder, string url, DownloadFileExistBehavior mode, object sender) {
+        public static IDownloadFileTask AddDownload(string folder, string url, DownloadFileExistBehavior mode, object sender) {
             IDownloadFileTask task;
-            task = QTK.ri.Tasks.Add(folder, PTK.VF(url), url, string.Empty, mode, sender);
+            task = DownloadServices.Instance.Tasks.Add(folder, DownloadHelper.GetFileName(url), url, string.Empty, mode, sender);
             return task;
         }
 
@@ -1008,7 +1008,7 @@ namespace A {
         /// </summary>
         /// <param name="url">URL</param>
         /// <returns>ダウンロード後のファイルの名前</returns>
-        public static string VF(string url) {
+        public static string GetFileName(string url) {
             if (!string.IsNullOrEmpty(url)) {
                 try {
                     string fileName;
@@ -1031,42 +1031,42 @@ namespace A {
             return string.Empty;
         }
 
-        public static string VF(string url, string folder) {
-            return Path.Combine(folder, PTK.VF(url));
+        public static string GetFilePath(string url, string folder) {
+            return Path.Combine(folder, DownloadHelper.GetFileName(url));
         }
     }
 
     /// <summary>
     /// ダウンロードタスクを操作するための機能を提供し、設定するクラスです。
     /// </summary>
-    public class QTK : IDownloadServices {
-        public static readonly QTK ri = new QTK();
+    public class DownloadServices : IDownloadServices {
+        public static readonly DownloadServices Instance = new DownloadServices();
 
-        private RTK m_queue; 
+        private DownloadFileTaskCollection m_queue; 
 
         private IParallelAsyncTaskScheduler m_runner; 
 
         /// <summary>
-        /// <see cref="QTK"/>クラスの新しいインスタンスを初期化します。
+        /// <see cref="DownloadServices"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
-        public QTK() {
-            m_runner = new JTK(5);
-            m_queue = new RTK(this);
+        public DownloadServices() {
+            m_runner = new ParallelAsyncTaskScheduler(5);
+            m_queue = new DownloadFileTaskCollection(this);
         }
 
-        public void DB(IDownloadFileTask task) {
+        public void OnTaskAdded(IDownloadFileTask task) {
             m_runner.Add(task);
             // イベントの発生
-            DB(this, new DownloadFileTaskEventArgs(task));
+            OnTaskAdded(this, new DownloadFileTaskEventArgs(task));
         }
 
-        public void EB(IDownloadFileTask task) {
+        public void OnTaskRemoved(IDownloadFileTask task) {
             m_runner.Remove(task);
             // イベントの発生
-            CB(this, new DownloadFileTaskEventArgs(task));
+            OnTaskRemoved(this, new DownloadFileTaskEventArgs(task));
         }
 
-        protected void DB(object sender, IDownloadFileTaskEventArgs e) {
+        protected void OnTaskAdded(object sender, IDownloadFileTaskEventArgs e) {
             DownloadFileTaskEventHandler handler;
             handler = m_added;
             if (handler != null) {
@@ -1074,7 +1074,7 @@ namespace A {
             }
         }
 
-        protected virtual void CB(object sender, IDownloadFileTaskEventArgs e) {
+        protected virtual void OnTaskRemoved(object sender, IDownloadFileTaskEventArgs e) {
             DownloadFileTaskEventHandler handler;
             handler = m_removed;
             if (handler != null) {
@@ -1163,21 +1163,21 @@ namespace A {
     }
 
     /// <summary>
-    /// <see cref="OTK"/>クラスを保持するリストを表します。
+    /// <see cref="DownloadFileTask"/>クラスを保持するリストを表します。
     /// </summary>
-    internal class RTK : STK<OTK, IDownloadFileTask>, IDownloadFileTaskCollection {
-        private QTK m_owner; 
+    internal class DownloadFileTaskCollection : NotifyingList<DownloadFileTask, IDownloadFileTask>, IDownloadFileTaskCollection {
+        private DownloadServices m_owner; 
 
         private const string TaskKey = "Task"; 
 
-        public RTK(QTK owner) {
+        public DownloadFileTaskCollection(DownloadServices owner) {
             m_owner = owner;
         }
 
         [IndexerName("AB")]
         public IDownloadFileTask this[int index] {
             get {
-                return rp[index];
+                return items[index];
             }
         }
 
@@ -1198,30 +1198,30 @@ namespace A {
             Monitor.Enter(syncRoot);
             try {
                 // 終了したものだけ消す
-                Z(((AsyncTaskCompletedEventArgs)e).Task as OTK);
+                RemoveItem(((AsyncTaskCompletedEventArgs)e).Task as DownloadFileTask);
             } finally {
                 Monitor.Exit(syncRoot);
             }
         }
 
-        public override void OnAdding(OTK item) {
+        public override void OnAdding(DownloadFileTask item) {
             base.OnAdding(item);
             item.Completed += OnTaskCompleted;
             // イベントを発生
-            m_owner.DB(item);
+            m_owner.OnTaskAdded(item);
         }
 
-        public override void OnRemoving(OTK item) {
+        public override void OnRemoving(DownloadFileTask item) {
             base.OnRemoving(item);
             // イベントを発生
-            m_owner.EB(item);
+            m_owner.OnTaskRemoved(item);
         }
 
-        public override void OnAdded(OTK item) {
+        public override void OnAdded(DownloadFileTask item) {
             base.OnAdded(item);
         }
 
-        public override void OnRemoved(OTK item) {
+        public override void OnRemoved(DownloadFileTask item) {
             base.OnRemoved(item);
         }
 
@@ -1239,12 +1239,12 @@ namespace A {
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
             try {
-                OTK task;
-                task = GB(folder, vfile, url);
+                DownloadFileTask task;
+                task = Find(folder, vfile, url);
                 if (task == null) {
-                    task = new OTK(folder, vfile, url, referer, mode, sender);
-                    I(task);
-                } else if (task.State == EGK.Completed) {
+                    task = new DownloadFileTask(folder, vfile, url, referer, mode, sender);
+                    AddItem(task);
+                } else if (task.State == AsyncTaskRunState.Completed) {
                     task.Restart();
                 }
 
@@ -1257,13 +1257,13 @@ namespace A {
         /// <summary>
         /// パラメータを見て再利用できるタスクを検索
         /// </summary>
-        public OTK GB(string folder, string vfile, string url) {
+        public DownloadFileTask Find(string folder, string vfile, string url) {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
             try {
                 foreach (object item in this) {
-                    OTK task = item as OTK;
+                    DownloadFileTask task = item as DownloadFileTask;
                     if (task != null) {
                         if (string.Equals(task.Folder, folder)) {
                             if (string.Equals(task.VirtualFile, vfile)) {
@@ -1283,13 +1283,13 @@ namespace A {
         /// <summary>
         /// すべてのダウンロードタスクを止める。
         /// </summary>
-        public void GB() {
+        public void CancelAll() {
             object syncRoot;
             syncRoot = SyncRoot;
             Monitor.Enter(syncRoot);
             try {
                 foreach (object item in this) {
-                    OTK task = item as OTK;
+                    DownloadFileTask task = item as DownloadFileTask;
                     task.Cancel();
                 }
             } finally {
@@ -1302,83 +1302,83 @@ namespace A {
         }
     }
 
-    internal class STK<T0, T1> : IEnumerable<T1>, ICollection, IList<T1>, IEnumerable, ICollection<T1> where T0 : T1 {
+    internal class NotifyingList<T0, T1> : IEnumerable<T1>, ICollection, IList<T1>, IEnumerable, ICollection<T1> where T0 : T1 {
         /// <summary>
         /// リストオブジェクトです。
         /// </summary>
-        protected List<T1> rp;
+        protected List<T1> items;
 
-        public STK(IEnumerable<T1> items) {
-            rp = new List<T1>(items);
+        public NotifyingList(IEnumerable<T1> items) {
+            this.items = new List<T1>(items);
         }
 
-        public STK() {
-            rp = new List<T1>();
+        public NotifyingList() {
+            items = new List<T1>();
         }
 
         public int IndexOf(T1 item) {
-            return rp.IndexOf(item);
+            return items.IndexOf(item);
         }
 
         public void Insert(int index, T1 item) {
-            rp.Insert(index, item);
+            items.Insert(index, item);
         }
 
         T1 IList<T1>.this[int index] {
             get {
-                return rp[index];
+                return items[index];
             }
             set {
-                rp[index] = value;
+                items[index] = value;
             }
         }
 
         public bool Contains(T1 item) {
-            return rp.Contains(item);
+            return items.Contains(item);
         }
 
         public void Clear() {
             int i;
-            for (i = rp.Count - 1; i >= 0; i--) {
+            for (i = items.Count - 1; i >= 0; i--) {
                 RemoveAt(i);
             }
         }
 
-        public void GB(IComparer<T1> comparer) {
-            rp.Sort(comparer);
+        public void Sort(IComparer<T1> comparer) {
+            items.Sort(comparer);
         }
 
-        public void GB(Comparison<T1> comparison) {
-            rp.Sort(comparison);
+        public void Sort(Comparison<T1> comparison) {
+            items.Sort(comparison);
         }
 
-        public void I(T0 item) {
+        public void AddItem(T0 item) {
             OnAdding(item);
-            rp.Add(item);
+            items.Add(item);
             OnAdded(item);
         }
 
         public void Add(T1 item) {
-            I((T0)item);
+            AddItem((T0)item);
         }
 
-        public bool Z(T0 item) {
+        public bool RemoveItem(T0 item) {
             OnRemoving(item);
             bool removed;
-            removed = rp.Remove(item);
+            removed = items.Remove(item);
             OnRemoved(item);
             return removed;
         }
 
         public bool Remove(T1 item) {
-            return Z((T0)item);
+            return RemoveItem((T0)item);
         }
 
         public void RemoveAt(int index) {
             T0 item;
-            item = (T0)(rp[index]);
+            item = (T0)(items[index]);
             OnRemoving(item);
-            rp.RemoveAt(index);
+            items.RemoveAt(index);
             OnRemoved(item);
         }
 
@@ -1395,73 +1395,73 @@ namespace A {
         }
 
         public void CopyTo(Array array, int index) {
-            ((ICollection)rp).CopyTo(array, index);
+            ((ICollection)items).CopyTo(array, index);
         }
 
         public void CopyTo(T1[] array, int index) {
-            rp.CopyTo(array, index);
+            items.CopyTo(array, index);
         }
 
         public int Count {
             get {
-                return rp.Count;
+                return items.Count;
             }
         }
 
         public bool IsSynchronized {
             get {
-                return ((ICollection)rp).IsSynchronized;
+                return ((ICollection)items).IsSynchronized;
             }
         }
 
         public bool IsReadOnly {
             get {
-                return ((IList)rp).IsReadOnly;
+                return ((IList)items).IsReadOnly;
             }
         }
 
         public object SyncRoot {
             get {
-                return ((ICollection)rp).SyncRoot;
+                return ((ICollection)items).SyncRoot;
             }
         }
 
         public IEnumerator GetEnumerator() {
-            return rp.GetEnumerator();
+            return items.GetEnumerator();
         }
 
         IEnumerator<T1> IEnumerable<T1>.GetEnumerator() {
-            return rp.GetEnumerator();
+            return items.GetEnumerator();
         }
     }
 
     /// <summary>
     /// ファイルの移動またはコピーを行うタスクを表します。
     /// </summary>
-    public class TTK : AsyncTask {
+    public class ResultTask : AsyncTask {
         private object m_state; 
 
         private SyncItemCompletedHandler m_itemCompleted; 
 
-        public TTK(bool moveFile, object tag) {
+        public ResultTask(bool moveFile, object tag) {
             m_state = moveFile;
             IsSucceeded = moveFile;
             userState = tag;
         }
 
-        public TTK(bool moveFile, SyncCompletedHandler result, object tag) : base(result, tag) {
+        public ResultTask(bool moveFile, SyncCompletedHandler result, object tag) : base(result, tag) {
             IsSucceeded = moveFile;
             userState = tag;
         }
 
-        public TTK(bool moveFile, SyncItemCompletedHandler result, object tag) {
+        public ResultTask(bool moveFile, SyncItemCompletedHandler result, object tag) {
             m_itemCompleted = result;
             IsSucceeded = moveFile;
             userState = tag;
         }
 
         /// <summary>
-        /// キャンセルできる<see cref="TTK"/>クラスの新しいインスタンスを初期化します。
+        /// キャンセルできる<see cref="ResultTask"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
         /// <param name="moveFile">
         /// ファイルを移動する場合は
@@ -1473,29 +1473,29 @@ namespace A {
         /// <param name="result">処理が終わったときにイベントが発生する場所を指定します</param>
         /// <param name="tag">送信者側のオブジェクトです。</param>
         /// <remarks>ファイルを複数指定する場合は、|(パイプ）で区切ってください・・・</remarks>
-        public TTK(bool moveFile, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
+        public ResultTask(bool moveFile, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
             m_state = moveFile;
             IsSucceeded = moveFile;
             errorText = dest;
         }
 
-        public TTK(FGK source, object state, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
+        public ResultTask(AsyncTaskStatus source, object state, string dest, SyncCompletedHandler result, object tag) : base(result, tag) {
             status = source;
             m_state = state;
             errorText = dest;
         }
 
-        protected override void HB(SyncCompletedEventArgs e) {
+        protected override void OnCompleted(SyncCompletedEventArgs e) {
             SyncItemCompletedHandler handler;
             handler = m_itemCompleted;
             if (handler != null) {
                 handler(this, new SyncItemCompletedEventArgs(e, default(SyncItemAction)));
             }
 
-            base.HB(e);
+            base.OnCompleted(e);
         }
 
-        public override object DB {
+        public override object Result {
             get {
                 return m_state;
             }

@@ -1,7 +1,0 @@
-namespace A
-{
-    public class LTK : KTK
-    {
-        public LTK() { }
-    }
-}

@@ -1,0 +1,7 @@
+namespace A
+{
+    public class PlainAsyncTask : AsyncTaskBase
+    {
+        public PlainAsyncTask() { }
+    }
+}
