@@ -17,7 +17,7 @@ namespace Example
             writer.Write(0x01020304);
             writer.Flush();
             Console.WriteLine("little-endian bytes: " + BitConverter.ToString(stream.ToArray()));
-            Console.WriteLine("big-endian 0x01020304: " + BitConverter.ToString(ONK.I(0x01020304)));
+            Console.WriteLine("big-endian 0x01020304: " + BitConverter.ToString(BigEndianBitConverter.GetBytes(0x01020304)));
 
             var date = new DateTime(2020, 5, 17, 10, 30, 0, DateTimeKind.Utc);
             Console.WriteLine("unix seconds: " + DateTimeConverter.ToUnixTime(date));

@@ -35,8 +35,8 @@ namespace Syromex.Library.Tests
         private static string NewDatabase()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sdb");
-            Assert.True(ZKK.CreateDB(path));
-            using (var db = new ZKK(path))
+            Assert.True(SQLiteDatabase.CreateDB(path));
+            using (var db = new SQLiteDatabase(path))
             {
                 db.ExecNonQuery("CREATE TABLE people (Id INTEGER PRIMARY KEY, Name TEXT, Age INTEGER);");
                 db.ExecNonQuery("INSERT INTO people (Name, Age) VALUES (@n, @a);", new SQLiteParameter("@n", "Ann"), new SQLiteParameter("@a", 31));
@@ -48,7 +48,7 @@ namespace Syromex.Library.Tests
         [Fact]
         public void QueriesScalarsListsAndMappedObjects()
         {
-            using (var db = new ZKK(NewDatabase()))
+            using (var db = new SQLiteDatabase(NewDatabase()))
             {
                 Assert.True(db.DbExists);
                 Assert.Equal(2, db.ExecScalarInt("SELECT COUNT(*) FROM people;"));
@@ -87,7 +87,7 @@ namespace Syromex.Library.Tests
         [Fact]
         public void BatchesRunInOneTransactionAndRollBack()
         {
-            using (var db = new ZKK(NewDatabase()))
+            using (var db = new SQLiteDatabase(NewDatabase()))
             {
                 Assert.Equal(2, db.Exec(new[] { "UPDATE people SET Age = Age + 1;" }));
                 Assert.Equal(-1, db.Exec(new[] { "INSERT INTO people (Name) VALUES ('Cy');", "INSERT INTO nowhere VALUES (1);" }));
@@ -113,7 +113,7 @@ namespace Syromex.Library.Tests
         [Fact]
         public void WritesChangedRowsAndObjectListsBack()
         {
-            using (var db = new ZKK(NewDatabase()))
+            using (var db = new SQLiteDatabase(NewDatabase()))
             {
                 var table = db.ReadTable("SELECT * FROM people ORDER BY Id;");
                 table.Rows[0]["Age"] = 50;
@@ -137,11 +137,11 @@ namespace Syromex.Library.Tests
         public void OpensEncryptedDatabasesAndChangesPasswords()
         {
             var plain = NewDatabase();
-            Assert.False(ZKK.CheckIsCrypted(plain, out var exists));
+            Assert.False(SQLiteDatabase.CheckIsCrypted(plain, out var exists));
             Assert.True(exists);
-            Assert.False(ZKK.CheckIsCrypted(plain + ".none", out exists));
+            Assert.False(SQLiteDatabase.CheckIsCrypted(plain + ".none", out exists));
             Assert.False(exists);
-            using (var db = new ZKK(plain, "ignored", false))
+            using (var db = new SQLiteDatabase(plain, "ignored", false))
                 Assert.Equal(2, db.ExecScalarInt("SELECT COUNT(*) FROM people;"));
 
             // An encrypted database made elsewhere (SQLCipher encrypts a new file opened with a password).
@@ -151,20 +151,20 @@ namespace Syromex.Library.Tests
                 connection.Open();
                 new SQLiteCommand("CREATE TABLE notes (Text TEXT); INSERT INTO notes VALUES ('hidden');", connection).ExecuteNonQuery();
             }
-            Assert.True(ZKK.CheckIsCrypted(path, out exists));
+            Assert.True(SQLiteDatabase.CheckIsCrypted(path, out exists));
             Assert.DoesNotContain("hidden", Encoding.ASCII.GetString(File.ReadAllBytes(path)));
 
-            using (var db = new ZKK(path, "secret", false))
+            using (var db = new SQLiteDatabase(path, "secret", false))
             {
                 Assert.True(db.DbState);
                 Assert.Equal("hidden", db.ExecScalarStr("SELECT Text FROM notes;"));
                 db.DbConn.ChangePassword("other");
             }
-            using (var db = new ZKK(path, "other", false))
+            using (var db = new SQLiteDatabase(path, "other", false))
                 Assert.Equal("hidden", db.ExecScalarStr("SELECT Text FROM notes;"));
-            using (var db = new ZKK(path, "secret", false))
+            using (var db = new SQLiteDatabase(path, "secret", false))
                 Assert.ThrowsAny<SQLiteException>(() => db.ExecScalarStr("SELECT Text FROM notes;"));
-            using (var db = new ZKK(path))
+            using (var db = new SQLiteDatabase(path))
                 Assert.ThrowsAny<SQLiteException>(() => db.ExecScalarStr("SELECT Text FROM notes;"));
         }
 
@@ -173,7 +173,7 @@ namespace Syromex.Library.Tests
         {
             RFSSQLite.RegisterFunction(typeof(ShoutFunction));
             RFSSQLite.RegisterFunction(typeof(string));
-            using (var db = new ZKK(NewDatabase()))
+            using (var db = new SQLiteDatabase(NewDatabase()))
                 Assert.Equal("ANN!", db.ExecScalarStr("SELECT shout(Name) FROM people WHERE Id = 1;"));
         }
 

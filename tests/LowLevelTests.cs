@@ -24,19 +24,19 @@ namespace Syromex.Library.Tests
         public void BigEndianWriterAndReaderRoundTripWithBigEndianBytes()
         {
             var stream = new MemoryStream();
-            var writer = new NNK(stream);
-            writer.CB(0x01020304u);
-            writer.CB((short)-2);
-            writer.CB(2.5);
-            writer.AB();
+            var writer = new BigEndianBinaryWriter(stream);
+            writer.Write(0x01020304u);
+            writer.Write((short)-2);
+            writer.Write(2.5);
+            writer.Flush();
             var bytes = stream.ToArray();
             Assert.Equal(new byte[] { 1, 2, 3, 4, 0xFF, 0xFE }, new ArraySegment<byte>(bytes, 0, 6));
 
             stream.Position = 0;
-            var reader = new MNK(stream);
-            Assert.Equal(0x01020304u, reader.OB());
-            Assert.Equal((short)-2, reader.IB());
-            Assert.Equal(2.5, reader.HB());
+            var reader = new BigEndianBinaryReader(stream);
+            Assert.Equal(0x01020304u, reader.ReadUInt32());
+            Assert.Equal((short)-2, reader.ReadInt16());
+            Assert.Equal(2.5, reader.ReadDouble());
         }
 
         [Fact]
@@ -61,16 +61,16 @@ namespace Syromex.Library.Tests
         public void BitConvertersReadSizedValuesInTheirOrder()
         {
             var big = new byte[] { 0x01, 0x02, 0x03, 0x04 };
-            Assert.Equal(0x01020304, ONK.xv(big, 0));
-            Assert.Equal(0x010203u, ONK.I(big, 0, 3));
-            Assert.Equal(new byte[] { 0x01, 0x02, 0x03 }, ONK.Z(0x010203u, 3));
-            Assert.Equal(big, ONK.I(0x01020304));
+            Assert.Equal(0x01020304, BigEndianBitConverter.ToInt32(big, 0));
+            Assert.Equal(0x010203u, BigEndianBitConverter.ToUInt32(big, 0, 3));
+            Assert.Equal(new byte[] { 0x01, 0x02, 0x03 }, BigEndianBitConverter.GetBytes(0x010203u, 3));
+            Assert.Equal(big, BigEndianBitConverter.GetBytes(0x01020304));
 
             var little = new byte[] { 0x03, 0x02, 0x01, 0x00 };
-            Assert.Equal(0x010203, PNK.I(little, 0, 3));
-            Assert.Equal(0x010203u, PNK.yd(little, 0, 3));
-            Assert.Equal(0x0102, PNK.I(little, 1, 2));
-            Assert.Throws<InvalidOperationException>(() => PNK.I(little, 0, 5));
+            Assert.Equal(0x010203, LittleEndianBitConverter.ToInt32(little, 0, 3));
+            Assert.Equal(0x010203u, LittleEndianBitConverter.ToUInt32(little, 0, 3));
+            Assert.Equal(0x0102, LittleEndianBitConverter.ToInt32(little, 1, 2));
+            Assert.Throws<InvalidOperationException>(() => LittleEndianBitConverter.ToInt32(little, 0, 5));
         }
     }
 

@@ -216,7 +216,7 @@ namespace Syromex.Library.Tests
             Assert.Equal(data, target.ToArray());
             Assert.Equal(100, progress.Last());
             Assert.True(progress.Count > 10);
-            Assert.Equal(300000, ((AsyncCopyStreamTask)task).DF);
+            Assert.Equal(300000, ((AsyncCopyStreamTask)task).TotalLength);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => completed != null, 2000));
             Assert.Equal(AsyncTaskStatus.Succeeded, completed.Status);
 

@@ -90,7 +90,7 @@ namespace Syromex.Library.Tests
 
     public class Entry
     {
-        [BRK] public int Id;
+        [KeyFieldAttribute] public int Id;
         public string Label;
     }
 
@@ -240,87 +240,87 @@ namespace Syromex.Library.Tests
         }
 
         [Fact]
-        public void LqkLoadsChangesSavesAndLoadsAgain()
+        public void XmlSettingsNodeLoadsChangesSavesAndLoadsAgain()
         {
             var path = Path.Combine(TempFolder(), "settings.xml");
             File.WriteAllText(path, "<settings mode='fast'><!-- kept --><Count>4</Count><Name>old</Name></settings>");
 
-            var node = LQK.PB(path);
-            Assert.Equal("settings", node.KB);
-            Assert.Equal(new[] { "Count", "Name" }, node.OB.Select(c => ((LQK)c).KB));
-            Assert.Equal(4, node.I("count", 0));
-            Assert.Equal(9, node.I("missing", 9));
-            Assert.Equal(3, node.I("Name", 3));
-            Assert.Equal("old", node.I("Name", "x"));
-            Assert.True(node.DB("mode"));
-            Assert.Equal("fast", node.EB("mode"));
+            var node = XmlSettingsNode.Load(path);
+            Assert.Equal("settings", node.Name);
+            Assert.Equal(new[] { "Count", "Name" }, node.Children.Select(c => ((XmlSettingsNode)c).Name));
+            Assert.Equal(4, node.GetValue("count", 0));
+            Assert.Equal(9, node.GetValue("missing", 9));
+            Assert.Equal(3, node.GetValue("Name", 3));
+            Assert.Equal("old", node.GetValue("Name", "x"));
+            Assert.True(node.HasAttribute("mode"));
+            Assert.Equal("fast", node.GetAttribute("mode"));
 
-            node.Z("Count", 5);
-            node.Z("Name", "new");
-            node.Z("Flag", (object)true);
-            node.FB("mode", "slow");
-            node.GB("none");
-            var child = (LQK)node.IB("Child");
-            child.Z("Leaf", "value");
-            var text = (LQK)node.IB("Text");
-            text.Z(string.Empty, "plain");
-            Assert.Equal("plain", text.I(string.Empty, "x"));
-            node.AB("Text");
-            node.AB("Flag");
-            node.zr(path);
+            node.SetValue("Count", 5);
+            node.SetValue("Name", "new");
+            node.SetValue("Flag", (object)true);
+            node.SetAttribute("mode", "slow");
+            node.RemoveAttribute("none");
+            var child = (XmlSettingsNode)node.GetOrCreateChild("Child");
+            child.SetValue("Leaf", "value");
+            var text = (XmlSettingsNode)node.GetOrCreateChild("Text");
+            text.SetValue(string.Empty, "plain");
+            Assert.Equal("plain", text.GetValue(string.Empty, "x"));
+            node.RemoveChild("Text");
+            node.RemoveChild("Flag");
+            node.Save(path);
 
-            var again = LQK.PB(path);
-            Assert.Equal(5, again.I("Count", 0));
-            Assert.Equal("new", again.I("Name", "x"));
-            Assert.Equal("slow", again.EB("mode"));
-            Assert.False(again.CB("Flag"));
-            Assert.True(again.CB("Child"));
-            Assert.Equal("value", ((LQK)again.HB("Child")).I("Leaf", ""));
-            Assert.Null(again.HB("Nothing"));
-            Assert.Equal(new[] { "Count", "Name", "Child" }, again.MB());
+            var again = XmlSettingsNode.Load(path);
+            Assert.Equal(5, again.GetValue("Count", 0));
+            Assert.Equal("new", again.GetValue("Name", "x"));
+            Assert.Equal("slow", again.GetAttribute("mode"));
+            Assert.False(again.HasChild("Flag"));
+            Assert.True(again.HasChild("Child"));
+            Assert.Equal("value", ((XmlSettingsNode)again.GetChild("Child")).GetValue("Leaf", ""));
+            Assert.Null(again.GetChild("Nothing"));
+            Assert.Equal(new[] { "Count", "Name", "Child" }, again.GetChildNames());
         }
 
         [Fact]
-        public void MmkWritesANewIniFileAndReadsItBack()
+        public void IniFileWritesANewIniFileAndReadsItBack()
         {
             var path = Path.Combine(TempFolder(), "app.ini");
-            using (var ini = new MMK(path))
+            using (var ini = new IniFile(path))
             {
-                ini.AB("Main", "Name", "demo");
-                ini.AB("Main", "Count", "12");
-                ini.AB("Main", "Bad", "not-a-number");
-                ini.AB("Other", "On", "1");
+                ini.SetValue("Main", "Name", "demo");
+                ini.SetValue("Main", "Count", "12");
+                ini.SetValue("Main", "Bad", "not-a-number");
+                ini.SetValue("Other", "On", "1");
             }
             Assert.True(File.Exists(path));
             Assert.Contains("[Main]", File.ReadAllText(path));
 
-            using (var ini = new MMK(path, false))
+            using (var ini = new IniFile(path, false))
             {
-                Assert.Equal("demo", ini.Z("Main", "Name", "x"));
-                Assert.Equal("x", ini.Z("Main", "Missing", "x"));
-                Assert.Equal(12, ini.BB("Main", "Count", -1));
-                Assert.Equal(-1, ini.BB("Main", "Bad", -1));
-                Assert.Equal(7UL, ini.CB("Main", "Bad", 7UL));
-                Assert.Equal(1.5f, ini.DB("Main", "Bad", 1.5f));
-                Assert.True(ini.AB("Main", "Bad", true));
-                Assert.True(ini.AB("Other", "On", false));
-                Assert.Equal(new DateTime(2001, 1, 1), ini.EB("Main", "Bad", new DateTime(2001, 1, 1)));
-                Assert.Equal(new[] { "Name", "Count", "Bad" }, ini.xn("Main"));
+                Assert.Equal("demo", ini.GetString("Main", "Name", "x"));
+                Assert.Equal("x", ini.GetString("Main", "Missing", "x"));
+                Assert.Equal(12, ini.GetInt32("Main", "Count", -1));
+                Assert.Equal(-1, ini.GetInt32("Main", "Bad", -1));
+                Assert.Equal(7UL, ini.GetUInt64("Main", "Bad", 7UL));
+                Assert.Equal(1.5f, ini.GetSingle("Main", "Bad", 1.5f));
+                Assert.True(ini.GetBoolean("Main", "Bad", true));
+                Assert.True(ini.GetBoolean("Other", "On", false));
+                Assert.Equal(new DateTime(2001, 1, 1), ini.GetDateTime("Main", "Bad", new DateTime(2001, 1, 1)));
+                Assert.Equal(new[] { "Name", "Count", "Bad" }, ini.GetKeys("Main"));
             }
         }
 
         [Fact]
-        public void MmkReadsRepeatedKeysAndSectionsThroughARelativePath()
+        public void IniFileReadsRepeatedKeysAndSectionsThroughARelativePath()
         {
             var name = Guid.NewGuid().ToString("N") + ".ini";
             File.WriteAllText(name, "[Main]\nName=a\nName=b\nCopy=b\n[Other]\nOn=1\n[Main]\nSize=1\n");
             try
             {
-                using (var ini = new MMK(name))
+                using (var ini = new IniFile(name))
                 {
-                    Assert.Equal("b", ini.Z("Main", "Name", "x"));
-                    Assert.Equal("1", ini.Z("Main", "Size", "x"));
-                    Assert.Equal("Copy", ini.AB("Main")["b"]);
+                    Assert.Equal("b", ini.GetString("Main", "Name", "x"));
+                    Assert.Equal("1", ini.GetString("Main", "Size", "x"));
+                    Assert.Equal("Copy", ini.GetReversedSection("Main")["b"]);
                 }
             }
             finally
@@ -333,34 +333,34 @@ namespace Syromex.Library.Tests
     public class OperatingSystemTests
     {
         [Fact]
-        public void SokReportsThisSystem()
+        public void OperatingSystemInfoReportsThisSystem()
         {
-            Assert.False(SOK.IsWindowsOS);
-            Assert.False(SOK.IsMacOSX);
-            Assert.True(SOK.IsNixOS);
-            Assert.Equal(FriendlyOSVersion.Linux, SOK.SysVersion);
-            Assert.Equal(OSArchitecture.Arch64Bit, SOK.ProcessArch);
-            Assert.True(SOK.Is64BitProcess());
-            Assert.Equal(RuntimeInformation.OSArchitecture == Architecture.X64 ? 1 : 0, SOK.GetProcessArchitecture());
+            Assert.False(OperatingSystemInfo.IsWindowsOS);
+            Assert.False(OperatingSystemInfo.IsMacOSX);
+            Assert.True(OperatingSystemInfo.IsNixOS);
+            Assert.Equal(FriendlyOSVersion.Linux, OperatingSystemInfo.SysVersion);
+            Assert.Equal(OSArchitecture.Arch64Bit, OperatingSystemInfo.ProcessArch);
+            Assert.True(OperatingSystemInfo.Is64BitProcess());
+            Assert.Equal(RuntimeInformation.OSArchitecture == Architecture.X64 ? 1 : 0, OperatingSystemInfo.GetProcessArchitecture());
         }
 
         [Fact]
-        public void ZokAndPathHelperCombineCompareAndCleanPaths()
+        public void PathUtilsAndPathHelperCombineCompareAndCleanPaths()
         {
-            Assert.True(ZOK.Equals("/data/files/", "/DATA/files"));
-            Assert.False(ZOK.Equals("/data/a", "/data/b"));
-            Assert.Equal("/a/b/c", ZOK.Combine("/a", "b", "c"));
-            Assert.Equal("b/c", ZOK.RemoveParent("/a", "/a/b/c"));
-            Assert.Equal("/x", ZOK.RemoveParent("/a", "/x"));
-            Assert.Equal("/ab/c", ZOK.RemoveParent("/a", "/ab/c"));
-            Assert.Equal("/ab", ZOK.RemoveParent("/a", "/ab"));
-            Assert.Equal("b", ZOK.RemoveParent("/a/", "/a/b"));
-            Assert.True(ZOK.HasInvalidChars("a/b"));
-            Assert.Equal("a_b", ZOK.CorrectName("a/b", '_'));
-            Assert.True(ZOK.IsAllowedExtension(new[] { "txt", "log" }, ".LOG"));
-            Assert.True(ZOK.IsAllowedExtension(new[] { "*" }, "bin"));
-            Assert.False(ZOK.IsAllowedExtension(new[] { "txt" }, "bin"));
-            var created = ZOK.CreateFile("pre", "dat", Path.GetTempPath());
+            Assert.True(PathUtils.Equals("/data/files/", "/DATA/files"));
+            Assert.False(PathUtils.Equals("/data/a", "/data/b"));
+            Assert.Equal("/a/b/c", PathUtils.Combine("/a", "b", "c"));
+            Assert.Equal("b/c", PathUtils.RemoveParent("/a", "/a/b/c"));
+            Assert.Equal("/x", PathUtils.RemoveParent("/a", "/x"));
+            Assert.Equal("/ab/c", PathUtils.RemoveParent("/a", "/ab/c"));
+            Assert.Equal("/ab", PathUtils.RemoveParent("/a", "/ab"));
+            Assert.Equal("b", PathUtils.RemoveParent("/a/", "/a/b"));
+            Assert.True(PathUtils.HasInvalidChars("a/b"));
+            Assert.Equal("a_b", PathUtils.CorrectName("a/b", '_'));
+            Assert.True(PathUtils.IsAllowedExtension(new[] { "txt", "log" }, ".LOG"));
+            Assert.True(PathUtils.IsAllowedExtension(new[] { "*" }, "bin"));
+            Assert.False(PathUtils.IsAllowedExtension(new[] { "txt" }, "bin"));
+            var created = PathUtils.CreateFile("pre", "dat", Path.GetTempPath());
             Assert.True(File.Exists(created));
             Assert.EndsWith(".dat", created);
             File.Delete(created);
@@ -429,14 +429,14 @@ namespace Syromex.Library.Tests
         }
 
         [Fact]
-        public void KnkWaitsForTheEventItWraps()
+        public void ProcessWaitHandleWaitsForTheEventItWraps()
         {
             var set = new ManualResetEvent(false);
-            var handle = new KNK(set.SafeWaitHandle.DangerousGetHandle());
-            Assert.False(handle.I(50));
+            var handle = new ProcessWaitHandle(set.SafeWaitHandle.DangerousGetHandle());
+            Assert.False(handle.Wait(50));
             ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(100); set.Set(); });
-            Assert.True(handle.I(5000));
-            Assert.True(handle.I());
+            Assert.True(handle.Wait(5000));
+            Assert.True(handle.Wait());
             Assert.Throws<InvalidOperationException>(() => handle.ExitCode);
         }
     }

@@ -99,7 +99,7 @@ namespace A
 
         public bool JB(string path1, string path2)
         {
-            return ZOK.I(path1, path2);
+            return PathUtils.I(path1, path2);
         }
 
         public string KB(string path, char separator)

@@ -1165,7 +1165,7 @@ namespace A
 
 		private bool IsKeyField( MemberInfo mi, object serializedData, object defaultData )
 		{
-			BRK kAttrib = (BRK)Attribute.GetCustomAttribute( mi, typeof(BRK), true );
+			KeyFieldAttribute kAttrib = (KeyFieldAttribute)Attribute.GetCustomAttribute( mi, typeof(KeyFieldAttribute), true );
 			bool key =  kAttrib != null && kAttrib.Key;
 			if ( !key )
 			{

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace A
 {
-    public abstract class BNK : TMK, HJL, PJL, JJL, LJL, OJL, KJL, UJL
+    public abstract class BNK : DisposableRemoteObject, HJL, PJL, JJL, LJL, OJL, KJL, UJL
     {
         protected FileInfo ge;
 

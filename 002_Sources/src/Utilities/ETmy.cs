@@ -17,7 +17,7 @@ namespace A
         {
             if (string.IsNullOrEmpty(name))
             {
-                throw new ArgumentNullException(KVK.I(6285));
+                throw new ArgumentNullException(StringTable.Get(6285));
             }
             return new FNK(Path.Combine(this.SG, name.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar)));
         }
@@ -26,7 +26,7 @@ namespace A
         {
             if (string.IsNullOrEmpty(name))
             {
-                throw new ArgumentNullException(KVK.I(6312));
+                throw new ArgumentNullException(StringTable.Get(6312));
             }
             return new HNK(Path.Combine(this.SG, name.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar)));
         }

@@ -68,7 +68,7 @@ namespace A
                 access = FileAccess.Read;
                 break;
             default:
-                throw new ArgumentException(KVK.I(6329));
+                throw new ArgumentException(StringTable.Get(6329));
             }
             return this.ge.Open(mode, access, share);
         }

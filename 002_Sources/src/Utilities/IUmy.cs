@@ -13,17 +13,17 @@ namespace A
 
         public string I(string path1, string path2)
         {
-            return ZOK.yq(path1, path2);
+            return PathUtils.yq(path1, path2);
         }
 
         public string I(string path1, string path2, string path3)
         {
-            return ZOK.I(path1, path2, path3);
+            return PathUtils.I(path1, path2, path3);
         }
 
         public string I(params string[] paths)
         {
-            return ZOK.I(paths);
+            return PathUtils.I(paths);
         }
 
         public string Z(string path)
@@ -59,7 +59,7 @@ namespace A
 
         public string EB(string basePath, string path)
         {
-            return ZOK.AB(basePath, path);
+            return PathUtils.AB(basePath, path);
         }
 
         public bool FB(string path)
@@ -85,7 +85,7 @@ namespace A
             }
             if (extension.Length == 0 || extension[0] != '.')
             {
-                path = path + KVK.I(10);
+                path = path + StringTable.Get(10);
             }
             return path + extension;
         }
@@ -98,12 +98,12 @@ namespace A
 
         public bool JB(string path1, string path2)
         {
-            return ZOK.I(path1, path2);
+            return PathUtils.I(path1, path2);
         }
 
         public string KB(string path, char separator)
         {
-            return ZOK.I(path, separator);
+            return PathUtils.I(path, separator);
         }
 
         public string MB(string path)

@@ -8,7 +8,7 @@ namespace A
         {
             if (data == null)
             {
-                throw new ArgumentNullException(KVK.I(6361));
+                throw new ArgumentNullException(StringTable.Get(6361));
             }
             return LNK.Z(data, 0, (int)DYK.I(data));
         }

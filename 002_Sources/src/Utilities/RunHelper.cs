@@ -17,7 +17,7 @@ namespace ZALRELIN.Common
             string output;
             using (var p = new Process())
             {
-                if (A.SOK.IsWindowsOS)
+                if (A.OperatingSystemInfo.IsWindowsOS)
                 {
                     p.StartInfo.FileName = "cmd.exe";
                     p.StartInfo.Arguments = " /C " + cmd;

@@ -12,7 +12,7 @@ namespace IOU
 
         /* constructors */
 #region public StreamFolder(System.IO.Stream stream, string name, bool ownsStream);
-        public StreamFolder(System.IO.Stream stream, string name, bool ownsStream) : base(ZOK.Z(name, ' '))
+        public StreamFolder(System.IO.Stream stream, string name, bool ownsStream) : base(PathUtils.Z(name, ' '))
         {
             _stream = stream;
             _ownsStream = ownsStream;

@@ -15,7 +15,7 @@ namespace IOU
 
         /* constructors */
 #region public StreamStore(System.IO.Stream stream, string name, bool ownsStream);
-        public StreamStore(System.IO.Stream stream, string name, bool ownsStream) : base(ZOK.Z(name, ' '))
+        public StreamStore(System.IO.Stream stream, string name, bool ownsStream) : base(PathUtils.Z(name, ' '))
         {
             _stream = stream;
             _ownsStream = ownsStream;

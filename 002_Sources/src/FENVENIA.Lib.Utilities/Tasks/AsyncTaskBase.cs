@@ -335,7 +335,7 @@ namespace A
             }
             catch (Exception exception)
             {
-                Tracer.TraceError(KVK.I(16620), exception);
+                Tracer.TraceError(StringTable.Get(16620), exception);
             }
         }
 
@@ -559,7 +559,7 @@ namespace A
             }
             catch (Exception exception)
             {
-                Tracer.TraceError(KVK.I(16675), exception);
+                Tracer.TraceError(StringTable.Get(16675), exception);
                 errorText = exception.Message;
                 error = exception;
             }

@@ -32,7 +32,7 @@ namespace IOU
         {
             if (stream == null)
             {
-                throw new System.ArgumentNullException(KVK.I(1824));
+                throw new System.ArgumentNullException(StringTable.Get(1824));
             }
 
             _stream = stream;

@@ -21,7 +21,7 @@ namespace A
 
 		public NQK(Stream I, bool Z)
 		{
-			this.reader = new MNK(JSK.NHB(TRK.NHB(I, Z), Z), Encoding.Default);
+			this.reader = new BigEndianBinaryReader(JSK.NHB(TRK.NHB(I, Z), Z), Encoding.Default);
 			try
 			{
 				this.Parse();
@@ -31,7 +31,7 @@ namespace A
 				this.offsets = IBL.I;
 				if (this.reader != null)
 				{
-					this.reader.RB();
+					this.reader.Close();
 					this.reader = null;
 				}
 				if (Z)
@@ -43,61 +43,61 @@ namespace A
 
 		private void Parse()
 		{
-			this.startPosition = this.reader.QB.Position;
-			if (this.reader.QB.Length == 0L)
+			this.startPosition = this.reader.BaseStream.Position;
+			if (this.reader.BaseStream.Length == 0L)
 			{
 				this.root = new VQK();
 				return;
 			}
 			char[] array = JWK.I(6);
-			JSK jsk = JSK.NHB(this.reader.QB, false);
+			JSK jsk = JSK.NHB(this.reader.BaseStream, false);
 			StreamReader streamReader = new StreamReader(jsk, true);
 			int num = streamReader.Read(array, 0, 6);
 			streamReader.Close();
 			string header = new string(array, 0, num);
-			if (MYK.I(header, KVK.I(14347)))
+			if (MYK.I(header, StringTable.Get(14347)))
 			{
-				if (header.StartsWith(KVK.I(14360)))
+				if (header.StartsWith(StringTable.Get(14360)))
 				{
-					this.reader.QB.Position = this.startPosition;
-					this.root = new DRK(this.reader.QB).Z;
+					this.reader.BaseStream.Position = this.startPosition;
+					this.root = new DRK(this.reader.BaseStream).Z;
 					return;
 				}
-				throw new InvalidDataException(KVK.I(14363));
+				throw new InvalidDataException(StringTable.Get(14363));
 			}
 			else
 			{
-				this.reader.QB.Position = 6L;
-				string version = Encoding.UTF8.GetString(this.reader.DB(2));
-				if (MYK.I(version, KVK.I(14402)))
+				this.reader.BaseStream.Position = 6L;
+				string version = Encoding.UTF8.GetString(this.reader.ReadBytes(2));
+				if (MYK.I(version, StringTable.Get(14402)))
 				{
-					throw new InvalidDataException(string.Format(KVK.I(14407), version));
+					throw new InvalidDataException(string.Format(StringTable.Get(14407), version));
 				}
-				this.reader.QB.Seek(-26L, SeekOrigin.End);
-				byte[] array2 = this.reader.DB(26);
+				this.reader.BaseStream.Seek(-26L, SeekOrigin.End);
+				byte[] array2 = this.reader.ReadBytes(26);
 				byte b = array2[0];
 				this.referenceSize = array2[1];
-				ulong num3 = ONK.xy(array2, 2);
-				ulong num4 = ONK.xy(array2, 10);
-				ulong num5 = ONK.xy(array2, 18);
+				ulong num3 = BigEndianBitConverter.ToUInt64(array2, 2);
+				ulong num4 = BigEndianBitConverter.ToUInt64(array2, 10);
+				ulong num5 = BigEndianBitConverter.ToUInt64(array2, 18);
 				if (num3 > 2147483647UL)
 				{
-					throw new InvalidDataException(KVK.I(14470));
+					throw new InvalidDataException(StringTable.Get(14470));
 				}
-				if (num3 * b > (ulong)this.reader.QB.Length)
+				if (num3 * b > (ulong)this.reader.BaseStream.Length)
 				{
-					throw new FormatException(KVK.I(14497));
+					throw new FormatException(StringTable.Get(14497));
 				}
 				byte[] array3 = CYK.I((int)(num3 * b));
-				this.reader.QB.Seek((long)num5, SeekOrigin.Begin);
-				if (this.reader.AB(array3, 0, (int)DYK.I(array3)) != (int)DYK.I(array3))
+				this.reader.BaseStream.Seek((long)num5, SeekOrigin.Begin);
+				if (this.reader.Read(array3, 0, (int)DYK.I(array3)) != (int)DYK.I(array3))
 				{
-					throw new FormatException(KVK.I(14497));
+					throw new FormatException(StringTable.Get(14497));
 				}
 				this.offsets = new uint[(int)num3];
 				for (int i = 0; i < this.offsets.Length; i++)
 				{
-					this.offsets[i] = ONK.I(array3, i * (int)b, (int)b);
+					this.offsets[i] = BigEndianBitConverter.ToUInt32(array3, i * (int)b, (int)b);
 				}
 				this.root = new VQK(this.ReadObjectAt((uint)num4));
 				return;
@@ -108,11 +108,11 @@ namespace A
 		{
 			if (index >= (uint)this.offsets.Length || !this.pending.Add(index))
 			{
-				throw new FormatException(KVK.I(14497));
+				throw new FormatException(StringTable.Get(14497));
 			}
 			try
 			{
-				this.reader.QB.Seek(this.startPosition + (long)((ulong)this.offsets[(int)index]), SeekOrigin.Begin);
+				this.reader.BaseStream.Seek(this.startPosition + (long)((ulong)this.offsets[(int)index]), SeekOrigin.Begin);
 				WQK wqk;
 				return this.ReadObject(out wqk);
 			}
@@ -124,24 +124,24 @@ namespace A
 
 		private void EnsureAvailable(long size)
 		{
-			if (size < 0L || size > this.reader.QB.Length - this.reader.QB.Position)
+			if (size < 0L || size > this.reader.BaseStream.Length - this.reader.BaseStream.Position)
 			{
-				throw new FormatException(KVK.I(14497));
+				throw new FormatException(StringTable.Get(14497));
 			}
 		}
 
 		private object ReadObject(out WQK type)
 		{
 			object result = MXK.I;
-			byte b = this.reader.CB();
+			byte b = this.reader.ReadByte();
 			OQK oqk = (OQK)(b & 240);
 			int i = (int)(b & 15);
 			if (i == 15)
 			{
-				byte countMarker = this.reader.CB();
+				byte countMarker = this.reader.ReadByte();
 				if ((OQK)(countMarker & 240) != OQK.HB)
 				{
-					throw new FormatException(KVK.I(14546));
+					throw new FormatException(StringTable.Get(14546));
 				}
 				i = VQK.aat(this.ReadInteger((int)(countMarker & 15)));
 			}
@@ -206,7 +206,7 @@ namespace A
 				break;
 			default:
 				type = WQK.I;
-				long num = this.reader.QB.Seek((long)i, SeekOrigin.Current);
+				long num = this.reader.BaseStream.Seek((long)i, SeekOrigin.Current);
 				result = MXK.I;
 				break;
 			}
@@ -218,21 +218,21 @@ namespace A
 			switch ((OQK)size)
 			{
 			case OQK.I:
-				return (int)this.reader.CB();
+				return (int)this.reader.ReadByte();
 			case OQK.AB:
-				return (int)this.reader.NB();
+				return (int)this.reader.ReadUInt16();
 			case OQK.BB:
-				return (int)this.reader.OB();
+				return (int)this.reader.ReadUInt32();
 			case OQK.CB:
-				return (int)this.reader.KB();
+				return (int)this.reader.ReadInt64();
 			case OQK.DB:
 			{
-				long num = this.reader.KB();
-				long num2 = this.reader.KB();
+				long num = this.reader.ReadInt64();
+				long num2 = this.reader.ReadInt64();
 				return (int)num2;
 			}
 			default:
-				throw new FormatException(KVK.I(14599));
+				throw new FormatException(StringTable.Get(14599));
 			}
 		}
 
@@ -241,21 +241,21 @@ namespace A
 			switch ((OQK)size)
 			{
 			case OQK.I:
-				return (int)this.reader.CB();
+				return (int)this.reader.ReadByte();
 			case OQK.AB:
-				return this.reader.NB();
+				return this.reader.ReadUInt16();
 			case OQK.BB:
-				return this.reader.OB();
+				return this.reader.ReadUInt32();
 			case OQK.CB:
-				return this.reader.KB();
+				return this.reader.ReadInt64();
 			case OQK.DB:
 			{
-				long num = this.reader.KB();
-				long num2 = this.reader.KB();
+				long num = this.reader.ReadInt64();
+				long num2 = this.reader.ReadInt64();
 				return new NSInt128((ulong)num, (ulong)num2);
 			}
 			default:
-				throw new FormatException(KVK.I(14599));
+				throw new FormatException(StringTable.Get(14599));
 			}
 		}
 
@@ -265,13 +265,13 @@ namespace A
 			{
 			case OQK.I:
 			case OQK.AB:
-				throw new FormatException(KVK.I(14632));
+				throw new FormatException(StringTable.Get(14632));
 			case OQK.BB:
-				return this.reader.GB();
+				return this.reader.ReadSingle();
 			case OQK.CB:
-				return this.reader.HB();
+				return this.reader.ReadDouble();
 			default:
-				throw new FormatException(KVK.I(14657));
+				throw new FormatException(StringTable.Get(14657));
 			}
 		}
 
@@ -282,15 +282,15 @@ namespace A
 			{
 			case OQK.I:
 			case OQK.AB:
-				throw new FormatException(KVK.I(14632));
+				throw new FormatException(StringTable.Get(14632));
 			case OQK.BB:
-				num = (double)this.reader.GB();
+				num = (double)this.reader.ReadSingle();
 				break;
 			case OQK.CB:
-				num = (double)this.reader.HB();
+				num = (double)this.reader.ReadDouble();
 				break;
 			default:
-				throw new FormatException(KVK.I(14682));
+				throw new FormatException(StringTable.Get(14682));
 			}
 			DateTime result;
 			try
@@ -327,7 +327,7 @@ namespace A
 				return CYK.I(0);
 			}
 			this.EnsureAvailable((long)length);
-			return this.reader.DB(length);
+			return this.reader.ReadBytes(length);
 		}
 
 		private string ReadAsciiString(int length)
@@ -337,7 +337,7 @@ namespace A
 				return string.Empty;
 			}
 			this.EnsureAvailable((long)length);
-			return Encoding.UTF8.GetString(this.reader.DB(length));
+			return Encoding.UTF8.GetString(this.reader.ReadBytes(length));
 		}
 
 		private string ReadUnicodeString(int length)
@@ -347,7 +347,7 @@ namespace A
 				return string.Empty;
 			}
 			this.EnsureAvailable((long)length * 2L);
-			return Encoding.BigEndianUnicode.GetString(this.reader.DB(length * 2));
+			return Encoding.BigEndianUnicode.GetString(this.reader.ReadBytes(length * 2));
 		}
 
 		private RQK ReadArray(int count)
@@ -359,10 +359,10 @@ namespace A
 			RQK rqk = new RQK(count);
 			if (count > 0)
 			{
-				byte[] array = this.reader.DB(count * (int)this.referenceSize);
+				byte[] array = this.reader.ReadBytes(count * (int)this.referenceSize);
 				for (int i = 0; i < count; i++)
 				{
-					uint num = ONK.I(array, i * (int)this.referenceSize, (int)this.referenceSize);
+					uint num = BigEndianBitConverter.ToUInt32(array, i * (int)this.referenceSize, (int)this.referenceSize);
 					int num2 = rqk.Add(this.ReadObjectAt(num));
 				}
 			}
@@ -378,12 +378,12 @@ namespace A
 			TQK tqk = new TQK(count);
 			if (count > 0)
 			{
-				byte[] array = this.reader.DB(count * (int)this.referenceSize);
-				byte[] array2 = this.reader.DB(count * (int)this.referenceSize);
+				byte[] array = this.reader.ReadBytes(count * (int)this.referenceSize);
+				byte[] array2 = this.reader.ReadBytes(count * (int)this.referenceSize);
 				for (int i = 0; i < count; i++)
 				{
-					uint i2 = ONK.I(array, i * (int)this.referenceSize, (int)this.referenceSize);
-					uint i3 = ONK.I(array2, i * (int)this.referenceSize, (int)this.referenceSize);
+					uint i2 = BigEndianBitConverter.ToUInt32(array, i * (int)this.referenceSize, (int)this.referenceSize);
+					uint i3 = BigEndianBitConverter.ToUInt32(array2, i * (int)this.referenceSize, (int)this.referenceSize);
 					string name = FXK.I(this.ReadObjectAt(i2));
 					object value = this.ReadObjectAt(i3);
 					tqk.Add(name, value);
@@ -408,7 +408,7 @@ namespace A
 
 		private long startPosition;
 
-		private MNK reader;
+		private BigEndianBinaryReader reader;
 
 		private VQK root;
 	}

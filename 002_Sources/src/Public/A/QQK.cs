@@ -28,14 +28,14 @@ namespace A
 			{
 				if (Z.CanSeek)
 				{
-					this.writer = new NNK(QQK.WrapStream(Z, AB), Encoding.Default);
+					this.writer = new BigEndianBinaryWriter(QQK.WrapStream(Z, AB), Encoding.Default);
 				}
 				else
 				{
 					stream = new MemoryStream();
-					this.writer = new NNK(stream, Encoding.Default);
+					this.writer = new BigEndianBinaryWriter(stream, Encoding.Default);
 				}
-				this.output = this.writer.DB;
+				this.output = this.writer.BaseStream;
 				this.Write();
 			}
 			finally
@@ -45,7 +45,7 @@ namespace A
 					stream.Position = 0L;
 					KSK.I(stream, Z);
 				}
-				this.writer.I();
+				this.writer.Close();
 				if (AB)
 				{
 					Z.Close();
@@ -69,10 +69,10 @@ namespace A
 
 		private void Write()
 		{
-			this.writer.AB();
+			this.writer.Flush();
 			this.startPosition = this.output.Position;
-			byte[] bytes = Encoding.UTF8.GetBytes(KVK.I(14707));
-			this.writer.CB(bytes);
+			byte[] bytes = Encoding.UTF8.GetBytes(StringTable.Get(14707));
+			this.writer.Write(bytes);
 			int num = QQK.CountObjects(this.root);
 			this.referenceSize = QQK.GetSize(num);
 			uint num2 = this.AddObject(this.root.Z);
@@ -81,16 +81,16 @@ namespace A
 			int num3 = QQK.GetSize(position);
 			foreach (uint value in this.offsets)
 			{
-				this.writer.CB(ONK.Z(value, num3));
+				this.writer.Write(BigEndianBitConverter.GetBytes(value, num3));
 			}
-			this.writer.CB(0U);
-			this.writer.CB((ushort)0);
-			this.writer.CB((byte)num3);
-			this.writer.CB((byte)this.referenceSize);
-			this.writer.CB((long)num);
-			this.writer.CB((long)((ulong)num2));
-			this.writer.CB(position);
-			this.writer.AB();
+			this.writer.Write(0U);
+			this.writer.Write((ushort)0);
+			this.writer.Write((byte)num3);
+			this.writer.Write((byte)this.referenceSize);
+			this.writer.Write((long)num);
+			this.writer.Write((long)((ulong)num2));
+			this.writer.Write(position);
+			this.writer.Flush();
 			this.length = this.output.Position - this.startPosition;
 		}
 
@@ -184,7 +184,7 @@ namespace A
 		private static int CountObjects(TQK value)
 		{
 			int num = 1;
-			if (value.Count != 1 || !value.ContainsKey(KVK.I(14724)))
+			if (value.Count != 1 || !value.ContainsKey(StringTable.Get(14724)))
 			{
 				foreach (object obj in value.Values)
 				{
@@ -279,18 +279,18 @@ namespace A
 			if (count >= 0 && count < 15)
 			{
 				marker = (OQK)((byte)((byte)marker | (byte)count));
-				this.writer.CB((byte)marker);
+				this.writer.Write((byte)marker);
 				return;
 			}
 			marker = (OQK)((byte)((byte)marker | 15));
-			this.writer.CB((byte)marker);
+			this.writer.Write((byte)marker);
 			this.WriteCountInteger(count);
 		}
 
 		private void WriteNull(object value)
 		{
 			OQK i = OQK.I;
-			this.writer.CB((byte)i);
+			this.writer.Write((byte)i);
 		}
 
 		private void WriteBoolean(object value)
@@ -305,7 +305,7 @@ namespace A
 				oqk = OQK.EB;
 			}
 			oqk = (OQK)((byte)((byte)oqk | 0));
-			this.writer.CB((byte)oqk);
+			this.writer.Write((byte)oqk);
 		}
 
 		private void WriteCountInteger(int value)
@@ -316,8 +316,8 @@ namespace A
 			{
 			case 1:
 				oqk = (OQK)((byte)((byte)oqk | 0));
-				this.writer.CB((byte)oqk);
-				this.writer.CB((byte)value);
+				this.writer.Write((byte)oqk);
+				this.writer.Write((byte)value);
 				break;
 			default:
 				if (num != 2)
@@ -325,15 +325,15 @@ namespace A
 					if (num == 4)
 					{
 						oqk = (OQK)((byte)((byte)oqk | 2));
-						this.writer.CB((byte)oqk);
-						this.writer.CB(value);
+						this.writer.Write((byte)oqk);
+						this.writer.Write(value);
 					}
 				}
 				else
 				{
 					oqk = (OQK)((byte)((byte)oqk | 1));
-					this.writer.CB((byte)oqk);
-					this.writer.CB((short)value);
+					this.writer.Write((byte)oqk);
+					this.writer.Write((short)value);
 				}
 				break;
 			}
@@ -345,21 +345,21 @@ namespace A
 			{
 			case 1:
 				marker = (OQK)((byte)((byte)marker | 0));
-				this.writer.CB((byte)marker);
-				this.writer.CB((byte)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((byte)value);
 				return;
 			case 2:
 				marker = (OQK)((byte)((byte)marker | 1));
-				this.writer.CB((byte)marker);
-				this.writer.CB((ushort)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((ushort)value);
 				return;
 			case 4:
 				marker = (OQK)((byte)((byte)marker | 2));
-				this.writer.CB((byte)marker);
-				this.writer.CB((uint)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((uint)value);
 				return;
 			default:
-				throw new InvalidDataException(KVK.I(14737));
+				throw new InvalidDataException(StringTable.Get(14737));
 			}
 		}
 
@@ -369,26 +369,26 @@ namespace A
 			{
 			case 1:
 				marker = (OQK)((byte)((byte)marker | 0));
-				this.writer.CB((byte)marker);
-				this.writer.CB((byte)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((byte)value);
 				return;
 			case 2:
 				marker = (OQK)((byte)((byte)marker | 1));
-				this.writer.CB((byte)marker);
-				this.writer.CB((ushort)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((ushort)value);
 				return;
 			case 4:
 				marker = (OQK)((byte)((byte)marker | 2));
-				this.writer.CB((byte)marker);
-				this.writer.CB((uint)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((uint)value);
 				return;
 			case 8:
 				marker = (OQK)((byte)((byte)marker | 3));
-				this.writer.CB((byte)marker);
-				this.writer.CB((ulong)value);
+				this.writer.Write((byte)marker);
+				this.writer.Write((ulong)value);
 				return;
 			default:
-				throw new InvalidDataException(KVK.I(14737));
+				throw new InvalidDataException(StringTable.Get(14737));
 			}
 		}
 
@@ -398,32 +398,32 @@ namespace A
 			{
 			case 1:
 				marker = (OQK)((byte)((byte)marker | 0));
-				this.writer.CB((byte)marker);
-				this.writer.CB(OBL.I(value));
+				this.writer.Write((byte)marker);
+				this.writer.Write(OBL.I(value));
 				return;
 			case 2:
 				marker = (OQK)((byte)((byte)marker | 1));
-				this.writer.CB((byte)marker);
-				this.writer.CB(PBL.I(value));
+				this.writer.Write((byte)marker);
+				this.writer.Write(PBL.I(value));
 				return;
 			case 4:
 				marker = (OQK)((byte)((byte)marker | 2));
-				this.writer.CB((byte)marker);
-				this.writer.CB(QBL.I(value));
+				this.writer.Write((byte)marker);
+				this.writer.Write(QBL.I(value));
 				return;
 			case 8:
 				marker = (OQK)((byte)((byte)marker | 3));
-				this.writer.CB((byte)marker);
-				this.writer.CB(RBL.I(value));
+				this.writer.Write((byte)marker);
+				this.writer.Write(RBL.I(value));
 				return;
 			case 16:
 				marker = (OQK)((byte)((byte)marker | 4));
-				this.writer.CB((byte)marker);
-				this.writer.CB(value.High);
-				this.writer.CB(value.Lo);
+				this.writer.Write((byte)marker);
+				this.writer.Write(value.High);
+				this.writer.Write(value.Lo);
 				return;
 			default:
-				throw new InvalidDataException(KVK.I(14737));
+				throw new InvalidDataException(StringTable.Get(14737));
 			}
 		}
 
@@ -457,13 +457,13 @@ namespace A
 					}
 				}
 				OQK oqk = (OQK)((byte)((byte)OQK.IB | 3));
-				this.writer.CB((byte)oqk);
-				this.writer.CB(Convert.ToDouble(value));
+				this.writer.Write((byte)oqk);
+				this.writer.Write(Convert.ToDouble(value));
 				return;
 			}
 			OQK oqk2 = (OQK)((byte)((byte)OQK.IB | 2));
-			this.writer.CB((byte)oqk2);
-			this.writer.CB(Convert.ToSingle(value));
+			this.writer.Write((byte)oqk2);
+			this.writer.Write(Convert.ToSingle(value));
 		}
 
 		private void WriteString(object value)
@@ -473,12 +473,12 @@ namespace A
 			{
 				byte[] bytes = Encoding.BigEndianUnicode.GetBytes(text);
 				this.WriteMarker(OQK.MB, (int)DYK.I(bytes) / 2 + (int)DYK.I(bytes) % 2);
-				this.writer.CB(bytes);
+				this.writer.Write(bytes);
 				return;
 			}
 			byte[] bytes2 = Encoding.UTF8.GetBytes(text);
 			this.WriteMarker(OQK.LB, (int)DYK.I(bytes2));
-			this.writer.CB(bytes2);
+			this.writer.Write(bytes2);
 		}
 
 		private bool IsUnicode(string value)
@@ -502,15 +502,15 @@ namespace A
 			OQK oqk = OQK.JB;
 			double num = YNK.HB(Convert.ToDateTime(value));
 			oqk = (OQK)((byte)((byte)oqk | 3));
-			this.writer.CB((byte)oqk);
-			this.writer.CB(num);
+			this.writer.Write((byte)oqk);
+			this.writer.Write(num);
 		}
 
 		private void WriteData(object value)
 		{
 			byte[] array = RWK.I(value);
 			this.WriteMarker(OQK.KB, (int)DYK.I(array));
-			this.writer.CB(array);
+			this.writer.Write(array);
 		}
 
 		private void WriteArray(object value)
@@ -524,12 +524,12 @@ namespace A
 			foreach (object obj in rqk)
 			{
 				uint num2 = this.AddObject(obj);
-				ONK.I(num2, array, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.GetBytes(num2, array, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			long position2 = this.output.Position;
 			this.output.Position = position;
-			this.writer.CB(array);
+			this.writer.Write(array);
 			this.output.Position = position2;
 		}
 
@@ -553,7 +553,7 @@ namespace A
 			{
 				KeyValuePair<string, object> keyValuePair = array4[i];
 				uint num2 = this.AddObject(keyValuePair.Key);
-				ONK.I(num2, array, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.GetBytes(num2, array, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			num = 0;
@@ -562,13 +562,13 @@ namespace A
 			{
 				KeyValuePair<string, object> keyValuePair2 = array5[j];
 				uint num3 = this.AddObject(keyValuePair2.Value);
-				ONK.I(num3, array2, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.GetBytes(num3, array2, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			long position2 = this.output.Position;
 			this.output.Position = position;
-			this.writer.CB(array);
-			this.writer.CB(array2);
+			this.writer.Write(array);
+			this.writer.Write(array2);
 			this.output.Position = position2;
 		}
 
@@ -578,7 +578,7 @@ namespace A
 			if (tqk.Count == 1)
 			{
 				object i;
-				if (tqk.TryGetValue(KVK.I(14724), out i))
+				if (tqk.TryGetValue(StringTable.Get(14724), out i))
 				{
 					OQK z = OQK.OB;
 					this.WriteInt(VQK.aat(i), z);
@@ -622,7 +622,7 @@ namespace A
 
 		private VQK root;
 
-		private NNK writer;
+		private BigEndianBinaryWriter writer;
 
 		private Stream output;
 

@@ -11,7 +11,7 @@ namespace A
 	using System.ComponentModel;
 	using System.Reflection;
 	using System.Runtime.Serialization;
-	using DORLAVIO.Zip;
+	using ICSharpCode.SharpZipLib.Zip;
 
 	public sealed partial class ARK
 	{
@@ -288,7 +288,7 @@ namespace A
 				}
 				catch(Exception e)
 				{
-					Trace.WriteLine(string.Concat(string.Format(KVK.I(1245),
+					Trace.WriteLine(string.Concat(string.Format(StringTable.Get(1245),
 						instance.GetType().FullName,
 						csMemberInfo.Name), e.Message));
 				}
@@ -309,7 +309,7 @@ namespace A
 				}
 				catch(Exception e)
 				{
-					Trace.WriteLine(string.Concat(string.Format(KVK.I(1245),
+					Trace.WriteLine(string.Concat(string.Format(StringTable.Get(1245),
 						instance.GetType().FullName,
 						csMemberInfo.Name), e.Message));
 				}
@@ -478,7 +478,7 @@ namespace A
 		private object ReadCollection(RQK list, System.Reflection.MemberInfo member, Type collectionType)
 		{
 			IEnumerable collection = (IEnumerable)CreateInstance(collectionType);
-			MethodInfo addMethod = collectionType.GetMethod(KVK.I(15506), new Type[] { typeof(object) });
+			MethodInfo addMethod = collectionType.GetMethod(StringTable.Get(15506), new Type[] { typeof(object) });
 
 			XmlArrayItemAttribute internalArrayItemAttribute = Attribute.GetCustomAttribute(member, typeof(XmlArrayItemAttribute), true) as XmlArrayItemAttribute;
 			if (internalArrayItemAttribute != null && addMethod != null)
@@ -505,7 +505,7 @@ namespace A
 			}
 
 			IList target = collection as IList;
-			PropertyInfo indexer = collectionType.GetProperty(KVK.I(15513), new Type[] { typeof(int) });
+			PropertyInfo indexer = collectionType.GetProperty(StringTable.Get(15513), new Type[] { typeof(int) });
 			if (target != null && indexer != null)
 			{
 				Type itemType = indexer.PropertyType;
@@ -972,7 +972,7 @@ namespace A
 
 		private bool IsUnchanged(System.Reflection.MemberInfo member, object value, object reference)
 		{
-			BRK key = Attribute.GetCustomAttribute(member, typeof(BRK), true) as BRK;
+			KeyFieldAttribute key = Attribute.GetCustomAttribute(member, typeof(KeyFieldAttribute), true) as KeyFieldAttribute;
 			bool isKey = key != null && key.Key;
 
 			if (!isKey)

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using ZALRELIN.Device;
-using DORLAVIO.Zip;
-using DORLAVIO.Zip.Compression;
+using ICSharpCode.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Zip.Compression;
 
 namespace A
 {
@@ -142,7 +142,7 @@ namespace A
 		{
 			if (!File.Exists(sourcePath))
 			{
-				throw new FileNotFoundException(KVK.I(17213) + sourcePath + KVK.I(17252));
+				throw new FileNotFoundException(StringTable.Get(17213) + sourcePath + StringTable.Get(17252));
 			}
 			FileStream input = new FileStream(sourcePath, FileMode.Open, FileAccess.Read);
 			FileStream output = File.Create(zipPath);
@@ -191,7 +191,7 @@ namespace A
 		{
 			if (!Directory.Exists(directory))
 			{
-				throw new DirectoryNotFoundException(KVK.I(17327) + directory + KVK.I(17252));
+				throw new DirectoryNotFoundException(StringTable.Get(17327) + directory + StringTable.Get(17252));
 			}
 			string directoryName = Path.GetDirectoryName(zipPath);
 			if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))

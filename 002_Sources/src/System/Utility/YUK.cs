@@ -168,7 +168,7 @@ namespace A
 				{
 					if (this.runningTask == null || this.runningTask.NotifyCompletedCallbacks)
 					{
-						AsyncTask task = new AsyncTask(KVK.I(17200), new USK(this.ProcessBatches), null, completed, state);
+						AsyncTask task = new AsyncTask(StringTable.Get(17200), new USK(this.ProcessBatches), null, completed, state);
 						this.runningTask = task;
 					}
 					Timer timer = this.delayTimer;

@@ -71,13 +71,13 @@ namespace A {
 		 get {
 		  WOK info = default(WOK);
 
-		  if(SOK.BB) {
+		  if(OperatingSystemInfo.BB) {
 		   HGL.I(ref info);
-		   SOK.I(ref info);
+		   OperatingSystemInfo.I(ref info);
 
 		   return info.BB;
 		  }
-		  if(SOK.GB) return I(PageSizeConfigName);
+		  if(OperatingSystemInfo.GB) return I(PageSizeConfigName);
 		  return 4096;
 
 		 }
@@ -110,11 +110,11 @@ namespace A {
 
 		 this.mappingHandle = this.CreateMapping(this.backingFile.SafeFileHandle.DangerousGetHandle(), size);
 
-		 if(!SOK.BB) this.backingFile.SetLength(size);
+		 if(!OperatingSystemInfo.BB) this.backingFile.SetLength(size);
 		}
 
 		String GetBackingFileName(Int64 size) {
-		 if(SOK.BB) {
+		 if(OperatingSystemInfo.BB) {
 		  try {
 			 DriveInfo tempDrive = new DriveInfo(Path.GetPathRoot(Path.GetTempPath()));
 		   if(tempDrive.AvailableFreeSpace > size) return Path.GetTempFileName();
@@ -132,7 +132,7 @@ namespace A {
 		   if(!String.IsNullOrEmpty(root)) {
 			   String path;
 		    do {
-		     path = Path.Combine(root, String.Format(KVK.I(16042), new System.Random(Guid.NewGuid().GetHashCode()).Next(1024, Int32.MaxValue)));
+		     path = Path.Combine(root, String.Format(StringTable.Get(16042), new System.Random(Guid.NewGuid().GetHashCode()).Next(1024, Int32.MaxValue)));
 
 		    } while(File.Exists(path));
 
@@ -147,7 +147,7 @@ namespace A {
 		 IntPtr handle = InvalidHandleValue;
 		 UInt64 available = MappedMemoryStream.I;
 
-  if(SOK.BB) {
+  if(OperatingSystemInfo.BB) {
 
 		  if(file != InvalidHandleValue || (UInt64)size < available / 2) {
 		   handle = MappedMemoryStream.I(file, attributes, (Int32)protection | (Int32)options, (UInt32)(size >> 32), (UInt32)(size & 0xFFFFFFFF), mapName);
@@ -189,7 +189,7 @@ namespace A {
 
 		   file.Dispose();
 
-		   if(!SOK.BB) BOK.I(name);
+		   if(!OperatingSystemInfo.BB) BOK.I(name);
 		  }
 		 }
 
@@ -205,7 +205,7 @@ namespace A {
 		 }
 		}
 
-		internal void ThrowIfDisposed() { if(NAL.I(mappingHandle, InvalidHandleValue)) throw new ObjectDisposedException(null, KVK.I(16079)); }
+		internal void ThrowIfDisposed() { if(NAL.I(mappingHandle, InvalidHandleValue)) throw new ObjectDisposedException(null, StringTable.Get(16079)); }
 
 		public override void Flush() { this.FlushView(); }
 
@@ -219,7 +219,7 @@ namespace A {
 		  case SeekOrigin.End: target = this.length + offset; break;
 		 }
 
-  if(target < 0) throw new IOException(KVK.I(16130));
+  if(target < 0) throw new IOException(StringTable.Get(16130));
 
   this.position = target;
   return target;
@@ -379,7 +379,7 @@ namespace A {
 		}
 
   void Advise(Int64 offset, Int32 count, Boolean read) {
-   if(!SOK.BB) {
+   if(!OperatingSystemInfo.BB) {
     Int64 end = offset + count;
     if(end > this.length) end = this.length;
     Int64 start = (offset - this.viewOffset) / MappedMemoryStream.granularity * MappedMemoryStream.granularity;
@@ -407,7 +407,7 @@ namespace A {
 		static IntPtr MapView(IntPtr handle, SRK access, Int64 offset, Int64 size) {
 		 IntPtr address;
 
-		 if(SOK.BB) {
+		 if(OperatingSystemInfo.BB) {
 		  address = MappedMemoryStream.I(handle, access, (UInt32)(offset >> 32), (UInt32)offset, (UInt32)size);
 		 } else {
 		  MappedMemoryStream.MapProtection mapProtection = MappedMemoryStream.MapProtection.None;
@@ -419,9 +419,9 @@ namespace A {
 		 return address;
 		}
 
-		static bool Unmap(IntPtr address, Int64 size) { return SOK.BB ? UnmapViewOfFile(address) : munmap(address, EGL.I(size)) == 0; }
-		static bool FlushRange(IntPtr address, Int64 size) { return SOK.BB ? MappedMemoryStream.I(address, (UInt32)size) : MappedMemoryStream.I(address, EGL.I(size), MappedMemoryStream.SyncFlags.Sync) == 0; }
-		static void CloseMappingHandle(IntPtr handle) { if(SOK.BB) MappedMemoryStream.Z(handle); else { var result = MappedMemoryStream.Z(DGL.I(handle)); } }
+		static bool Unmap(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? UnmapViewOfFile(address) : munmap(address, EGL.I(size)) == 0; }
+		static bool FlushRange(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? MappedMemoryStream.I(address, (UInt32)size) : MappedMemoryStream.I(address, EGL.I(size), MappedMemoryStream.SyncFlags.Sync) == 0; }
+		static void CloseMappingHandle(IntPtr handle) { if(OperatingSystemInfo.BB) MappedMemoryStream.Z(handle); else { var result = MappedMemoryStream.Z(DGL.I(handle)); } }
 
 		#region Native types
 

@@ -282,7 +282,7 @@ namespace A {
 		/// <param name="fesourceName"></param>
 		/// <param name="needRelease"></param>
 		public GLK(System.Runtime.InteropServices.ComTypes.IStream stream, string fesourceName, bool needRelease)
-			: base(ZOK.Z(fesourceName, ' ')) {
+			: base(PathUtils.Z(fesourceName, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}
@@ -353,7 +353,7 @@ namespace A {
 		/// <param name="path"></param>
 		/// <param name="needRelease"></param>
 		public HLK(System.Runtime.InteropServices.ComTypes.IStream stream, string path, bool needRelease)
-			: base(ZOK.Z(path, ' ')) {
+			: base(PathUtils.Z(path, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}
@@ -407,7 +407,7 @@ namespace A {
 		/// <param name="path"></param>
 		/// <param name="needRelease"></param>
 		public ILK(System.Runtime.InteropServices.ComTypes.IStream stream, string path, bool needRelease)
-			: base(ZOK.Z(path, ' ')) {
+			: base(PathUtils.Z(path, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}

@@ -25,7 +25,7 @@ namespace A
 	/// <summary>
 	/// Configuration management
 	/// </summary>
-	public class GMK : MMK
+	public class GMK : IniFile
 	{
 		#region Static variables
 
@@ -100,14 +100,14 @@ namespace A
 			AppDir = Path.GetDirectoryName(ZJK.I);
 			LocalProfile = AppDir;
 
-			if (!SOK.BB)
+			if (!OperatingSystemInfo.BB)
 			{
 				LocalProfile =
 					Path.Combine(Path.GetDirectoryName(AppDir), "Profile");
 			}
 
 			profileFolder =
-				ZOK.I(
+				PathUtils.I(
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
 					ZJK.AB,
 					ZJK.BB);
@@ -213,7 +213,7 @@ namespace A
 		/// </summary>
 		public string CurrentDir
 		{
-			get { return Path.GetDirectoryName(base.Z); }
+			get { return Path.GetDirectoryName(base.SetSection); }
 		}
 
 		/// <summary>
@@ -324,7 +324,7 @@ namespace A
 			/// <returns></returns>
 			public string GetString(string name, string defaultValue)
 			{
-				return this.cfgManager.Z(this.category, name, defaultValue);
+				return this.cfgManager.GetString(this.category, name, defaultValue);
 			}
 
 			/// <summary>
@@ -335,7 +335,7 @@ namespace A
 			/// <returns></returns>
 			public bool GetBool(string name, bool defaultValue)
 			{
-				return this.cfgManager.AB(this.category, name, defaultValue);
+				return this.cfgManager.GetBoolean(this.category, name, defaultValue);
 			}
 
 			/// <summary>
@@ -346,7 +346,7 @@ namespace A
 			/// <returns></returns>
 			public int GetInt(string name, int defaultValue)
 			{
-				return this.cfgManager.BB(this.category, name, defaultValue);
+				return this.cfgManager.GetInt32(this.category, name, defaultValue);
 			}
 
 			/// <summary>
@@ -357,7 +357,7 @@ namespace A
 			/// <returns></returns>
 			public DateTime GetDateTime(string name, DateTime defaultValue)
 			{
-				return this.cfgManager.EB(this.category, name, defaultValue);
+				return this.cfgManager.GetDateTime(this.category, name, defaultValue);
 			}
 
 			/// <summary>
@@ -368,7 +368,7 @@ namespace A
 			/// <returns></returns>
 			public float GetFloat(string name, float defaultValue)
 			{
-				return this.cfgManager.DB(this.category, name, defaultValue);
+				return this.cfgManager.GetSingle(this.category, name, defaultValue);
 			}
 
 			/// <summary>
@@ -378,7 +378,7 @@ namespace A
 			/// <param name="value">if set to <c>true</c> [value].</param>
 			public void SetBool(string name, bool value)
 			{
-				this.cfgManager.Z(this.category, name, value);
+				this.cfgManager.SetValue(this.category, name, value);
 			}
 
 			/// <summary>
@@ -388,7 +388,7 @@ namespace A
 			/// <param name="value">The value.</param>
 			public void SetDateTime(string name, DateTime value)
 			{
-				this.cfgManager.Z(this.category, name, value);
+				this.cfgManager.SetValue(this.category, name, value);
 			}
 
 			/// <summary>
@@ -398,7 +398,7 @@ namespace A
 			/// <param name="value">The value.</param>
 			public void SetFloat(string name, float value)
 			{
-				this.cfgManager.Z(this.category, name, value);
+				this.cfgManager.SetValue(this.category, name, value);
 			}
 
 			/// <summary>
@@ -408,7 +408,7 @@ namespace A
 			/// <param name="value">The value.</param>
 			public void SetInt(string name, int value)
 			{
-				this.cfgManager.Z(this.category, name, value);
+				this.cfgManager.SetValue(this.category, name, value);
 			}
 
 			/// <summary>
@@ -418,7 +418,7 @@ namespace A
 			/// <param name="value">The value.</param>
 			public void SetString(string name, string value)
 			{
-				this.cfgManager.AB(this.category, name, value);
+				this.cfgManager.SetValue(this.category, name, value);
 			}
 
 			/// <summary>
@@ -426,7 +426,7 @@ namespace A
 			/// </summary>
 			public void Delete()
 			{
-				this.cfgManager.CB(this.category);
+				this.cfgManager.RemoveSection(this.category);
 			}
 
 			/// <summary>
@@ -435,7 +435,7 @@ namespace A
 			/// <param name="name">The value to delete.</param>
 			public void Delete(string name)
 			{
-				this.cfgManager.CB(this.category, name);
+				this.cfgManager.RemoveKey(this.category, name);
 			}
 			#endregion
 
@@ -533,7 +533,7 @@ namespace A
 			/// <summary>
 			/// Uninstallator key
 			/// </summary>
-			private string regKey = KVK.I(1959);
+			private string regKey = StringTable.Get(1959);
 
 			#endregion
 
@@ -635,7 +635,7 @@ namespace A
 			{
 				get
 				{
-					return this.GetString("P2PProxy", KVK.I(1914));
+					return this.GetString("P2PProxy", StringTable.Get(1914));
 				}
 
 				set
@@ -652,7 +652,7 @@ namespace A
 			{
 				get
 				{
-					return this.GetString("HTTPProxy", KVK.I(1944));
+					return this.GetString("HTTPProxy", StringTable.Get(1944));
 				}
 
 				set
@@ -976,36 +976,36 @@ namespace A
 				this.local_remoteAndroidDriver = Path.Combine(this.local_remoteFolder, errAdriver_andrdUsb);
 				this.local_remoteAppleDriver = Path.Combine(this.local_remoteFolder, errAdriver_appleUsb);
 
-				if (SOK.BB)
+				if (OperatingSystemInfo.BB)
 				{
 					this.local_appleDriverName =
 					   Path.Combine(
 						   appDir,
-						   KVK.I(3810));
+						   StringTable.Get(3810));
 					this.local_androidDriverName =
 						Path.Combine(
 							appDir,
-							KVK.I(3825));
+							StringTable.Get(3825));
 				}
 				else
 				{
 					this.local_appleDriverName =
 					   Path.Combine(
 						   appDir,
-						   KVK.I(3850));
+						   StringTable.Get(3850));
 					this.local_androidDriverName =
 						Path.Combine(
 							appDir,
-							KVK.I(3857));
+							StringTable.Get(3857));
 				}
 
 				string currentDir = this.CurrentDir;
 				this.local_MyCloudPath = currentDir;
-				this.local_resourcePath = Path.Combine(currentDir, KVK.I(3874));
-				this.local_packagePath = Path.Combine(currentDir, KVK.I(3905));
+				this.local_resourcePath = Path.Combine(currentDir, StringTable.Get(3874));
+				this.local_packagePath = Path.Combine(currentDir, StringTable.Get(3905));
 				this.local_driverFolder = Path.Combine(currentDir, errAdriver_andrdUsb);
 				this.local_ignoreErrorFolder = Path.Combine(currentDir, errDbName);
-				this.local_LogFolder = Path.Combine(currentDir, KVK.I(3942));
+				this.local_LogFolder = Path.Combine(currentDir, StringTable.Get(3942));
 				this.local_uninstallDriverPath = Path.Combine(currentDir, errAdriver_appleUsb);
 
 				if (this.UseSelfDriverDb)
@@ -1013,7 +1013,7 @@ namespace A
 					this.local_ignoreErrorFolder = this.local_remoteIgnoreErrorDb;
 				}
 
-                this.tempFolder = Path.Combine(currentDir, KVK.I(3510));
+                this.tempFolder = Path.Combine(currentDir, StringTable.Get(3510));
 
 				string commonAppFolder = Path.Combine(GMK.ProfileFolder, "pine");
 				this.cloudRootFolder = Path.Combine(commonAppFolder, "CloudRoot");
@@ -1055,7 +1055,7 @@ namespace A
 			{
 				get
 				{
-                    return KVK.I(2125);
+                    return StringTable.Get(2125);
 				}
 			}
 
@@ -1067,7 +1067,7 @@ namespace A
 			{
 				get
 				{
-                    return KVK.I(2168);
+                    return StringTable.Get(2168);
 				}
 			}
 
@@ -1144,7 +1144,7 @@ namespace A
 			/// <value><c>true</c> if the own driver database is used; otherwise, <c>false</c>.</value>
 			public bool UseSelfDriverDb
 			{
-				get { return this.GetBool(KVK.I(2279), false); }
+				get { return this.GetBool(StringTable.Get(2279), false); }
 			}
 
 			/// <summary>
@@ -1167,12 +1167,12 @@ namespace A
 			{
 				get
 				{
-					return this.GetString(KVK.I(2310), this.CurrentDir);
+					return this.GetString(StringTable.Get(2310), this.CurrentDir);
 				}
 
 				set
 				{
-					this.SetString(KVK.I(2310), value);
+					this.SetString(StringTable.Get(2310), value);
 				}
 			}
 
@@ -1199,7 +1199,7 @@ namespace A
 			/// <value>The release folder name.</value>
 			public string ReleaseFolderName
 			{
-				get { return KVK.I(2374); }
+				get { return StringTable.Get(2374); }
 			}
 
 			/// <summary>
@@ -1276,7 +1276,7 @@ namespace A
 			{
 				get
 				{
-					return KVK.I(2385);
+					return StringTable.Get(2385);
 				}
 			}
 
@@ -1288,7 +1288,7 @@ namespace A
 			{
 				get
 				{
-					return KVK.I(2517);
+					return StringTable.Get(2517);
 				}
 			}
 
@@ -1300,7 +1300,7 @@ namespace A
 			{
 				get
 				{
-                    return KVK.I(2644);
+                    return StringTable.Get(2644);
 				}
 			}
 
@@ -1310,7 +1310,7 @@ namespace A
 			/// <value>The release note address.</value>
 			public string PineReleaseNote
 			{
-                get { return KVK.I(2759); }
+                get { return StringTable.Get(2759); }
 			}
 
 			/// <summary>
@@ -1319,7 +1319,7 @@ namespace A
 			/// <value>The driver list URL.</value>
 			public string DriverListUrl
 			{
-				get { return KVK.I(2878); }
+				get { return StringTable.Get(2878); }
 			}
 
 			/// <summary>
@@ -1352,7 +1352,7 @@ namespace A
 			/// <value>The update information URL.</value>
 			public string UpdateInfoUrl
 			{
-				get { return KVK.I(3028); }
+				get { return StringTable.Get(3028); }
 			}
 
 			/// <summary>
@@ -1361,7 +1361,7 @@ namespace A
 			/// <value>The support URL.</value>
 			public string SupportUrl
 			{
-				get { return KVK.I(3180); }
+				get { return StringTable.Get(3180); }
 			}
 
 			/// <summary>
@@ -1373,13 +1373,13 @@ namespace A
 				get
 				{
 					string appFolder = string.Empty;
-					if (SOK.BB)
+					if (OperatingSystemInfo.BB)
 					{
-						appFolder = KVK.I(3293);
+						appFolder = StringTable.Get(3293);
 					}
 					else
 					{
-						appFolder = KVK.I(3328);
+						appFolder = StringTable.Get(3328);
 					}
 
 					return Path.Combine(AppDir, appFolder);
@@ -1395,22 +1395,22 @@ namespace A
 				get
 				{
 					string appFolder = string.Empty;
-					if (SOK.BB)
+					if (OperatingSystemInfo.BB)
 					{
-						appFolder = KVK.I(3355);
+						appFolder = StringTable.Get(3355);
 					}
 					else
 					{
-						appFolder = KVK.I(3400);
+						appFolder = StringTable.Get(3400);
 					}
 
-					string exactlyPath = ZOK.I(AppDir, KVK.I(3437), appFolder);
+					string exactlyPath = PathUtils.I(AppDir, StringTable.Get(3437), appFolder);
 					if (!File.Exists(exactlyPath))
 					{
-						exactlyPath = ZOK.Z(
+						exactlyPath = PathUtils.Z(
 							  AppDomain.CurrentDomain.BaseDirectory,
-							  KVK.I(3462),
-							  KVK.I(3437),
+							  StringTable.Get(3462),
+							  StringTable.Get(3437),
 							  appFolder);
 					}
 
@@ -1450,7 +1450,7 @@ namespace A
 			{
 				get
 				{
-					return Path.Combine(LocalProfile, KVK.I(3510));
+					return Path.Combine(LocalProfile, StringTable.Get(3510));
 				}
 			}
 
@@ -1481,8 +1481,8 @@ namespace A
 			/// <value><c>true</c> if [show unknown device]; otherwise, <c>false</c>.</value>
 			public bool ShowUnknownDevice
 			{
-				get { return this.GetBool(KVK.I(3570), false); }
-				set { this.SetBool(KVK.I(3570), value); }
+				get { return this.GetBool(StringTable.Get(3570), false); }
+				set { this.SetBool(StringTable.Get(3570), value); }
 			}
 
 			/// <summary>
@@ -1491,8 +1491,8 @@ namespace A
 			/// <value><c>true</c> if [daemon download OK]; otherwise, <c>false</c>.</value>
 			public bool DaemonDownloadOK
 			{
-				get { return this.GetBool(KVK.I(3595), false); }
-				set { this.SetBool(KVK.I(3595), value); }
+				get { return this.GetBool(StringTable.Get(3595), false); }
+				set { this.SetBool(StringTable.Get(3595), value); }
 			}
 
 			/// <summary>
@@ -1511,7 +1511,7 @@ namespace A
 			/// <value>The platform filter.</value>
 			public string PlatformFilter
 			{
-				get { return CVK.I(this.GetString(KVK.I(3637), KVK.I(3664))); }
+				get { return CVK.I(this.GetString(StringTable.Get(3637), StringTable.Get(3664))); }
 			}
 
 			/// <summary>
@@ -1520,7 +1520,7 @@ namespace A
 			/// <value><c>true</c> if [check driver update]; otherwise, <c>false</c>.</value>
 			public bool CheckDriverUpdate
 			{
-				get { return this.GetBool(KVK.I(3671), true); }
+				get { return this.GetBool(StringTable.Get(3671), true); }
 			}
 
 			/// <summary>
@@ -1529,7 +1529,7 @@ namespace A
 			/// <value><c>true</c> if [check app update]; otherwise, <c>false</c>.</value>
 			public bool CheckAppUpdate
 			{
-				get { return this.GetBool(KVK.I(3678), true); }
+				get { return this.GetBool(StringTable.Get(3678), true); }
 			}
 			#endregion
 		}
@@ -1767,7 +1767,7 @@ namespace A
 			{
 				get
 				{
-					return Path.Combine(GMK.ProfileFolder, KVK.I(4234));
+					return Path.Combine(GMK.ProfileFolder, StringTable.Get(4234));
 				}
 			}
 
@@ -1860,7 +1860,7 @@ namespace A
 			/// <summary>
 			/// Auto check key
 			/// </summary>
-			private string autoCheckKey = KVK.I(4826);
+			private string autoCheckKey = StringTable.Get(4826);
 
 			/// <summary>
 			/// LastOnlineUpdateTime
@@ -1870,7 +1870,7 @@ namespace A
 			/// <summary>
 			/// Root exchange dirs key
 			/// </summary>
-			private string rootExchangeDirsKey = KVK.I(4896);
+			private string rootExchangeDirsKey = StringTable.Get(4896);
 
 			/// <summary>
 			/// IgnoreMVLAtExport
@@ -1895,17 +1895,17 @@ namespace A
 			/// <summary>
 			/// Last export dir key
 			/// </summary>
-			private string lastExportDirKey = KVK.I(5109);
+			private string lastExportDirKey = StringTable.Get(5109);
 
 			/// <summary>
 			/// Export history key
 			/// </summary>
-			private string exportHistoryKey = KVK.I(5150);
+			private string exportHistoryKey = StringTable.Get(5150);
 
 			/// <summary>
 			/// Import history key
 			/// </summary>
-			private string importHistoryKey = KVK.I(5189);
+			private string importHistoryKey = StringTable.Get(5189);
 
 			/// <summary>
 			/// UseLastExchangePath
@@ -1915,12 +1915,12 @@ namespace A
 			/// <summary>
 			/// Mobile database export dir key
 			/// </summary>
-			private string mobileDbExportDirKey = KVK.I(5261);
+			private string mobileDbExportDirKey = StringTable.Get(5261);
 
 			/// <summary>
 			/// Recent exchange dirs key
 			/// </summary>
-			private string recentExchangeDirsKey = KVK.I(5314);
+			private string recentExchangeDirsKey = StringTable.Get(5314);
 
 			/// <summary>
             /// Root default exchange dir
@@ -2023,24 +2023,24 @@ namespace A
 				get
 				{
 					string personalFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-					if (!SOK.BB)
+					if (!OperatingSystemInfo.BB)
 					{
-						personalFolder = Path.Combine(personalFolder, KVK.I(4351));
+						personalFolder = Path.Combine(personalFolder, StringTable.Get(4351));
 					}
 
 					string rootExhangeDir;
 					if (!string.IsNullOrEmpty(personalFolder))
 					{
-						rootExhangeDir = ZOK.Z(
+						rootExhangeDir = PathUtils.Z(
 							personalFolder,
 							ZJK.AB,
 							ZJK.BB,
 							this.CategoryName);
-						if (!this.needMove008To028 && !SOK.BB)
+						if (!this.needMove008To028 && !OperatingSystemInfo.BB)
 						{
 							DirectoryInfo old_008Folder =
 							   new DirectoryInfo(
-									ZOK.I(personalFolder, ZJK.BB, this.CategoryName));
+									PathUtils.I(personalFolder, ZJK.BB, this.CategoryName));
 							if (old_008Folder .Exists)
 							{
 								FileInfo[] files = old_008Folder.GetFiles("*.*");
@@ -2122,7 +2122,7 @@ namespace A
 					string mobileDbExchangeDir;
 					if (!string.IsNullOrEmpty(personalFolder))
 					{
-						mobileDbExchangeDir = ZOK.Z(personalFolder, ZJK.AB, this.Owner.ProcessConfig.ProductId, "MobileCache");
+						mobileDbExchangeDir = PathUtils.Z(personalFolder, ZJK.AB, this.Owner.ProcessConfig.ProductId, "MobileCache");
 					}
 					else
 					{
@@ -2192,15 +2192,15 @@ namespace A
 			{
 				get
 				{
-					string value = this.GetString(KVK.I(4468), string.Empty);
-					return value.Split(new string[] { KVK.I(4505) }, StringSplitOptions.RemoveEmptyEntries);
+					string value = this.GetString(StringTable.Get(4468), string.Empty);
+					return value.Split(new string[] { StringTable.Get(4505) }, StringSplitOptions.RemoveEmptyEntries);
 				}
 
 				set
 				{
 					if (value != null)
 					{
-						this.SetStringArray(KVK.I(4468), value);
+						this.SetStringArray(StringTable.Get(4468), value);
 					}
 				}
 			}
@@ -2214,7 +2214,7 @@ namespace A
 				get
 				{
 					string value = this.GetString(this.importHistoryKey, string.Empty);
-					return value.Split(new string[] { KVK.I(4505) }, StringSplitOptions.RemoveEmptyEntries);
+					return value.Split(new string[] { StringTable.Get(4505) }, StringSplitOptions.RemoveEmptyEntries);
 				}
 
 				set
@@ -2235,7 +2235,7 @@ namespace A
 				get
 				{
 					string value = this.GetString(this.exportHistoryKey, string.Empty);
-					return value.Split(new string[] { KVK.I(4505) }, StringSplitOptions.RemoveEmptyEntries);
+					return value.Split(new string[] { StringTable.Get(4505) }, StringSplitOptions.RemoveEmptyEntries);
 				}
 
 				set
@@ -2261,7 +2261,7 @@ namespace A
 						return new string[] { this.RootExchangeDir };
 					}
 
-					return value.Split(new string[] { KVK.I(4505) }, StringSplitOptions.RemoveEmptyEntries);
+					return value.Split(new string[] { StringTable.Get(4505) }, StringSplitOptions.RemoveEmptyEntries);
 				}
 
 				set
@@ -2288,7 +2288,7 @@ namespace A
 			/// <value>The profile exchange dir.</value>
 			public string ProfileExchangeDir
 			{
-				get { return Path.Combine(GMK.ProfileFolder, KVK.I(4508)); }
+				get { return Path.Combine(GMK.ProfileFolder, StringTable.Get(4508)); }
 			}
 
 			/// <summary>
@@ -2297,7 +2297,7 @@ namespace A
 			/// <value>The help URL.</value>
 			public string HelpUrl
 			{
-				get { return KVK.I(4521); }
+				get { return StringTable.Get(4521); }
 			}
 
 			/// <summary>
@@ -2306,7 +2306,7 @@ namespace A
 			/// <value>The feedback URL.</value>
 			public string FeedbackUrl
 			{
-				get { return KVK.I(4665); }
+				get { return StringTable.Get(4665); }
 			}
 
             /// <summary>
@@ -2426,7 +2426,7 @@ namespace A
 			public FMK(GMK owner)
 				: base(owner, "PathConfiguration")
 			{
-				this.expCacheDir = Path.Combine(owner.CurrentDir, KVK.I(5662));
+				this.expCacheDir = Path.Combine(owner.CurrentDir, StringTable.Get(5662));
 
 				this.private_MyCache = Path.Combine(owner.CurrentDir, "Exchange");
 				this.expApkDir = Path.Combine(owner.CurrentDir, "ExportApkPath");
@@ -2447,7 +2447,7 @@ namespace A
 			protected string CustomExportFolder()
 			{
 				if (
-					SOK.GB)
+					OperatingSystemInfo.GB)
 				{
 					string users = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Videos");
 					return users;
@@ -2726,12 +2726,12 @@ namespace A
 			{
 				get
 				{
-					return this.Owner.Z(this.CategoryName, EXP_IMAGE_DIR_CONFIG, Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures));
+					return this.Owner.GetString(this.CategoryName, EXP_IMAGE_DIR_CONFIG, Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures));
 				}
 
 				set
 				{
-					this.Owner.AB(this.CategoryName, EXP_IMAGE_DIR_CONFIG, value);
+					this.Owner.SetValue(this.CategoryName, EXP_IMAGE_DIR_CONFIG, value);
 				}
 			}
 
@@ -2743,12 +2743,12 @@ namespace A
 			{
 				get
 				{
-					return this.Owner.Z(this.CategoryName, EXP_VIDEO_DIR_CONFIG, IPK.I(IPK.HPK.MB));
+					return this.Owner.SetSection(this.CategoryName, EXP_VIDEO_DIR_CONFIG, IPK.I(IPK.HPK.MB));
 				}
 
 				set
 				{
-					this.Owner.AB(this.CategoryName, EXP_VIDEO_DIR_CONFIG, value);
+					this.Owner.SetValue(this.CategoryName, EXP_VIDEO_DIR_CONFIG, value);
 				}
 			}
 
@@ -2760,12 +2760,12 @@ namespace A
 			{
 				get
 				{
-					return this.Owner.Z(this.CategoryName, EXP_AUDIO_DIR_CONFIG, IPK.I(IPK.HPK.KB));
+					return this.Owner.SetSection(this.CategoryName, EXP_AUDIO_DIR_CONFIG, IPK.I(IPK.HPK.KB));
 				}
 
 				set
 				{
-					this.Owner.AB(this.CategoryName, EXP_AUDIO_DIR_CONFIG, value);
+					this.Owner.SetValue(this.CategoryName, EXP_AUDIO_DIR_CONFIG, value);
 				}
 			}
 
@@ -2777,12 +2777,12 @@ namespace A
 			{
 				get
 				{
-					return this.Owner.Z(this.CategoryName, EXP_APP_DIR_CONFIG, IPK.I(IPK.HPK.CB));
+					return this.Owner.SetSection(this.CategoryName, EXP_APP_DIR_CONFIG, IPK.I(IPK.HPK.CB));
 				}
 
 				set
 				{
-					this.Owner.AB(this.CategoryName, EXP_APP_DIR_CONFIG, value);
+					this.Owner.SetValue(this.CategoryName, EXP_APP_DIR_CONFIG, value);
 				}
 			}
 
@@ -2794,12 +2794,12 @@ namespace A
 			{
 				get
 				{
-					return this.Owner.Z(this.CategoryName, EXP_FILE_DIR_CONFIG, IPK.I(IPK.HPK.CB));
+					return this.Owner.SetSection(this.CategoryName, EXP_FILE_DIR_CONFIG, IPK.I(IPK.HPK.CB));
 				}
 
 				set
 				{
-					this.Owner.AB(this.CategoryName, EXP_FILE_DIR_CONFIG, value);
+					this.Owner.SetValue(this.CategoryName, EXP_FILE_DIR_CONFIG, value);
 				}
 			}
 

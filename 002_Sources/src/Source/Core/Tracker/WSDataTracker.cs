@@ -216,7 +216,7 @@ namespace Syromex.DataCollect
         int OsBit
         {
             get {
-                if (A.SOK.IsWin64ProcessType)
+                if (A.OperatingSystemInfo.IsWin64ProcessType)
                 {
                     return 64;
                 }

@@ -145,7 +145,7 @@ namespace A
         /// <summary>Возникает исключение, что объект уже закрыт.</summary>
         internal static void NHB()
         {
-            throw new ObjectDisposedException(null, KVK.I(16284));
+            throw new ObjectDisposedException(null, StringTable.Get(16284));
         }
         /// <summary>Если поток закрыт, то возникает исключение.</summary>
         private void ThrowIfDisposed()
@@ -453,7 +453,7 @@ namespace A
         {
             if (!this.CanSeek)
             {
-                throw new NotSupportedException(KVK.I(16343));
+                throw new NotSupportedException(StringTable.Get(16343));
             }
             long o = position;
             long newPosition = o;
@@ -471,7 +471,7 @@ namespace A
             }
             if (newPosition < 0L)
             {
-                throw new System.IO.IOException(KVK.I(16130));
+                throw new System.IO.IOException(StringTable.Get(16130));
             }
             position = newPosition;
             return newPosition;

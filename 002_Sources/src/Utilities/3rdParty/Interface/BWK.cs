@@ -48,7 +48,7 @@ namespace A
             }
             catch (System.Exception ex)
             {
-                VPK.Z(string.Format(KVK.I(7916), file.SG), ex);
+                VPK.Z(string.Format(StringTable.Get(7916), file.SG), ex);
             }
             return false;
         }
@@ -83,9 +83,9 @@ namespace A
             bool started = false;
             if (!file.LZ)
             {
-                if (file.FJ && SOK.BB)
+                if (file.FJ && OperatingSystemInfo.BB)
                 {
-                    System.Diagnostics.Process.Start(KVK.I(7963), string.Format(KVK.I(16406), file.SG));
+                    System.Diagnostics.Process.Start(StringTable.Get(7963), string.Format(StringTable.Get(16406), file.SG));
                     started = true;
                 }
             }

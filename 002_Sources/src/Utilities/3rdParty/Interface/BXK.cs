@@ -138,19 +138,19 @@ namespace A
         {
             if (bufferSize <= 0)
             {
-                throw new ArgumentOutOfRangeException(KVK.I(5905), KVK.I(5926));
+                throw new ArgumentOutOfRangeException(StringTable.Get(5905), StringTable.Get(5926));
             }
             if (target == null)
             {
-                throw new ArgumentNullException(KVK.I(5991));
+                throw new ArgumentNullException(StringTable.Get(5991));
             }
             if (!target.CanRead && !target.CanWrite)
             {
-                throw new ObjectDisposedException(KVK.I(5991), KVK.I(6027));
+                throw new ObjectDisposedException(StringTable.Get(5991), StringTable.Get(6027));
             }
             if (!target.CanWrite)
             {
-                throw new NotSupportedException(KVK.I(6117));
+                throw new NotSupportedException(StringTable.Get(6117));
             }
             XRK.CopyTo(file, target, bufferSize);
         }
@@ -211,11 +211,11 @@ namespace A
         {
             if (bufferSize <= 0)
             {
-                throw new ArgumentOutOfRangeException(KVK.I(5905), KVK.I(5926));
+                throw new ArgumentOutOfRangeException(StringTable.Get(5905), StringTable.Get(5926));
             }
             if (target == null)
             {
-                throw new ArgumentNullException(KVK.I(6180));
+                throw new ArgumentNullException(StringTable.Get(6180));
             }
             return new YRK(file, target, bufferSize, completed, state);
         }
@@ -263,19 +263,19 @@ namespace A
         {
             if (bufferSize <= 0)
             {
-                throw new ArgumentOutOfRangeException(KVK.I(5905), KVK.I(5926));
+                throw new ArgumentOutOfRangeException(StringTable.Get(5905), StringTable.Get(5926));
             }
             if (target == null)
             {
-                throw new ArgumentNullException(KVK.I(5991));
+                throw new ArgumentNullException(StringTable.Get(5991));
             }
             if (!target.CanRead && !target.CanWrite)
             {
-                throw new ObjectDisposedException(KVK.I(5991), KVK.I(6027));
+                throw new ObjectDisposedException(StringTable.Get(5991), StringTable.Get(6027));
             }
             if (!target.CanWrite)
             {
-                throw new NotSupportedException(KVK.I(6117));
+                throw new NotSupportedException(StringTable.Get(6117));
             }
             return new YRK(file, target, bufferSize, completed, state);
         }

@@ -20,7 +20,7 @@ namespace A
         /// <returns>Описание типа.</returns>
         public static string I(string extension, NJL kind)
         {
-            if (SOK.BB)
+            if (OperatingSystemInfo.BB)
             {
                 return BSK.GetInfo(extension, kind).Name;
             }
@@ -36,7 +36,7 @@ namespace A
         /// <returns>Иконка.</returns>
         public static Icon I(string extension, NJL kind, Size size, bool linkOverlay, bool useCache)
         {
-            if (SOK.BB)
+            if (OperatingSystemInfo.BB)
             {
                 return BSK.GetInfo(extension, kind).GetIcon(size, linkOverlay, useCache);
             }
@@ -48,7 +48,7 @@ namespace A
         /// <returns>Описание типа.</returns>
         public static string I(this PJL entry)
         {
-            if (SOK.BB)
+            if (OperatingSystemInfo.BB)
             {
                 return BSK.GetInfo(entry).Name;
             }
@@ -63,7 +63,7 @@ namespace A
         /// <returns>Иконка.</returns>
         public static Icon I(this PJL entry, Size size, bool linkOverlay, bool useCache)
         {
-            if (SOK.BB)
+            if (OperatingSystemInfo.BB)
             {
                 return BSK.GetInfo(entry).GetIcon(size, linkOverlay, useCache);
             }
@@ -89,7 +89,7 @@ namespace A
             {
                 if (folderIcon == null)
                 {
-                    folderIcon = new IconInfo(KVK.I(16433), kind);
+                    folderIcon = new IconInfo(StringTable.Get(16433), kind);
                 }
                 return folderIcon;
             }
@@ -187,7 +187,7 @@ namespace A
                     HSK.FSK fileInfo;
                     fileInfo = new HSK.FSK();
                     uint flags = GetAttributes();
-                    IntPtr res = HSK.I(Path.ChangeExtension(KVK.I(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), ShgfiTypeName | ShgfiUseFileAttributes);
+                    IntPtr res = HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), ShgfiTypeName | ShgfiUseFileAttributes);
                     name = fileInfo.Z ?? string.Empty;
                 }
             }
@@ -251,7 +251,7 @@ namespace A
                 HSK.FSK fileInfo;
                 fileInfo = new HSK.FSK();
                 uint flags = GetAttributes();
-                var res = HSK.I(Path.ChangeExtension(KVK.I(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), n);
+                var res = HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), n);
                 if (s && !linkOverlay)
                 {
                     IntPtr iconHandle = HSK.I(imageList, fileInfo.ny, 0);

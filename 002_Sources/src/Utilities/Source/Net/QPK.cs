@@ -25,20 +25,20 @@ namespace A
 			values[4] = RAL.I(handle);
 			
 			object[] items = values;
-            info.ProtocolInformation = SocketHelper.ByteConverter.Pack(KVK.I(9050), items);
+            info.ProtocolInformation = SocketHelper.ByteConverter.Pack(StringTable.Get(9050), items);
             
             return new System.Net.Sockets.Socket(info);
         }
 		
 		public static int Write(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9061));
+                throw new System.ArgumentNullException(StringTable.Get(9061));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(6432));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(6432));
             }
             if (count < 0 || count > DYK.I(buffer) - offset) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9074));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9074));
             }
             if (count > 0) {
                 SendAll(socket, buffer, offset, count);
@@ -49,13 +49,13 @@ namespace A
 		
 		public static int ReadFully(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9061));
+                throw new System.ArgumentNullException(StringTable.Get(9061));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(6432));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(6432));
             }
             if (count < 0 || count > DYK.I(buffer) - offset) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9074));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9074));
             }
             if (count > 0) {
                 int chunkSize = count;
@@ -83,17 +83,17 @@ namespace A
 		
 		public static void SendAll(this System.Net.Sockets.Socket socket, byte[] buffer, int offset, int count) {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9061));
+                throw new System.ArgumentNullException(StringTable.Get(9061));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9085));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9085));
             }
             if (count < 0 || count > DYK.I(buffer) - offset) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9152));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9152));
             }
             System.Net.Sockets.Socket target = socket;
             if (target == null) {
-                throw new System.IO.IOException(KVK.I(9229));
+                throw new System.IO.IOException(StringTable.Get(9229));
             }
             try {
                 int sent = 0;
@@ -101,48 +101,48 @@ namespace A
                     sent += target.Send(buffer, offset + sent, count - sent, System.Net.Sockets.SocketFlags.None);
                 }
             } catch (System.Exception ex) {
-                throw new System.IO.IOException(KVK.I(9264), ex);
+                throw new System.IO.IOException(StringTable.Get(9264), ex);
             }
         }
 		
 		public static int Receive(this System.Net.Sockets.Socket socket, [In][Out]byte[] buffer, int offset, int count) {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9291));
+                throw new System.ArgumentNullException(StringTable.Get(9291));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9085));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9085));
             }
             if (count < 0 || offset + count > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9152));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9152));
             }
             int received;
             System.Net.Sockets.Socket source = socket;
             if (source == null) {
-                throw new System.IO.IOException(KVK.I(9229));
+                throw new System.IO.IOException(StringTable.Get(9229));
             }
             try {
                 received = source.Receive(buffer, offset, count, System.Net.Sockets.SocketFlags.None);
             } catch (System.Exception ex) {
-                throw new System.IO.IOException(KVK.I(9320), ex);
+                throw new System.IO.IOException(StringTable.Get(9320), ex);
             }
             return received;
         }
         
 		public static bool Write(this System.Net.Sockets.Socket socket, uint value) {
-            byte[] bytes = ONK.Z(value);
+            byte[] bytes = BigEndianBitConverter.GetBytes(value);
             return SocketHelper.Write(socket, bytes, 0, DYK.I(bytes)) == DYK.I(bytes);
         }
         
         
 		public static int ReadFully(this System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count) {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9061));
+                throw new System.ArgumentNullException(StringTable.Get(9061));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(6432));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(6432));
             }
             if (count < 0 || count > DYK.I(buffer) - offset) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9074));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9074));
             }
             if (count > 0) {
                 int chunkSize = count;
@@ -171,13 +171,13 @@ namespace A
 		public static int Write(this System.Net.Sockets.NetworkStream stream, byte[] buffer, int offset, int count)
         {
             if (buffer == null) {
-                throw new System.ArgumentNullException(KVK.I(9061));
+                throw new System.ArgumentNullException(StringTable.Get(9061));
             }
             if (offset < 0 || offset > DYK.I(buffer)) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(6432));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(6432));
             }
             if (count < 0 || count > DYK.I(buffer) - offset) {
-                throw new System.ArgumentOutOfRangeException(KVK.I(9074));
+                throw new System.ArgumentOutOfRangeException(StringTable.Get(9074));
             }
             if (count > 0) {
                 stream.Write(buffer, offset, count);
@@ -207,10 +207,10 @@ namespace A
 			
 			internal void CheckByteArgument(byte[] value, int startIndex, int bytesRequired) {
 				if (value == null) {
-					throw new System.ArgumentNullException(KVK.I(9345));
+					throw new System.ArgumentNullException(StringTable.Get(9345));
 				}
 				if (startIndex < 0 || startIndex > DYK.I(value) - bytesRequired) {
-					throw new System.ArgumentException(KVK.I(9354));
+					throw new System.ArgumentException(StringTable.Get(9354));
 				}
 			}
 			
@@ -314,7 +314,7 @@ namespace A
 						return true;
 					}
 					default: {
-						throw new System.ArgumentException(String.Format(KVK.I(9369), context.Format[context.Position]));
+						throw new System.ArgumentException(String.Format(StringTable.Get(9369), context.Format[context.Position]));
 					}
 				}
 			}

@@ -149,7 +149,7 @@ namespace A
                         }
                         catch (Exception ex)
                         {
-                            Trace.WriteLine(string.Format(KVK.I(17153), processName) + ex.Message);
+                            Trace.WriteLine(string.Format(StringTable.Get(17153), processName) + ex.Message);
                         }
                     }
                 }

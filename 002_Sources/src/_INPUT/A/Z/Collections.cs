@@ -15,13 +15,13 @@ namespace A
 		public PropertyListArray(XmlDocument document)
 		{
 			XmlElement root = document.DocumentElement;
-			if (root != default(XmlElement) && UVK.I(root.Name, KVK.I(14762)))
+			if (root != default(XmlElement) && UVK.I(root.Name, StringTable.Get(14762)))
 			{
 				foreach (XmlNode child in root.ChildNodes)
 				{
 					XmlNode node = DCL.I(child);
 					XmlElement element = CBL.I(node);
-					if (element != default(XmlElement) && UVK.I(element.Name, KVK.I(14773)))
+					if (element != default(XmlElement) && UVK.I(element.Name, StringTable.Get(14773)))
 					{
 						this.ReadElement(element);
 						break;
@@ -74,13 +74,13 @@ namespace A
 		public PropertyListDictionary(XmlDocument document)
 		{
 			XmlElement root = document.DocumentElement;
-			if (root != default(XmlElement) && UVK.I(root.Name, KVK.I(14762)))
+			if (root != default(XmlElement) && UVK.I(root.Name, StringTable.Get(14762)))
 			{
 				foreach (XmlNode child in root.ChildNodes)
 				{
 					XmlNode node = DCL.I(child);
 					XmlElement element = CBL.I(node);
-					if (element != default(XmlElement) && UVK.I(element.Name, KVK.I(14936)))
+					if (element != default(XmlElement) && UVK.I(element.Name, StringTable.Get(14936)))
 					{
 						this.ReadElement(element);
 						break;
@@ -149,7 +149,7 @@ namespace A
 				{
 					if (index % 2 == 0)
 					{
-						if (UVK.I(item.Name, KVK.I(14784)))
+						if (UVK.I(item.Name, StringTable.Get(14784)))
 						{
 							key = item.InnerText;
 						}
@@ -165,7 +165,7 @@ namespace A
 					}
 					else
 					{
-						throw new ArgumentNullException(KVK.I(14791));
+						throw new ArgumentNullException(StringTable.Get(14791));
 					}
 					index++;
 				}
@@ -177,7 +177,7 @@ namespace A
 			Array.Sort<KeyValuePair<string, object>>(entries, new KeyComparer());
 			foreach (KeyValuePair<string, object> entry in entries)
 			{
-				XmlElement keyElement = parent.OwnerDocument.CreateElement(KVK.I(14784));
+				XmlElement keyElement = parent.OwnerDocument.CreateElement(StringTable.Get(14784));
 				keyElement.InnerText = entry.Key.ToString();
 				parent.AppendChild(keyElement);
 				PropertyListValue.AppendValue(parent, entry.Value);
@@ -225,7 +225,7 @@ namespace A
 		{
 			if (path == null)
 			{
-				throw new ArgumentNullException(KVK.I(14929));
+				throw new ArgumentNullException(StringTable.Get(14929));
 			}
 			string[] keys = path.Split(new char[] { '/' });
 			if (IWK.I(keys) > 1)

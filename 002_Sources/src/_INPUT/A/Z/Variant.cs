@@ -31,7 +31,7 @@ namespace A
 		public PropertyListValue(XmlDocument document)
 		{
 			XmlElement root = document.DocumentElement;
-			if (root != default(XmlElement) && UVK.I(root.Name, KVK.I(14762)))
+			if (root != default(XmlElement) && UVK.I(root.Name, StringTable.Get(14762)))
 			{
 				foreach (XmlNode child in root.ChildNodes)
 				{
@@ -166,12 +166,12 @@ namespace A
 		public void WriteTo(XmlDocument document)
 		{
 			document.XmlResolver = FBL.I;
-			XmlDeclaration declaration = document.CreateXmlDeclaration(KVK.I(15036), KVK.I(15043), QXK.I);
+			XmlDeclaration declaration = document.CreateXmlDeclaration(StringTable.Get(15036), StringTable.Get(15043), QXK.I);
 			document.AppendChild(declaration);
-			XmlDocumentType documentType = document.CreateDocumentType(KVK.I(14762), KVK.I(15054), KVK.I(15109), QXK.I);
+			XmlDocumentType documentType = document.CreateDocumentType(StringTable.Get(14762), StringTable.Get(15054), StringTable.Get(15109), QXK.I);
 			document.AppendChild(documentType);
-			XmlElement root = document.CreateElement(KVK.I(14762));
-			root.SetAttribute(KVK.I(15202), KVK.I(15036));
+			XmlElement root = document.CreateElement(StringTable.Get(14762));
+			root.SetAttribute(StringTable.Get(15202), StringTable.Get(15036));
 			document.AppendChild(root);
 			PropertyListValue.AppendValue(root, content);
 		}
@@ -218,16 +218,16 @@ namespace A
 				if (elementKinds == null)
 				{
 					Dictionary<string, int> kinds = new Dictionary<string, int>(10);
-					kinds.Add(KVK.I(15217), 0);
-					kinds.Add(KVK.I(15230), 1);
-					kinds.Add(KVK.I(15239), 2);
-					kinds.Add(KVK.I(15254), 3);
-					kinds.Add(KVK.I(15263), 4);
-					kinds.Add(KVK.I(15272), 5);
-					kinds.Add(KVK.I(15283), 6);
-					kinds.Add(KVK.I(9430), 7);
-					kinds.Add(KVK.I(14936), 8);
-					kinds.Add(KVK.I(14773), 9);
+					kinds.Add(StringTable.Get(15217), 0);
+					kinds.Add(StringTable.Get(15230), 1);
+					kinds.Add(StringTable.Get(15239), 2);
+					kinds.Add(StringTable.Get(15254), 3);
+					kinds.Add(StringTable.Get(15263), 4);
+					kinds.Add(StringTable.Get(15272), 5);
+					kinds.Add(StringTable.Get(15283), 6);
+					kinds.Add(StringTable.Get(9430), 7);
+					kinds.Add(StringTable.Get(14936), 8);
+					kinds.Add(StringTable.Get(14773), 9);
 					elementKinds = kinds;
 				}
 				int kind;
@@ -242,7 +242,7 @@ namespace A
 					case 1:
 						{
 							DateTime date;
-							if (DateTime.TryParseExact(element.InnerText, KVK.I(6823), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date))
+							if (DateTime.TryParseExact(element.InnerText, StringTable.Get(6823), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date))
 							{
 								return date;
 							}
@@ -259,7 +259,7 @@ namespace A
 								}
 								return number;
 							}
-							VPK.I(string.Format(KVK.I(15292), text), LogLevel.DB);
+							VPK.I(string.Format(StringTable.Get(15292), text), LogLevel.DB);
 							return 0L;
 						}
 					case 3:
@@ -269,13 +269,13 @@ namespace A
 								if (realSpecialValues == null)
 								{
 									Dictionary<string, int> specials = new Dictionary<string, int>(7);
-									specials.Add(KVK.I(15357), 0);
-									specials.Add(KVK.I(15376), 0);
-									specials.Add(KVK.I(15385), 1);
-									specials.Add(KVK.I(15404), 1);
-									specials.Add(KVK.I(15421), 1);
-									specials.Add(KVK.I(15430), 1);
-									specials.Add(KVK.I(15437), 2);
+									specials.Add(StringTable.Get(15357), 0);
+									specials.Add(StringTable.Get(15376), 0);
+									specials.Add(StringTable.Get(15385), 1);
+									specials.Add(StringTable.Get(15404), 1);
+									specials.Add(StringTable.Get(15421), 1);
+									specials.Add(StringTable.Get(15430), 1);
+									specials.Add(StringTable.Get(15437), 2);
 									realSpecialValues = specials;
 								}
 								if (realSpecialValues.TryGetValue(text, out kind))
@@ -315,7 +315,7 @@ namespace A
 							if (dictionary.Count == 1)
 							{
 								object reference;
-								if (dictionary.TryGetValue(KVK.I(14724), out reference))
+								if (dictionary.TryGetValue(StringTable.Get(14724), out reference))
 								{
 									return new YQK(PropertyListValue.ToInt32(reference));
 								}
@@ -355,10 +355,10 @@ namespace A
 			switch (kind)
 			{
 			case WQK.Z:
-				elementName = KVK.I(15283);
+				elementName = StringTable.Get(15283);
 				break;
 			case WQK.FB:
-				elementName = KVK.I(15217);
+				elementName = StringTable.Get(15217);
 				text = Convert.ToString(value, CultureInfo.InvariantCulture);
 				if (text == default(string))
 				{
@@ -366,41 +366,41 @@ namespace A
 				}
 				break;
 			case WQK.BB:
-				elementName = KVK.I(15239);
+				elementName = StringTable.Get(15239);
 				text = Convert.ToString(value, CultureInfo.InvariantCulture);
 				break;
 			case WQK.AB:
 				if ((bool) value)
 				{
-					elementName = KVK.I(15263);
+					elementName = StringTable.Get(15263);
 				}
 				else
 				{
-					elementName = KVK.I(15272);
+					elementName = StringTable.Get(15272);
 				}
 				text = QXK.I;
 				break;
 			case WQK.CB:
 				{
-					elementName = KVK.I(15254);
+					elementName = StringTable.Get(15254);
 					if (RCL.I(value) != default(RCL))
 					{
 						double doubleValue = Convert.ToDouble(value);
 						if (double.IsNegativeInfinity(doubleValue))
 						{
-							text = KVK.I(15357);
+							text = StringTable.Get(15357);
 						}
 						else if (double.IsPositiveInfinity(doubleValue))
 						{
-							text = KVK.I(15385);
+							text = StringTable.Get(15385);
 						}
 						else if (double.IsNaN(doubleValue))
 						{
-							text = KVK.I(15437);
+							text = StringTable.Get(15437);
 						}
 						else
 						{
-							text = string.Format(CultureInfo.InvariantCulture, KVK.I(15444), doubleValue);
+							text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(15444), doubleValue);
 						}
 					}
 					else if (WCL.I(value) != default(WCL))
@@ -408,38 +408,38 @@ namespace A
 						float singleValue = Convert.ToSingle(value);
 						if (float.IsNegativeInfinity(singleValue))
 						{
-							text = KVK.I(15357);
+							text = StringTable.Get(15357);
 						}
 						else if (float.IsPositiveInfinity(singleValue))
 						{
-							text = KVK.I(15385);
+							text = StringTable.Get(15385);
 						}
 						else if (float.IsNaN(singleValue))
 						{
-							text = KVK.I(15437);
+							text = StringTable.Get(15437);
 						}
 						else
 						{
-							text = string.Format(CultureInfo.InvariantCulture, KVK.I(15444), singleValue);
+							text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(15444), singleValue);
 						}
 					}
 					else if (QCL.I(value) != default(QCL))
 					{
 						decimal decimalValue = Convert.ToDecimal(value);
-						text = string.Format(CultureInfo.InvariantCulture, KVK.I(15444), decimalValue);
+						text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(15444), decimalValue);
 					}
 					break;
 				}
 			case WQK.DB:
 				{
-					elementName = KVK.I(15230);
+					elementName = StringTable.Get(15230);
 					DateTime date = (DateTime) value;
 					text = PropertyListValue.FormatDate(date);
 					break;
 				}
 			case WQK.EB:
 				{
-					elementName = KVK.I(9430);
+					elementName = StringTable.Get(9430);
 					text = Convert.ToBase64String(RWK.I(value), Base64FormattingOptions.InsertLineBreaks);
 					if (text == default(string))
 					{
@@ -449,7 +449,7 @@ namespace A
 				}
 			case WQK.HB:
 				{
-					elementName = KVK.I(14773);
+					elementName = StringTable.Get(14773);
 					element = parent.OwnerDocument.CreateElement(elementName);
 					parent.AppendChild(element);
 					MBL.I(value).WriteTo(element);
@@ -457,7 +457,7 @@ namespace A
 				}
 			case WQK.IB:
 				{
-					elementName = KVK.I(14936);
+					elementName = StringTable.Get(14936);
 					element = parent.OwnerDocument.CreateElement(elementName);
 					parent.AppendChild(element);
 					KBL.I(value).WriteTo(element);
@@ -465,12 +465,12 @@ namespace A
 				}
 			case WQK.GB:
 				{
-					elementName = KVK.I(14936);
+					elementName = StringTable.Get(14936);
 					element = parent.OwnerDocument.CreateElement(elementName);
-					XmlElement keyElement = parent.OwnerDocument.CreateElement(KVK.I(14784));
+					XmlElement keyElement = parent.OwnerDocument.CreateElement(StringTable.Get(14784));
 					element.AppendChild(keyElement);
-					keyElement.InnerText = KVK.I(14724);
-					XmlElement numberElement = parent.OwnerDocument.CreateElement(KVK.I(15239));
+					keyElement.InnerText = StringTable.Get(14724);
+					XmlElement numberElement = parent.OwnerDocument.CreateElement(StringTable.Get(15239));
 					element.AppendChild(numberElement);
 					numberElement.InnerText = Convert.ToString(PropertyListValue.ToInt32(value), CultureInfo.InvariantCulture);
 					parent.AppendChild(element);
@@ -478,7 +478,7 @@ namespace A
 				}
 			default:
 				{
-					string message = KVK.I(15459) + type.Name;
+					string message = StringTable.Get(15459) + type.Name;
 					Trace.WriteLine(message);
 					throw new NotSupportedException(message);
 				}
@@ -576,12 +576,12 @@ namespace A
 		public static string FormatDate(DateTime date)
 		{
 			DateTime universal = date.ToUniversalTime();
-			return universal.ToString(KVK.I(6823), CultureInfo.InvariantCulture);
+			return universal.ToString(StringTable.Get(6823), CultureInfo.InvariantCulture);
 		}
 		public static DateTime ParseDate(string text)
 		{
 			DateTime date;
-			if (!DateTime.TryParseExact(text, KVK.I(6823), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date))
+			if (!DateTime.TryParseExact(text, StringTable.Get(6823), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date))
 			{
 				date = DateTime.MinValue;
 			}
@@ -591,7 +591,7 @@ namespace A
 		{
 			if (value == default(object))
 			{
-				throw new ArgumentNullException(KVK.I(15004));
+				throw new ArgumentNullException(StringTable.Get(15004));
 			}
 			switch (Type.GetTypeCode(value.GetType()))
 			{
@@ -634,7 +634,7 @@ namespace A
 		{
 			if (value == default(object))
 			{
-				throw new ArgumentNullException(KVK.I(15004));
+				throw new ArgumentNullException(StringTable.Get(15004));
 			}
 			switch (Type.GetTypeCode(value.GetType()))
 			{

@@ -12,7 +12,7 @@ namespace A
         /// <summary>
         /// Underlying stream
         /// </summary>
-        private KNK stream;
+        private ProcessWaitHandle stream;
 
         /// <summary>
         /// Read or write access
@@ -24,7 +24,7 @@ namespace A
         /// </summary>
         /// <param name="I">Underlying stream</param>
         /// <param name="Z">Read or write access</param>
-        public UUK(KNK I, ProcessWaitMode Z)
+        public UUK(ProcessWaitHandle I, ProcessWaitMode Z)
         {
             stream = I;
             access = Z;
@@ -36,7 +36,7 @@ namespace A
         /// <param name="Z">Read or write access</param>
         /// <param name="AB">User event that is raised when operation completes.</param>
         /// <param name="BB">User value returned as part of SyncEventArgs({0})</param>
-        public UUK(KNK I, ProcessWaitMode Z, SyncCompletedHandler AB, object BB)
+        public UUK(ProcessWaitHandle I, ProcessWaitMode Z, SyncCompletedHandler AB, object BB)
             : base(AB, BB)
         {
             stream = I;
@@ -54,8 +54,8 @@ namespace A
             switch (access)
             {
                 case ProcessWaitMode.WaitForExit: // read
-                    stream.I();
-                    int err = stream.I;
+                    stream.Wait();
+                    int err = stream.Wait;
                     if (err != 0)
                     {
                         qf = new Win32Exception(err);
@@ -64,7 +64,7 @@ namespace A
                     }
                     return err == 0;
                 case ProcessWaitMode.NoWait: //write
-                    return stream.Z();
+                    return stream.WaitForExit();
             }
 
             // Bad operation

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace A
 {
-    public abstract class ZMK : TMK, AJL, GJL, PJL, JJL, LJL, OJL
+    public abstract class ZMK : DisposableRemoteObject, AJL, GJL, PJL, JJL, LJL, OJL
     {
         protected DirectoryInfo I;
 

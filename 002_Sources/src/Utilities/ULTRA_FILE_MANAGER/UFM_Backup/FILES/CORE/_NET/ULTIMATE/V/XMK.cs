@@ -4,7 +4,7 @@ using System.IO;
 
 namespace A
 {
-    public class XMK : TMK, YIL, IDisposable, JJL, LJL, MJL
+    public class XMK : DisposableRemoteObject, YIL, IDisposable, JJL, LJL, MJL
     {
         private Stream stream;
         private bool ownsStream;
@@ -30,7 +30,7 @@ namespace A
             this.name = name;
         }
 
-        protected override void RS(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             Stream sharedstream = this.stream;
 
@@ -41,7 +41,7 @@ namespace A
                 if (sharedstream != null) sharedstream.Close();
             }
 
-            base.RS(disposing);
+            base.Dispose(disposing);
         }
 
         public virtual long GAB

@@ -35,7 +35,7 @@ namespace A
 
         protected override bool OnWork(object state)
         {
-            bool excuted = false;
+            bool executed = false;
 
             this.totalLength = 20 << 20;
 
@@ -52,7 +52,7 @@ namespace A
             }
             catch (Exception ex)
             {
-                excuted = true;
+                executed = true;
 
                 Tracer.TraceError("Couldn't get actual length, using {0} on test...",
                     ex);
@@ -81,7 +81,7 @@ namespace A
 
                     int newProgress = (int)((this.copied * 100) / this.totalLength);
 
-                    if (excuted && newProgress >= 90)
+                    if (executed && newProgress >= 90)
                     {
                         this.totalLength += 20 << 20;
 
@@ -95,13 +95,13 @@ namespace A
                         nowProgress = newProgress;
                     }
 
-                    if (!excuted && this.copied >= this.totalLength)
+                    if (!executed && this.copied >= this.totalLength)
                     {
                         break;
                     }
                 }
 
-                if (excuted)
+                if (executed)
                 {
                     if (!IsCancelled && IsSucceeded)
                     {
@@ -120,7 +120,7 @@ namespace A
             return (copied == this.totalLength);
         }
 
-        public long DF
+        public long TotalLength
         {
             get
             {
@@ -128,7 +128,7 @@ namespace A
             }
         }
 
-        public long VF
+        public long CopiedLength
         {
             get
             {

@@ -24,7 +24,7 @@ public class RestorableFile : IDisposable
         targetFile = targetPath;
         backupFile = backupPath;
         if (string.IsNullOrEmpty(backupPath))
-            backupFile = targetPath + KVK.I(7850);
+            backupFile = targetPath + StringTable.Get(7850);
     }
 
     ~RestorableFile()
@@ -60,7 +60,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            Tracer.TraceError(KVK.I(7727), ex);
+            Tracer.TraceError(StringTable.Get(7727), ex);
         }
 
         return false;
@@ -83,7 +83,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            Tracer.TraceError(KVK.I(7766), ex);
+            Tracer.TraceError(StringTable.Get(7766), ex);
         }
 
         return false;
@@ -104,7 +104,7 @@ public class RestorableFile : IDisposable
         }
         catch (Exception ex)
         {
-            Tracer.TraceError(KVK.I(7807), ex);
+            Tracer.TraceError(StringTable.Get(7807), ex);
             return false;
         }
     }

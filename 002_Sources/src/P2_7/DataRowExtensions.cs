@@ -34,7 +34,7 @@ namespace A
 				}
 				catch (Exception ex)
 				{
-					Tracer.TraceError(string.Format(KVK.I(935), column, value.ToString()), ex);
+					Tracer.TraceError(string.Format(StringTable.Get(935), column, value.ToString()), ex);
 					result = int.MinValue;
 				}
 			}
@@ -57,7 +57,7 @@ namespace A
 				}
 				catch (Exception ex)
 				{
-					Tracer.TraceError(string.Format(KVK.I(1010), column, value.ToString()), ex);
+					Tracer.TraceError(string.Format(StringTable.Get(1010), column, value.ToString()), ex);
 					result = long.MinValue;
 				}
 			}
@@ -80,7 +80,7 @@ namespace A
 				}
 				catch (Exception ex)
 				{
-					Tracer.TraceError(string.Format(KVK.I(1087), column, value.ToString()), ex);
+					Tracer.TraceError(string.Format(StringTable.Get(1087), column, value.ToString()), ex);
 					result = false;
 				}
 			}
@@ -99,7 +99,7 @@ namespace A
 				}
 				catch (Exception ex)
 				{
-					Tracer.TraceError(string.Format(KVK.I(1170), column, value.ToString()), ex);
+					Tracer.TraceError(string.Format(StringTable.Get(1170), column, value.ToString()), ex);
 					result = defaultValue;
 				}
 			}

@@ -56,7 +56,7 @@ namespace A
 					Trace.WriteLine(exception.ToString());
 					exception = exception.InnerException;
 					if (exception != null) {
-						Tracer.TraceMessage(KVK.I(9782), LogLevel.ErrorTrace);
+						Tracer.TraceMessage(StringTable.Get(9782), LogLevel.ErrorTrace);
 					}
 				}
 				Tracer.Flush();

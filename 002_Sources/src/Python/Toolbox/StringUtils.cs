@@ -26,7 +26,7 @@ return true;
 }
 public static string Join (string separator, params object[] values) {
 if (values == null) {
-throw new System.ArgumentNullException (KVK.I (17376));
+throw new System.ArgumentNullException (StringTable.Get (17376));
 }
 if (values.Length == 0 || values[0] == null) {
 return string.Empty;
@@ -52,7 +52,7 @@ return builder.ToString ();
 }
 public static string Join<T> (string separator, System.Collections.Generic.IEnumerable<T> values) {
 if (values == null) {
-throw new System.ArgumentNullException (KVK.I (17376));
+throw new System.ArgumentNullException (StringTable.Get (17376));
 }
 if (separator == null) {
 separator = string.Empty;
@@ -126,7 +126,7 @@ equal &= string.Equals (left, right);
 return equal;
 }
 public static string ExpandNewLines (this string text) {
-return StringUtils.ReplaceWithNewLine (text, KVK.I (17389));
+return StringUtils.ReplaceWithNewLine (text, StringTable.Get (17389));
 }
 public static string ReplaceWithNewLine (this string text, string marker) {
 if (!string.IsNullOrEmpty (text)) {

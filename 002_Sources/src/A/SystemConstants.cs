@@ -1,9 +1,9 @@
 namespace A
 {
     /// <summary>
-    /// Names and texts of the system detection (SOK) and path (ZOK) helpers.
+    /// Names and texts of the system detection (<see cref="OperatingSystemInfo"/>) and path (<see cref="PathUtils"/>) helpers.
     /// </summary>
-    public static class SysConstd
+    public static class SystemConstants
     {
         public const string SYSTEM_APPLE = "Darwin";
         public const string SYSTEM_LINUX = "Linux";

@@ -165,7 +165,7 @@ namespace A
 				return result;
 			}
 			if (extension.Length == 0 || extension[0] != '.') {
-				result = result + KVK.I(10);
+				result = result + StringTable.Get(10);
 			}
 			return result + extension;
 		}
@@ -178,7 +178,7 @@ namespace A
 				return path;
 			}
 			if (extension.Length == 0 || extension[0] != '.') {
-				path = path + KVK.I(10);
+				path = path + StringTable.Get(10);
 			}
 			return path + extension;
 		}
@@ -215,7 +215,7 @@ namespace A
 						}
 					}
 					if (path1[path1.Length - 1] != '/' && path2[0] != '/') {
-						return path1 + KVK.I(9450) + path2;
+						return path1 + StringTable.Get(9450) + path2;
 					}
 					return path1 + path2;
 				}
@@ -260,7 +260,7 @@ namespace A
 				char ch = fileName[index];
 				if (ch == separator) {
 					builder.Append(altSeparator);
-				} else if (ZOK.IsInvalid(ch, invalidChars)) {
+				} else if (PathUtils.IsInvalid(ch, invalidChars)) {
 					builder.Append(replacement);
 				} else {
 					builder.Append(ch);

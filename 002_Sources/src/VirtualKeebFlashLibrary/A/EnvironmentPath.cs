@@ -10,7 +10,7 @@ public static class EnvironmentPath
     {
         if (directories.Length > 0)
         {
-            var name = SOK.IsWindowsOS ? KVK.I(6445) : KVK.I(6454);
+            var name = OperatingSystemInfo.IsWindowsOS ? StringTable.Get(6445) : StringTable.Get(6454);
             var str = string.Join(Path.PathSeparator.ToString(), directories);
 
             var newV = new StringBuilder(Environment.GetEnvironmentVariable(name, EnvironmentVariableTarget.Process));

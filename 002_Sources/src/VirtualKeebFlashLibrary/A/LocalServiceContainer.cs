@@ -76,7 +76,7 @@ public class LocalServiceContainer : MarshalByRefObject, IServiceContainer, ISer
         if (callback == null)
             throw new ArgumentNullException(nameof(callback));
         if (Services.ContainsKey(serviceType))
-            throw new ArgumentException(string.Format(KVK.I(6529), serviceType.FullName), nameof(serviceType));
+            throw new ArgumentException(string.Format(StringTable.Get(6529), serviceType.FullName), nameof(serviceType));
 
         Services[serviceType] = callback;
     }
@@ -107,10 +107,10 @@ public class LocalServiceContainer : MarshalByRefObject, IServiceContainer, ISer
             if (!serviceInstance.GetType().IsCOMObject)
                 if (!serviceType.IsAssignableFrom(serviceInstance.GetType()))
                     throw new ArgumentException(
-                        string.Format(KVK.I(6712), serviceType.FullName));
+                        string.Format(StringTable.Get(6712), serviceType.FullName));
 
         if (Services.ContainsKey(serviceType))
-            throw new ArgumentException(string.Format(KVK.I(6529), serviceType.FullName),
+            throw new ArgumentException(string.Format(StringTable.Get(6529), serviceType.FullName),
                 nameof(serviceType));
 
         Services[serviceType] = serviceInstance;

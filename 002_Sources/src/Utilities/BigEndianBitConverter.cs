@@ -2,9 +2,9 @@ using System;
 
 namespace A
 {
-    public static class ONK
+    public static class BigEndianBitConverter
     {
-        public static short I(byte[] buffer, int offset)
+        public static short ToInt16(byte[] buffer, int offset)
         {
             short result;
             if (!BitConverter.IsLittleEndian)
@@ -18,7 +18,7 @@ namespace A
             return result;
         }
 
-        public static ushort xu(byte[] buffer, int offset)
+        public static ushort ToUInt16(byte[] buffer, int offset)
         {
             ushort result;
             if (!BitConverter.IsLittleEndian)
@@ -32,7 +32,7 @@ namespace A
             return result;
         }
 
-        public static int xv(byte[] buffer, int offset)
+        public static int ToInt32(byte[] buffer, int offset)
         {
             int result;
             if (!BitConverter.IsLittleEndian)
@@ -46,7 +46,7 @@ namespace A
             return result;
         }
 
-        public static uint xw(byte[] buffer, int offset)
+        public static uint ToUInt32(byte[] buffer, int offset)
         {
             uint result;
             if (!BitConverter.IsLittleEndian)
@@ -60,7 +60,7 @@ namespace A
             return result;
         }
 
-        public static long xx(byte[] buffer, int offset)
+        public static long ToInt64(byte[] buffer, int offset)
         {
             long result;
             if (!BitConverter.IsLittleEndian)
@@ -74,7 +74,7 @@ namespace A
             return result;
         }
 
-        public static ulong xy(byte[] buffer, int offset)
+        public static ulong ToUInt64(byte[] buffer, int offset)
         {
             ulong result;
             if (!BitConverter.IsLittleEndian)
@@ -88,7 +88,7 @@ namespace A
             return result;
         }
 
-        public static uint I(byte[] buffer, int offset, int size)
+        public static uint ToUInt32(byte[] buffer, int offset, int size)
         {
             uint result;
             if (size != 1)
@@ -103,21 +103,21 @@ namespace A
                             {
                                 throw new InvalidOperationException();
                             }
-                            result = (uint)ONK.xy(buffer, offset);
+                            result = (uint)BigEndianBitConverter.ToUInt64(buffer, offset);
                         }
                         else
                         {
-                            result = ONK.xw(buffer, offset);
+                            result = BigEndianBitConverter.ToUInt32(buffer, offset);
                         }
                     }
                     else
                     {
-                        result = (uint)(ONK.xu(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                        result = (uint)(BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
                     }
                 }
                 else
                 {
-                    result = ONK.xu(buffer, offset);
+                    result = BigEndianBitConverter.ToUInt16(buffer, offset);
                 }
             }
             else
@@ -127,7 +127,7 @@ namespace A
             return result;
         }
 
-        public static long yb(byte[] buffer, int offset, int size)
+        public static long ToInt64(byte[] buffer, int offset, int size)
         {
             long result;
             if (size != 1)
@@ -142,21 +142,21 @@ namespace A
                             {
                                 throw new InvalidOperationException();
                             }
-                            result = ONK.xx(buffer, offset);
+                            result = BigEndianBitConverter.ToInt64(buffer, offset);
                         }
                         else
                         {
-                            result = (long)ONK.xv(buffer, offset);
+                            result = (long)BigEndianBitConverter.ToInt32(buffer, offset);
                         }
                     }
                     else
                     {
-                        result = (long)((ulong)(ONK.xu(buffer, offset + 1) | buffer[offset] << 16));
+                        result = (long)((ulong)(BigEndianBitConverter.ToUInt16(buffer, offset + 1) | buffer[offset] << 16));
                     }
                 }
                 else
                 {
-                    result = ONK.I(buffer, offset);
+                    result = BigEndianBitConverter.ToInt16(buffer, offset);
                 }
             }
             else
@@ -166,7 +166,7 @@ namespace A
             return result;
         }
 
-        public static ulong yc(byte[] buffer, int offset, int size)
+        public static ulong ToUInt64(byte[] buffer, int offset, int size)
         {
             ulong result;
             if (size != 1)
@@ -181,21 +181,21 @@ namespace A
                             {
                                 throw new InvalidOperationException();
                             }
-                            result = ONK.xy(buffer, offset);
+                            result = BigEndianBitConverter.ToUInt64(buffer, offset);
                         }
                         else
                         {
-                            result = (ulong)ONK.xw(buffer, offset);
+                            result = (ulong)BigEndianBitConverter.ToUInt32(buffer, offset);
                         }
                     }
                     else
                     {
-                        result = (ulong)(ONK.xu(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                        result = (ulong)(BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
                     }
                 }
                 else
                 {
-                    result = (ulong)ONK.xu(buffer, offset);
+                    result = (ulong)BigEndianBitConverter.ToUInt16(buffer, offset);
                 }
             }
             else
@@ -205,7 +205,7 @@ namespace A
             return result;
         }
 
-        public static float xz(byte[] buffer, int offset)
+        public static float ToSingle(byte[] buffer, int offset)
         {
             float result;
             if (!BitConverter.IsLittleEndian)
@@ -219,7 +219,7 @@ namespace A
             return result;
         }
 
-        public static double ya(byte[] buffer, int offset)
+        public static double ToDouble(byte[] buffer, int offset)
         {
             double result;
             if (!BitConverter.IsLittleEndian)
@@ -233,12 +233,12 @@ namespace A
             return result;
         }
 
-        public static byte[] I(bool value)
+        public static byte[] GetBytes(bool value)
         {
             return BitConverter.GetBytes(value);
         }
 
-        public static byte[] I(short value)
+        public static byte[] GetBytes(short value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -252,7 +252,7 @@ namespace A
             return result;
         }
 
-        public static byte[] I(int value)
+        public static byte[] GetBytes(int value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -266,7 +266,7 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(long value)
+        public static byte[] GetBytes(long value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -280,7 +280,7 @@ namespace A
             return result;
         }
 
-        public static byte[] I(ushort value)
+        public static byte[] GetBytes(ushort value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -294,7 +294,7 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(uint value)
+        public static byte[] GetBytes(uint value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -308,7 +308,7 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(ulong value)
+        public static byte[] GetBytes(ulong value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -322,7 +322,7 @@ namespace A
             return result;
         }
 
-        public static byte[] I(float value)
+        public static byte[] GetBytes(float value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -336,7 +336,7 @@ namespace A
             return result;
         }
 
-        public static byte[] I(double value)
+        public static byte[] GetBytes(double value)
         {
             byte[] result;
             if (!BitConverter.IsLittleEndian)
@@ -350,7 +350,7 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(uint value, int size)
+        public static byte[] GetBytes(uint value, int size)
         {
             byte[] result;
             if (size != 1)
@@ -365,11 +365,11 @@ namespace A
                             {
                                 throw new InvalidOperationException();
                             }
-                            result = ONK.Z((ulong)value);
+                            result = BigEndianBitConverter.GetBytes((ulong)value);
                         }
                         else
                         {
-                            result = ONK.Z(value);
+                            result = BigEndianBitConverter.GetBytes(value);
                         }
                     }
                     else
@@ -383,7 +383,7 @@ namespace A
                 }
                 else
                 {
-                    result = ONK.I((ushort)value);
+                    result = BigEndianBitConverter.GetBytes((ushort)value);
                 }
             }
             else
@@ -395,7 +395,7 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(ulong value, int size)
+        public static byte[] GetBytes(ulong value, int size)
         {
             byte[] result;
             if (size != 1)
@@ -410,11 +410,11 @@ namespace A
                             {
                                 throw new InvalidOperationException();
                             }
-                            result = ONK.Z(value);
+                            result = BigEndianBitConverter.GetBytes(value);
                         }
                         else
                         {
-                            result = ONK.Z((uint)value);
+                            result = BigEndianBitConverter.GetBytes((uint)value);
                         }
                     }
                     else
@@ -428,7 +428,7 @@ namespace A
                 }
                 else
                 {
-                    result = ONK.I((ushort)value);
+                    result = BigEndianBitConverter.GetBytes((ushort)value);
                 }
             }
             else
@@ -440,9 +440,9 @@ namespace A
             return result;
         }
 
-        public static byte[] Z(int value, int size)
+        public static byte[] GetBytes(int value, int size)
         {
-            return ONK.Z((uint)value, size);
+            return BigEndianBitConverter.GetBytes((uint)value, size);
         }
     }
 }

@@ -117,7 +117,7 @@ namespace A {
 
   public static XmlNode ImportNode(XmlDocument document, XmlNode node, String prefix, String localName, String namespaceUri, Boolean deep) {
    XmlNode result = null;
-   if(node == null) throw new InvalidOperationException(KVK.I(15920));
+   if(node == null) throw new InvalidOperationException(StringTable.Get(15920));
    XmlNodeType nodeType = node.NodeType;
    switch(nodeType) {
    case XmlNodeType.Element:
@@ -161,7 +161,7 @@ namespace A {
 
     return document.CreateXmlDeclaration(declaration.Version, declaration.Encoding, declaration.Standalone);
    default:
-    throw new InvalidOperationException(String.Format(System.Globalization.CultureInfo.InvariantCulture, KVK.I(15973), node.NodeType.ToString()));
+    throw new InvalidOperationException(String.Format(System.Globalization.CultureInfo.InvariantCulture, StringTable.Get(15973), node.NodeType.ToString()));
    }
   }
  }

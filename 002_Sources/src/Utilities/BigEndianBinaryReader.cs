@@ -4,130 +4,130 @@ using System.Text;
 
 namespace A
 {
-    public class MNK : IDisposable
+    public class BigEndianBinaryReader : IDisposable
     {
-        public MNK(Stream input)
+        public BigEndianBinaryReader(Stream input)
         {
             this.reader = new BinaryReader(input);
         }
 
-        public MNK(Stream input, Encoding encoding)
+        public BigEndianBinaryReader(Stream input, Encoding encoding)
         {
             this.reader = new BinaryReader(input, encoding);
         }
 
         public void Dispose()
         {
-            this.I(true);
+            this.Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        public void RB()
+        public void Close()
         {
             this.reader.Close();
         }
 
-        protected virtual void I(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             this.reader.Close();
         }
 
-        public virtual int Z()
+        public virtual int PeekChar()
         {
             return this.reader.PeekChar();
         }
 
-        public virtual int AB()
+        public virtual int Read()
         {
             return this.reader.Read();
         }
 
-        public virtual int AB(byte[] buffer, int index, int count)
+        public virtual int Read(byte[] buffer, int index, int count)
         {
             return this.reader.Read(buffer, index, count);
         }
 
-        public virtual int AB(char[] buffer, int index, int count)
+        public virtual int Read(char[] buffer, int index, int count)
         {
             return this.reader.Read(buffer, index, count);
         }
 
-        public virtual bool BB()
+        public virtual bool ReadBoolean()
         {
             return this.reader.ReadBoolean();
         }
 
-        public virtual byte CB()
+        public virtual byte ReadByte()
         {
             return this.reader.ReadByte();
         }
 
-        public virtual byte[] DB(int count)
+        public virtual byte[] ReadBytes(int count)
         {
             return this.reader.ReadBytes(count);
         }
 
-        public virtual char EB()
+        public virtual char ReadChar()
         {
             return this.reader.ReadChar();
         }
 
-        public virtual char[] FB(int count)
+        public virtual char[] ReadChars(int count)
         {
             return this.reader.ReadChars(count);
         }
 
-        public virtual float GB()
+        public virtual float ReadSingle()
         {
-            return ONK.xz(this.reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(float))), 0);
+            return BigEndianBitConverter.ToSingle(this.reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(float))), 0);
         }
 
-        public virtual double HB()
+        public virtual double ReadDouble()
         {
-            return ONK.ya(this.reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(double))), 0);
+            return BigEndianBitConverter.ToDouble(this.reader.ReadBytes(System.Runtime.InteropServices.Marshal.SizeOf(typeof(double))), 0);
         }
 
-        public virtual short IB()
+        public virtual short ReadInt16()
         {
             return ByteOrder.FromBigEndianInt16(this.reader.ReadInt16());
         }
 
-        public virtual int JB()
+        public virtual int ReadInt32()
         {
             return ByteOrder.FromBigEndianInt32(this.reader.ReadInt32());
         }
 
-        public virtual long KB()
+        public virtual long ReadInt64()
         {
             return ByteOrder.FromBigEndianInt64(this.reader.ReadInt64());
         }
 
-        public virtual sbyte LB()
+        public virtual sbyte ReadSByte()
         {
             return this.reader.ReadSByte();
         }
 
-        public virtual string MB()
+        public virtual string ReadString()
         {
             return this.reader.ReadString();
         }
 
-        public virtual ushort NB()
+        public virtual ushort ReadUInt16()
         {
             return ByteOrder.FromBigEndianUInt16(this.reader.ReadUInt16());
         }
 
-        public virtual uint OB()
+        public virtual uint ReadUInt32()
         {
             return ByteOrder.FromBigEndianUInt32(this.reader.ReadUInt32());
         }
 
-        public virtual ulong PB()
+        public virtual ulong ReadUInt64()
         {
             return ByteOrder.FromBigEndianUInt64(this.reader.ReadUInt64());
         }
 
-        public virtual Stream QB
+        public virtual Stream BaseStream
         {
             get
             {

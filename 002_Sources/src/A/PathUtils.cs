@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 namespace A {
-    public static class ZOK {
+    public static class PathUtils {
         /// <summary>
         ///  Compare two paths and determine whether they are equals. Case insensitive.
         /// </summary>
@@ -152,7 +152,7 @@ namespace A {
             char[] InvChr = System.IO.Path.GetInvalidFileNameChars();
             for (int i = 0; i < name.Length; ++i) {
                 char t = name[i];
-                if (ZOK.IsInvalid(t, InvChr)) sbCorrect.Append(c);
+                if (PathUtils.IsInvalid(t, InvChr)) sbCorrect.Append(c);
                 else sbCorrect.Append(t);
             }
             return sbCorrect.ToString();
@@ -163,7 +163,7 @@ namespace A {
         /// <param name="name">A file or directory name to replace</param>
         /// <returns>A string will replaces all invalid character with a white-space</returns>
         public static string CorrectName(string name) {
-            return ZOK.CorrectName(name, ' ');
+            return PathUtils.CorrectName(name, ' ');
         }
         internal static bool IsInvalid(char c, char[] InvChr) {
             foreach (char t in InvChr) {
@@ -203,12 +203,12 @@ namespace A {
         public static bool IsAllowedExtension(string[] extList, string fileExt) {
             if (extList != null) {
                 fileExt = PathHelper.JoinWithDot(fileExt).TrimStart('.').ToLower();
-                return System.Array.Exists(extList, (nestedSubExt) => { return ZOK.CheckExt(nestedSubExt, fileExt); });
+                return System.Array.Exists(extList, (nestedSubExt) => { return PathUtils.CheckExt(nestedSubExt, fileExt); });
             }
             return true;
         }
         private static bool CheckExt(string ext, string fileExt) {
-            if (string.Equals(ext, SysConstd.ASTERISK_SIGN) == true) return true;
+            if (string.Equals(ext, SystemConstants.ASTERISK_SIGN) == true) return true;
             return string.Equals(ext, fileExt, System.StringComparison.CurrentCultureIgnoreCase);
         }
         /// <summary>
@@ -218,7 +218,7 @@ namespace A {
         /// <param name="fileName">A specified file name</param>
         /// <returns>True if fileName is allowed for proceeding operation, False otherwise</returns>
         public static bool IsAllowedName(string[] fileList, string fileName) {
-            return System.Array.Exists(fileList, (subFileName) => { return ZOK.CheckExt(subFileName, fileName); });
+            return System.Array.Exists(fileList, (subFileName) => { return PathUtils.CheckExt(subFileName, fileName); });
         }
     }
 }

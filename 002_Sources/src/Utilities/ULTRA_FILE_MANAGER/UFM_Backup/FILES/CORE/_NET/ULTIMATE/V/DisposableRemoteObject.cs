@@ -2,29 +2,29 @@ using System;
 
 namespace A
 {
-    public class TMK : MarshalByRefObject, IDisposable
+    public class DisposableRemoteObject : MarshalByRefObject, IDisposable
     {
-        public TMK()
+        public DisposableRemoteObject()
         {
         }
 
-        ~TMK()
+        ~DisposableRemoteObject()
         {
-            this.RS(false);
+            this.Dispose(false);
         }
 
         #region IDisposable Members
 
         public void Dispose()
         {
-            this.RS(true);
+            this.Dispose(true);
 
             GC.SuppressFinalize(this);
         }
 
         #endregion
 
-        protected virtual void RS(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
         }
 

@@ -18,7 +18,7 @@ public static class DateTimeConverter
 
     static DateTimeConverter()
     {
-        ParseFormats = [KVK.I(6823), KVK.I(7684)];
+        ParseFormats = [StringTable.Get(6823), StringTable.Get(7684)];
         MacEpoch = new DateTime(1904, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
         UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
         AppleEpoch = new DateTime(2001, 1, 1, 0, 0, 0, 0, CultureInfo.InvariantCulture.Calendar, DateTimeKind.Utc);
@@ -34,11 +34,11 @@ public static class DateTimeConverter
                 return stamp.ToLocalTime();
             }
 
-            if (DateTime.TryParseExact(value, ParseFormats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var xd))
-                return xd.ToLocalTime();
+            if (DateTime.TryParseExact(value, ParseFormats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var exact))
+                return exact.ToLocalTime();
 
-            if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var d))
-                return d.ToLocalTime();
+            if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var parsed))
+                return parsed.ToLocalTime();
         }
 
         return defaultValue;
@@ -80,7 +80,7 @@ public static class DateTimeConverter
     public static string ToSortableString(this DateTime value)
     {
         var dt = value.ToUniversalTime();
-        return dt.ToString(KVK.I(6823), CultureInfo.InvariantCulture);
+        return dt.ToString(StringTable.Get(6823), CultureInfo.InvariantCulture);
     }
 
     public static DateTime FromUnixTime(long seconds)
@@ -125,7 +125,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(6864), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(6864), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -145,7 +145,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(6969), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(6969), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -162,7 +162,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7072), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7072), ex, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -190,7 +190,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7179), ex.Message, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -207,7 +207,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7179), ex.Message, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7179), ex.Message, value), LogLevel.Error);
         }
 
         return DateTime.MinValue;
@@ -225,7 +225,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7282), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7282), ex, value), LogLevel.Error);
         }
 
         return 0;
@@ -243,7 +243,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7383), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7383), ex, value), LogLevel.Error);
         }
 
         return 0;
@@ -261,7 +261,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7482), ex, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7482), ex, value), LogLevel.Error);
         }
 
         return 0;
@@ -277,7 +277,7 @@ public static class DateTimeConverter
         }
         catch (Exception ex)
         {
-            Tracer.TraceMessage(string.Format(KVK.I(7585), ex.Message, value), LogLevel.Error);
+            Tracer.TraceMessage(string.Format(StringTable.Get(7585), ex.Message, value), LogLevel.Error);
         }
 
         return 0;

@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// The program's string table: an id is the previous id plus twice the previous string's length plus one.
     /// </summary>
-    public static class KVK
+    public static class StringTable
     {
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
@@ -62,7 +62,7 @@ namespace A
         /// <summary>
         /// Gets the string of an id.
         /// </summary>
-        public static string I(int id)
+        public static string Get(int id)
         {
             return strings[id];
         }

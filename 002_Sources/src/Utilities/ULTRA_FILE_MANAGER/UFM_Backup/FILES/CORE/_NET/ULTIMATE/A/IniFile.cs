@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace A
 {
-    public class MMK : IDisposable
+    public class IniFile : IDisposable
     {
         private const int BufferSize = 16384;
         private string iniPath;
@@ -16,34 +16,34 @@ namespace A
         private Dictionary<String, Dictionary<String, String>> sections
             = new Dictionary<string, Dictionary<string, string>>();
 
-        public MMK()
+        public IniFile()
         {
             SetDefaultPath();
             this.watchFile = true;
         }
 
-        public MMK(string path) : this(path, true)
+        public IniFile(string path) : this(path, true)
         {
         }
 
-        public MMK(string path, bool watch)
+        public IniFile(string path, bool watch)
         {
             this.iniPath = path;
             this.watchFile = watch;
         }
 
-        ~MMK()
+        ~IniFile()
         {
-            I(false);
+            Dispose(false);
         }
 
         public void Dispose()
         {
-            this.I(true);
+            this.Dispose(true);
             GC.SuppressFinalize(this);
         }
 
-        protected virtual void I(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -184,9 +184,9 @@ namespace A
             this.isLoaded = false;
         }
 
-        public static void Z(string path)
+        public static void ConvertToUnicode(string path)
         {
-            if (SOK.IsWindowsOS)
+            if (OperatingSystemInfo.IsWindowsOS)
             {
                 if (File.Exists(path))
                 {
@@ -201,7 +201,7 @@ namespace A
                             currentEncoding == Encoding.UTF8 ||
                             currentEncoding == Encoding.Default))
                         {
-                            string istr = streamReader.ReadToEnd();
+                            string text = streamReader.ReadToEnd();
 
                             fileStream.Position = 0L;
 
@@ -210,7 +210,7 @@ namespace A
                             StreamWriter streamWriter =
                                 new StreamWriter(fileStream, Encoding.Unicode);
 
-                            streamWriter.Write(istr);
+                            streamWriter.Write(text);
 
                             streamWriter.Flush();
                         }
@@ -233,7 +233,7 @@ namespace A
                 ZALRELIN.Common.SimpleApplication.ExecutablePath, ".ini");
         }
 
-        public string Z(string sectionName, string key, string defaultValue)
+        public string GetString(string sectionName, string key, string defaultValue)
         {
             this.Load();
 
@@ -251,9 +251,9 @@ namespace A
             return result;
         }
 
-        public bool AB(string sectionName, string key, bool defaultValue)
+        public bool GetBoolean(string sectionName, string key, bool defaultValue)
         {
-            String entryValue = this.Z(sectionName, key, (string)null);
+            String entryValue = this.GetString(sectionName, key, (string)null);
 
             if (String.IsNullOrEmpty(entryValue))
                 return defaultValue;
@@ -274,9 +274,9 @@ namespace A
             }
         }
 
-        public int BB(string sectionName, string key, int defaultValue)
+        public int GetInt32(string sectionName, string key, int defaultValue)
         {
-            String entryValue = this.Z(sectionName, key, (string)null);
+            String entryValue = this.GetString(sectionName, key, (string)null);
 
             if (String.IsNullOrEmpty(entryValue))
                 return defaultValue;
@@ -291,9 +291,9 @@ namespace A
             }
         }
 
-        public UInt64 CB(string sectionName, string key, UInt64 defaultValue)
+        public UInt64 GetUInt64(string sectionName, string key, UInt64 defaultValue)
         {
-            String entryValue = this.Z(sectionName, key, (string)null);
+            String entryValue = this.GetString(sectionName, key, (string)null);
 
             if (String.IsNullOrEmpty(entryValue))
                 return defaultValue;
@@ -308,9 +308,9 @@ namespace A
             }
         }
 
-        public Single DB(string sectionName, string key, Single defaultValue)
+        public Single GetSingle(string sectionName, string key, Single defaultValue)
         {
-            String entryValue = this.Z(sectionName, key, (string)null);
+            String entryValue = this.GetString(sectionName, key, (string)null);
 
             if (String.IsNullOrEmpty(entryValue))
                 return defaultValue;
@@ -333,9 +333,9 @@ namespace A
             }
         }
 
-        public DateTime EB(string sectionName, string key, DateTime defaultValue)
+        public DateTime GetDateTime(string sectionName, string key, DateTime defaultValue)
         {
-            String entryValue = this.Z(sectionName, key, (string)null);
+            String entryValue = this.GetString(sectionName, key, (string)null);
 
             if (String.IsNullOrEmpty(entryValue))
                 return defaultValue;
@@ -358,24 +358,24 @@ namespace A
             }
         }
 
-        public Dictionary<string, string> xm(string sectionName)
+        public Dictionary<string, string> GetSection(string sectionName)
         {
             this.Load();
 
             Dictionary<string, string> section;
 
-            bool dummy = this.sections.TryGetValue(sectionName, out section);
+            this.sections.TryGetValue(sectionName, out section);
 
             return section;
         }
 
-        public Dictionary<string, string> AB(string sectionName)
+        public Dictionary<string, string> GetReversedSection(string sectionName)
         {
             this.Load();
 
             Dictionary<string, string> section;
 
-            bool dummy = this.sections.TryGetValue(sectionName, out section);
+            this.sections.TryGetValue(sectionName, out section);
 
             Dictionary<string, string> reversedSection =
                 new Dictionary<string, string>();
@@ -392,13 +392,13 @@ namespace A
             return reversedSection;
         }
 
-        public string[] xn(string sectionName)
+        public string[] GetKeys(string sectionName)
         {
             this.Load();
 
             Dictionary<string, string> section;
 
-            bool dummy = this.sections.TryGetValue(sectionName, out section);
+            this.sections.TryGetValue(sectionName, out section);
 
             if (section != null)
                 return new List<string>(section.Keys).ToArray();
@@ -406,13 +406,13 @@ namespace A
                 return new string[0];
         }
 
-        public string[] xo(string sectionName)
+        public string[] GetValues(string sectionName)
         {
             this.Load();
 
             Dictionary<string, string> section;
 
-            bool dummy = this.sections.TryGetValue(sectionName, out section);
+            this.sections.TryGetValue(sectionName, out section);
 
             if (section != null)
                 return new List<string>(section.Values).ToArray();
@@ -420,7 +420,7 @@ namespace A
                 return new string[0];
         }
 
-        public void AB(string sectionName, string key, string value)
+        public void SetValue(string sectionName, string key, string value)
         {
             this.Load();
 
@@ -456,27 +456,27 @@ namespace A
             if (changed) this.Save();
         }
 
-        public void Z(string sectionName, string key, bool value)
+        public void SetValue(string sectionName, string key, bool value)
         {
-            this.AB(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
+            this.SetValue(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public void Z(string sectionName, string key, int value)
+        public void SetValue(string sectionName, string key, int value)
         {
-            this.AB(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
+            this.SetValue(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public void Z(string sectionName, string key, DateTime value)
+        public void SetValue(string sectionName, string key, DateTime value)
         {
-            this.AB(sectionName, key, value.ToString("M/d/yyyy HH:mm:ss",CultureInfo.InvariantCulture));
+            this.SetValue(sectionName, key, value.ToString("M/d/yyyy HH:mm:ss",CultureInfo.InvariantCulture));
         }
 
-        public void Z(string sectionName, string key, Single value)
+        public void SetValue(string sectionName, string key, Single value)
         {
-            this.AB(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
+            this.SetValue(sectionName, key, value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public void BB(string sectionName)
+        public void ClearSection(string sectionName)
         {
             this.Load();
 
@@ -502,7 +502,7 @@ namespace A
             if (changed) this.Save();
         }
 
-        public void Z(string sectionName, Dictionary<string, string> entries)
+        public void SetSection(string sectionName, Dictionary<string, string> entries)
         {
             this.Load();
 
@@ -511,7 +511,7 @@ namespace A
             this.Save();
         }
 
-        public void CB(string sectionName)
+        public void RemoveSection(string sectionName)
         {
             this.Load();
 
@@ -521,7 +521,7 @@ namespace A
 
             if (this.sections.TryGetValue(sectionName, out section))
             {
-                bool dummy = this.sections.Remove(sectionName);
+                this.sections.Remove(sectionName);
 
                 changed = true;
             }
@@ -529,7 +529,7 @@ namespace A
             if (changed) this.Save();
         }
 
-        public void CB(string sectionName, string key)
+        public void RemoveKey(string sectionName, string key)
         {
             this.Load();
 
@@ -546,7 +546,7 @@ namespace A
 
             if (section.ContainsKey(key))
             {
-                bool dummy = section.Remove(key);
+                section.Remove(key);
 
                 changed = true;
             }
@@ -554,11 +554,11 @@ namespace A
             if (changed) this.Save();
         }
 
-        public static string FB(string path, string sectionName, string key)
+        public static string ReadValue(string path, string sectionName, string key)
         {
-            using (MMK indiniinterface = new MMK(path, false))
+            using (IniFile ini = new IniFile(path, false))
             {
-                return indiniinterface.Z(sectionName, key, String.Empty);
+                return ini.GetString(sectionName, key, String.Empty);
             }
         }
     }

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using ZALRELIN.Common;
 namespace A {
-    public static class SOK {
+    public static class OperatingSystemInfo {
         /// <summary>
         ///  Specifies the OS version
         /// </summary>
@@ -96,95 +96,95 @@ namespace A {
         /// </summary>
         [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         private static extern int uname([MarshalAs(UnmanagedType.LPStr)] StringBuilder buf);
-        static SOK() {
-            SOK.IsUnicodeCharSet = System.Runtime.InteropServices.Marshal.SystemDefaultCharSize > 1;
-            SOK.IsWindowsOS = System.Environment.OSVersion.Platform < System.PlatformID.Unix;
-            SOK.IsMacOSX = System.Environment.OSVersion.Platform == System.PlatformID.MacOSX;
-            if (!SOK.IsWindowsOS) {
+        static OperatingSystemInfo() {
+            OperatingSystemInfo.IsUnicodeCharSet = System.Runtime.InteropServices.Marshal.SystemDefaultCharSize > 1;
+            OperatingSystemInfo.IsWindowsOS = System.Environment.OSVersion.Platform < System.PlatformID.Unix;
+            OperatingSystemInfo.IsMacOSX = System.Environment.OSVersion.Platform == System.PlatformID.MacOSX;
+            if (!OperatingSystemInfo.IsWindowsOS) {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder(8192);
-                int rt = SOK.uname(sb);
+                OperatingSystemInfo.uname(sb);
                 string osname = sb.ToString();
                 if (osname != null) {
-                    if (string.Equals(osname, SysConstd.SYSTEM_APPLE)) {
-                        SOK.IsMacOSX = true;
-                        SOK.SysVersion = FriendlyOSVersion.MaxOSX;
+                    if (string.Equals(osname, SystemConstants.SYSTEM_APPLE)) {
+                        OperatingSystemInfo.IsMacOSX = true;
+                        OperatingSystemInfo.SysVersion = FriendlyOSVersion.MaxOSX;
                         System.Version v = System.Environment.OSVersion.Version;
-                        SOK.IsMacOSXTenPlus = v.Major >= 10;
-                        SOK.IsMacOSXElevenPlus = v.Major >= 11;
-                        SOK.IsMacOSXTwelvePlus = v.Major >= 12;
+                        OperatingSystemInfo.IsMacOSXTenPlus = v.Major >= 10;
+                        OperatingSystemInfo.IsMacOSXElevenPlus = v.Major >= 11;
+                        OperatingSystemInfo.IsMacOSXTwelvePlus = v.Major >= 12;
                     }
-                    else if (string.Equals(osname, SysConstd.SYSTEM_LINUX)) {
-                        SOK.IsNixOS = true;
-                        SOK.SysVersion = FriendlyOSVersion.Linux;
+                    else if (string.Equals(osname, SystemConstants.SYSTEM_LINUX)) {
+                        OperatingSystemInfo.IsNixOS = true;
+                        OperatingSystemInfo.SysVersion = FriendlyOSVersion.Linux;
                     }
-                    else if (string.Equals(osname, SysConstd.SYSTEM_BSD)) {
-                        SOK.SysVersion = FriendlyOSVersion.FreeBSD;
+                    else if (string.Equals(osname, SystemConstants.SYSTEM_BSD)) {
+                        OperatingSystemInfo.SysVersion = FriendlyOSVersion.FreeBSD;
                     }
                     else {
-                        SOK.SysVersion = FriendlyOSVersion.Unix;
+                        OperatingSystemInfo.SysVersion = FriendlyOSVersion.Unix;
                     }
                 }
                 else {
-                    SOK.SysVersion = FriendlyOSVersion.Unix;
+                    OperatingSystemInfo.SysVersion = FriendlyOSVersion.Unix;
                 }
-                SOK.IsWin64ProcessType = false;
-                SOK.OSArch = RuntimeInformation.OSArchitecture == Architecture.X64 ? ProcessorArchitecture.AMD64 : RuntimeInformation.OSArchitecture == Architecture.X86 ? ProcessorArchitecture.X86 : ProcessorArchitecture.Unknown;
+                OperatingSystemInfo.IsWin64ProcessType = false;
+                OperatingSystemInfo.OSArch = RuntimeInformation.OSArchitecture == Architecture.X64 ? ProcessorArchitecture.AMD64 : RuntimeInformation.OSArchitecture == Architecture.X86 ? ProcessorArchitecture.X86 : ProcessorArchitecture.Unknown;
                 int i = System.IntPtr.Size;
                 switch (i) {
                     case 2:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch16Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch16Bit;
                         break;
                     }
                     case 4:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch32Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch32Bit;
                         break;
                     }
                     case 8:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch64Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch64Bit;
                         break;
                     }
                     default:
                     {
-                        SOK.ProcessArch = OSArchitecture.ArchUnknown;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.ArchUnknown;
                         break;
                     }
                 }
             }
             else {
                 SYSTEM_INFO systemInfo = new SYSTEM_INFO();
-                SOK.GetNativeSystemInfo(ref systemInfo);
-                SOK.OSArch = (ProcessorArchitecture)systemInfo.wProcessorArchitecture;
-                SOK.EnsureUniversalOperatingSystem(ref SOK.SysVersion);
-                SOK.IsVistaOrNewer = SOK.SysVersion >= FriendlyOSVersion.Vista;
-                SOK.IsWinSevenOrNewer = SOK.SysVersion >= FriendlyOSVersion.Win7;
-                SOK.IsWin8OrNewer = SOK.SysVersion >= FriendlyOSVersion.Win8;
-                System.UInt16 sz = (System.UInt16)System.Runtime.InteropServices.Marshal.SizeOf(typeof(System.UIntPtr));
-                switch (sz) {
+                OperatingSystemInfo.GetNativeSystemInfo(ref systemInfo);
+                OperatingSystemInfo.OSArch = (ProcessorArchitecture)systemInfo.wProcessorArchitecture;
+                OperatingSystemInfo.EnsureUniversalOperatingSystem(ref OperatingSystemInfo.SysVersion);
+                OperatingSystemInfo.IsVistaOrNewer = OperatingSystemInfo.SysVersion >= FriendlyOSVersion.Vista;
+                OperatingSystemInfo.IsWinSevenOrNewer = OperatingSystemInfo.SysVersion >= FriendlyOSVersion.Win7;
+                OperatingSystemInfo.IsWin8OrNewer = OperatingSystemInfo.SysVersion >= FriendlyOSVersion.Win8;
+                System.UInt16 pointerSize = (System.UInt16)System.Runtime.InteropServices.Marshal.SizeOf(typeof(System.UIntPtr));
+                switch (pointerSize) {
                     case 2:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch16Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch16Bit;
                         break;
                     }
                     case 4:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch32Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch32Bit;
                         break;
                     }
                     case 8:
                     {
-                        SOK.ProcessArch = OSArchitecture.Arch64Bit;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.Arch64Bit;
                         break;
                     }
                     default:
                     {
-                        SOK.ProcessArch = OSArchitecture.ArchUnknown;
+                        OperatingSystemInfo.ProcessArch = OSArchitecture.ArchUnknown;
                         break;
                     }
                 }
-                SOK.IsWin64ProcessType = SOK.ProcessArch == OSArchitecture.Arch64Bit && System.Runtime.InteropServices.Marshal.SizeOf(typeof(System.UIntPtr)) <= 4;
+                OperatingSystemInfo.IsWin64ProcessType = OperatingSystemInfo.ProcessArch == OSArchitecture.Arch64Bit && System.Runtime.InteropServices.Marshal.SizeOf(typeof(System.UIntPtr)) <= 4;
             }
         }
         /// <summary>
@@ -192,7 +192,7 @@ namespace A {
         /// </summary>
         /// <returns>Returns true if the current process is 64 bits, false otherwise</returns>
         public static bool Is64BitProcess() {
-            return SOK.ProcessArch == OSArchitecture.Arch64Bit;
+            return OperatingSystemInfo.ProcessArch == OSArchitecture.Arch64Bit;
         }
 
         #region WindowsIdentity
@@ -219,9 +219,9 @@ namespace A {
         private static void EnsureUniversalOperatingSystem(ref FriendlyOSVersion SysVersion) {
             // Try getting it through OS info
             System.OperatingSystem os = System.Environment.OSVersion;
-            if (SOK.IsWindowsOS) {
+            if (OperatingSystemInfo.IsWindowsOS) {
                 System.OperatingSystem kernelOs;
-                if (SOK.GetVersionFromKernel32(out kernelOs)) {
+                if (OperatingSystemInfo.GetVersionFromKernel32(out kernelOs)) {
                     os = kernelOs;
                 }
             }
@@ -272,7 +272,7 @@ namespace A {
                                 // Windows XP 64bit and Windows Server 2003 have this minor
                                 default: {
                                     // WinXP 64
-                                    if (SOK.NTProductType == WinNTType.WorkStation) {
+                                    if (OperatingSystemInfo.NTProductType == WinNTType.WorkStation) {
                                         SysVersion = FriendlyOSVersion.XP;
                                     }
                                     // Win2003
@@ -340,7 +340,7 @@ namespace A {
         }
         public static int GetProcessArchitecture() {
             int result = -1;
-            switch (SOK.OSArch) {
+            switch (OperatingSystemInfo.OSArch) {
                 case ProcessorArchitecture.AMD64: {
                     result = 1;
                     break;
@@ -359,32 +359,32 @@ namespace A {
         /// <summary>
         ///  Gets the OS version through kernel32.dll
         /// </summary>
-        /// <param name="OS">A reference to System.OperatingSystem struct will holds OS information (optional)</param>
+        /// <param name="osInfo">A reference to System.OperatingSystem struct will holds OS information (optional)</param>
         /// <returns>True if succeeded getting OS information, False otherwise</returns>
-        private static bool GetVersionFromKernel32(out System.OperatingSystem OS) {
-            OS = null;
-            System.IntPtr hKernel32 = SOK.LoadLibrary(SysConstd.KERNEL32_MODULE);
+        private static bool GetVersionFromKernel32(out System.OperatingSystem osInfo) {
+            osInfo = null;
+            System.IntPtr hKernel32 = OperatingSystemInfo.LoadLibrary(SystemConstants.KERNEL32_MODULE);
             // Ensure successfully loaded the library
             if (hKernel32 != System.IntPtr.Zero) {
                 try {
-                    System.IntPtr pGetVerEx = SOK.GetProcAddress(hKernel32, SysConstd.GETVERSIONEX_FUNCTION);
-                    SOK.GetVersionExDel getVerEx = System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(pGetVerEx, typeof(SOK.GetVersionExDel)) as SOK.GetVersionExDel;
+                    System.IntPtr pGetVerEx = OperatingSystemInfo.GetProcAddress(hKernel32, SystemConstants.GETVERSIONEX_FUNCTION);
+                    OperatingSystemInfo.GetVersionExDel getVerEx = System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(pGetVerEx, typeof(OperatingSystemInfo.GetVersionExDel)) as OperatingSystemInfo.GetVersionExDel;
                     if (getVerEx != null) {
-                        SOK.OSVERSIONINFOEX osVersionInfo = new SOK.OSVERSIONINFOEX();
+                        OperatingSystemInfo.OSVERSIONINFOEX osVersionInfo = new OperatingSystemInfo.OSVERSIONINFOEX();
                         osVersionInfo.dwOSVersionInfoSize = (System.UInt32)System.Runtime.InteropServices.Marshal.SizeOf(osVersionInfo);
                         System.Int32 ret = getVerEx(ref osVersionInfo);
                         if (ret != 0) {
-                            SOK.NTProductType = (WinNTType)osVersionInfo.wProductType;
-                            OS = new System.OperatingSystem((System.PlatformID)osVersionInfo.dwPlatformId, new System.Version((System.Int32)osVersionInfo.dwMajorVersion, (System.Int32)osVersionInfo.dwMinorVersion, (System.Int32)osVersionInfo.dwBuildNumber, (System.Int32)osVersionInfo.wReserved));
+                            OperatingSystemInfo.NTProductType = (WinNTType)osVersionInfo.wProductType;
+                            osInfo = new System.OperatingSystem((System.PlatformID)osVersionInfo.dwPlatformId, new System.Version((System.Int32)osVersionInfo.dwMajorVersion, (System.Int32)osVersionInfo.dwMinorVersion, (System.Int32)osVersionInfo.dwBuildNumber, (System.Int32)osVersionInfo.wReserved));
                             return true;
                         }
                     }
                 }
                 catch (System.Exception ex) {
-                    A.Tracer.TraceError(SysConstd.GETVERSIONEX_FUNCTION_FAIL_ERR, ex);
+                    A.Tracer.TraceError(SystemConstants.GETVERSIONEX_FUNCTION_FAIL_ERR, ex);
                 }
                 finally {
-                    SOK.FreeLibrary(hKernel32);
+                    OperatingSystemInfo.FreeLibrary(hKernel32);
                 }
             }
             return false;
@@ -447,7 +447,7 @@ namespace A {
         ///  Delegate used to call "GetVersionEx" through a function pointer obtained from kernel32.dll
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate System.Int32 GetVersionExDel(ref SOK.OSVERSIONINFOEX osInfo);
+        private delegate System.Int32 GetVersionExDel(ref OperatingSystemInfo.OSVERSIONINFOEX osInfo);
         #endregion
     }
 }

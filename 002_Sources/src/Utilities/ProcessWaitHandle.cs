@@ -4,29 +4,29 @@ using Microsoft.Win32.SafeHandles;
 
 namespace A
 {
-    public class KNK : WaitHandle
+    public class ProcessWaitHandle : WaitHandle
     {
-        public KNK(IntPtr handle)
+        public ProcessWaitHandle(IntPtr handle)
         {
             base.SafeWaitHandle = new SafeWaitHandle(handle, true);
         }
 
-        public bool I()
+        public bool Wait()
         {
             return base.WaitOne();
         }
 
-        public bool I(int millisecondsTimeout)
+        public bool Wait(int millisecondsTimeout)
         {
             return base.WaitOne(millisecondsTimeout, false);
         }
 
-        public bool Z()
+        public bool WaitForExit()
         {
-            return this.Z(-1);
+            return this.WaitForExit(-1);
         }
 
-        public bool Z(int millisecondsTimeout)
+        public bool WaitForExit(int millisecondsTimeout)
         {
             Thread.Sleep(500);
             return true;
@@ -36,8 +36,8 @@ namespace A
         {
             get
             {
-                this.I(0);
-                throw new InvalidOperationException(KVK.I(6342));
+                this.Wait(0);
+                throw new InvalidOperationException(StringTable.Get(6342));
             }
         }
     }

@@ -12,7 +12,7 @@ namespace A {
 	/// <summary>
 	///  封裝 SQLite Connection 
 	/// </summary>
-	public sealed class ZKK : IDisposable {
+	public sealed class SQLiteDatabase : IDisposable {
 
 		#region 資料庫開啟與關閉
 
@@ -29,11 +29,11 @@ namespace A {
 		/// <summary>
 		/// 依 SQL 指令暫存的 Adapter 與 DataTable
 		/// </summary>
-		private Dictionary<string, XKK> _Dictionary = new Dictionary<string, XKK>();
+		private Dictionary<string, AdapterCache> _AdapterCaches = new Dictionary<string, AdapterCache>();
 		/// <summary>
 		/// 依 SQL 指令暫存的 SQLiteCommand
 		/// </summary>
-		private Dictionary<string, YKK> _Dictionary2 = new Dictionary<string, YKK>();
+		private Dictionary<string, QueryDataSet> _DataSets = new Dictionary<string, QueryDataSet>();
 		/// <summary>
 		/// 使用指定的資料庫連線與密碼，開啟 SQLite 資料庫。
 		/// </summary>
@@ -42,18 +42,18 @@ namespace A {
 		/// <param name="pooling">Specify <i>true</i> to use connection pooling or <i>false</i> otherwise,
 		/// if 'Pooling' is not specified, by default this is <b>true</b></param>
 		/// <param name="flags"></param>
-		public ZKK(
+		public SQLiteDatabase(
 			string dbPath,
 			string password,
 			bool pooling,
 			SQLiteConnectionFlags flags = SQLiteConnectionFlags.Default) {
-			_Dictionary = new Dictionary<string, XKK>();
-			_Dictionary2 = new Dictionary<string, YKK>();
+			_AdapterCaches = new Dictionary<string, AdapterCache>();
+			_DataSets = new Dictionary<string, QueryDataSet>();
 
-			for ( int _uuu = 2, xxx = 0; xxx < _uuu; xxx ++ ) {
+			for ( int _attempts = 2, _attempt = 0; _attempt < _attempts; _attempt ++ ) {
 				try {
-					bool _tmp = CheckIsCrypted( dbPath, out _DbState );
-					if ( _tmp && _DbState ) {
+					bool _isCrypted = CheckIsCrypted( dbPath, out _DbState );
+					if ( _isCrypted && _DbState ) {
 					} else {
 						password = string.Empty;
 					}
@@ -66,7 +66,7 @@ namespace A {
 					}
 					builder.Pooling = pooling;
 					_Connection = new SQLiteConnection( builder.ToString() );
-					if ( _DbState && !_tmp && !string.IsNullOrEmpty( password ) ) {
+					if ( _DbState && !_isCrypted && !string.IsNullOrEmpty( password ) ) {
 						_Connection.Close();
 						_Connection = Db_GetCryptedConn( dbPath, password, pooling, flags );
 						break;
@@ -84,7 +84,7 @@ namespace A {
 						throw;
 					}
 				} catch ( Exception ) {
-					if ( xxx >= _uuu - 1 ) {
+					if ( _attempt >= _attempts - 1 ) {
 						throw;
 					}
 
@@ -98,7 +98,7 @@ namespace A {
 		/// 使用指定的資料庫連線，開啟 SQLite 資料庫。
 		/// </summary>
 		/// <param name="dbPath">SQLiteConnection</param>
-		public ZKK( string dbPath ) : this( dbPath, string.Empty, false ) {
+		public SQLiteDatabase( string dbPath ) : this( dbPath, string.Empty, false ) {
 		}
 
 		/// <summary>
@@ -106,7 +106,7 @@ namespace A {
 		/// </summary>
 		/// <param name="dbPath">SQLiteConnection</param>
 		/// <param name="flags"></param>
-		public ZKK( string dbPath,
+		public SQLiteDatabase( string dbPath,
 			SQLiteConnectionFlags flags ) : this( dbPath, string.Empty, false, flags ) {
 		}
 
@@ -117,7 +117,7 @@ namespace A {
 		/// <param name="dbPath">SQLiteConnection</param>
 		/// <param name="dateTimeFormat">使用哪一種時間格式</param>
 		/// <param name="dateTimeKind">使用哪一種時區</param>
-		public ZKK( string dbPath, SQLiteDateFormats dateTimeFormat, DateTimeKind dateTimeKind )
+		public SQLiteDatabase( string dbPath, SQLiteDateFormats dateTimeFormat, DateTimeKind dateTimeKind )
 			: this( dbPath, dateTimeFormat, dateTimeKind,
 				SQLiteJournalModeEnum.Default ) {
 		}
@@ -131,7 +131,7 @@ namespace A {
 		/// <param name="dateTimeKind">使用哪一種時區</param>
 		/// <param name="journalModeEnum">日誌模式</param>
 		/// <param name="flags"></param>
-		public ZKK(
+		public SQLiteDatabase(
 			string dbPath,
 			SQLiteDateFormats dateTimeFormat,
 			DateTimeKind dateTimeKind,
@@ -154,7 +154,7 @@ namespace A {
 		/// 使用既有的 SQLiteConnection。
 		/// </summary>
 		/// <param name="connection">SQLiteConnection</param>
-		public ZKK( SQLiteConnection connection ) {
+		public SQLiteDatabase( SQLiteConnection connection ) {
 			_Connection = connection;
 		}
 
@@ -162,7 +162,7 @@ namespace A {
 		/// 虚擬機由收回資源所用之。這虛擬要對於應用程序中的公共語言執行時間
 		/// 是保證至少一次的析構被喚起(除非{SUPPRESS__})
 		/// </summary>
-		~ZKK() {
+		~SQLiteDatabase() {
 			//必須為false
 			Dispose( false );
 		}
@@ -190,18 +190,18 @@ namespace A {
 		/// 反之為false時，表示由虛擬機呼叫，則不用動用到影響到其他物件
 		private void Dispose( bool disposing ) {
 			if ( disposing ) {
-				Dictionary<string, XKK> _dictionary = _Dictionary;
-				if ( _dictionary != null ) {
-					foreach ( KeyValuePair<string, XKK> _pair in _dictionary ) {
+				Dictionary<string, AdapterCache> _adapterCaches = _AdapterCaches;
+				if ( _adapterCaches != null ) {
+					foreach ( KeyValuePair<string, AdapterCache> _pair in _adapterCaches ) {
 						_pair.Value.Dispose();
 					}
-					_Dictionary = null;
+					_AdapterCaches = null;
 				}
 
-				Dictionary<string, YKK> _dictionary2 = _Dictionary2;
-				if ( _dictionary2 != null ) {
-					_Dictionary2 = null;
-					foreach ( KeyValuePair<string, YKK> _pair in _dictionary2 ) {
+				Dictionary<string, QueryDataSet> _dataSets = _DataSets;
+				if ( _dataSets != null ) {
+					_DataSets = null;
+					foreach ( KeyValuePair<string, QueryDataSet> _pair in _dataSets ) {
 						_pair.Value.Dispose();
 					}
 				}
@@ -346,14 +346,14 @@ namespace A {
 		/// <param name="cmd">SQL 指令</param>
 		/// <param name="parameters">傳遞參數</param>
 		/// <returns></returns>
-		private YKK GetDataSet(string cmd, params SQLiteParameter[] parameters) {
+		private QueryDataSet GetDataSet(string cmd, params SQLiteParameter[] parameters) {
 			Open();
-			YKK _dataSet;
-			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
+			QueryDataSet _dataSet;
+			if ( _DataSets.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
 			} else {
-				_dataSet = new YKK( _Connection, cmd, parameters );
-				_Dictionary2.Add( cmd, _dataSet );
+				_dataSet = new QueryDataSet( _Connection, cmd, parameters );
+				_DataSets.Add( cmd, _dataSet );
 			}
 			return _dataSet;
 		}
@@ -361,24 +361,24 @@ namespace A {
 
 		private SQLiteDataAdapter Datasets(string cmd, params SQLiteParameter[] parameters) {
 			Open();
-			YKK _dataSet;
-			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
+			QueryDataSet _dataSet;
+			if ( _DataSets.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
 			} else {
-				_dataSet = new YKK( _Connection, cmd, parameters );
-				_Dictionary2.Add( cmd, _dataSet );
+				_dataSet = new QueryDataSet( _Connection, cmd, parameters );
+				_DataSets.Add( cmd, _dataSet );
 			}
 			return _dataSet.Adapter;
 		}
 
 		private SQLiteCommand Commands(string cmd, params SQLiteParameter[] parameters) {
 			Open();
-			YKK _dataSet;
-			if ( _Dictionary2.TryGetValue( cmd, out _dataSet ) ) {
+			QueryDataSet _dataSet;
+			if ( _DataSets.TryGetValue( cmd, out _dataSet ) ) {
 				_dataSet.AddParams( parameters );
 			} else {
-				_dataSet = new YKK( _Connection, cmd, parameters );
-				_Dictionary2.Add( cmd, _dataSet );
+				_dataSet = new QueryDataSet( _Connection, cmd, parameters );
+				_DataSets.Add( cmd, _dataSet );
 			}
 			return _dataSet.Command;
 		}
@@ -396,7 +396,7 @@ namespace A {
 		/// <returns>傳回查詢結果的 DataTable 物件。</returns>
 		public DataTable ReadTable( string cmd, params SQLiteParameter[] parameters ) {
 			lock ( this ) {
-				YKK _dataSet = GetDataSet( cmd, parameters );
+				QueryDataSet _dataSet = GetDataSet( cmd, parameters );
 				return _dataSet.GetTable();
 			}
 		}
@@ -528,24 +528,24 @@ namespace A {
 		/// <param name="type">代表這個 Database 與那個 Class 的型別的 Mapping</param>
 		/// <returns></returns>
 		private SQLiteDataAdapter Datasets(string sql, Type type) {
-			XKK _kkk = GetAdapterCache(sql, type);
-			return _kkk._Adapter;
+			AdapterCache _cache = GetAdapterCache(sql, type);
+			return _cache._Adapter;
 		}
 
-		internal XKK GetAdapterCache(string sql, Type type) {
-			XKK _kkk;
-			if ( _Dictionary.TryGetValue( sql, out _kkk ) ) {
-				_kkk._DataTable.Clear();
+		internal AdapterCache GetAdapterCache(string sql, Type type) {
+			AdapterCache _cache;
+			if ( _AdapterCaches.TryGetValue( sql, out _cache ) ) {
+				_cache._DataTable.Clear();
 			} else {
-				_kkk = new XKK();
-				_kkk._Adapter = Datasets( sql );
-				_kkk._DataTable = new DataTable();
-				_kkk._Adapter.Fill( _kkk._DataTable );
+				_cache = new AdapterCache();
+				_cache._Adapter = Datasets( sql );
+				_cache._DataTable = new DataTable();
+				_cache._Adapter.Fill( _cache._DataTable );
 
-				_Dictionary.Add( sql, _kkk );
+				_AdapterCaches.Add( sql, _cache );
 			}
-			if ( type != null ) _kkk._Caster = new TableMapper(type, _kkk._DataTable);
-			return _kkk;
+			if ( type != null ) _cache._Caster = new TableMapper(type, _cache._DataTable);
+			return _cache;
 		}
 
 		/// <summary>
@@ -599,10 +599,10 @@ namespace A {
 		/// <param name="list">要加入的已將</param>
 		/// <returns></returns>
 		public int Update<T>(string sql, IList<T> list) {
-			XKK _kkk = GetAdapterCache( sql, typeof( T ) );
-			DataTable dataTable = _kkk._Caster.ToDataTable<T>(list);
+			AdapterCache _cache = GetAdapterCache( sql, typeof( T ) );
+			DataTable dataTable = _cache._Caster.ToDataTable<T>(list);
 			try {
-				return _kkk._Adapter.Update( dataTable );
+				return _cache._Adapter.Update( dataTable );
 			} finally {
 				dataTable?.Dispose();
 			}
@@ -891,7 +891,7 @@ namespace A {
 		/// <summary>
 		/// SQlite 補充資料庫資料 (未來要設計成單一 Adapter 與 CommandBuilder 的版本)
 		/// </summary>
-		internal class XKK : IDisposable {
+		internal class AdapterCache : IDisposable {
 
 			public DataTable _DataTable;
 			public SQLiteDataAdapter _Adapter;
@@ -911,7 +911,7 @@ namespace A {
 			#endregion
 		}
 
-		private class YKK : IDisposable
+		private class QueryDataSet : IDisposable
 			{
 					#region 宣告
 
@@ -928,7 +928,7 @@ namespace A {
 					/// <param name="dataSet"> DataBase全稱</param>
 					/// <param name="sqlCmd">SQL語法</param>
 					/// <param name="para"> SQLiteParameter array</param>
-					public YKK(SQLiteConnection dataSet, string sqlCmd, params SQLiteParameter[] para) {
+					public QueryDataSet(SQLiteConnection dataSet, string sqlCmd, params SQLiteParameter[] para) {
 						Command = new SQLiteCommand(sqlCmd, dataSet);
 						Command.Parameters.Clear();
 						Command.Connection = dataSet;

@@ -6,23 +6,23 @@ namespace A
 	/// A simple attribute class designed to mark public instance properties and fields of a class as keys.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-	public class BRK : Attribute
+	public class KeyFieldAttribute : Attribute
 	{
 		private bool isKey;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="BRK"/> class. The property or field to which it is attached is regarded as key by default.
+		/// Initializes a new instance of the <see cref="KeyFieldAttribute"/> class. The property or field to which it is attached is regarded as key by default.
 		/// </summary>
-		public BRK()
+		public KeyFieldAttribute()
 		{
 			this.isKey = true;
 		}
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="BRK"/> class.
+		/// Initializes a new instance of the <see cref="KeyFieldAttribute"/> class.
 		/// </summary>
 		/// <param name="isKey">if set to <c>true</c> the property or field is indicated as key.</param>
-		public BRK(bool isKey)
+		public KeyFieldAttribute(bool isKey)
 		{
 			this.isKey = isKey;
 		}

@@ -2,9 +2,9 @@ using System;
 
 namespace A
 {
-    public static class PNK
+    public static class LittleEndianBitConverter
     {
-        public static int I(byte[] buffer, int offset, int size)
+        public static int ToInt32(byte[] buffer, int offset, int size)
         {
             int result;
             if (size != 1)
@@ -43,7 +43,7 @@ namespace A
             return result;
         }
 
-        public static uint yd(byte[] buffer, int offset, int size)
+        public static uint ToUInt32(byte[] buffer, int offset, int size)
         {
             uint result;
             if (size != 1)
@@ -82,7 +82,7 @@ namespace A
             return result;
         }
 
-        public static long ye(byte[] buffer, int offset, int size)
+        public static long ToInt64(byte[] buffer, int offset, int size)
         {
             long result;
             if (size != 1)
@@ -121,7 +121,7 @@ namespace A
             return result;
         }
 
-        public static ulong yf(byte[] buffer, int offset, int size)
+        public static ulong ToUInt64(byte[] buffer, int offset, int size)
         {
             ulong result;
             if (size != 1)

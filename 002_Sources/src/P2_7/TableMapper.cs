@@ -86,7 +86,7 @@ namespace A
 				}
 				catch (Exception ex)
 				{
-					Trace.WriteLine(string.Concat(string.Format(KVK.I(1245), target.GetType().FullName, member.Name), ex.Message));
+					Trace.WriteLine(string.Concat(string.Format(StringTable.Get(1245), target.GetType().FullName, member.Name), ex.Message));
 				}
 			}
 			else
@@ -100,7 +100,7 @@ namespace A
 					}
 					catch (Exception ex)
 					{
-						Trace.WriteLine(string.Concat(string.Format(KVK.I(1245), target.GetType().FullName, member.Name), ex.Message));
+						Trace.WriteLine(string.Concat(string.Format(StringTable.Get(1245), target.GetType().FullName, member.Name), ex.Message));
 					}
 				}
 			}

@@ -31,7 +31,7 @@ public static class FileSystemHelper
                 }
                 catch (Exception ex)
                 {
-                    Tracer.Write(string.Format(KVK.I(7859), path) + ex.Message, LogLevel.Error);
+                    Tracer.Write(string.Format(StringTable.Get(7859), path) + ex.Message, LogLevel.Error);
                     Thread.Sleep(3000);
                     continue;
                 }
@@ -60,7 +60,7 @@ public static class FileSystemHelper
         }
         catch (Exception ex)
         {
-            Tracer.Write(string.Format(KVK.I(7916), path) + ex.Message, LogLevel.Error);
+            Tracer.Write(string.Format(StringTable.Get(7916), path) + ex.Message, LogLevel.Error);
         }
 
         return false;
@@ -92,7 +92,7 @@ public static class FileSystemHelper
     {
         if (File.Exists(path) || Directory.Exists(path))
         {
-            var prcs = Process.Start(KVK.I(7963), KVK.I(7988) + path + KVK.I(8007));
+            var prcs = Process.Start(StringTable.Get(7963), StringTable.Get(7988) + path + StringTable.Get(8007));
         }
     }
 
@@ -104,7 +104,7 @@ public static class FileSystemHelper
     {
         if (Directory.Exists(path))
         {
-            var prcs = Process.Start(KVK.I(7963), path);
+            var prcs = Process.Start(StringTable.Get(7963), path);
         }
     }
 
@@ -141,8 +141,8 @@ public static class FileSystemHelper
     {
         try
         {
-            var options = asCommand ? KVK.I(8010) + path : path;
-            var info = new ProcessStartInfo(KVK.I(8021), options);
+            var options = asCommand ? StringTable.Get(8010) + path : path;
+            var info = new ProcessStartInfo(StringTable.Get(8021), options);
             var prcs = Process.Start(info);
             return true;
         }

@@ -48,7 +48,7 @@ namespace A
 		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public void TraceException(Exception exception, string message) {
-			TraceMessage(LogLevel.Error, string.Format(KVK.I(9453), message, exception.ToString()));
+			TraceMessage(LogLevel.Error, string.Format(StringTable.Get(9453), message, exception.ToString()));
 		}
 		
 		/// <include path='Docs/doc[@for="TPK.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
@@ -83,12 +83,12 @@ namespace A
 				try {
 					FileStream stream = new FileStream(fileName, FileMode.Append, FileAccess.Write, FileShare.Read);
 					StreamWriter writer = new StreamWriter(stream);
-					writer.WriteLine(string.Format(KVK.I(9472), DateTime.Now.ToString(), level.ToString(), message));
+					writer.WriteLine(string.Format(StringTable.Get(9472), DateTime.Now.ToString(), level.ToString(), message));
 					writer.Flush();
 					writer.Close();
 					stream.Close();
 				} catch (Exception ex) {
-					Trace.WriteLine(string.Format(KVK.I(9503), ex.Message));
+					Trace.WriteLine(string.Format(StringTable.Get(9503), ex.Message));
 				}
 			} finally {
 				System.Threading.Monitor.Exit(lockObject);
@@ -98,7 +98,7 @@ namespace A
 		private string GetLogFileName(string path) {
 			string name = Path.GetFileNameWithoutExtension(path);
 			string directory = Path.GetDirectoryName(path);
-			string result = Path.Combine(directory, string.Format(KVK.I(9582), name, DateTime.Now.ToString(KVK.I(9605))));
+			string result = Path.Combine(directory, string.Format(StringTable.Get(9582), name, DateTime.Now.ToString(StringTable.Get(9605))));
 			try {
 				string folder = Path.GetDirectoryName(path);
 				if (!Directory.Exists(folder)) {
@@ -109,14 +109,14 @@ namespace A
 				try {
 					int index = 0;
 					while (File.Exists(result) && index < 10) {
-						result = Path.Combine(directory, string.Format(KVK.I(9652), name, DateTime.Now.ToString(KVK.I(9605)), index++));
+						result = Path.Combine(directory, string.Format(StringTable.Get(9652), name, DateTime.Now.ToString(StringTable.Get(9605)), index++));
 					}
 					return result;
 				} finally {
 					System.Threading.Monitor.Exit(lockObject);
 				}
 			} catch (Exception ex) {
-				Trace.WriteLine(string.Format(KVK.I(9681), ex.Message));
+				Trace.WriteLine(string.Format(StringTable.Get(9681), ex.Message));
 			}
 			return result;
 		}

@@ -1,6 +1,0 @@
-using ICSharpCode.SharpZipLib.Tar;
-
-namespace DORLAVIO.Zip.Tar
-{
-    public delegate void ProgressMessageHandler(TarArchive archive, TarEntry entry, string message);
-}
