@@ -182,7 +182,7 @@ namespace A {
             string tPath = string.Empty;
             if (string.IsNullOrEmpty(path)) path = System.IO.Path.GetTempPath();
             if (!System.IO.Directory.Exists(path)) {
-                System.IO.DirectoryInfo info = System.IO.Directory.CreateDirectory(path);
+                System.IO.Directory.CreateDirectory(path);
             }
             string uidBase = System.Guid.NewGuid().ToString();
             tPath = string.Concat(prefix, uidBase);

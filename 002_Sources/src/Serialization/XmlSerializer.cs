@@ -656,7 +656,7 @@ namespace A
 				else
 				{
 					XmlElement newChild = rootNode.OwnerDocument.CreateElement( xName );
-					XmlNode retChild = rootNode.AppendChild( newChild );
+					rootNode.AppendChild( newChild );
 	
 					SerializeArray( newChild, mi, dataType, serializedData );
 				}
@@ -720,7 +720,7 @@ namespace A
 			foreach( object o in serializedData )
 			{
 				XmlElement newChild = rootNode.OwnerDocument.CreateElement( elementName );
-				XmlNode retChild = rootNode.AppendChild( newChild );
+				rootNode.AppendChild( newChild );
 	
 				SerializeArray( newChild, mi, dataType, o );
 			}
@@ -763,7 +763,7 @@ namespace A
 					customName = dataType.Name;
 
 				XmlElement newChild = rootNode.OwnerDocument.CreateElement( customName );
-				XmlNode retChild = rootNode.AppendChild( newChild );
+				rootNode.AppendChild( newChild );
 
 				SerializeArray( newChild, mi, dataType, o );
 			}
@@ -1137,7 +1137,7 @@ namespace A
 				else
 				{
 					XmlElement newChild = root.OwnerDocument.CreateElement( xName );
-					XmlNode retChild = root.AppendChild( newChild );
+					root.AppendChild( newChild );
 	
 					SerializeArray( newChild, mi, dataType, serializedData, defaultData );
 				}

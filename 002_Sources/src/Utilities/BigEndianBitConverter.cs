@@ -112,7 +112,7 @@ namespace A
                     }
                     else
                     {
-                        result = (uint)(BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                        result = BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16);
                     }
                 }
                 else

@@ -28,7 +28,7 @@ namespace A
                     }
                     else
                     {
-                        result = (int)(BitConverter.ToUInt16(buffer, offset) | buffer[offset + 2] << 16);
+                        result = BitConverter.ToUInt16(buffer, offset) | buffer[offset + 2] << 16;
                     }
                 }
                 else
@@ -67,7 +67,7 @@ namespace A
                     }
                     else
                     {
-                        result = (uint)(BitConverter.ToUInt16(buffer, offset) | (uint)buffer[offset + 2] << 16);
+                        result = BitConverter.ToUInt16(buffer, offset) | (uint)buffer[offset + 2] << 16;
                     }
                 }
                 else

@@ -61,7 +61,7 @@ namespace ZALRELIN.Common
                 if (startTime != default(DateTime) && remainingTime.Ticks > 0L)
                 {
                     TimeSpan elapsedTime = DateTime.Now - startTime;
-					return (double)elapsedTime.TotalSeconds / remainingTime.TotalSeconds * 100.0;
+					return elapsedTime.TotalSeconds / remainingTime.TotalSeconds * 100.0;
                 }
 				return 0.0;
             }

@@ -38,14 +38,14 @@ namespace ZALRELIN.Common.DataCollect
                     {
 
                         JObject jsonContent = JObject.Parse(jobject);
-                        int statusCode = Convert.ToInt32(jsonContent.GetValue("StatusCode").ToString());
+                        Convert.ToInt32(jsonContent.GetValue("StatusCode").ToString());
                         string id = jsonContent.GetValue("AccessKeyId").ToString();
                         string secret = jsonContent.GetValue("AccessKeySecret").ToString();
-                        string expir = jsonContent.GetValue("Expiration").ToString();
+                        jsonContent.GetValue("Expiration").ToString();
                         string security = jsonContent.GetValue("SecurityToken").ToString();
                         string bucket = jsonContent.GetValue("Bucket").ToString();
                         string point = jsonContent.GetValue("Endpoint").ToString();
-                        string local = jsonContent.GetValue("LocalEndpoint").ToString();
+                        jsonContent.GetValue("LocalEndpoint").ToString();
 
                         string objectName = "dx_connect/" + postPath;
 

@@ -41,7 +41,7 @@ namespace IOU
                 }
                 if (_ownsStream)
                 {
-                    int refCount = Marshal.ReleaseComObject(_stream);
+                    Marshal.ReleaseComObject(_stream);
                     _stream = BYK.I;
                 }
             }
@@ -86,7 +86,7 @@ namespace IOU
             {
                 if (_stream != null)
                 {
-                    long position = Seek(value, System.IO.SeekOrigin.Begin);
+                    Seek(value, System.IO.SeekOrigin.Begin);
                 }
             }
         }  

@@ -30,7 +30,7 @@ namespace IOU
                 }
                 if (_ownsStream)
                 {
-                    int refCount = Marshal.ReleaseComObject(_seqStream);
+                    Marshal.ReleaseComObject(_seqStream);
                     _seqStream = LYK.I;
                 }
             }
@@ -74,7 +74,7 @@ namespace IOU
             {
                 if (_seqStream != null)
                 {
-                    long position = _seqStream.XGB(value, System.IO.SeekOrigin.Begin);
+                    _seqStream.XGB(value, System.IO.SeekOrigin.Begin);
                 }
             }
         }  

@@ -69,7 +69,7 @@ namespace IOU
 	{
 		lock (_syncRoot)
 		{
-			long original = _stream.Seek(_position, System.IO.SeekOrigin.Begin);
+			_stream.Seek(_position, System.IO.SeekOrigin.Begin);
 			int read = _stream.Read(buffer, offset, count);
 			if (read > 0)
 			{
@@ -124,7 +124,7 @@ namespace IOU
 	{
 		lock (_syncRoot)
 		{
-			long original = _stream.Seek(_position, System.IO.SeekOrigin.Begin);
+			_stream.Seek(_position, System.IO.SeekOrigin.Begin);
 			_stream.Write(buffer, offset, count);
 			if ((count > 0))
 			{

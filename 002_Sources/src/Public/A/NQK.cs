@@ -206,7 +206,7 @@ namespace A
 				break;
 			default:
 				type = WQK.I;
-				long num = this.reader.BaseStream.Seek((long)i, SeekOrigin.Current);
+				this.reader.BaseStream.Seek((long)i, SeekOrigin.Current);
 				result = MXK.I;
 				break;
 			}
@@ -227,7 +227,7 @@ namespace A
 				return (int)this.reader.ReadInt64();
 			case OQK.DB:
 			{
-				long num = this.reader.ReadInt64();
+				this.reader.ReadInt64();
 				long num2 = this.reader.ReadInt64();
 				return (int)num2;
 			}
@@ -363,7 +363,7 @@ namespace A
 				for (int i = 0; i < count; i++)
 				{
 					uint num = BigEndianBitConverter.ToUInt32(array, i * (int)this.referenceSize, (int)this.referenceSize);
-					int num2 = rqk.Add(this.ReadObjectAt(num));
+					rqk.Add(this.ReadObjectAt(num));
 				}
 			}
 			return rqk;

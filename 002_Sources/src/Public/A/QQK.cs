@@ -256,7 +256,7 @@ namespace A
 			bool flag = this.uniqueObjects && (wqk == WQK.BB || wqk == WQK.CB || wqk == WQK.DB || wqk == WQK.FB || wqk == WQK.EB || wqk == WQK.GB);
 			if (flag)
 			{
-				bool flag2 = this.objectTable.TryGetValue(value, out num);
+				this.objectTable.TryGetValue(value, out num);
 			}
 			if (num != 0U)
 			{

@@ -354,7 +354,7 @@ namespace A {
 
   public override Int64 Position {
    get { return this.position; }
-   set { var result = this.Seek(value, SeekOrigin.Begin); }
+   set { this.Seek(value, SeekOrigin.Begin); }
   }
 
 		public override Int64 Length { get { return this.length; } }
@@ -386,13 +386,13 @@ namespace A {
     Int64 size = (UInt32)((end - this.viewOffset - start + MappedMemoryStream.granularity - 1) / MappedMemoryStream.granularity * MappedMemoryStream.granularity);
     if(start + size > this.viewSize) size = (UInt32)(this.viewSize - start);
     MappedMemoryStream.Advice advice = read ? MappedMemoryStream.Advice.WillNeed : MappedMemoryStream.Advice.DontNeed;
-    Int32 result = MappedMemoryStream.I(EGL.I(this.viewAddress.ToInt64() + start), EGL.I(size), advice);
+    MappedMemoryStream.I(EGL.I(this.viewAddress.ToInt64() + start), EGL.I(size), advice);
    }
   }
 
 		void UnmapView() {
 		 if(this.viewAddress != IntPtr.Zero) {
-		  bool result = Unmap(this.viewAddress, this.viewSize);
+		  Unmap(this.viewAddress, this.viewSize);
 		   this.viewAddress = IntPtr.Zero;
 
 		  this.viewOffset = 0;
@@ -421,7 +421,7 @@ namespace A {
 
 		static bool Unmap(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? UnmapViewOfFile(address) : munmap(address, EGL.I(size)) == 0; }
 		static bool FlushRange(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? MappedMemoryStream.I(address, (UInt32)size) : MappedMemoryStream.I(address, EGL.I(size), MappedMemoryStream.SyncFlags.Sync) == 0; }
-		static void CloseMappingHandle(IntPtr handle) { if(OperatingSystemInfo.BB) MappedMemoryStream.Z(handle); else { var result = MappedMemoryStream.Z(DGL.I(handle)); } }
+		static void CloseMappingHandle(IntPtr handle) { if(OperatingSystemInfo.BB) MappedMemoryStream.Z(handle); else { MappedMemoryStream.Z(DGL.I(handle)); } }
 
 		#region Native types
 

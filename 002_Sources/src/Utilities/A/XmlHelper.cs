@@ -67,7 +67,7 @@ namespace A {
     child = parent.OwnerDocument.CreateElement(name);
    }
 
-   XmlNode appended = parent.AppendChild(child);
+   parent.AppendChild(child);
    return child;
   }
 
@@ -95,7 +95,7 @@ namespace A {
 
    for(Int32 index = 0; index < count; index++) {
     if(source.Attributes[index].Specified) {
-     XmlNode imported = target.Attributes.SetNamedItem(document.ImportNode(source.Attributes[index], true));
+     target.Attributes.SetNamedItem(document.ImportNode(source.Attributes[index], true));
 
     }
 
@@ -107,7 +107,7 @@ namespace A {
 
   public static void CopyChildren(XmlDocument document, XmlNode source, XmlNode target, Boolean deep) {
    for(XmlNode child = source.FirstChild; child != null; child = child.NextSibling) {
-    XmlNode appended = target.AppendChild(XmlHelper.CloneNode(document, child, deep));
+    target.AppendChild(XmlHelper.CloneNode(document, child, deep));
    }
   }
 

@@ -144,7 +144,7 @@ namespace DORLAVIO.Utilities
 
 				if (state == SyncState.Busy && currentTask != null) {
 					VirtualTask waitTask = VirtualTask.Wrap<ISyncTask>(string.Empty, new TaskFunc<ISyncTask>(WaitForTask), currentTask, handler, userState);
-					bool started = waitTask.Start();
+					waitTask.Start();
 					return waitTask;
 				}
 
@@ -154,7 +154,7 @@ namespace DORLAVIO.Utilities
 					if (startMode == StartMode.Immediate && task.State == TaskState.Created || task.State == TaskState.WaitingToRun) {
 						IStartableTask startable = task as IStartableTask;
 						if (startable != null) {
-							bool started = startable.Start();
+							startable.Start();
 						}
 					}
 					currentTask = task;

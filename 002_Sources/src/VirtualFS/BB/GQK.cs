@@ -133,7 +133,7 @@ namespace DORLAVIO.Utilities {
 				string trimmedExt = extention.Trim();
 				string ext = trimmedExt.TrimStart('.').ToLower();
 
-				bool found = extMap.TryGetValue(ext, out mime);
+				extMap.TryGetValue(ext, out mime);
 			}
 
 			return mime;

@@ -211,7 +211,7 @@ namespace DORLAVIO.Utilities {
 				string trimmedExt = extension.Trim();
 				string ext = trimmedExt.TrimStart('.').ToLower();
 
-				bool found = mimeMap.TryGetValue(ext, out mime);
+				mimeMap.TryGetValue(ext, out mime);
 			}
 
 			return mime;
@@ -283,7 +283,7 @@ namespace DORLAVIO.Utilities {
 			string mime = String.Empty;
 
 			if (!string.IsNullOrEmpty(header)) {
-				bool found = headerMap.TryGetValue(header.ToLower(), out mime);
+				headerMap.TryGetValue(header.ToLower(), out mime);
 			}
 
 			return mime;

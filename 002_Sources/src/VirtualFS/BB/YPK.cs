@@ -65,7 +65,7 @@ namespace DORLAVIO.Utilities {
 					SyncResultTask resultTask = new SyncResultTask(true, handler, userState);
 					syncTask = resultTask;
 
-					bool started = resultTask.Start();
+					resultTask.Start();
 				} else {
 					syncTask = GetNewSyncTask(fileSystem, handler, userState);
 				}
@@ -128,7 +128,7 @@ namespace DORLAVIO.Utilities {
 
 			Monitor.Enter(syncRoot);
 			try {
-				bool removed = mgr.Remove(fileSystem);
+				mgr.Remove(fileSystem);
 			} finally {
 				Monitor.Exit(syncRoot);
 			}

@@ -119,7 +119,7 @@ public static class DateTimeConverter
 
         try
         {
-            var dt = (DateTime)MacEpoch;
+            var dt = MacEpoch;
             var date = dt.AddSeconds(value);
             return date.ToLocalTime();
         }
@@ -140,7 +140,7 @@ public static class DateTimeConverter
 
         try
         {
-            var date = ((DateTime)UnixEpoch).AddSeconds(value);
+            var date = UnixEpoch.AddSeconds(value);
             return date.ToLocalTime();
         }
         catch (Exception ex)
@@ -157,7 +157,7 @@ public static class DateTimeConverter
 
         try
         {
-            var date = ((DateTime)UnixEpoch).AddMilliseconds(value);
+            var date = UnixEpoch.AddMilliseconds(value);
             return date.ToLocalTime();
         }
         catch (Exception ex)
@@ -179,14 +179,14 @@ public static class DateTimeConverter
         {
             if (value >= 315537897600000) value /= 1000000000;
 
-            double maxSeconds = (new TimeSpan((AppleEpoch as DateTime? ?? DateTime.MinValue).Ticks)).TotalSeconds;
+            double maxSeconds = new TimeSpan(AppleEpoch.Ticks).TotalSeconds;
             if (maxSeconds > Math.Abs(value) || value >= 0)
             {
-                var date = ((DateTime)AppleEpoch).AddSeconds(value);
+                var date = AppleEpoch.AddSeconds(value);
                 return date.ToLocalTime();
             }
 
-            return ((DateTime)AppleEpoch).AddMilliseconds(value).ToLocalTime();
+            return AppleEpoch.AddMilliseconds(value).ToLocalTime();
         }
         catch (Exception ex)
         {
@@ -202,7 +202,7 @@ public static class DateTimeConverter
 
         try
         {
-            var date = ((DateTime)AppleEpoch).AddSeconds(value);
+            var date = AppleEpoch.AddSeconds(value);
             return date.ToLocalTime();
         }
         catch (Exception ex)
@@ -220,7 +220,7 @@ public static class DateTimeConverter
         try
         {
             var dt = value.ToUniversalTime();
-            var result = dt.Subtract((DateTime)MacEpoch);
+            var result = dt.Subtract(MacEpoch);
             return result.TotalSeconds;
         }
         catch (Exception ex)
@@ -238,7 +238,7 @@ public static class DateTimeConverter
         try
         {
             var dt = value.ToUniversalTime();
-            var result = dt.Subtract((DateTime)UnixEpoch);
+            var result = dt.Subtract(UnixEpoch);
             return result.TotalSeconds;
         }
         catch (Exception ex)
@@ -256,7 +256,7 @@ public static class DateTimeConverter
         try
         {
             var dt = value.ToUniversalTime();
-            var result = dt.Subtract((DateTime)UnixEpoch);
+            var result = dt.Subtract(UnixEpoch);
             return result.TotalMilliseconds;
         }
         catch (Exception ex)
@@ -273,7 +273,7 @@ public static class DateTimeConverter
         {
             if (value == DateTime.MinValue) return 0;
             var dt = value.ToUniversalTime();
-            return dt.Subtract((DateTime)AppleEpoch).TotalSeconds;
+            return dt.Subtract(AppleEpoch).TotalSeconds;
         }
         catch (Exception ex)
         {

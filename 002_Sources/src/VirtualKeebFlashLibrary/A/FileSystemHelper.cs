@@ -92,7 +92,7 @@ public static class FileSystemHelper
     {
         if (File.Exists(path) || Directory.Exists(path))
         {
-            var prcs = Process.Start(StringTable.Get(7963), StringTable.Get(7988) + path + StringTable.Get(8007));
+            Process.Start(StringTable.Get(7963), StringTable.Get(7988) + path + StringTable.Get(8007));
         }
     }
 
@@ -104,7 +104,7 @@ public static class FileSystemHelper
     {
         if (Directory.Exists(path))
         {
-            var prcs = Process.Start(StringTable.Get(7963), path);
+            Process.Start(StringTable.Get(7963), path);
         }
     }
 
@@ -121,7 +121,7 @@ public static class FileSystemHelper
             {
                 var info = new ProcessStartInfo(path);
                 info.UseShellExecute = true;
-                var prcs = Process.Start(info);
+                Process.Start(info);
                 done = true;
             }
             catch
@@ -143,7 +143,7 @@ public static class FileSystemHelper
         {
             var options = asCommand ? StringTable.Get(8010) + path : path;
             var info = new ProcessStartInfo(StringTable.Get(8021), options);
-            var prcs = Process.Start(info);
+            Process.Start(info);
             return true;
         }
         catch

@@ -40,7 +40,7 @@ public class RestorableFile : IDisposable
 
     private void Dispose(bool disposing)
     {
-        var done = DeleteBackup();
+        DeleteBackup();
     }
 
     /// <summary>

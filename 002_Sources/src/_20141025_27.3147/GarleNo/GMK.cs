@@ -114,7 +114,7 @@ namespace A
 
 			if (!Directory.Exists(profileFolder))
 			{
-				DirectoryInfo di = Directory.CreateDirectory(profileFolder);
+				Directory.CreateDirectory(profileFolder);
 			}
 		}
 		#endregion
@@ -2084,7 +2084,7 @@ namespace A
 					{
 						try
 						{
-							DirectoryInfo di = Directory.CreateDirectory(rootExhangeDir);
+							Directory.CreateDirectory(rootExhangeDir);
 						}
 						catch (Exception ex)
 						{
@@ -2131,7 +2131,7 @@ namespace A
 
 					if (!Directory.Exists(mobileDbExchangeDir))
 					{
-						DirectoryInfo di = Directory.CreateDirectory(mobileDbExchangeDir);
+						Directory.CreateDirectory(mobileDbExchangeDir);
 					}
 
 					return mobileDbExchangeDir;

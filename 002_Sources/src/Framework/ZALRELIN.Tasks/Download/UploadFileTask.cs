@@ -162,7 +162,7 @@ namespace ZALRELIN.Tasks.Download
                             else
                                 A.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} KB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024, 2).ToString()), LogLevel.Info);
 
-                            OnProgress(new TransferProgressChangedEventArgs((long)this.uploadedLength, (long)this.totalLength, this.uploadSpeed, this.newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
+                            OnProgress(new TransferProgressChangedEventArgs(this.uploadedLength, this.totalLength, this.uploadSpeed, this.newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
 
                             lastTiming = sw.Elapsed;
                             total = 0;
@@ -200,7 +200,6 @@ namespace ZALRELIN.Tasks.Download
 
         public string UploadFile()
         {
-            string result = string.Empty;
 
             try
             {
@@ -269,14 +268,14 @@ namespace ZALRELIN.Tasks.Download
             newPercent = ((e.BytesSent * 100.0) / e.TotalBytesToSend);
             Trace.WriteLine("<UploadFileTask> Wc_UploadProgressChanged: " + newPercent.ToString());
 
-            OnProgress(new TransferProgressChangedEventArgs((long)e.BytesSent, (long)e.TotalBytesToSend, this.uploadSpeed, newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
+            OnProgress(new TransferProgressChangedEventArgs(e.BytesSent, e.TotalBytesToSend, this.uploadSpeed, newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
         }
 
         void Wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             newPercent = ((e.BytesReceived * 100.0) / e.TotalBytesToReceive);
 
-            OnProgress(new TransferProgressChangedEventArgs((long)e.BytesReceived, (long)e.TotalBytesToReceive, this.uploadSpeed, newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
+            OnProgress(new TransferProgressChangedEventArgs(e.BytesReceived, e.TotalBytesToReceive, this.uploadSpeed, newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
         }
 
         protected override void OnCanceling(EventArgs e)

@@ -284,7 +284,7 @@ namespace A
                     if (i >= 0)
                     {
                         int l = k - i;
-                        int result = CacheRange(i, l);
+                        CacheRange(i, l);
                     }
                     i = -1;
                 }
@@ -359,7 +359,7 @@ namespace A
             try
             {
                 EnsureCached(count);
-                long w = cache.Seek(position, SeekOrigin.Begin);
+                cache.Seek(position, SeekOrigin.Begin);
                 int y = cache.I(buffer, count);
                 if (y > 0)
                 {
@@ -412,7 +412,7 @@ namespace A
                     try
                     {
                         EnsureCached(count);
-                        long w = cache.Seek(position, SeekOrigin.Begin);
+                        cache.Seek(position, SeekOrigin.Begin);
                         int result = cache.Read(buffer, offset, count);
                         if (result > 0)
                         {
@@ -438,9 +438,9 @@ namespace A
             if (count > 0)
             {
                 long pos = position;
-                long w = baseStream.Seek(pos, SeekOrigin.Begin);
+                baseStream.Seek(pos, SeekOrigin.Begin);
                 baseStream.Write(buffer, offset, count);
-                long y = cache.Seek(pos, SeekOrigin.Begin);
+                cache.Seek(pos, SeekOrigin.Begin);
                 cache.Write(buffer, offset, count);
                 position += count;
             }
@@ -549,7 +549,7 @@ namespace A
             }
             set
             {
-                long newOffset = Seek(value, SeekOrigin.Begin);
+                Seek(value, SeekOrigin.Begin);
             }
         }
         /// <summary>Возникает, когда пользователю необходимо контролировать процесс построения информации о кэшировании.</summary>

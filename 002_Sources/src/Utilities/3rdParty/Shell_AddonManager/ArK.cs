@@ -151,7 +151,7 @@ namespace A
             /// <summary>Статический конструктор класса.</summary>
             static IconInfo()
             {
-                int s = HSK.I(HSK.GSK.AB, HSK.nt, out imageList);
+                HSK.I(HSK.GSK.AB, HSK.nt, out imageList);
             }
             /// <summary>Конструктор класса.</summary>
             /// <param name="extension">Расширение для файла.</param>
@@ -187,7 +187,7 @@ namespace A
                     HSK.FSK fileInfo;
                     fileInfo = new HSK.FSK();
                     uint flags = GetAttributes();
-                    IntPtr res = HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), ShgfiTypeName | ShgfiUseFileAttributes);
+                    HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), ShgfiTypeName | ShgfiUseFileAttributes);
                     name = fileInfo.Z ?? string.Empty;
                 }
             }
@@ -251,7 +251,7 @@ namespace A
                 HSK.FSK fileInfo;
                 fileInfo = new HSK.FSK();
                 uint flags = GetAttributes();
-                var res = HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), n);
+                HSK.I(Path.ChangeExtension(StringTable.Get(16433), extension), flags, ref fileInfo, (uint)Marshal.SizeOf(fileInfo), n);
                 if (s && !linkOverlay)
                 {
                     IntPtr iconHandle = HSK.I(imageList, fileInfo.ny, 0);

@@ -821,7 +821,7 @@ namespace A {
 						var sqlCommand = paramsArray == null
 							? Commands( sqlExecArray[i], null )
 							: Commands( sqlExecArray[i], paramsArray[i] );
-						int iRet = sqlCommand.ExecuteNonQuery();
+						sqlCommand.ExecuteNonQuery();
 					}
 					_trans.Commit();
 ;                   return true;
@@ -986,7 +986,7 @@ namespace A {
 						{
 							//執行第一行指令這邊會先建立Table
 							Table = new DataTable();
-							int count = Adapter.Fill( Table ); // 執行 SQL 語句並回寫到 DataSet
+							Adapter.Fill( Table ); // 執行 SQL 語句並回寫到 DataSet
 							_retTable = Table.Copy();
 							Table.Clear();
 							Table.AcceptChanges();

@@ -378,7 +378,7 @@ namespace A
 
 			if (element.isEmpty == false)
 			{
-				var isSucceeded = this.ReadElement(out content);
+				this.ReadElement(out content);
 				return new JSONValue(content.value);
 			}
 
