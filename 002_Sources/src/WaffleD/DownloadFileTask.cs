@@ -885,7 +885,7 @@ namespace A {
             }
             set {
                 m_localPath = value;
-                m_tempPath = m_localPath + ".wafdl";
+                m_tempPath = m_localPath + TempExtension;
             }
         }
 

@@ -713,8 +713,8 @@ namespace A
 			public ZLK(GMK owner)
 				: base(owner, "LogConfiguration")
 			{
-				this.traceViewer = this.GetBool("TraceView", false);
-				this.debugViewer = this.GetBool("DebugView", true);
+				this.traceViewer = this.GetBool(TraceViewKey, false);
+				this.debugViewer = this.GetBool(DebugViewKey, true);
 				VPK.I = this.OutputLevel;
 			}
 
@@ -780,7 +780,7 @@ namespace A
 			public bool TraceViewer
 			{
 				get { return this.traceViewer; }
-				set { this.SetBool("TraceView", value); }
+				set { this.SetBool(TraceViewKey, value); }
 			}
 
 			/// <summary>
@@ -790,7 +790,7 @@ namespace A
 			public bool DebugViewer
 			{
 				get { return this.debugViewer; }
-				set { this.SetBool("DebugView", value); }
+				set { this.SetBool(DebugViewKey, value); }
 			}
 
 			/// <summary>
@@ -1650,8 +1650,8 @@ namespace A
 			/// <value><c>true</c> if [write log]; otherwise, <c>false</c>.</value>
 			public bool WriteLog
 			{
-				get { return this.GetBool("WriteLog", true); }
-				set { this.SetBool("WriteLog", value); }
+				get { return this.GetBool(WriteLogKey, true); }
+				set { this.SetBool(WriteLogKey, value); }
 			}
 
 			/// <summary>
@@ -1679,7 +1679,7 @@ namespace A
 			{
 				get
 				{
-					string videoConvertQuality = this.GetString("VideoQuality", "Normal");
+					string videoConvertQuality = this.GetString(VideoQualityKey, "Normal");
 					VideoQuality vq;
 					try
 					{
@@ -1695,7 +1695,7 @@ namespace A
 
 				set
 				{
-					this.SetString("VideoQuality", value.ToString());
+					this.SetString(VideoQualityKey, value.ToString());
 				}
 			}
 
@@ -1799,8 +1799,8 @@ namespace A
 			/// <value><c>true</c> if [automatic convert]; otherwise, <c>false</c>.</value>
 			public bool AutoConvert
 			{
-				get { return this.GetBool("AutoConvert", false); }
-				set { this.SetBool("AutoConvert", value); }
+				get { return this.GetBool(AutoConvertKey, false); }
+				set { this.SetBool(AutoConvertKey, value); }
 			}
 
 			/// <summary>
@@ -1827,8 +1827,8 @@ namespace A
 			/// <value>The max simultaneous converts count.</value>
 			public LMK MaxSimultaneousConvertsCount
 			{
-				get { return (LMK)this.GetInt("MaxSimultaneousConverts", 1); }
-				set { this.SetInt("MaxSimultaneousConverts", (int)value); }
+				get { return (LMK)this.GetInt(MaxSimultaneousConvertsKey, 1); }
+				set { this.SetInt(MaxSimultaneousConvertsKey, (int)value); }
 			}
 			#endregion
 		}

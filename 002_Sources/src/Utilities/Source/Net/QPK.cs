@@ -59,8 +59,8 @@ namespace A
             }
             if (count > 0) {
                 int chunkSize = count;
-                if (count > 65536) {
-                    chunkSize = 65536;    
+                if (count > MaxChunkSize) {
+                    chunkSize = MaxChunkSize;    
                 }
                 int total = 0;
                 while (true) {
@@ -146,8 +146,8 @@ namespace A
             }
             if (count > 0) {
                 int chunkSize = count;
-                if (count > 65536) {
-                    chunkSize = 65536;    
+                if (count > MaxChunkSize) {
+                    chunkSize = MaxChunkSize;    
                 }
                 int total = 0;
                 while (true) {
