@@ -374,11 +374,11 @@ namespace A
                     }
                     else
                     {
-                        byte[] array = new byte[3];
-                        array[0] = (byte)(value >> 16);
-                        array[1] = (byte)(value >> 8);
-                        array[2] = (byte)value;
-                        result = array;
+                        byte[] bytes = new byte[3];
+                        bytes[0] = (byte)(value >> 16);
+                        bytes[1] = (byte)(value >> 8);
+                        bytes[2] = (byte)value;
+                        result = bytes;
                     }
                 }
                 else
@@ -388,9 +388,9 @@ namespace A
             }
             else
             {
-                byte[] array2 = new byte[1];
-                array2[0] = (byte)value;
-                result = array2;
+                byte[] bytes = new byte[1];
+                bytes[0] = (byte)value;
+                result = bytes;
             }
             return result;
         }
@@ -419,11 +419,11 @@ namespace A
                     }
                     else
                     {
-                        byte[] array = new byte[3];
-                        array[0] = (byte)(value >> 16);
-                        array[1] = (byte)(value >> 8);
-                        array[2] = (byte)value;
-                        result = array;
+                        byte[] bytes = new byte[3];
+                        bytes[0] = (byte)(value >> 16);
+                        bytes[1] = (byte)(value >> 8);
+                        bytes[2] = (byte)value;
+                        result = bytes;
                     }
                 }
                 else
@@ -433,9 +433,9 @@ namespace A
             }
             else
             {
-                byte[] array2 = new byte[1];
-                array2[0] = (byte)value;
-                result = array2;
+                byte[] bytes = new byte[1];
+                bytes[0] = (byte)value;
+                result = bytes;
             }
             return result;
         }

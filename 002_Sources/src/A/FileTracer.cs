@@ -5,24 +5,24 @@ namespace A
 	using System.IO;
 	using ZALRELIN.Common;
 	
-	/// <include path='Docs/doc[@for="TPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	/// <include path='Docs/doc[@for="FileTracer"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public class FileTracer
 	{		
 		// Protected Member Variables ///////////////////////////////////////
 		
-		/// <include path='Docs/doc[@for="TPK.jo"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.level"]/Field/*' file='..\CodeDoc\Doc.xml'/>
 		private LogLevel level;
-		/// <include path='Docs/doc[@for="TPK.jp"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.fileName"]/Field/*' file='..\CodeDoc\Doc.xml'/>
 		private string fileName;
-		/// <include path='Docs/doc[@for="TPK.jq"]/Field/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.syncRoot"]/Field/*' file='..\CodeDoc\Doc.xml'/>
 		private object syncRoot;
 		
 
 		// Constructor(s) ///////////////////////////////////////////////////
 
-		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/Constructor/*'       file='..\CodeDoc\Doc.xml'/>
-		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="I"]/*'   file='..\CodeDoc\Doc.xml'/>
-		/// <include path='Docs/doc[@for="TPK.TPK(TraceLevels, String)"]/param[@name="Z"]/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.FileTracer(LogLevel, String)"]/Constructor/*'       file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.FileTracer(LogLevel, String)"]/param[@name="level"]/*'   file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.FileTracer(LogLevel, String)"]/param[@name="fileName"]/*' file='..\CodeDoc\Doc.xml'/>
 		public FileTracer(LogLevel level, string fileName) {
 			this.level = LogLevel.All;
 			this.fileName = string.Empty;
@@ -43,34 +43,34 @@ namespace A
 			}
 		}
 		
-		/// <include path='Docs/doc[@for="TPK.TraceException(Exception, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceException(Exception, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String)"/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		public void TraceException(Exception exception, string message) {
 			TraceMessage(LogLevel.Error, string.Format(StringTable.Get(9453), message, exception.ToString()));
 		}
 		
-		/// <include path='Docs/doc[@for="TPK.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceException(Exception)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String)"/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
 		public void TraceException(Exception exception) {
 			TraceMessage(LogLevel.Error, exception.ToString());
 		}
 		
-		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String)"/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceMessage(LogLevel, String, Object&lbrack;&rbrack;)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String)"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
 		public void TraceMessage(LogLevel level, string format, params object[] args) {
 			TraceMessage(level, string.Format(format, args));
 		}
 		
-		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)"]/Method/*'      file='..\CodeDoc\Doc.xml'/>
-		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)/param[@name="I"]"]/*'  file='..\CodeDoc\Doc.xml'/>
-		/// <include path='Docs/doc[@for="TPK.TraceMessage(TraceLevels, String)/param[@name="Z"]"]/*'  file='..\CodeDoc\Doc.xml'/>
-		/// <seealso cref="m:TraceMessage(TraceLevels,String,Object[])"/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceMessage(LogLevel, String)"]/Method/*'      file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceMessage(LogLevel, String)/param[@name="I"]"]/*'  file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="FileTracer.TraceMessage(LogLevel, String)/param[@name="Z"]"]/*'  file='..\CodeDoc\Doc.xml'/>
+		/// <seealso cref="m:TraceMessage(LogLevel,String,Object[])"/>
 		/// <seealso cref="m:TraceException(Exception)"/>
 		/// <seealso cref="m:TraceException(Exception,String)"/>
 		public void TraceMessage(LogLevel level, string message) {

@@ -150,9 +150,9 @@ namespace A
                 }
                 if (waitingQueue != null)
                 {
-                    foreach (ISchedulableAsyncTask item2 in waitingQueue)
+                    foreach (ISchedulableAsyncTask item in waitingQueue)
                     {
-                        T value = item2 as T;
+                        T value = item as T;
                         if (match(value))
                         {
                             return value;

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace A
 {
-	/// <include path='Docs/doc[@for="A.RPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	/// <include path='Docs/doc[@for="A.PathHelper"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public static class PathHelper
 	{	
 		public static readonly char AltDirectorySeparatorChar = '/';	// Alternate directory separator char
@@ -55,7 +55,7 @@ namespace A
 			return null;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.IsPathRooted(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.IsPathRooted(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static bool IsPathRooted(string path) {
 			if (path != null) {
 				CheckInvalidPathChars(path);
@@ -143,7 +143,7 @@ namespace A
 			return string.Empty;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.ChangeExtension(String, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.ChangeExtension(String, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static string ChangeExtension(string path, string extension) {
 			if (path == null) {
 				return null;
@@ -183,7 +183,7 @@ namespace A
 			return path + extension;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.HasExtension(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.HasExtension(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static bool HasExtension(string path) {
 			if (path != null) {
 				CheckInvalidPathChars(path);
@@ -201,7 +201,7 @@ namespace A
 			return false;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.Combine(String, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.Combine(String, String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		/// <seealso cref="m:GetDirectoryName"/>
 		/// <seealso cref="m:GetPathRoot"/>
 		public static string Combine(string path1, string path2) {
@@ -239,7 +239,7 @@ namespace A
 			return string.Empty;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.GetUnixPath(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.GetUnixPath(String)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static string GetUnixPath(string path) {
 			if (!string.IsNullOrEmpty(path)) {
 				return path.Replace('\\', '/');
@@ -247,7 +247,7 @@ namespace A
 			return path;
 		}
 	    
-	    /// <include path='Docs/doc[@for="RPK.MakeValidFileName(String, Char)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+	    /// <include path='Docs/doc[@for="PathHelper.MakeValidFileName(String, Char)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static string MakeValidFileName(string fileName, char replacement) {
 			if (fileName == null) {
 				return string.Empty;

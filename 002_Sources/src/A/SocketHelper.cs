@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace A
 {
-	/// <include path='Docs/doc[@for="A.QPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	/// <include path='Docs/doc[@for="A.SocketHelper"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public static partial class SocketHelper
 	{
 		public const int MaxChunkSize   = 65536;
@@ -193,7 +193,7 @@ namespace A
 			public abstract void CopyBytes(byte[] buffer, int index, int value);
 			public abstract void CopyBytes(byte[] buffer, int index, long value);
 
-            /// <include path='Docs/doc[@for="PPK.PPK()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
+            /// <include path='Docs/doc[@for="ByteConverter.ByteConverter()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
 			protected ByteConverter() {
             }
 
@@ -351,7 +351,7 @@ namespace A
 			
 			private partial class LittleEndianConverter : ByteConverter
 			{
-                /// <include path='Docs/doc[@for="MPK.MPK()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
+                /// <include path='Docs/doc[@for="LittleEndianConverter.LittleEndianConverter()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
 				public LittleEndianConverter() {
                 }
 			}
@@ -414,7 +414,7 @@ namespace A
 			
 			private partial class BigEndianConverter : ByteConverter
 			{
-                /// <include path='Docs/doc[@for="OPK.OPK()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
+                /// <include path='Docs/doc[@for="BigEndianConverter.BigEndianConverter()"]/Constructor/*' file='..\CodeDoc\Doc.xml'/>
                 public BigEndianConverter() {
                 }
             }

@@ -2,10 +2,10 @@ using System;
 
 namespace A
 {
-	/// <include path='Docs/doc[@for="SPK"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
+	/// <include path='Docs/doc[@for="VersionHelper"]/ClassSummary/*' file='..\CodeDoc\Doc.xml'/>
 	public static class VersionHelper
 	{
-		/// <include path='Docs/doc[@for="SPK.NormalizeVersionNumber(Version)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="VersionHelper.NormalizeVersionNumber(Version)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static Version NormalizeVersionNumber(this Version version) {
 			if (version.Major >= 0 && version.Minor >= 0 && version.Revision >= 0 && version.Build >= 0) {
 				return version;
@@ -17,7 +17,7 @@ namespace A
 			return new Version(major, minor, build, revision);
 		}
 		
-		/// <include path='Docs/doc[@for="SPK.ToString(Version, Int32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
+		/// <include path='Docs/doc[@for="VersionHelper.ToString(Version, Int32)"]/Method/*' file='..\CodeDoc\Doc.xml'/>
 		public static string ToString(this Version version, int fieldCount) {
 			return NormalizeVersionNumber(version).ToString(fieldCount);
 		}
