@@ -146,7 +146,7 @@ namespace A
                         }
                         else
                         {
-                            result = (long)BigEndianBitConverter.ToInt32(buffer, offset);
+                            result = BigEndianBitConverter.ToInt32(buffer, offset);
                         }
                     }
                     else
@@ -161,7 +161,7 @@ namespace A
             }
             else
             {
-                result = (long)((int)buffer[offset]);
+                result = buffer[offset];
             }
             return result;
         }
@@ -185,22 +185,22 @@ namespace A
                         }
                         else
                         {
-                            result = (ulong)BigEndianBitConverter.ToUInt32(buffer, offset);
+                            result = BigEndianBitConverter.ToUInt32(buffer, offset);
                         }
                     }
                     else
                     {
-                        result = (ulong)(BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16));
+                        result = BigEndianBitConverter.ToUInt16(buffer, offset + 1) + ((uint)buffer[offset] << 16);
                     }
                 }
                 else
                 {
-                    result = (ulong)BigEndianBitConverter.ToUInt16(buffer, offset);
+                    result = BigEndianBitConverter.ToUInt16(buffer, offset);
                 }
             }
             else
             {
-                result = (ulong)buffer[offset];
+                result = buffer[offset];
             }
             return result;
         }

@@ -1198,7 +1198,7 @@ namespace A {
             Monitor.Enter(syncRoot);
             try {
                 // 終了したものだけ消す
-                RemoveItem(((AsyncTaskCompletedEventArgs)e).Task as DownloadFileTask);
+                RemoveItem(e.Task as DownloadFileTask);
             } finally {
                 Monitor.Exit(syncRoot);
             }

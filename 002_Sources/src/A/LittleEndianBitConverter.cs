@@ -33,12 +33,12 @@ namespace A
                 }
                 else
                 {
-                    result = (int)BitConverter.ToInt16(buffer, offset);
+                    result = BitConverter.ToInt16(buffer, offset);
                 }
             }
             else
             {
-                result = (int)buffer[offset];
+                result = buffer[offset];
             }
             return result;
         }
@@ -72,12 +72,12 @@ namespace A
                 }
                 else
                 {
-                    result = (uint)BitConverter.ToUInt16(buffer, offset);
+                    result = BitConverter.ToUInt16(buffer, offset);
                 }
             }
             else
             {
-                result = (uint)buffer[offset];
+                result = buffer[offset];
             }
             return result;
         }
@@ -101,7 +101,7 @@ namespace A
                         }
                         else
                         {
-                            result = (long)BitConverter.ToInt32(buffer, offset);
+                            result = BitConverter.ToInt32(buffer, offset);
                         }
                     }
                     else
@@ -111,12 +111,12 @@ namespace A
                 }
                 else
                 {
-                    result = (long)BitConverter.ToInt16(buffer, offset);
+                    result = BitConverter.ToInt16(buffer, offset);
                 }
             }
             else
             {
-                result = (long)((int)buffer[offset]);
+                result = buffer[offset];
             }
             return result;
         }
@@ -140,22 +140,22 @@ namespace A
                         }
                         else
                         {
-                            result = (ulong)BitConverter.ToUInt32(buffer, offset);
+                            result = BitConverter.ToUInt32(buffer, offset);
                         }
                     }
                     else
                     {
-                        result = (ulong)(BitConverter.ToUInt16(buffer, offset) + ((uint)buffer[offset + 2] << 16));
+                        result = BitConverter.ToUInt16(buffer, offset) + ((uint)buffer[offset + 2] << 16);
                     }
                 }
                 else
                 {
-                    result = (ulong)BitConverter.ToUInt16(buffer, offset);
+                    result = BitConverter.ToUInt16(buffer, offset);
                 }
             }
             else
             {
-                result = (ulong)buffer[offset];
+                result = buffer[offset];
             }
             return result;
         }

@@ -310,7 +310,7 @@ namespace A
 			{
 				object val = null;
 
-				val = t == typeof( byte[] ) ? (object)elem.InnerText : DeserializeArrayItems( elem, mi, t, xName );
+				val = t == typeof( byte[] ) ? elem.InnerText : DeserializeArrayItems( elem, mi, t, xName );
 
 				SetMember( mi, obj, val );
 			}
