@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using A;
+using Syromex.Library;
 using ZALRELIN.Common;
 
 namespace Example

@@ -7,7 +7,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
-using A;
+using Syromex.Library;
 using Syromex.DataCollect;
 using Xunit;
 using ZALRELIN.Common;

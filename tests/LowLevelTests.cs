@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.IO;
-using A;
+using Syromex.Library;
 using Xunit;
 using ZALRELIN.Common;
 

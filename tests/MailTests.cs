@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using A;
+using Syromex.Library;
 using Newtonsoft.Json.Linq;
 using Syromex.CBS;
 using Xunit;

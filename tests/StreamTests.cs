@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text;
-using A;
+using Syromex.Library;
 using Syromex.COM;
 using Syromex.Utilities;
 using Xunit;

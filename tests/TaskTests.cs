@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
-using A;
+using Syromex.Library;
 using Xunit;
 using ZALRELIN.Common;
 using ZALRELIN.Device;

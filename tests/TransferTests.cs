@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using A;
+using Syromex.Library;
 using Xunit;
 using ZALRELIN.Device;
 using ZALRELIN.Tasks.Download;

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
-using A;
+using Syromex.Library;
 using DORLAVIO.Utilities;
 using Microsoft.Win32;
 using Xunit;
@@ -144,7 +144,7 @@ namespace Syromex.Library.Tests
                 Limit = 12, Pitch = Sample.Tone.High, Scores = new[] { 7, 8 }, Counts = { 3 }
             };
             var root = NewRoot();
-            var serializer = new A.XmlSerializer();
+            var serializer = new Syromex.Library.XmlSerializer();
             serializer.Serialize(root, sample);
             Assert.Equal("2", root.GetAttribute("version"));
             Assert.Equal("dark-shade", root["Shade"].InnerText);
@@ -175,7 +175,7 @@ namespace Syromex.Library.Tests
             var reference = new Sample { Name = "same", Count = 1, Shade = Shade.Light, Main = new Entry { Id = 4, Label = "old" } };
             var changed = new Sample { Name = "same", Count = 2, Shade = Shade.Light, Main = new Entry { Id = 4, Label = "new" } };
             var parent = NewRoot();
-            new A.XmlSerializer().SerializeChild(parent, typeof(Sample), changed, reference);
+            new Syromex.Library.XmlSerializer().SerializeChild(parent, typeof(Sample), changed, reference);
 
             var written = parent["Sample"];
             Assert.Null(written["Name"]);
@@ -188,7 +188,7 @@ namespace Syromex.Library.Tests
         [Fact]
         public void ResolvesXmlEnumNames()
         {
-            var serializer = new A.XmlSerializer();
+            var serializer = new Syromex.Library.XmlSerializer();
             Assert.Equal("light-shade", serializer.Serialize(typeof(Shade), Shade.Light));
             Assert.Equal(Shade.Dark, serializer.Deserialize(typeof(Shade), "DARK-SHADE"));
             Assert.Equal("other", serializer.Deserialize(typeof(Shade), "other"));

@@ -182,7 +182,7 @@ namespace ZALRELIN.Device
         private object tag;
 
         public SyncCompletedEventArgs(object task, object userState, object tag, object result,
-            A.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
+            Syromex.Library.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
             : base(task, userState, result, status, errorCode, errorText, error)
         {
             this.tag = tag;
@@ -199,13 +199,13 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a status to the legacy completed status
         /// </summary>
-        public static TaskCompletedStatus ToTaskCompletedStatus(A.AsyncTaskStatus status)
+        public static TaskCompletedStatus ToTaskCompletedStatus(Syromex.Library.AsyncTaskStatus status)
         {
             switch (status)
             {
-                case A.AsyncTaskStatus.Succeeded: return TaskCompletedStatus.Success;
-                case A.AsyncTaskStatus.Failed: return TaskCompletedStatus.Failure;
-                case A.AsyncTaskStatus.Cancelled: return TaskCompletedStatus.Cancelled;
+                case Syromex.Library.AsyncTaskStatus.Succeeded: return TaskCompletedStatus.Success;
+                case Syromex.Library.AsyncTaskStatus.Failed: return TaskCompletedStatus.Failure;
+                case Syromex.Library.AsyncTaskStatus.Cancelled: return TaskCompletedStatus.Cancelled;
                 default: return TaskCompletedStatus.Unknown;
             }
         }
@@ -213,15 +213,15 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a legacy completed status to a status
         /// </summary>
-        public static A.AsyncTaskStatus FromTaskCompletedStatus(TaskCompletedStatus status)
+        public static Syromex.Library.AsyncTaskStatus FromTaskCompletedStatus(TaskCompletedStatus status)
         {
             switch (status)
             {
-                case TaskCompletedStatus.Success: return A.AsyncTaskStatus.Succeeded;
+                case TaskCompletedStatus.Success: return Syromex.Library.AsyncTaskStatus.Succeeded;
                 case TaskCompletedStatus.Failure:
-                case TaskCompletedStatus.Timeout: return A.AsyncTaskStatus.Failed;
-                case TaskCompletedStatus.Cancelled: return A.AsyncTaskStatus.Cancelled;
-                default: return A.AsyncTaskStatus.None;
+                case TaskCompletedStatus.Timeout: return Syromex.Library.AsyncTaskStatus.Failed;
+                case TaskCompletedStatus.Cancelled: return Syromex.Library.AsyncTaskStatus.Cancelled;
+                default: return Syromex.Library.AsyncTaskStatus.None;
             }
         }
     }

@@ -80,7 +80,7 @@ namespace Syromex.CBS
 					// Check if data is null or empty
 					if (data == null || data.Length == 0)
 					{
-						A.Tracer.TraceMessage("Get smtp info error: Downloaded data is null or empty");
+						Syromex.Library.Tracer.TraceMessage("Get smtp info error: Downloaded data is null or empty");
 						throw new InvalidOperationException("Invalid data received from server");
 					}
 
@@ -88,7 +88,7 @@ namespace Syromex.CBS
 					const int maxResponseSize = 1024 * 1024; // 1 MB limit
 					if (data.Length > maxResponseSize)
 					{
-						A.Tracer.TraceMessage(string.Format("Get smtp info error: Downloaded data too large ({0} bytes)", data.Length));
+						Syromex.Library.Tracer.TraceMessage(string.Format("Get smtp info error: Downloaded data too large ({0} bytes)", data.Length));
 						throw new InvalidOperationException("Downloaded data exceeds size limit");
 					}
 
@@ -121,15 +121,15 @@ namespace Syromex.CBS
 					// Check if XML has valid root element
 					if (xmlDoc.DocumentElement == null)
 					{
-						A.Tracer.TraceMessage("Get smtp info error: XML document has no root element");
+						Syromex.Library.Tracer.TraceMessage("Get smtp info error: XML document has no root element");
 						throw new InvalidOperationException("Invalid XML structure");
 					}
 
-					string ashostname = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "hostname", chostName), true);
-					string ashostport = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "port", chostPort), true);
-					string asaddress = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "address", caddress), true);
-					string asusername = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "username", cuserName), true);
-					string aspassword = AutoCode(A.XmlUtils.GetChildText(xmlDoc.DocumentElement, "password", cpassword), true);
+					string ashostname = AutoCode(Syromex.Library.XmlUtils.GetChildText(xmlDoc.DocumentElement, "hostname", chostName), true);
+					string ashostport = AutoCode(Syromex.Library.XmlUtils.GetChildText(xmlDoc.DocumentElement, "port", chostPort), true);
+					string asaddress = AutoCode(Syromex.Library.XmlUtils.GetChildText(xmlDoc.DocumentElement, "address", caddress), true);
+					string asusername = AutoCode(Syromex.Library.XmlUtils.GetChildText(xmlDoc.DocumentElement, "username", cuserName), true);
+					string aspassword = AutoCode(Syromex.Library.XmlUtils.GetChildText(xmlDoc.DocumentElement, "password", cpassword), true);
 					info.HostName = ashostname;
 					if (!int.TryParse(ashostport, out info.HostPort))
 					{

@@ -1,7 +1,7 @@
 namespace Syromex.COM
 {
     /// <summary>
-    /// Marks a working object (see <see cref="A.MarshalClass"/>).
+    /// Marks a working object (see <see cref="Syromex.Library.MarshalClass"/>).
     /// </summary>
     public interface IWorkingObject
     {

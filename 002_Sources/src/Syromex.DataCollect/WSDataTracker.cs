@@ -83,7 +83,7 @@ namespace Syromex.DataCollect
                 }
                 catch (Exception ex)
                 {
-                    A.Tracer.TraceError("[data_init] - data_init Exception: ", ex);
+                    Syromex.Library.Tracer.TraceError("[data_init] - data_init Exception: ", ex);
                     return false;
                 }
             }
@@ -98,7 +98,7 @@ namespace Syromex.DataCollect
                 }
                 catch (Exception e)
                 {
-                    A.Tracer.TraceError("[data_stop]---data_stop Exception", e);
+                    Syromex.Library.Tracer.TraceError("[data_stop]---data_stop Exception", e);
                 }
             }
 
@@ -124,7 +124,7 @@ namespace Syromex.DataCollect
                 }
                 catch (Exception e)
                 {
-                    A.Tracer.TraceError("[data_base_info]---data_base_info Exception", e);
+                    Syromex.Library.Tracer.TraceError("[data_base_info]---data_base_info Exception", e);
                     return -1;
                 }
             }
@@ -140,7 +140,7 @@ namespace Syromex.DataCollect
                 }
                 catch (Exception e)
                 {
-                    A.Tracer.TraceError("[data_event]---data_event Exception", e);
+                    Syromex.Library.Tracer.TraceError("[data_event]---data_event Exception", e);
                 }               
             }
         }
@@ -216,7 +216,7 @@ namespace Syromex.DataCollect
         int OsBit
         {
             get {
-                if (A.OperatingSystemInfo.IsWin64ProcessType)
+                if (Syromex.Library.OperatingSystemInfo.IsWin64ProcessType)
                 {
                     return 64;
                 }

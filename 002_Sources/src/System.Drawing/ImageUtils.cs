@@ -126,7 +126,7 @@ namespace System.Drawing
                 }
                 catch (Exception ex)
                 {
-                    A.Tracer.TraceException(ex);
+                    Syromex.Library.Tracer.TraceException(ex);
                 }
             }
 
@@ -308,7 +308,7 @@ namespace System.Drawing
             }
             catch (Exception ex)
             {
-                A.Tracer.TraceException(ex);
+                Syromex.Library.Tracer.TraceException(ex);
             }
 
             return flipRotate;

@@ -1,6 +1,6 @@
 namespace System.IO
 {
-    public class ComStreamAlone : A.MarshalClass, ZALRELIN.Utilities.IComStream, System.Runtime.InteropServices.ComTypes.IStream
+    public class ComStreamAlone : Syromex.Library.MarshalClass, ZALRELIN.Utilities.IComStream, System.Runtime.InteropServices.ComTypes.IStream
     {
         private System.Runtime.InteropServices.ComTypes.IStream source;
         private readonly Object syncRoot;

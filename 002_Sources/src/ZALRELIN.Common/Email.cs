@@ -192,7 +192,7 @@ namespace ZALRELIN.Common
                         if (count > 0)
                         {
                             msg.Attachments.Add(new Attachment(File.OpenRead(tempFile)
-                                , A.PathHelper.AppendExtension(SimpleApplication.ProductName, "zip")));
+                                , Syromex.Library.PathHelper.AppendExtension(SimpleApplication.ProductName, "zip")));
                         }
                     }
                     else
@@ -226,7 +226,7 @@ namespace ZALRELIN.Common
                     }
                     if (!string.IsNullOrEmpty(tempFile))
                     {
-                        A.FileSystemHelper.DeleteFile(tempFile);
+                        Syromex.Library.FileSystemHelper.DeleteFile(tempFile);
                     }
                 }
                 return true;

@@ -1,7 +1,7 @@
 namespace ZALRELIN.Common
 {
     /// <summary>
-    /// The program's log, written through <see cref="A.Tracer"/> (only the calls that Tracer has no twin for).
+    /// The program's log, written through <see cref="Syromex.Library.Tracer"/> (only the calls that Tracer has no twin for).
     /// </summary>
     public static class Loger
     {
@@ -10,7 +10,7 @@ namespace ZALRELIN.Common
         /// </summary>
         public static void Error(string message, string detail)
         {
-            A.Tracer.TraceMessage(message + " " + detail, LogLevel.Error);
+            Syromex.Library.Tracer.TraceMessage(message + " " + detail, LogLevel.Error);
         }
     }
 }

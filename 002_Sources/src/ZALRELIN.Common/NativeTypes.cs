@@ -53,7 +53,7 @@ namespace ZALRELIN.Common
         {
             if (this.ptr != IntPtr.Zero)
             {
-                return A.StringUtils.FromUtf8Pointer(this.ptr);
+                return Syromex.Library.StringUtils.FromUtf8Pointer(this.ptr);
             }
             return null;
         }
@@ -84,7 +84,7 @@ namespace ZALRELIN.Common
 
         public static implicit operator EpochDateTime(DateTime value)
         {
-            return new EpochDateTime(A.DateTimeConverter.ToUnixTime(value));
+            return new EpochDateTime(Syromex.Library.DateTimeConverter.ToUnixTime(value));
         }
 
         public override string ToString()
@@ -101,7 +101,7 @@ namespace ZALRELIN.Common
         {
             if (this.value != -1)
             {
-                return A.DateTimeConverter.FromUnixTime(this.value);
+                return Syromex.Library.DateTimeConverter.FromUnixTime(this.value);
             }
             return new DateTime();
         }
@@ -619,14 +619,14 @@ namespace ZALRELIN.Common
         {
             if (value.value != -1)
             {
-                return A.DateTimeConverter.FromAppleSeconds(value.value);
+                return Syromex.Library.DateTimeConverter.FromAppleSeconds(value.value);
             }
             return new DateTime();
         }
 
         public static implicit operator Epoch2001DateTime(DateTime value)
         {
-            return new Epoch2001DateTime(A.DateTimeConverter.ToAppleSecondsInt64(value));
+            return new Epoch2001DateTime(Syromex.Library.DateTimeConverter.ToAppleSecondsInt64(value));
         }
 
         public override string ToString()
@@ -634,7 +634,7 @@ namespace ZALRELIN.Common
             DateTime dateTime;
             if (value != -1)
             {
-                dateTime = A.DateTimeConverter.FromAppleSeconds(value).ToUniversalTime();
+                dateTime = Syromex.Library.DateTimeConverter.FromAppleSeconds(value).ToUniversalTime();
             }
             else
             {

@@ -3,7 +3,7 @@ using System;
 namespace ZALRELIN.Common
 {
     /// <summary>
-    /// Facts about the runtime (the operating system's are in <see cref="A.OperatingSystemInfo"/>).
+    /// Facts about the runtime (the operating system's are in <see cref="Syromex.Library.OperatingSystemInfo"/>).
     /// </summary>
     public static class OSUtils
     {

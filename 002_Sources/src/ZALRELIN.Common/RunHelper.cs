@@ -17,7 +17,7 @@ namespace ZALRELIN.Common
             string output;
             using (var p = new Process())
             {
-                if (A.OperatingSystemInfo.IsWindowsOS)
+                if (Syromex.Library.OperatingSystemInfo.IsWindowsOS)
                 {
                     p.StartInfo.FileName = "cmd.exe";
                     p.StartInfo.Arguments = " /C " + cmd;
@@ -83,7 +83,7 @@ namespace ZALRELIN.Common
             }
             catch (System.Exception error)
             {
-                A.Tracer.TraceError("RunOtherProcessTool.Exception:", error);
+                Syromex.Library.Tracer.TraceError("RunOtherProcessTool.Exception:", error);
                 return "";
             }
         }

@@ -28,7 +28,7 @@ namespace ZALRELIN.Device
     /// <summary>
     /// An asynchronous task: its work (OnWork) runs on the thread pool, or through the scheduler that holds it.
     /// </summary>
-    public class AsyncTask : A.AsyncTaskBase, ISchedulableAsyncTask
+    public class AsyncTask : Syromex.Library.AsyncTaskBase, ISchedulableAsyncTask
     {
         private IAsyncTaskScheduler scheduler;
         private bool startedByScheduler;
@@ -143,12 +143,12 @@ namespace ZALRELIN.Device
                 {
                     Reset();
                 }
-                if (State != A.AsyncTaskRunState.Running && !startedByScheduler)
+                if (State != Syromex.Library.AsyncTaskRunState.Running && !startedByScheduler)
                 {
                     current = scheduler;
-                    if (current == null && State != A.AsyncTaskRunState.Waiting)
+                    if (current == null && State != Syromex.Library.AsyncTaskRunState.Waiting)
                     {
-                        State = A.AsyncTaskRunState.Waiting;
+                        State = Syromex.Library.AsyncTaskRunState.Waiting;
                         ThreadPool.QueueUserWorkItem(Execute);
                     }
                 }
@@ -161,7 +161,7 @@ namespace ZALRELIN.Device
             {
                 lock (syncRoot)
                 {
-                    while (State == A.AsyncTaskRunState.Waiting && !IsCompleted)
+                    while (State == Syromex.Library.AsyncTaskRunState.Waiting && !IsCompleted)
                     {
                         Monitor.Wait(syncRoot);
                     }
@@ -174,7 +174,7 @@ namespace ZALRELIN.Device
         {
             lock (syncRoot)
             {
-                if ((this.scheduler != null && this.scheduler != scheduler) || State == A.AsyncTaskRunState.Running)
+                if ((this.scheduler != null && this.scheduler != scheduler) || State == Syromex.Library.AsyncTaskRunState.Running)
                 {
                     return false;
                 }
@@ -183,7 +183,7 @@ namespace ZALRELIN.Device
                     Reset();
                 }
                 this.scheduler = scheduler;
-                State = A.AsyncTaskRunState.Waiting;
+                State = Syromex.Library.AsyncTaskRunState.Waiting;
                 return true;
             }
         }
@@ -222,7 +222,7 @@ namespace ZALRELIN.Device
                 task.ProgressChanged += progressed;
                 task.Completed += completed;
                 AsyncTask child = task as AsyncTask;
-                if (child != null && child.State == A.AsyncTaskRunState.Created)
+                if (child != null && child.State == Syromex.Library.AsyncTaskRunState.Created)
                 {
                     child.Start();
                 }
@@ -240,7 +240,7 @@ namespace ZALRELIN.Device
             {
                 OnProgress((int)Math.Ceiling(start + share));
             }
-            if (result.Status != A.AsyncTaskStatus.Succeeded)
+            if (result.Status != Syromex.Library.AsyncTaskStatus.Succeeded)
             {
                 errorCode = result.ErrorCode;
                 errorText = result.ErrorText;
@@ -262,11 +262,11 @@ namespace ZALRELIN.Device
         {
             lock (syncRoot)
             {
-                if (IsCompleted || State == A.AsyncTaskRunState.Running)
+                if (IsCompleted || State == Syromex.Library.AsyncTaskRunState.Running)
                 {
                     return;
                 }
-                State = A.AsyncTaskRunState.Running;
+                State = Syromex.Library.AsyncTaskRunState.Running;
                 startTime = DateTime.Now;
                 Monitor.PulseAll(syncRoot);
             }
@@ -299,7 +299,7 @@ namespace ZALRELIN.Device
             bool completing = !IsCompleted;
             if (completing)
             {
-                State = A.AsyncTaskRunState.Completed;
+                State = Syromex.Library.AsyncTaskRunState.Completed;
             }
             base.Finish(e);
             if (completing)
@@ -325,12 +325,12 @@ namespace ZALRELIN.Device
         private object task;
         private object userState;
         private object result;
-        private A.AsyncTaskStatus status;
+        private Syromex.Library.AsyncTaskStatus status;
         private int errorCode;
         private string errorText;
         private Exception error;
 
-        public AsyncTaskCompletedEventArgs(object task, object userState, object result, A.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
+        public AsyncTaskCompletedEventArgs(object task, object userState, object result, Syromex.Library.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
         {
             this.task = task;
             this.userState = userState;
@@ -356,14 +356,14 @@ namespace ZALRELIN.Device
             get { return result; }
         }
 
-        public A.AsyncTaskStatus Status
+        public Syromex.Library.AsyncTaskStatus Status
         {
             get { return status; }
         }
 
         public bool Cancelled
         {
-            get { return status == A.AsyncTaskStatus.Cancelled; }
+            get { return status == Syromex.Library.AsyncTaskStatus.Cancelled; }
         }
 
         public int ErrorCode

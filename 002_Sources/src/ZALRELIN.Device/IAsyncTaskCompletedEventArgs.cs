@@ -10,7 +10,7 @@ namespace ZALRELIN.Device
         /// <summary>
         /// The completed status.
         /// </summary>
-        A.AsyncTaskStatus Status { get; }
+        Syromex.Library.AsyncTaskStatus Status { get; }
 
         /// <summary>
         /// Whether the task was cancelled.

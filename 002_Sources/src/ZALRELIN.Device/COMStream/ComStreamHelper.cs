@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices.ComTypes;
-using A;
+using Syromex.Library;
 namespace ZALRELIN.Device.COMStream
 {
     public unsafe static class ComStreamHelper

@@ -158,9 +158,9 @@ namespace ZALRELIN.Tasks.Download
                             uploadSpeed = total / ms;
 
                             if (uploadSpeed * 1000 / 1024 > 1024)
-                            A.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} MB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024 / 1024, 2).ToString()), LogLevel.Info);
+                            Syromex.Library.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} MB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024 / 1024, 2).ToString()), LogLevel.Info);
                             else
-                                A.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} KB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024, 2).ToString()), LogLevel.Info);
+                                Syromex.Library.Tracer.TraceMessage(string.Format("<UploadFileTask> File: {0}, Percent: {1}, Speed : {2} KB/S", fileName, this.newPercent.ToString(), Math.Round(uploadSpeed * 1000 / 1024, 2).ToString()), LogLevel.Info);
 
                             OnProgress(new TransferProgressChangedEventArgs(this.uploadedLength, this.totalLength, this.uploadSpeed, this.newPercent, this.ElapsedTime, System.TimeSpan.Zero, this));
 
@@ -295,7 +295,7 @@ namespace ZALRELIN.Tasks.Download
 
         public void Start()
         {
-            if (State == A.AsyncTaskRunState.Completed)
+            if (State == Syromex.Library.AsyncTaskRunState.Completed)
                 Reset();
 
             base.Start();

@@ -1,9 +1,0 @@
-namespace A
-{
-    /// <summary>
-    /// A task that runs an OS process (see <see cref="ProcessTask"/>).
-    /// </summary>
-    public interface IProcessTask
-    {
-    }
-}

@@ -1,7 +1,0 @@
-namespace A
-{
-    public class PlainAsyncTask : AsyncTaskBase
-    {
-        public PlainAsyncTask() { }
-    }
-}

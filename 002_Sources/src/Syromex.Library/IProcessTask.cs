@@ -1,0 +1,9 @@
+namespace Syromex.Library
+{
+    /// <summary>
+    /// A task that runs an OS process (see <see cref="ProcessTask"/>).
+    /// </summary>
+    public interface IProcessTask
+    {
+    }
+}

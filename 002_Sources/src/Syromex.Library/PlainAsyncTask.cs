@@ -1,0 +1,7 @@
+namespace Syromex.Library
+{
+    public class PlainAsyncTask : AsyncTaskBase
+    {
+        public PlainAsyncTask() { }
+    }
+}
