@@ -1,4 +1,5 @@
 using System;
+using Syromex.Library;
 
 namespace ZALRELIN.Device
 {
@@ -182,7 +183,7 @@ namespace ZALRELIN.Device
         private object tag;
 
         public SyncCompletedEventArgs(object task, object userState, object tag, object result,
-            Syromex.Library.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
+            AsyncTaskStatus status, int errorCode, string errorText, Exception error)
             : base(task, userState, result, status, errorCode, errorText, error)
         {
             this.tag = tag;
@@ -199,13 +200,13 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a status to the legacy completed status
         /// </summary>
-        public static TaskCompletedStatus ToTaskCompletedStatus(Syromex.Library.AsyncTaskStatus status)
+        public static TaskCompletedStatus ToTaskCompletedStatus(AsyncTaskStatus status)
         {
             switch (status)
             {
-                case Syromex.Library.AsyncTaskStatus.Succeeded: return TaskCompletedStatus.Success;
-                case Syromex.Library.AsyncTaskStatus.Failed: return TaskCompletedStatus.Failure;
-                case Syromex.Library.AsyncTaskStatus.Cancelled: return TaskCompletedStatus.Cancelled;
+                case AsyncTaskStatus.Succeeded: return TaskCompletedStatus.Success;
+                case AsyncTaskStatus.Failed: return TaskCompletedStatus.Failure;
+                case AsyncTaskStatus.Cancelled: return TaskCompletedStatus.Cancelled;
                 default: return TaskCompletedStatus.Unknown;
             }
         }
@@ -213,15 +214,15 @@ namespace ZALRELIN.Device
         /// <summary>
         /// Converts a legacy completed status to a status
         /// </summary>
-        public static Syromex.Library.AsyncTaskStatus FromTaskCompletedStatus(TaskCompletedStatus status)
+        public static AsyncTaskStatus FromTaskCompletedStatus(TaskCompletedStatus status)
         {
             switch (status)
             {
-                case TaskCompletedStatus.Success: return Syromex.Library.AsyncTaskStatus.Succeeded;
+                case TaskCompletedStatus.Success: return AsyncTaskStatus.Succeeded;
                 case TaskCompletedStatus.Failure:
-                case TaskCompletedStatus.Timeout: return Syromex.Library.AsyncTaskStatus.Failed;
-                case TaskCompletedStatus.Cancelled: return Syromex.Library.AsyncTaskStatus.Cancelled;
-                default: return Syromex.Library.AsyncTaskStatus.None;
+                case TaskCompletedStatus.Timeout: return AsyncTaskStatus.Failed;
+                case TaskCompletedStatus.Cancelled: return AsyncTaskStatus.Cancelled;
+                default: return AsyncTaskStatus.None;
             }
         }
     }
