@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Xml.Serialization;
 /*----------------------------------------------------------------*/
+using Syromex.Library;
 using ZALRELIN.Common;
 /*----------------------------------------------------------------*/
 namespace ZALRELIN.Device
@@ -28,7 +29,7 @@ namespace ZALRELIN.Device
     /// <summary>
     /// An asynchronous task: its work (OnWork) runs on the thread pool, or through the scheduler that holds it.
     /// </summary>
-    public class AsyncTask : Syromex.Library.AsyncTaskBase, ISchedulableAsyncTask
+    public class AsyncTask : AsyncTaskBase, ISchedulableAsyncTask
     {
         private IAsyncTaskScheduler scheduler;
         private bool startedByScheduler;
@@ -143,12 +144,12 @@ namespace ZALRELIN.Device
                 {
                     Reset();
                 }
-                if (State != Syromex.Library.AsyncTaskRunState.Running && !startedByScheduler)
+                if (State != AsyncTaskRunState.Running && !startedByScheduler)
                 {
                     current = scheduler;
-                    if (current == null && State != Syromex.Library.AsyncTaskRunState.Waiting)
+                    if (current == null && State != AsyncTaskRunState.Waiting)
                     {
-                        State = Syromex.Library.AsyncTaskRunState.Waiting;
+                        State = AsyncTaskRunState.Waiting;
                         ThreadPool.QueueUserWorkItem(Execute);
                     }
                 }
@@ -161,7 +162,7 @@ namespace ZALRELIN.Device
             {
                 lock (syncRoot)
                 {
-                    while (State == Syromex.Library.AsyncTaskRunState.Waiting && !IsCompleted)
+                    while (State == AsyncTaskRunState.Waiting && !IsCompleted)
                     {
                         Monitor.Wait(syncRoot);
                     }
@@ -174,7 +175,7 @@ namespace ZALRELIN.Device
         {
             lock (syncRoot)
             {
-                if ((this.scheduler != null && this.scheduler != scheduler) || State == Syromex.Library.AsyncTaskRunState.Running)
+                if ((this.scheduler != null && this.scheduler != scheduler) || State == AsyncTaskRunState.Running)
                 {
                     return false;
                 }
@@ -183,7 +184,7 @@ namespace ZALRELIN.Device
                     Reset();
                 }
                 this.scheduler = scheduler;
-                State = Syromex.Library.AsyncTaskRunState.Waiting;
+                State = AsyncTaskRunState.Waiting;
                 return true;
             }
         }
@@ -222,7 +223,7 @@ namespace ZALRELIN.Device
                 task.ProgressChanged += progressed;
                 task.Completed += completed;
                 AsyncTask child = task as AsyncTask;
-                if (child != null && child.State == Syromex.Library.AsyncTaskRunState.Created)
+                if (child != null && child.State == AsyncTaskRunState.Created)
                 {
                     child.Start();
                 }
@@ -240,7 +241,7 @@ namespace ZALRELIN.Device
             {
                 OnProgress((int)Math.Ceiling(start + share));
             }
-            if (result.Status != Syromex.Library.AsyncTaskStatus.Succeeded)
+            if (result.Status != AsyncTaskStatus.Succeeded)
             {
                 errorCode = result.ErrorCode;
                 errorText = result.ErrorText;
@@ -262,11 +263,11 @@ namespace ZALRELIN.Device
         {
             lock (syncRoot)
             {
-                if (IsCompleted || State == Syromex.Library.AsyncTaskRunState.Running)
+                if (IsCompleted || State == AsyncTaskRunState.Running)
                 {
                     return;
                 }
-                State = Syromex.Library.AsyncTaskRunState.Running;
+                State = AsyncTaskRunState.Running;
                 startTime = DateTime.Now;
                 Monitor.PulseAll(syncRoot);
             }
@@ -299,7 +300,7 @@ namespace ZALRELIN.Device
             bool completing = !IsCompleted;
             if (completing)
             {
-                State = Syromex.Library.AsyncTaskRunState.Completed;
+                State = AsyncTaskRunState.Completed;
             }
             base.Finish(e);
             if (completing)
@@ -325,12 +326,12 @@ namespace ZALRELIN.Device
         private object task;
         private object userState;
         private object result;
-        private Syromex.Library.AsyncTaskStatus status;
+        private AsyncTaskStatus status;
         private int errorCode;
         private string errorText;
         private Exception error;
 
-        public AsyncTaskCompletedEventArgs(object task, object userState, object result, Syromex.Library.AsyncTaskStatus status, int errorCode, string errorText, Exception error)
+        public AsyncTaskCompletedEventArgs(object task, object userState, object result, AsyncTaskStatus status, int errorCode, string errorText, Exception error)
         {
             this.task = task;
             this.userState = userState;
@@ -356,14 +357,14 @@ namespace ZALRELIN.Device
             get { return result; }
         }
 
-        public Syromex.Library.AsyncTaskStatus Status
+        public AsyncTaskStatus Status
         {
             get { return status; }
         }
 
         public bool Cancelled
         {
-            get { return status == Syromex.Library.AsyncTaskStatus.Cancelled; }
+            get { return status == AsyncTaskStatus.Cancelled; }
         }
 
         public int ErrorCode
