@@ -12,7 +12,7 @@ namespace IOU
 
         /* constructors */
 #region public StreamFolder(System.IO.Stream stream, string name, bool ownsStream);
-        public StreamFolder(System.IO.Stream stream, string name, bool ownsStream) : base(PathUtils.Z(name, ' '))
+        public StreamFolder(System.IO.Stream stream, string name, bool ownsStream) : base(PathUtils.CorrectName(name, ' '))
         {
             _stream = stream;
             _ownsStream = ownsStream;
@@ -21,8 +21,8 @@ namespace IOU
 
 
         /* protected methods */
-#region protected override void RS(bool disposing);
-        protected override void RS(bool disposing)
+#region protected override void Dispose(bool disposing);
+        protected override void Dispose(bool disposing)
         {
             System.IO.Stream stream = _stream;
             if (stream != null)

@@ -7,7 +7,7 @@ namespace IOU
 {
     using ISequentialStream = System.Runtime.InteropServices.ComTypes.IStream;
 
-    public partial class StreamImpl : TKK, OLK, ISequentialStream
+    public partial class StreamImpl : MarshalClass, OLK, ISequentialStream
     {
 
         // Member variable: stream
@@ -35,7 +35,7 @@ namespace IOU
             _ownsStream = ownsStream;
         }
 
-        protected override void RS(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (_ownsStream)
             {
@@ -47,7 +47,7 @@ namespace IOU
                 }
             }
             _stream = BYK.I;
-            base.RS(disposing);
+            base.Dispose(disposing);
         }
 
         #region ISequentialStream Members

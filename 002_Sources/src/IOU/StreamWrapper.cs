@@ -8,7 +8,7 @@ namespace IOU
     using LPVOID = IntPtr;
     using LARGE_INTEGER = Int64;
 
-    public partial class StreamWrapper : TKK, OLK, IStream, SJL
+    public partial class StreamWrapper : MarshalClass, OLK, IStream, SJL
     {
         // Member variable: stream
         protected Stream _stream;
@@ -45,7 +45,7 @@ namespace IOU
         {
         }
 
-        protected override void RS(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             _target = HYK.I;
 

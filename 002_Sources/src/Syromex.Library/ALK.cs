@@ -95,7 +95,7 @@ namespace Syromex.Library {
 	/// <summary>
 	/// Info (DSInfo) for file and folder.
 	/// </summary>
-	public class DLK : TKK, TIL {
+	public class DLK : MarshalClass, TIL {
 		/// <summary>
 		/// File or Folder 的實際路徑
 		/// </summary>
@@ -246,10 +246,10 @@ namespace Syromex.Library {
 		/// 當Dispose()時會自動作用
 		/// </summary>
 		/// <param name="disposing">是否要動用到其他物件</param>
-		protected override void RS(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			BKK.I( _FileDsImpl );
-			base.RS( disposing );
+			base.Dispose( disposing );
 		}
 
 		#region IDSFile Members
@@ -282,7 +282,7 @@ namespace Syromex.Library {
 		/// <param name="fesourceName"></param>
 		/// <param name="needRelease"></param>
 		public GLK(System.Runtime.InteropServices.ComTypes.IStream stream, string fesourceName, bool needRelease)
-			: base(PathUtils.Z(fesourceName, ' ')) {
+			: base(PathUtils.CorrectName(fesourceName, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}
@@ -291,7 +291,7 @@ namespace Syromex.Library {
 		/// 當Dispose()時會自動作用
 		/// </summary>
 		/// <param name="disposing">是否要動用到其他物件</param>
-		protected override void RS(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			System.Runtime.InteropServices.ComTypes.IStream stream = _Stream;
 			if ( stream != null ) {
@@ -353,7 +353,7 @@ namespace Syromex.Library {
 		/// <param name="path"></param>
 		/// <param name="needRelease"></param>
 		public HLK(System.Runtime.InteropServices.ComTypes.IStream stream, string path, bool needRelease)
-			: base(PathUtils.Z(path, ' ')) {
+			: base(PathUtils.CorrectName(path, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}
@@ -362,7 +362,7 @@ namespace Syromex.Library {
 		/// 當Dispose()時會自動作用
 		/// </summary>
 		/// <param name="disposing">是否要動用到其他物件</param>
-		protected override void RS(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			System.Runtime.InteropServices.ComTypes.IStream stream = _Stream;
 			if ( stream != null ) {
@@ -407,7 +407,7 @@ namespace Syromex.Library {
 		/// <param name="path"></param>
 		/// <param name="needRelease"></param>
 		public ILK(System.Runtime.InteropServices.ComTypes.IStream stream, string path, bool needRelease)
-			: base(PathUtils.Z(path, ' ')) {
+			: base(PathUtils.CorrectName(path, ' ')) {
 			_Stream = stream;
 			_NeedRelease = needRelease;
 		}
@@ -416,7 +416,7 @@ namespace Syromex.Library {
 		/// 當Dispose()時會自動作用
 		/// </summary>
 		/// <param name="disposing">是否要動用到其他物件</param>
-		protected override void RS(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			System.Runtime.InteropServices.ComTypes.IStream stream = _Stream;
 			if ( stream != null ) {

@@ -728,7 +728,7 @@ namespace Syromex.Library
 			}
 			catch (Exception e)
 			{
-				VPK.I(e);
+				Tracer.TraceException(e);
 				// ***
 				// *** Just return an empty object array
 				// ***

@@ -20,7 +20,7 @@ namespace Syromex.Library
         /// <returns>Описание типа.</returns>
         public static string I(string extension, NJL kind)
         {
-            if (OperatingSystemInfo.BB)
+            if (OperatingSystemInfo.IsWindowsOS)
             {
                 return BSK.GetInfo(extension, kind).Name;
             }
@@ -36,7 +36,7 @@ namespace Syromex.Library
         /// <returns>Иконка.</returns>
         public static Icon I(string extension, NJL kind, Size size, bool linkOverlay, bool useCache)
         {
-            if (OperatingSystemInfo.BB)
+            if (OperatingSystemInfo.IsWindowsOS)
             {
                 return BSK.GetInfo(extension, kind).GetIcon(size, linkOverlay, useCache);
             }
@@ -48,7 +48,7 @@ namespace Syromex.Library
         /// <returns>Описание типа.</returns>
         public static string I(this PJL entry)
         {
-            if (OperatingSystemInfo.BB)
+            if (OperatingSystemInfo.IsWindowsOS)
             {
                 return BSK.GetInfo(entry).Name;
             }
@@ -63,7 +63,7 @@ namespace Syromex.Library
         /// <returns>Иконка.</returns>
         public static Icon I(this PJL entry, Size size, bool linkOverlay, bool useCache)
         {
-            if (OperatingSystemInfo.BB)
+            if (OperatingSystemInfo.IsWindowsOS)
             {
                 return BSK.GetInfo(entry).GetIcon(size, linkOverlay, useCache);
             }

@@ -100,14 +100,14 @@ namespace Syromex.Library
 			AppDir = Path.GetDirectoryName(ZJK.I);
 			LocalProfile = AppDir;
 
-			if (!OperatingSystemInfo.BB)
+			if (!OperatingSystemInfo.IsWindowsOS)
 			{
 				LocalProfile =
 					Path.Combine(Path.GetDirectoryName(AppDir), "Profile");
 			}
 
 			profileFolder =
-				PathUtils.I(
+				PathUtils.Combine(
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
 					ZJK.AB,
 					ZJK.BB);
@@ -715,7 +715,7 @@ namespace Syromex.Library
 			{
 				this.traceViewer = this.GetBool(TraceViewKey, false);
 				this.debugViewer = this.GetBool(DebugViewKey, true);
-				VPK.I = this.OutputLevel;
+				Tracer.TraceLevel = this.OutputLevel;
 			}
 
 			#endregion
@@ -802,7 +802,7 @@ namespace Syromex.Library
 				get { return (LogLevel)this.GetInt("OutputLevel", 17); }
 				set
 				{
-					VPK.I = value;
+					Tracer.TraceLevel = value;
 					this.SetInt("OutputLevel", (int)value);
 				}
 			}
@@ -976,7 +976,7 @@ namespace Syromex.Library
 				this.local_remoteAndroidDriver = Path.Combine(this.local_remoteFolder, errAdriver_andrdUsb);
 				this.local_remoteAppleDriver = Path.Combine(this.local_remoteFolder, errAdriver_appleUsb);
 
-				if (OperatingSystemInfo.BB)
+				if (OperatingSystemInfo.IsWindowsOS)
 				{
 					this.local_appleDriverName =
 					   Path.Combine(
@@ -1373,7 +1373,7 @@ namespace Syromex.Library
 				get
 				{
 					string appFolder = string.Empty;
-					if (OperatingSystemInfo.BB)
+					if (OperatingSystemInfo.IsWindowsOS)
 					{
 						appFolder = StringTable.Get(3293);
 					}
@@ -1395,7 +1395,7 @@ namespace Syromex.Library
 				get
 				{
 					string appFolder = string.Empty;
-					if (OperatingSystemInfo.BB)
+					if (OperatingSystemInfo.IsWindowsOS)
 					{
 						appFolder = StringTable.Get(3355);
 					}
@@ -1404,10 +1404,10 @@ namespace Syromex.Library
 						appFolder = StringTable.Get(3400);
 					}
 
-					string exactlyPath = PathUtils.I(AppDir, StringTable.Get(3437), appFolder);
+					string exactlyPath = PathUtils.Combine(AppDir, StringTable.Get(3437), appFolder);
 					if (!File.Exists(exactlyPath))
 					{
-						exactlyPath = PathUtils.Z(
+						exactlyPath = PathUtils.Combine(
 							  AppDomain.CurrentDomain.BaseDirectory,
 							  StringTable.Get(3462),
 							  StringTable.Get(3437),
@@ -2023,7 +2023,7 @@ namespace Syromex.Library
 				get
 				{
 					string personalFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-					if (!OperatingSystemInfo.BB)
+					if (!OperatingSystemInfo.IsWindowsOS)
 					{
 						personalFolder = Path.Combine(personalFolder, StringTable.Get(4351));
 					}
@@ -2031,16 +2031,16 @@ namespace Syromex.Library
 					string rootExhangeDir;
 					if (!string.IsNullOrEmpty(personalFolder))
 					{
-						rootExhangeDir = PathUtils.Z(
+						rootExhangeDir = PathUtils.Combine(
 							personalFolder,
 							ZJK.AB,
 							ZJK.BB,
 							this.CategoryName);
-						if (!this.needMove008To028 && !OperatingSystemInfo.BB)
+						if (!this.needMove008To028 && !OperatingSystemInfo.IsWindowsOS)
 						{
 							DirectoryInfo old_008Folder =
 							   new DirectoryInfo(
-									PathUtils.I(personalFolder, ZJK.BB, this.CategoryName));
+									PathUtils.Combine(personalFolder, ZJK.BB, this.CategoryName));
 							if (old_008Folder .Exists)
 							{
 								FileInfo[] files = old_008Folder.GetFiles("*.*");
@@ -2053,7 +2053,7 @@ namespace Syromex.Library
 									}
 									catch (Exception ex)
 									{
-										VPK.I(ex);
+										Tracer.TraceException(ex);
 									}
 
 									foreach (var item in files)
@@ -2068,7 +2068,7 @@ namespace Syromex.Library
 										}
 										catch (Exception ex)
 										{
-											VPK.I("convert ./pine to ./008 occure error, ", ex);
+											Tracer.TraceException("convert ./pine to ./008 occure error, ", ex);
 										}
 									}
 								}
@@ -2088,7 +2088,7 @@ namespace Syromex.Library
 						}
 						catch (Exception ex)
 						{
-							VPK.I(ex);
+							Tracer.TraceException(ex);
 						}
 					}
 
@@ -2122,7 +2122,7 @@ namespace Syromex.Library
 					string mobileDbExchangeDir;
 					if (!string.IsNullOrEmpty(personalFolder))
 					{
-						mobileDbExchangeDir = PathUtils.Z(personalFolder, ZJK.AB, this.Owner.ProcessConfig.ProductId, "MobileCache");
+						mobileDbExchangeDir = PathUtils.Combine(personalFolder, ZJK.AB, this.Owner.ProcessConfig.ProductId, "MobileCache");
 					}
 					else
 					{
@@ -2447,7 +2447,7 @@ namespace Syromex.Library
 			protected string CustomExportFolder()
 			{
 				if (
-					OperatingSystemInfo.GB)
+					OperatingSystemInfo.IsMacOSX)
 				{
 					string users = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Videos");
 					return users;

@@ -13,17 +13,17 @@ namespace Syromex.Library
 
         public string I(string path1, string path2)
         {
-            return PathUtils.yq(path1, path2);
+            return PathUtils.Combine(path1, path2);
         }
 
         public string I(string path1, string path2, string path3)
         {
-            return PathUtils.I(path1, path2, path3);
+            return PathUtils.Combine(path1, path2, path3);
         }
 
         public string I(params string[] paths)
         {
-            return PathUtils.I(paths);
+            return PathUtils.Combine(paths);
         }
 
         public string Z(string path)
@@ -59,7 +59,7 @@ namespace Syromex.Library
 
         public string EB(string basePath, string path)
         {
-            return PathUtils.AB(basePath, path);
+            return PathUtils.RemoveParent(basePath, path);
         }
 
         public bool FB(string path)
@@ -98,7 +98,7 @@ namespace Syromex.Library
 
         public bool JB(string path1, string path2)
         {
-            return PathUtils.I(path1, path2);
+            return PathUtils.Equals(path1, path2);
         }
 
         public string KB(string path, char separator)

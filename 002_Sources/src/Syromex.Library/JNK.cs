@@ -13,46 +13,46 @@ namespace Syromex.Library
 
         public string I(string path1, string path2)
         {
-            return RPK.AB(path1, path2);
+            return PathHelper.Combine(path1, path2);
         }
 
         public string I(string path1, string path2, string path3)
         {
-            return RPK.EB(path1, path2, path3);
+            return PathHelper.Combine(path1, path2, path3);
         }
 
         public string I(params string[] paths)
         {
-            return RPK.I(paths);
+            return PathHelper.Combine(paths);
         }
 
         public string Z(string path)
         {
-            string result = RPK.AB(path);
+            string result = PathHelper.GetDirectoryName(path);
             return result;
         }
 
         public string AB(string path)
         {
-            string result = RPK.I(path);
+            string result = PathHelper.GetFileName(path);
             return result;
         }
 
         public string BB(string path)
         {
-            string text = RPK.Z(path);
+            string text = PathHelper.GetFileNameWithoutExtension(path);
             return text;
         }
 
         public string CB(string path)
         {
-            string text = RPK.DB(path);
+            string text = PathHelper.GetExtension(path);
             return text;
         }
 
         public string DB(string path)
         {
-            string text = RPK.CB(path);
+            string text = PathHelper.GetExtensionName(path);
             return text;
         }
 
@@ -77,18 +77,18 @@ namespace Syromex.Library
 
         public bool FB(string path)
         {
-            bool result = RPK.zn(path);
+            bool result = PathHelper.HasExtension(path);
             return result;
         }
 
         public string GB(string path, string extension)
         {
-            return RPK.I(path, extension);
+            return PathHelper.ChangeExtension(path, extension);
         }
 
         public string HB(string path, string extension)
         {
-            return RPK.Z(path, extension);
+            return PathHelper.AppendExtension(path, extension);
         }
 
         public bool IB(string path)
@@ -99,17 +99,17 @@ namespace Syromex.Library
 
         public bool JB(string path1, string path2)
         {
-            return PathUtils.I(path1, path2);
+            return PathUtils.Equals(path1, path2);
         }
 
         public string KB(string path, char separator)
         {
-            return RPK.I(path, separator);
+            return PathHelper.MakeValidFileName(path, separator);
         }
 
         public string LB(string path, char separator)
         {
-            return RPK.Z(path, separator);
+            return PathHelper.Z(path, separator);
         }
 
         public string MB(string path)
@@ -123,13 +123,13 @@ namespace Syromex.Library
 
         public char[] NB()
         {
-            char[] invalidFileNameChars = RPK.Z();
+            char[] invalidFileNameChars = PathHelper.GetInvalidFileNameChars();
             return invalidFileNameChars;
         }
 
         public char[] OB()
         {
-            char[] invalidPathChars = RPK.I();
+            char[] invalidPathChars = PathHelper.GetInvalidPathChars();
             return invalidPathChars;
         }
 
@@ -137,7 +137,7 @@ namespace Syromex.Library
         {
             get
             {
-                char jn = RPK.jn;
+                char jn = PathHelper.PathSeparator;
                 return jn;
             }
         }
@@ -162,7 +162,7 @@ namespace Syromex.Library
         {
             get
             {
-                char jm = RPK.jm;
+                char jm = PathHelper.VolumeSeparatorChar;
                 return jm;
             }
         }

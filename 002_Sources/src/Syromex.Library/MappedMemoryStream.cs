@@ -71,13 +71,13 @@ namespace Syromex.Library {
 		 get {
 		  WOK info = default(WOK);
 
-		  if(OperatingSystemInfo.BB) {
+		  if(OperatingSystemInfo.IsWindowsOS) {
 		   HGL.I(ref info);
-		   OperatingSystemInfo.I(ref info);
+		   OperatingSystemInfo.GetNativeSystemInfo(ref info);
 
 		   return info.BB;
 		  }
-		  if(OperatingSystemInfo.GB) return I(PageSizeConfigName);
+		  if(OperatingSystemInfo.IsMacOSX) return I(PageSizeConfigName);
 		  return 4096;
 
 		 }
@@ -110,11 +110,11 @@ namespace Syromex.Library {
 
 		 this.mappingHandle = this.CreateMapping(this.backingFile.SafeFileHandle.DangerousGetHandle(), size);
 
-		 if(!OperatingSystemInfo.BB) this.backingFile.SetLength(size);
+		 if(!OperatingSystemInfo.IsWindowsOS) this.backingFile.SetLength(size);
 		}
 
 		String GetBackingFileName(Int64 size) {
-		 if(OperatingSystemInfo.BB) {
+		 if(OperatingSystemInfo.IsWindowsOS) {
 		  try {
 			 DriveInfo tempDrive = new DriveInfo(Path.GetPathRoot(Path.GetTempPath()));
 		   if(tempDrive.AvailableFreeSpace > size) return Path.GetTempFileName();
@@ -138,7 +138,7 @@ namespace Syromex.Library {
 
 		    return path;
 		   }
-		  } catch (Exception exception) { VPK.I(exception); }
+		  } catch (Exception exception) { Tracer.TraceException(exception); }
 		 }
 		 return Path.GetTempFileName();
 		}
@@ -147,7 +147,7 @@ namespace Syromex.Library {
 		 IntPtr handle = InvalidHandleValue;
 		 UInt64 available = MappedMemoryStream.I;
 
-  if(OperatingSystemInfo.BB) {
+  if(OperatingSystemInfo.IsWindowsOS) {
 
 		  if(file != InvalidHandleValue || (UInt64)size < available / 2) {
 		   handle = MappedMemoryStream.I(file, attributes, (Int32)protection | (Int32)options, (UInt32)(size >> 32), (UInt32)(size & 0xFFFFFFFF), mapName);
@@ -189,7 +189,7 @@ namespace Syromex.Library {
 
 		   file.Dispose();
 
-		   if(!OperatingSystemInfo.BB) BOK.I(name);
+		   if(!OperatingSystemInfo.IsWindowsOS) FileSystemHelper.DeleteFile(name);
 		  }
 		 }
 
@@ -379,7 +379,7 @@ namespace Syromex.Library {
 		}
 
   void Advise(Int64 offset, Int32 count, Boolean read) {
-   if(!OperatingSystemInfo.BB) {
+   if(!OperatingSystemInfo.IsWindowsOS) {
     Int64 end = offset + count;
     if(end > this.length) end = this.length;
     Int64 start = (offset - this.viewOffset) / MappedMemoryStream.granularity * MappedMemoryStream.granularity;
@@ -407,7 +407,7 @@ namespace Syromex.Library {
 		static IntPtr MapView(IntPtr handle, SRK access, Int64 offset, Int64 size) {
 		 IntPtr address;
 
-		 if(OperatingSystemInfo.BB) {
+		 if(OperatingSystemInfo.IsWindowsOS) {
 		  address = MappedMemoryStream.I(handle, access, (UInt32)(offset >> 32), (UInt32)offset, (UInt32)size);
 		 } else {
 		  MappedMemoryStream.MapProtection mapProtection = MappedMemoryStream.MapProtection.None;
@@ -419,9 +419,9 @@ namespace Syromex.Library {
 		 return address;
 		}
 
-		static bool Unmap(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? UnmapViewOfFile(address) : munmap(address, EGL.I(size)) == 0; }
-		static bool FlushRange(IntPtr address, Int64 size) { return OperatingSystemInfo.BB ? MappedMemoryStream.I(address, (UInt32)size) : MappedMemoryStream.I(address, EGL.I(size), MappedMemoryStream.SyncFlags.Sync) == 0; }
-		static void CloseMappingHandle(IntPtr handle) { if(OperatingSystemInfo.BB) MappedMemoryStream.Z(handle); else { MappedMemoryStream.Z(DGL.I(handle)); } }
+		static bool Unmap(IntPtr address, Int64 size) { return OperatingSystemInfo.IsWindowsOS ? UnmapViewOfFile(address) : munmap(address, EGL.I(size)) == 0; }
+		static bool FlushRange(IntPtr address, Int64 size) { return OperatingSystemInfo.IsWindowsOS ? MappedMemoryStream.I(address, (UInt32)size) : MappedMemoryStream.I(address, EGL.I(size), MappedMemoryStream.SyncFlags.Sync) == 0; }
+		static void CloseMappingHandle(IntPtr handle) { if(OperatingSystemInfo.IsWindowsOS) MappedMemoryStream.Z(handle); else { MappedMemoryStream.Z(DGL.I(handle)); } }
 
 		#region Native types
 

@@ -315,7 +315,7 @@ namespace Syromex.Library
 				DateTime fallback = default(DateTime);
 				TZK.I(ref fallback);
 				result = fallback;
-				VPK.I(ex);
+				Tracer.TraceException(ex);
 			}
 			return result;
 		}

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices.ComTypes;
 
 namespace Syromex.Library
 {
-    public class OMK : TKK, TIL
+    public class OMK : MarshalClass, TIL
     {
         private PJL entry;
 

@@ -26,9 +26,9 @@ namespace Syromex.Library
             this.source = source;
         }
 
-        protected override void RS(bool disposing)
+        protected override void Dispose(bool disposing)
         {
-            base.RS(disposing);
+            base.Dispose(disposing);
 
             UJL info = this.source;
 

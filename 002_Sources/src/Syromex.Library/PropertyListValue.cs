@@ -259,7 +259,7 @@ namespace Syromex.Library
 								}
 								return number;
 							}
-							VPK.I(string.Format(StringTable.Get(15292), text), LogLevel.DB);
+							Tracer.TraceMessage(string.Format(StringTable.Get(15292), text), LogLevel.Error);
 							return 0L;
 						}
 					case 3:

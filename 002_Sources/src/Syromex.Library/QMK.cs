@@ -104,8 +104,8 @@ namespace Syromex.Library
             if (!(xp(stream)))
                 throw new NotSupportedException("stream be readable!");
 
-            SMK ictask
-                = new SMK(stream, path, bufferLength, completed, state);
+            AsyncCopyStreamToFile ictask
+                = new AsyncCopyStreamToFile(stream, path, bufferLength, completed, state);
 
             return ictask;
         }
@@ -145,8 +145,8 @@ namespace Syromex.Library
             if (!target.CanWrite)
                 throw new NotSupportedException("stream be writable!");
 
-            RMK ictask
-                = new RMK(stream, target, bufferLength, completed, state);
+            AsyncCopyStreamTask ictask
+                = new AsyncCopyStreamTask(stream, target, bufferLength, completed, state);
 
             return ictask;
         }

@@ -500,7 +500,7 @@ namespace Syromex.Library
 		private void WriteDate(object value)
 		{
 			OQK oqk = OQK.JB;
-			double num = YNK.HB(Convert.ToDateTime(value));
+			double num = DateTimeConverter.ToAppleSeconds(Convert.ToDateTime(value));
 			oqk = (OQK)((byte)((byte)oqk | 3));
 			this.writer.Write((byte)oqk);
 			this.writer.Write(num);

@@ -80,7 +80,7 @@ namespace Syromex.Library
             {
                 char[] separators = JWK.I(1);
                 separators[0] = '.';
-                return RPK.DB(path.BE).TrimStart(separators);
+                return PathHelper.GetExtension(path.BE).TrimStart(separators);
             }
             return string.Empty;
         }

@@ -48,7 +48,7 @@ namespace Syromex.Library
             }
             catch (System.Exception ex)
             {
-                VPK.Z(string.Format(StringTable.Get(7916), file.SG), ex);
+                Tracer.TraceError(string.Format(StringTable.Get(7916), file.SG), ex);
             }
             return false;
         }
@@ -83,7 +83,7 @@ namespace Syromex.Library
             bool started = false;
             if (!file.LZ)
             {
-                if (file.FJ && OperatingSystemInfo.BB)
+                if (file.FJ && OperatingSystemInfo.IsWindowsOS)
                 {
                     System.Diagnostics.Process.Start(StringTable.Get(7963), string.Format(StringTable.Get(16406), file.SG));
                     started = true;

@@ -81,7 +81,7 @@ namespace Syromex.Library
             get
             {
                 if (!String.IsNullOrEmpty(this.name))
-                    return RPK.CB(this.name);
+                    return PathHelper.GetExtensionName(this.name);
                 else
                     return String.Empty;
             }

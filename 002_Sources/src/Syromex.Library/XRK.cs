@@ -70,15 +70,15 @@ namespace Syromex.Library
                             }
                         }
                         nativeFile.YGB(target.SG, overwrite);
-                        if (YNK.yi(nativeFile.HZ))
+                        if (DateTimeConverter.IsValidFileTime(nativeFile.HZ))
                         {
                             target.HZ = nativeFile.HZ;
                         }
-                        if (YNK.yi(nativeFile.IZ))
+                        if (DateTimeConverter.IsValidFileTime(nativeFile.IZ))
                         {
                             target.IZ = nativeFile.IZ;
                         }
-                        if (YNK.yi(nativeFile.JZ))
+                        if (DateTimeConverter.IsValidFileTime(nativeFile.JZ))
                         {
                             target.JZ = nativeFile.JZ;
                         }
@@ -93,15 +93,15 @@ namespace Syromex.Library
                 PJL entry = TYK.I(source);
                 if (entry != null)
                 {
-                    if (YNK.yi(entry.HZ))
+                    if (DateTimeConverter.IsValidFileTime(entry.HZ))
                     {
                         target.HZ = entry.HZ;
                     }
-                    if (YNK.yi(entry.JZ))
+                    if (DateTimeConverter.IsValidFileTime(entry.JZ))
                     {
                         target.JZ = entry.JZ;
                     }
-                    if (YNK.yi(entry.IZ))
+                    if (DateTimeConverter.IsValidFileTime(entry.IZ))
                     {
                         target.IZ = entry.IZ;
                     }
@@ -324,7 +324,7 @@ namespace Syromex.Library
             LJL path = file as LJL;
             if (path != null)
             {
-                return RPK.CB(path.BE);
+                return PathHelper.GetExtensionName(path.BE);
             }
             return string.Empty;
         }

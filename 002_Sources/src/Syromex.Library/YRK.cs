@@ -58,15 +58,15 @@ namespace Syromex.Library
                         IJL targetFile = NGL.I(nj);
                         if (sourceEntry != null && targetFile != null)
                         {
-                            if (YNK.yi(sourceEntry.HZ))
+                            if (DateTimeConverter.IsValidFileTime(sourceEntry.HZ))
                             {
                                 targetFile.HZ = sourceEntry.HZ;
                             }
-                            if (YNK.yi(sourceEntry.JZ))
+                            if (DateTimeConverter.IsValidFileTime(sourceEntry.JZ))
                             {
                                 targetFile.JZ = sourceEntry.JZ;
                             }
-                            if (YNK.yi(sourceEntry.IZ))
+                            if (DateTimeConverter.IsValidFileTime(sourceEntry.IZ))
                             {
                                 targetFile.IZ = sourceEntry.IZ;
                             }

@@ -296,8 +296,8 @@ namespace Syromex.Library
 				{
 					if (entryName.Equals(entry.I, StringComparison.InvariantCultureIgnoreCase) && entry.HB && ZipUtility.IsInside(targetDirectory, entry.I))
 					{
-						string directory = Path.Combine(targetDirectory, RPK.AB(entry.I));
-						string fileName = RPK.I(entry.I);
+						string directory = Path.Combine(targetDirectory, PathHelper.GetDirectoryName(entry.I));
+						string fileName = PathHelper.GetFileName(entry.I);
 						if (!Directory.Exists(directory))
 						{
 							Directory.CreateDirectory(directory);
