@@ -3,6 +3,7 @@ using System.Text;
 using System.IO;
 using ZALRELIN;
 using ZALRELIN.Configuration;
+using ZALRELIN.Common;
 using ZALRELIN.Device;
 using System.Drawing;
 
@@ -213,7 +214,7 @@ namespace Syromex.Library
 		/// </summary>
 		public string CurrentDir
 		{
-			get { return Path.GetDirectoryName(base.SetSection); }
+			get { return Path.GetDirectoryName(base.Z); }
 		}
 
 		/// <summary>
@@ -2743,7 +2744,7 @@ namespace Syromex.Library
 			{
 				get
 				{
-					return this.Owner.SetSection(this.CategoryName, EXP_VIDEO_DIR_CONFIG, IPK.I(IPK.HPK.MB));
+					return this.Owner.GetString(this.CategoryName, EXP_VIDEO_DIR_CONFIG, IPK.I(IPK.HPK.MB));
 				}
 
 				set
@@ -2760,7 +2761,7 @@ namespace Syromex.Library
 			{
 				get
 				{
-					return this.Owner.SetSection(this.CategoryName, EXP_AUDIO_DIR_CONFIG, IPK.I(IPK.HPK.KB));
+					return this.Owner.GetString(this.CategoryName, EXP_AUDIO_DIR_CONFIG, IPK.I(IPK.HPK.KB));
 				}
 
 				set
@@ -2777,7 +2778,7 @@ namespace Syromex.Library
 			{
 				get
 				{
-					return this.Owner.SetSection(this.CategoryName, EXP_APP_DIR_CONFIG, IPK.I(IPK.HPK.CB));
+					return this.Owner.GetString(this.CategoryName, EXP_APP_DIR_CONFIG, IPK.I(IPK.HPK.CB));
 				}
 
 				set
@@ -2794,7 +2795,7 @@ namespace Syromex.Library
 			{
 				get
 				{
-					return this.Owner.SetSection(this.CategoryName, EXP_FILE_DIR_CONFIG, IPK.I(IPK.HPK.CB));
+					return this.Owner.GetString(this.CategoryName, EXP_FILE_DIR_CONFIG, IPK.I(IPK.HPK.CB));
 				}
 
 				set

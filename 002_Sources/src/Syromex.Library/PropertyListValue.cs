@@ -5,6 +5,7 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
+using ZALRELIN.Common;
 
 namespace Syromex.Library
 {

@@ -524,7 +524,7 @@ namespace Syromex.Library
 			foreach (object obj in rqk)
 			{
 				uint num2 = this.AddObject(obj);
-				BigEndianBitConverter.GetBytes(num2, array, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.I(num2, array, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			long position2 = this.output.Position;
@@ -553,7 +553,7 @@ namespace Syromex.Library
 			{
 				KeyValuePair<string, object> keyValuePair = array4[i];
 				uint num2 = this.AddObject(keyValuePair.Key);
-				BigEndianBitConverter.GetBytes(num2, array, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.I(num2, array, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			num = 0;
@@ -562,7 +562,7 @@ namespace Syromex.Library
 			{
 				KeyValuePair<string, object> keyValuePair2 = array5[j];
 				uint num3 = this.AddObject(keyValuePair2.Value);
-				BigEndianBitConverter.GetBytes(num3, array2, num * this.referenceSize, this.referenceSize);
+				BigEndianBitConverter.I(num3, array2, num * this.referenceSize, this.referenceSize);
 				num++;
 			}
 			long position2 = this.output.Position;

@@ -125,12 +125,12 @@ namespace Syromex.Library
 			AsyncTask task = this.runningTask;
 			if (task != null)
 			{
-				task.AB();
+				task.Cancel();
 			}
 			task = this.deferredTask;
 			if (task != null)
 			{
-				task.AB();
+				task.Cancel();
 			}
 			object obj = this.queueLock;
 			lock (obj)
@@ -166,7 +166,7 @@ namespace Syromex.Library
 			{
 				if (this.pendingItems.Count > 0)
 				{
-					if (this.runningTask == null || this.runningTask.NotifyCompletedCallbacks)
+					if (this.runningTask == null || this.runningTask.ZF)
 					{
 						AsyncTask task = new AsyncTask(StringTable.Get(17200), new USK(this.ProcessBatches), null, completed, state);
 						this.runningTask = task;
@@ -196,7 +196,7 @@ namespace Syromex.Library
 						this.deferredTask = null;
 					}
 					ResultTask finished = new ResultTask(true, string.Empty, completed, state);
-					finished.IB();
+					finished.Start();
 					result = finished;
 				}
 			}
@@ -232,7 +232,7 @@ namespace Syromex.Library
 					this.deferredTask = null;
 				}
 			}
-			IIL.I(state).IB();
+			IIL.I(state).Start();
 		}
 
 		public IAsyncTask Flush(SyncCompletedHandler completed, object state)
@@ -330,7 +330,7 @@ namespace Syromex.Library
 							foreach (IAsyncTask item in processed)
 							{
 								AsyncTask itemTask = IIL.I(item);
-								success &= itemTask.RemoveCompletedCallback(batchResult, task.RB, task.ErrorCode, task.CB, ((AsyncTaskBase)task).RemoveCompletedCallback);
+								success &= itemTask.VF(batchResult, task.IsCancelled, task.ErrorCode, task.ErrorText, task.Error);
 							}
 						}
 					}
@@ -429,8 +429,8 @@ namespace Syromex.Library
 					{
 						if (!this.flushScheduled)
 						{
-							((AsyncTaskBase)task).VF -= new EventHandler(this.OnTaskStateChanged);
-							((AsyncTaskBase)task).VF += new EventHandler(this.OnTaskStateChanged);
+							task.StateChanged -= new EventHandler(this.OnTaskStateChanged);
+							task.StateChanged += new EventHandler(this.OnTaskStateChanged);
 							this.flushScheduled = true;
 							current.Post(new SendOrPostCallback(this.FlushPending), MXK.I);
 						}
@@ -468,7 +468,7 @@ namespace Syromex.Library
 
 		private void OnTaskCanceling(object sender, EventArgs e)
 		{
-			if (this.runningTask == null || !this.runningTask.NotifyCompletedCallbacks)
+			if (this.runningTask == null || !this.runningTask.ZF)
 			{
 				AsyncTask task = EIL.I(sender);
 				if (task != null)

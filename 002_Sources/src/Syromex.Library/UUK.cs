@@ -55,7 +55,7 @@ namespace Syromex.Library
             {
                 case ProcessWaitMode.WaitForExit: // read
                     stream.Wait();
-                    int err = stream.Wait;
+                    int err = stream.I;
                     if (err != 0)
                     {
                         qf = new Win32Exception(err);
